@@ -1,0 +1,33 @@
+using BranoVex.Network;
+using BranoVex;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+namespace Calleza.Packets
+{
+	public class SM_BOUGHT_SKINS : Packet
+	{
+		public SM_BOUGHT_SKIN[] skins;
+		public SM_BOUGHT_SKINS () : base()
+		{
+		}
+		protected override void ReadPacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+		{
+			this.skins = new SM_BOUGHT_SKIN[(int)buffer.getShort ()];
+			for (int i = 0; i < this.skins.Length; i++) {
+				int num = (int)protocol.ReadShort (buffer);
+				int position = buffer.Position;
+				this.skins [i] = (SM_BOUGHT_SKIN)pf.CreatePacket (buffer, null);
+				buffer.position (position + num);
+			}
+		}
+		protected override void WritePacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+		{
+			protocol.WriteShort (buffer, this.skins.Length);
+			for (int i = 0; i < this.skins.Length; i++) {
+				protocol.WriteShort (buffer, 0);
+				this.skins [i].SetPacketId (pf.GetPacketId (this.skins [i]));
+				this.skins [i].WritePacketBody (protocol, buffer, pf);
+			}
+		}
+	}
+}

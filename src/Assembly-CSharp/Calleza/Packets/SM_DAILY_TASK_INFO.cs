@@ -1,0 +1,46 @@
+using Calleza.Enums;
+using BranoVex.Network;
+using BranoVex;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+namespace Calleza.Packets
+{
+	public class SM_DAILY_TASK_INFO : Packet
+	{
+		public int taskId;
+		public sbyte fishId;
+		public DailyTaskPeriod period;
+		public DailyTaskType type;
+		public FishBowlTemplate reward;
+		public int progress;
+		public int maxProgress;
+		public SM_DAILY_TASK_INFO () : base()
+		{
+		}
+		protected override void ReadPacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+		{
+			this.taskId = protocol.ReadInt (buffer);
+			this.fishId = protocol.ReadSByte (buffer);
+			this.period = (DailyTaskPeriod)protocol.ReadEnum (buffer, typeof(DailyTaskPeriod));
+			this.type = (DailyTaskType)protocol.ReadEnum (buffer, typeof(DailyTaskType));
+			int num = (int)protocol.ReadShort (buffer);
+			int position = buffer.Position;
+			this.reward = (FishBowlTemplate)pf.CreatePacket (buffer, null);
+			buffer.position (position + num);
+			this.progress = protocol.ReadInt (buffer);
+			this.maxProgress = protocol.ReadInt (buffer);
+		}
+		protected override void WritePacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+		{
+			protocol.WriteInt (buffer, this.taskId);
+			protocol.WriteSByte (buffer, this.fishId);
+			protocol.WriteByte (buffer, (byte)this.period);
+			protocol.WriteByte (buffer, (byte)this.type);
+			protocol.WriteShort (buffer, 0);
+			this.reward.SetPacketId (pf.GetPacketId (this.reward));
+			this.reward.WritePacketBody (protocol, buffer, pf);
+			protocol.WriteInt (buffer, this.progress);
+			protocol.WriteInt (buffer, this.maxProgress);
+		}
+	}
+}

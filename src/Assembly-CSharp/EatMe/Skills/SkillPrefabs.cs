@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace EatMe.Skills
+{	
+	public class SkillPrefabs
+	{
+		public string resourcePath;
+		public ResourceRequest request;
+	}
+}

@@ -1,0 +1,17 @@
+using BranoVex.Util;
+ using SmartLocalization;
+using SmartLocalization.Editor;
+using UnityEngine;
+ using UnityEngine.UI;
+
+namespace TelreVel.Localization
+{
+    [RequireComponent(typeof(Text))]
+    public class LWCLocalizedText : LocalizedText
+    {
+        public void UpdateParams(params object[] args)
+        {
+            uiText.text = string.Format(LanguageManager.Instance.GetTextValue(localizedKey), args);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using BranoVex.Network;
+using BranoVex.Network.Buffer;
+using BranoVex.Network.Packets;
+
+namespace Calleza.Packets
+{
+    /* ONEWAY {
+        "direction" : "c2s",
+        "packetId" : "CM_FORCED_OPEN_FISHBOWL_SLOT"
+    }
+    */
+    public class CM_FORCED_OPEN_FISHBOWL_SLOT : MSPacket
+    {
+        public sbyte slotId;
+
+        public int timeLeftSec;
+
+        public bool byVideo;
+
+        public CM_FORCED_OPEN_FISHBOWL_SLOT()
+        {
+        }
+
+        protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            slotId = protocol.ReadSByte(buffer);
+            timeLeftSec = protocol.ReadInt(buffer);
+            byVideo = protocol.ReadBool(buffer);
+            base.ReadPacketData(protocol, buffer, pf);
+        }
+
+        protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            protocol.WriteSByte(buffer, slotId);
+            protocol.WriteInt(buffer, timeLeftSec);
+            protocol.WriteBool(buffer, byVideo);
+            base.WritePacketData(protocol, buffer, pf);
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using BranoVex.Network;
+using BranoVex.Network.Buffer;
+using Calleza.Enums;
+using BranoVex.Network.Packets;
+
+namespace Calleza.Packets
+{
+    public class SM_FISHBOWL_SLOT : Packet
+    {
+        public sbyte slotId;
+
+        public FishBowlSlotState state;
+
+        public FishBowlTemplate item;
+
+        public int stateChangeTimeLeftSec;
+
+        public bool mayOpenByVideo;
+
+        public SM_FISHBOWL_SLOT()
+        {
+        }
+
+        protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            slotId = protocol.ReadSByte(buffer);
+            state = (FishBowlSlotState) protocol.ReadEnum(buffer, typeof (FishBowlSlotState));
+
+            int itemLength = protocol.ReadShort(buffer);
+
+            int itemPosition = buffer.Position;
+            item = (FishBowlTemplate) pf.CreatePacket(buffer);
+            buffer.position(itemPosition + itemLength);
+
+            stateChangeTimeLeftSec = protocol.ReadInt(buffer);
+            mayOpenByVideo = protocol.ReadBool(buffer);
+        }
+
+        protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            protocol.WriteSByte(buffer, slotId);
+            protocol.WriteByte(buffer, (byte) state);
+
+            protocol.WriteShort(buffer, 0);
+            item.SetPacketId(pf.GetPacketId(item));
+            item.WritePacketBody(protocol, buffer, pf);
+
+            protocol.WriteInt(buffer, stateChangeTimeLeftSec);
+            protocol.WriteBool(buffer, mayOpenByVideo);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class GiftCollectPopupController : BranoVex.Util.PopupViewController<GiftCollectPopupController, GiftCollectPopupView>
+{
+	// Use this for initialization
+	protected override void Awake () {
+        base.Awake();
+		View.OnCloseRequest += Hide;
+	}
+
+    public void SetItemData(int templateId)
+    {
+        var t = Mathf.FloorToInt(templateId / 10f);
+        View.SetData(t);
+        Show();
+    }
+}

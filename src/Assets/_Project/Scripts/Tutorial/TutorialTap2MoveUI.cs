@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace EatMe.Tutorial {
+    public class TutorialTap2MoveUI : MonoBehaviour {
+        public GameObject Arrows;
+
+        private void Awake () {
+            Arrows.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+#if !UNITY_EDITOR || UNITY_TVOS
+
+
+/// <summary>
+/// Invite online
+/// </summary>
+namespace Calleza.Packets
+{
+	public class CM_INVITE_ONLINE : MSPacket
+	{
+		public long[] friendsToInvite;
+		public CM_INVITE_ONLINE()
+		{
+		}
+
+		protected override void ReadPacketData (BranoVex.Network.IProtocol protocol, BranoVex.Network.Buffer.ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+		{
+			friendsToInvite = new long[buffer.getShort()];
+			for(int i = 0; i < friendsToInvite.Length; i++)
+			{
+				friendsToInvite[i] = protocol.ReadLong(buffer);
+			}
+			base.ReadPacketData (protocol, buffer, pf);
+		}
+
+		protected override void WritePacketData (BranoVex.Network.IProtocol protocol, BranoVex.Network.Buffer.ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+		{
+			protocol.WriteShort(buffer, friendsToInvite.Length);
+			for(int i = 0; i < friendsToInvite.Length; i++)
+			{
+				protocol.WriteLong(buffer, friendsToInvite[i]);
+			}
+			base.WritePacketData (protocol, buffer, pf);
+		}
+	}
+}
+#endif

@@ -1,0 +1,26 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class CM_REQUEST_EATER_SPLIT : MSPacket {
+		
+		
+        public int Frame; 
+		
+				protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            Frame = protocol.ReadInt(buffer);
+            base.ReadPacketData(protocol, buffer, pf);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            protocol.WriteInt( buffer , Frame); 
+            base.WritePacketData(protocol, buffer, pf);
+        }
+	}
+	
+
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class CM_RESUME_WITH_COINS : CM_RESUME {
+		
+		
+		protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            base.ReadPacketData(protocol, buffer, pf);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            base.WritePacketData(protocol, buffer, pf);
+        }
+	}
+	
+
+}

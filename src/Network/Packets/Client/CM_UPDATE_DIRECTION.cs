@@ -1,0 +1,34 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class CM_UPDATE_DIRECTION : MSPacket {
+		
+		
+        public int CurrentFrame; 
+        public Vector2 Direction; 
+		
+				protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            CurrentFrame = protocol.ReadInt(buffer);
+            int DirectionLength = protocol.ReadShort(buffer);
+            int DirectionPosition = buffer.Position;
+            Direction = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(DirectionPosition + DirectionLength);
+            base.ReadPacketData(protocol, buffer, pf);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            protocol.WriteInt( buffer , CurrentFrame); 
+            protocol.WriteShort( buffer , 0); 
+            Direction.SetPacketId(pf.GetPacketId(Direction));
+            Direction.WritePacketBody(protocol, buffer, pf);
+            base.WritePacketData(protocol, buffer, pf);
+        }
+	}
+	
+
+}

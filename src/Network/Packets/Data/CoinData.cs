@@ -1,0 +1,54 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class CoinData : Packet {
+		
+		
+        public short CoinId; 
+        public sbyte CoinType; 
+        public Vector2 StartPosition; 
+        public Vector2 EndPosition; 
+        public Vector2 Velocity; 
+        public float radius; 
+		
+				protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            CoinId = protocol.ReadShort(buffer);
+            CoinType = protocol.ReadSByte(buffer);
+            int StartPositionLength = protocol.ReadShort(buffer);
+            int StartPositionPosition = buffer.Position;
+            StartPosition = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(StartPositionPosition + StartPositionLength);
+            int EndPositionLength = protocol.ReadShort(buffer);
+            int EndPositionPosition = buffer.Position;
+            EndPosition = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(EndPositionPosition + EndPositionLength);
+            int VelocityLength = protocol.ReadShort(buffer);
+            int VelocityPosition = buffer.Position;
+            Velocity = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(VelocityPosition + VelocityLength);
+            radius = protocol.ReadFloat(buffer);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            protocol.WriteShort( buffer , CoinId); 
+            protocol.WriteSByte( buffer , CoinType); 
+            protocol.WriteShort( buffer , 0); 
+            StartPosition.SetPacketId(pf.GetPacketId(StartPosition));
+            StartPosition.WritePacketBody(protocol, buffer, pf);
+            protocol.WriteShort( buffer , 0); 
+            EndPosition.SetPacketId(pf.GetPacketId(EndPosition));
+            EndPosition.WritePacketBody(protocol, buffer, pf);
+            protocol.WriteShort( buffer , 0); 
+            Velocity.SetPacketId(pf.GetPacketId(Velocity));
+            Velocity.WritePacketBody(protocol, buffer, pf);
+            protocol.WriteFloat( buffer , radius); 
+        }
+	}
+	
+
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class FoodData : Packet {
+		
+		
+        public short FoodId; 
+        public Vector2 Position; 
+		
+				protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            FoodId = protocol.ReadShort(buffer);
+            int PositionLength = protocol.ReadShort(buffer);
+            int PositionPosition = buffer.Position;
+            Position = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(PositionPosition + PositionLength);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            protocol.WriteShort( buffer , FoodId); 
+            protocol.WriteShort( buffer , 0); 
+            Position.SetPacketId(pf.GetPacketId(Position));
+            Position.WritePacketBody(protocol, buffer, pf);
+        }
+	}
+	
+
+}

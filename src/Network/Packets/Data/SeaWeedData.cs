@@ -1,0 +1,35 @@
+using UnityEngine;
+using BranoVex.Network.Packets;
+using BranoVex.Network.Buffer;
+using BranoVex.Network;
+
+using BranoVex.Network.Exceptions;
+
+namespace Calleza.Packets {
+public class SeaWeedData : Packet {
+		
+		
+        public short SeaWeedId; 
+        public Vector2 Position; 
+        public float radius; 
+		
+				protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            SeaWeedId = protocol.ReadShort(buffer);
+            int PositionLength = protocol.ReadShort(buffer);
+            int PositionPosition = buffer.Position;
+            Position = (Vector2)pf.CreatePacket(buffer);
+            buffer.position(PositionPosition + PositionLength);
+            radius = protocol.ReadFloat(buffer);
+        }
+		
+		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
+            protocol.WriteShort( buffer , SeaWeedId); 
+            protocol.WriteShort( buffer , 0); 
+            Position.SetPacketId(pf.GetPacketId(Position));
+            Position.WritePacketBody(protocol, buffer, pf);
+            protocol.WriteFloat( buffer , radius); 
+        }
+	}
+	
+
+}

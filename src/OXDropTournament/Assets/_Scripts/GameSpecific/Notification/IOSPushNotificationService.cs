@@ -1,0 +1,15 @@
+using EatMe.PushNotification;
+using EatMe.Scripts.Util;
+using BranoVex.Network;
+using BranoVex.Network.Packets;
+using BranoVex.Util;
+using Calleza.Packets;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using VoxelBusters.NativePlugins.Internal;
+using EatMe.Config;
+using Debug = BranoVex.Util.Debug;
+
+public class IOSPushNotificationService : MonoSingleton<IOSPushNotificationService>
+{
+}

@@ -1,0 +1,7 @@
+using BranoVex.EventDispatcher;
+
+namespace BranoVex.Network.Event
+{
+    public class EventForcePacketExecution : DispatchedEvent { }
+
+}

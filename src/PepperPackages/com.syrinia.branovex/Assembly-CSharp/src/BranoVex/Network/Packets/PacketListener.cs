@@ -1,0 +1,7 @@
+using System;
+
+namespace BranoVex.Network.Packets
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    public class PacketListener : Attribute { }
+}

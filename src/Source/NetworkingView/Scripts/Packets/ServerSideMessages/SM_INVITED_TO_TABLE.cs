@@ -1,0 +1,26 @@
+namespace Calleza.Packets
+{
+    using BranoVex.Network;
+    using BranoVex.Network.Buffer;
+    using BranoVex.Network.Packets;
+
+    public class SM_INVITED_TO_TABLE : Packet
+    {
+        public GameInvitationPD invitation;
+
+        public SM_INVITED_TO_TABLE() { }
+
+        protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
+            int packetLength = protocol.ReadShort(buffer);
+            int pos = buffer.Position;
+            this.invitation = (GameInvitationPD) pf.CreatePacket(buffer, null);
+            buffer.position(pos + packetLength);
+        }
+
+        protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
+            protocol.WriteShort(buffer, 0);
+            this.invitation.SetPacketId(pf.GetPacketId(this.invitation));
+            this.invitation.WritePacketBody(protocol, buffer, pf);
+        }
+    }
+}

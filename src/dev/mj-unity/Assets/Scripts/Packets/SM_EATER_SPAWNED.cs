@@ -1,0 +1,32 @@
+using BranoVex.Network.Buffer;
+
+namespace Calleza.Packets
+{
+    public class SM_EATER_SPAWNED : BranoVex.Network.Packets.Packet
+    {
+        public EaterData EaterData;
+        public int FrameNumber;
+
+        public SM_EATER_SPAWNED()
+        {
+        }
+
+        protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+        {
+            var size = (int)protocol.ReadShort(buffer);
+            int pos = buffer.Position;
+            this.EaterData = (EaterData)pf.CreatePacket(buffer, null);
+            buffer.position(pos + size);
+
+            FrameNumber = protocol.ReadInt(buffer);
+        }
+
+        protected override void WritePacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+        {
+            protocol.WriteShort(buffer, 0);
+            this.EaterData.SetPacketId(pf.GetPacketId(this.EaterData));
+            this.EaterData.WritePacketBody(protocol, buffer, pf);
+            protocol.WriteInt(buffer, FrameNumber);
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using BranoVex.Network.Buffer;
+
+namespace Calleza.Packets
+{
+	public class SM_EATER_SPLIT : BranoVex.Network.Packets.Packet
+	{
+		public int FrameNumber;
+		public EaterData[] updatedEaters;
+		public EaterData[] newEaters;
+
+		public SM_EATER_SPLIT()
+		{
+		}
+
+		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+		{
+			FrameNumber = protocol.ReadInt(buffer);
+			updatedEaters = new EaterData[(int)buffer.getShort()];
+			for (int i = 0; i < updatedEaters.Length; ++i)
+			{
+				var size = (int)protocol.ReadShort(buffer);
+				var pos = buffer.Position;
+				updatedEaters[i] = (EaterData)pf.CreatePacket(buffer, null);
+				buffer.position(pos+size);
+			}
+			newEaters = new EaterData[(int)buffer.getShort()];
+			for (int i = 0; i < newEaters.Length; ++i)
+			{
+				var size = (int)protocol.ReadShort(buffer);
+				var pos = buffer.Position;
+				newEaters[i] = (EaterData)pf.CreatePacket(buffer, null);
+				buffer.position(pos+size);
+			}
+		}
+
+		protected override void WritePacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
+		{
+			protocol.WriteInt(buffer, FrameNumber);
+			protocol.WriteShort(buffer, updatedEaters.Length);
+			for (int i = 0; i < updatedEaters.Length; ++i)
+			{
+				protocol.WriteShort(buffer, 0);
+				updatedEaters[i].SetPacketId(pf.GetPacketId(updatedEaters[i]));
+				updatedEaters[i].WritePacketBody(protocol, buffer, pf);
+			}
+			protocol.WriteShort(buffer, newEaters.Length);
+			for (int i = 0; i < newEaters.Length; ++i)
+			{
+				protocol.WriteShort(buffer, 0);
+				newEaters[i].SetPacketId(pf.GetPacketId(newEaters[i]));
+				newEaters[i].WritePacketBody(protocol, buffer, pf);
+			}
+		}
+	}
+}

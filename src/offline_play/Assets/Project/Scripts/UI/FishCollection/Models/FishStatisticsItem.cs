@@ -1,0 +1,8 @@
+namespace EatMe.FishCollection
+{
+	public class FishStatisticsItem
+	{
+		public string Name;
+		public string Statistics;
+	}
+}

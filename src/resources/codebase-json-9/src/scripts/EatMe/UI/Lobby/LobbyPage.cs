@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace EatMe.UI
+{
+    public class LobbyPage : MonoBehaviour
+    {
+        private CanvasGroup canvasGroup;
+
+        protected virtual void Awake()
+        {
+            canvasGroup = GetComponent<CanvasGroup>();
+        }
+
+        public virtual void ShowPage(bool active)
+        {
+            canvasGroup.alpha = (float) (active ? 1 : 0);
+            canvasGroup.interactable = active;
+            canvasGroup.blocksRaycasts = active;
+        }
+    }
+}

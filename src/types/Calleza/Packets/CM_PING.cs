@@ -1,0 +1,21 @@
+using BranoVex.Network;
+using BranoVex.Network.Buffer;
+using BranoVex.Network.Packets;
+
+namespace Calleza.Packets
+{
+    public class CM_PING : MSPacket, PreloadingPacket
+    {
+        #region Packet
+        protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            base.ReadPacketData(protocol, buffer, pf);
+        }
+
+        protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
+        {
+            base.WritePacketData(protocol, buffer, pf);
+        }
+        #endregion
+    }
+}
