@@ -1,7 +1,5 @@
 using System;
 
-using EatMe.Common;
-using EatMe.UI.Shop;
 using Calleza.Enums;
 using Calleza.Packets;
 using BranoVex.Util;

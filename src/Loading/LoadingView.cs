@@ -1,5 +1,4 @@
 using System;
-using EatMe.CMS;
 using EatMe.Scripts.Util;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;

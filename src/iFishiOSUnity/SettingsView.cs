@@ -3,7 +3,6 @@ using EatMe.Scripts.Util;
 using EatMe.UI.Game;
 using BranoVex.Util;
 using SmartLocalization;
-using ValraLix.Engine;
 using UnityEngine;
 using UnityEngine.UI;
 using Debug = BranoVex.Util.Debug;

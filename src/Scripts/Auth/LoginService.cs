@@ -5,7 +5,6 @@ using EatMe.Achievement;
 using EatMe.Analytics;
 using EatMe.Popup;
 using EatMe.Scripts.Util;
-using EatMe.User;
 using EatMe.Util;
 using Facebook.Unity;
 using Calleza.Enums;
@@ -16,7 +15,6 @@ using BranoVex.Network.Packets;
 using BranoVex.Util;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
-using BranoVex.AndroidPlugin;
 using SmartLocalization;
 using Debug = BranoVex.Util.Debug;
 

@@ -14,7 +14,6 @@ using EatMe.DeathEffect;
 using EatMe.FishCollection;
 using EatMe.GameState;
 using EatMe.Achievement;
-using BranoVex.Math;
 using EatMe.UI.Game;
 using Spine.Unity;
 

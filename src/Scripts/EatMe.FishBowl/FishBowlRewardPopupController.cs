@@ -4,16 +4,10 @@ using BranoVex.InAppPurchase;
 using BranoVex.Util;
 using UnityEngine;
 using EatMe.Scripts.Util;
-using EatMe.Scripts.Util.Data;
-using EatMe.Scripts.Util.PubSub;
-using EatMe.Scripts.Util.PubSub.MessageTypes;
 using SmartLocalization;
 using EatMe.Tutorial;
-using EatMe.Scripts.Gameplay.IAP;
 using BranoVex.Auth;
-using EatMe.Scripts.Gameplay.CommonInAppPurchase;
 using EatMe.GameData;
-using DG.Tweening;
 
 namespace EatMe.FishBowl
 {

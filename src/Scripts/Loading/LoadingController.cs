@@ -1,7 +1,5 @@
 using System;
-using EatMe.CMS;
 using EatMe.Scripts.GameData;
-using EatMe.Scripts.Platform;
 using EatMe.Scripts.Util;
 using Facebook.Unity;
 using BranoVex.Util;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Calleza.CardSystem;
-using Calleza.Services;
 using Calleza.Enums;
 
 namespace EatMe.FishCollection

@@ -1,6 +1,5 @@
 using BranoVex.Util;
 using UnityEngine;
-using Calleza.Services;
 using EatMe.FishCollection;
 using BranoVex.Audio;
 using EatMe.Scripts.Util;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Calleza.CardSystem;
-using Calleza.Services;
 using Calleza.Enums;
 using EatMe.FishCollection;
 using SmartLocalization;

@@ -1,6 +1,4 @@
 using System;
-using Calleza.CardSystem;
-using Calleza.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using EatMe.Scripts.Util;
 using BranoVex.Util;
-using MiniJSON;
 using UnityEngine;
 using EatMe.FishCollection;
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
 using EatMe.Config;
-using EatMe.UI.Main.Settings;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.EventSystems;
 
 namespace EatMe.Movement

@@ -1,6 +1,3 @@
-using EatMe.Adverts;
-using EatMe.Awards;
-using EatMe.GameConfigs.Handlers;
 using EatMe.Profile;
 using EatMe.Scripts.Util;
 using BranoVex.Network;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using EatMe.Character;
-using EatMe.Client;
 using EatMe.UI.Game;
 using BranoVex.Util;
 

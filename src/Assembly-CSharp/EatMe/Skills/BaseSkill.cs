@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using EatMe.Character;
-using EatMe.Client;
 using EatMe.UI.Game;
 using BranoVex.Util;
 

@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EatMe.FishBowl;
 using EatMe.Tutorial;
-using EatMe.Discover;
 using EatMe.Util;
 
 namespace EatMe.FishCollection

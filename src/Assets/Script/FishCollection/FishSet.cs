@@ -1,5 +1,4 @@
 using EatMe.Character;
-using EatMe.Discover;
 using EatMe.Util;
 using BranoVex.Util;
 using Calleza.Enums;

@@ -1,6 +1,5 @@
 using EatMe.Util;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
 namespace EatMe.Character {

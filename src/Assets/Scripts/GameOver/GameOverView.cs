@@ -16,7 +16,6 @@ namespace EatMe.GameOver
     using Calleza.Enums;
     using SmartLocalization;
     using Debug = BranoVex.Util.Debug;
-    using EatMe.Localization;
     using EatMe.FishBowl;
 
     public class GameOverView : MonoBehaviour, IView

@@ -7,7 +7,6 @@ using BranoVex.Network.Packets;
 using BranoVex.Network;
 using EatMe.UI.Announcements;
 using BranoVex.EventDispatcher;
-using BranoVex.EventDispatcher.Event;
 using EatMe.Popup;
 using EatMe.Scripts.Util;
 using SmartLocalization;

@@ -2,7 +2,6 @@ using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Game;
 using Calleza.Packets;
-using Calleza.Scripts.Services;
 using BranoVex.Network;
 using BranoVex.Util;
 using System.Collections;

@@ -1,7 +1,5 @@
 using EatMe.Analytics;
 using EatMe.Config;
-using EatMe.Generated;
-using EatMe.InAppPurchase;
 using EatMe.Movement;
 using EatMe.Scripts.GameData;
 using EatMe.UI.Game;

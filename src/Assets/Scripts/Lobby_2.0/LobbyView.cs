@@ -4,8 +4,6 @@ using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using EatMe.Shop;
 using EatMe.UI.Lobby_2_0;
-using EatMe.UI.Rewarded;
-using Facebook.MiniJSON;
 using Facebook.Unity;
 using Calleza.Enums;
 using BranoVex.Audio;

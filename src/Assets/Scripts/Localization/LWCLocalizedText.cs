@@ -1,6 +1,5 @@
 using BranoVex.Util;
  using SmartLocalization;
-using SmartLocalization.Editor;
 using UnityEngine;
  using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using EatMe.Food;
 using BranoVex.Util;
 using EatMe.Movement;
-using EatMe.ProtoConverter;
 
 namespace EatMe.Tutorial
 {

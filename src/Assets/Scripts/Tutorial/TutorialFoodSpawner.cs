@@ -6,9 +6,7 @@ using Calleza.Packets;
 using EatMe.Character;
 using System.Linq;
 using EatMe.Food;
-using BranoVex.Net;
 using BranoVex.Util;
-using UnityEngine.Profiling;
 using BranoVex.Audio;
 using Vector2 = UnityEngine.Vector2;
 

@@ -8,7 +8,6 @@ using TMPro;
 using EatMe.Scripts.Util;
 using EatMe.Movement;
 using EatMe.UI.Leaderboard;
-using EatMe.Scripts.Character;
 using BranoVex.Audio;
 using BranoVex.Util.TaskManager;
 using BranoVex.Util;

@@ -1,22 +1,16 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using EatMe.Movement;
-using EatMe.Scripts.PubSub;
 using EatMe.Scripts.Util;
-using EatMe.PubSub;
 using BranoVex.Util;
-using EatMe.PubSub.Events;
 using Calleza.Packets;
 using Calleza;
-using EatMe.Scripts.Context;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using SmartLocalization;
-using EatMe.Network;
 using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.Tutorial{

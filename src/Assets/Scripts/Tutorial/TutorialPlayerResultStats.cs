@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using Calleza.Packets;
-using EatMe.Scripts.Context;
 using EatMe.Scripts.Util;
 
 

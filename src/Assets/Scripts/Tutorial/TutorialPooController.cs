@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Calleza.Enums;
-using EatMe.Scripts.Context;
 using BranoVex.Util;
 using SmartLocalization;
 

@@ -1,5 +1,4 @@
 using EatMe.Movement;
-using EatMe.Scripts.Context;
 using EatMe.Scripts.Util;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using EatMe.Movement;
-using EatMe.Poo;
 using EatMe.Scripts.Util;
 using BranoVex.Util;
 using System.Collections;

@@ -1,5 +1,3 @@
-using EatMe.Poo;
-using EatMe.Scripts.Context;
 using EatMe.Scripts.Util;
 using BranoVex.Util;
 using SmartLocalization;

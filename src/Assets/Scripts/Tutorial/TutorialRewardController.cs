@@ -1,4 +1,3 @@
-using EatMe.Scripts.Context;
 using EatMe.Scripts.Util;
 using Calleza.Enums;
 using Calleza.Packets;

@@ -12,7 +12,6 @@ using TMPro;
 using SmartLocalization;
 using EatMe.FishBowl;
 using EatMe.Ads;
-using EatMe.UI.GlobalPanel;
 using Debug = UnityEngine.Debug;
 
 public class GameOverRewardPopupView: MonoBehaviour

@@ -5,7 +5,6 @@ using System;
 using System.Collections;
 using UnityEngine.SocialPlatforms;
 using BranoVex.Util;
-using EatMe.Avatar;
 using EatMe.Scripts.Util;
 using BranoVex.Auth;
 using Calleza.Packets;
@@ -18,7 +17,6 @@ using EatMe.Scripts.GameData;
 using EatMe.Config;
 using SmartLocalization;
 using BranoVex.InAppPurchase;
-using EatMe.Booster;
 using Facebook.Unity;
 using EatMe.Character;
 using EatMe.PingPong;
@@ -28,7 +26,6 @@ using EatMe.Tutorial;
 using EatMe.Movement;
 using EatMe.GameState;
 using EatMe.UI.Lobby;
-using EatMe.Notification;
 
 namespace EatMe.FriendList
 {

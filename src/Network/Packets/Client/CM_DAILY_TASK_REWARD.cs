@@ -3,7 +3,6 @@ using BranoVex.Network.Packets;
 using BranoVex.Network.Buffer;
 using BranoVex.Network;
 
-using BranoVex.Network.Exceptions;
 using Calleza.Enums;
 
 namespace Calleza.Packets {

@@ -3,7 +3,6 @@ using BranoVex.Network.Packets;
 using BranoVex.Network.Buffer;
 using BranoVex.Network;
 
-using BranoVex.Network.Exceptions;
 
 namespace Calleza.Packets {
 public class CM_SUICIDE : MSPacket {

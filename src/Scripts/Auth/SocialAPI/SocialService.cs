@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EatMe.Achievement;
 using EatMe.Scripts.Util;
-using EatMe.User;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 using UnityEngine;

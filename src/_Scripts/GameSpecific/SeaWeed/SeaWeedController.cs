@@ -1,5 +1,4 @@
 using EatMe.Character;
-using EatMe.Controllers;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using Calleza.Enums;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using BranoVex.Graph;
 using EatMe.Util;
-using BranoVex.Unity.Unite;
 using Calleza.Packets;
 using SmartLocalization;
 using UnityEngine;

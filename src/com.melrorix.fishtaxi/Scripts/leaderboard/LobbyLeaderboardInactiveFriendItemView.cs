@@ -1,6 +1,4 @@
 using System;
-using BranoVex.Graph;
-using BranoVex.Unity.Unite;
 using UnityEngine;
 using UnityEngine.UI;
 using SmartLocalization;

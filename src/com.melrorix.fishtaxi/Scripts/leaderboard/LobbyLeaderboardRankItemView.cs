@@ -1,9 +1,6 @@
 using System;
-using BranoVex.Graph;
-using BranoVex.Unity.Unite;
 using EatMe.Character;
 using EatMe.Trophy;
-using EatMe.CharacterSelect;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,12 +1,9 @@
 using System;
-using BranoVex.Graph;
 using EatMe.Util;
-using BranoVex.Unity.Unite;
 using Calleza.Packets;
 using SmartLocalization;
 using EatMe.Character;
 using EatMe.Trophy;
-using EatMe.CharacterSelect;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

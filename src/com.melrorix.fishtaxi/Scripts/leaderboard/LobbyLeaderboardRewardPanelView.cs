@@ -1,7 +1,5 @@
 using System.Linq;
-using BranoVex.Graph;
 using EatMe.Util;
-using BranoVex.Unity.Unite;
 using Calleza.Packets;
 using SmartLocalization;
 using UnityEngine;

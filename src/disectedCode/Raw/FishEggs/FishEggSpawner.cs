@@ -9,7 +9,6 @@ using Calleza.Packets;
 using Vector3 = UnityEngine.Vector3;
 
 using Debug = BranoVex.Util.Debug;
-using UnityEngine.Scripting;
 using BranoVex.Audio;
 using EatMe.Scripts.Util;
 

@@ -1,10 +1,8 @@
 using System;
-using EatMe.Scripts.Human;
 using Calleza.Packets;
 using UnityEngine;
 
 using Debug = BranoVex.Util.Debug;
-using UnityEngine.Scripting;
 using Random = UnityEngine.Random;
 using Calleza.Enums;
 

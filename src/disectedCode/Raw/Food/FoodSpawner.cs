@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using EatMe.Food;
 using EatMe.Scripts;
-using EatMe.Scripts.Human;
 using EatMe.Scripts.Util;
 using BranoVex.Util;
 using Calleza.Packets;
 using UnityEngine;
 
 using Vector3 = UnityEngine.Vector3;
-using EatMe.AddressablesSystem;
 
 public class FoodSpawner : MonoSingleton<FoodSpawner>
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using EatMe.Ads;
 using EatMe.Config;
-using EatMe.Extensions;
 using EatMe.GameData;
 using EatMe.Popup;
 using EatMe.Scripts.Util;

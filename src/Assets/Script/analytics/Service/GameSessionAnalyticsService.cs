@@ -7,7 +7,6 @@ using BranoVex.Util;
 using Calleza.Enums;
 
 
-using Calleza.Domain;
 using Calleza.Packets;
 using BranoVex.Network;
 using BranoVex.Network.Packets;

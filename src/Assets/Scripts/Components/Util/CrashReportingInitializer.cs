@@ -1,5 +1,3 @@
-using com.crashlytics.unity;
-using Calleza.Crash;
 using UnityEngine;
 
 using BranoVex.Network;

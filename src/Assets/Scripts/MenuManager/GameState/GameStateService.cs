@@ -2,7 +2,6 @@ using System;
 using Calleza.Enums;
 using Calleza.Packets;
 using BranoVex.EventDispatcher;
-using BranoVex.EventDispatcher.Event;
 using BranoVex.EventDispatcher.Unity.UnityEventListeners;
 using BranoVex.Network;
 using BranoVex.Network.Event;

@@ -1,17 +1,5 @@
 using BranoVex.Network.Packets;
-using Calleza.Packets.Achievements;
-using Calleza.Packets.BonusClaims;
-using Calleza.Packets.FishEvolution;
-using Calleza.Packets.Friends;
 using Calleza.Packets.FriendsGame;
-using Calleza.Packets.InAppPurchase;
-using Calleza.Packets.Leaderboards;
-using Calleza.Packets.MasterServer;
-using Calleza.Packets.PlayerData;
-using Calleza.Packets.Profile;
-using Calleza.Packets.GameServer;
-using Calleza.Packets.Referral;
-using Calleza.Packets.CommonServer;
 
 namespace Calleza.Packets
 {

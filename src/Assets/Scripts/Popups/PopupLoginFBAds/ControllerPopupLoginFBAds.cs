@@ -1,6 +1,5 @@
 using System;
 using EatMe.Config;
-using EatMe.Platform;
 using UnityEngine;
 using UnityEngine.UI;
 using BranoVex.Auth;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using EatMe.GameData;
-using EatMe.UI.Util;
 using BranoVex.Util;
 using Spine.Unity;
 using UnityEngine;

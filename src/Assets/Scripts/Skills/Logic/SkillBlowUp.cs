@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using BranoVex.Util;
-using EatMe.FishFoods;
 using BranoVex.Network.Packets;
 using Calleza.Packets;
 using EatMe.UI.Game;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BranoVex.Util;
-using EatMe.FishFoods;
 using BranoVex.Network.Packets;
 using Calleza.Packets;
 using EatMe.UI.Game;

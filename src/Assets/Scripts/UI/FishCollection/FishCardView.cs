@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Calleza.Enums;
 using EatMe.Character;
 using BranoVex.Util;
-using BranoVex.Sound;
 using SmartLocalization;
 
 namespace EatMe.FishCollection {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BranoVex.Util;
 using EatMe.Character;
-using EatMe.FishBaseGame;
 using EatMe.FishCollection;
 using EatMe.UI.Announcements;
 using EatMe.UI.Lobby_2_0;
@@ -11,7 +10,6 @@ using Calleza.Packets;
 using Event = EatMe.Events.Event;
 using EatMe.UI;
 using EatMe.FishBowl;
-using BranoVex.Sound;
 
 public class FishCollectionController : SingletonController<FishCollectionController, IFishCollectionView>, ILobbyPageController {
     private const int HAS_NOT_BEEN_SET_BEFORE = -1;

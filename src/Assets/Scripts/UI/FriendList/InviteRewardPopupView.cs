@@ -7,7 +7,6 @@ using SmartLocalization;
 using EatMe.FishBowl;
 using BranoVex.Util;
 using Calleza.Enums;
-using BranoVex.Logging;
 using Calleza.Packets;
 using EatMe.Scripts.GameData;
 

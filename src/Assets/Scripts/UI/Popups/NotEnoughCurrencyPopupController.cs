@@ -2,17 +2,13 @@ using EatMe.Scripts.Util;
 using EatMe.Shop;
 using EatMe.UI.Lobby_2_0;
 using Calleza.Enums;
-using CallezaAudio;
-using BranoVex.GA;
 using BranoVex.InAppPurchase;
 using BranoVex.Network;
 using BranoVex.Util;
 using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
-using Calleza.Services;
 using UnityEngine.Events;
-using EatMe.Menu;
 
 public class NotEnoughCurrencyPopupController : PopupController<NotEnoughCurrencyPopupController>
 {

@@ -16,11 +16,9 @@ using EatMe.Lobby;
 using EatMe.GameState;
 using Calleza.Enums;
 using EatMe.Tutorial;
-using EatMe.BattleTest.Data;
 using EatMe.UI.Bubble;
 using BranoVex.Util.TaskManager;
 using SmartLocalization;
-using EatMe.Menu;
 
 public class LobbyStartPlayPageView : MonoBehaviour, IGetLobbyTutorialAction
 {

@@ -12,8 +12,6 @@ using Calleza.Enums;
 using EatMe.FriendList;
 using EatMe.GameData;
 using EatMe.UI.Bubble;
-using EatMe.StatsNotify;
-using EatMe.MessageNotify;
 
 public class LobbyTopBarController : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
-using System.Share;
 using EatMe.Character;
 using EatMe.Scripts.Util;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using BranoVex.Util;
-using System.Share;
 using EatMe.Scripts.Util;
 
 namespace EatMe.Skills

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
-using System.Share;
 using EatMe.Scripts.Util;
 
 namespace EatMe.Skills

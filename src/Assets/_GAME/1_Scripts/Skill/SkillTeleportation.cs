@@ -1,8 +1,6 @@
 using UnityEngine;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
-using System.Play;
-using System.Share;
 using EatMe.Scripts.Util;
 using Debug = BranoVex.Util.Debug;
 

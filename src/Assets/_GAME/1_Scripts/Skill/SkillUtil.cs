@@ -1,7 +1,6 @@
 using Calleza.Enums;
 using UnityEngine;
 using BranoVex.Util;
-using System.Share;
 using EatMe.Scripts.Util;
 using Debug = BranoVex.Util.Debug;
 

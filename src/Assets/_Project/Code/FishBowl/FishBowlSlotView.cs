@@ -1,5 +1,4 @@
 using EatMe.Character;
-using EatMe.Economy;
 using EatMe.Tutorial;
 using EatMe.UI;
 using EatMe.UI.Bubble;

@@ -10,11 +10,9 @@ using EatMe.UI.Announcements;
 using EatMe.FishCollection;
 using EatMe.GameData;
 using EatMe.Character;
-using EatMe.Gacha;
 using EatMe.Popup;
 using EatMe.Scripts.Util;
 
-using EatMe.Export.Analytics;
 using EatMe.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;

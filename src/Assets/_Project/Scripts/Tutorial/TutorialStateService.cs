@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Com.LuisPedroFonseca.ProCamera2D;
-using EatMe.ClassicMode;
 using EatMe.Config;
 using EatMe.GameData;
 using EatMe.Movement;

@@ -5,7 +5,6 @@ using Calleza.Packets;
 using System;
 using UnityEngine;
 
-using EatMe.FishSystem;
 
 namespace EatMe.Character
 {

@@ -5,13 +5,11 @@ using System.Collections.Generic;
 using EatMe.Movement;
 using BranoVex.Audio;
 using BranoVex.Config;
-using BranoVex.Session;
 using BranoVex.Network;
 using BranoVex.Util;
 using UnityEngine;
 using BranoVex.Network.Packets;
 using Calleza.Packets;
-using EatMe.Scripts.UI;
 using EatMe.FriendList;
 using Debug = BranoVex.Util.Debug;
 

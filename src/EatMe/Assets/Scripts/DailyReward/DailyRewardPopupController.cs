@@ -7,7 +7,6 @@ using EatMe.UI.Lobby_2_0;
 
 using Calleza.Packets;
 using BranoVex.Network;
-using BranoVex.Session;
 using BranoVex.Util;
 
 using UnityEngine;

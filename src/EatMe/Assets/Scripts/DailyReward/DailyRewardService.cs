@@ -1,14 +1,11 @@
-using EatMe.Scripts.FishBowl;
 using EatMe.UI;
 using Calleza.Packets;
 
 using BranoVex.Network;
 using BranoVex.Network.Packets;
-using BranoVex.Session;
 using BranoVex.Util;
 
 using UnityEngine;
-using EatMe.Loader;
 using EatMe.Scripts.GameData;
 
 namespace EatMe.DailyReward

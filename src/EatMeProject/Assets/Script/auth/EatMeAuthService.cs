@@ -6,7 +6,6 @@ using BranoVex.Network.Event;
 using Debug = BranoVex.Util.Debug;
 
 using BranoVex.Network.Packets;
-using BranoVex.SocialNetworking;
 
 using Calleza;
 using Calleza.Packets;

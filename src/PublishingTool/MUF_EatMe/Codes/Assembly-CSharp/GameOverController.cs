@@ -12,7 +12,6 @@ using EatMe.GameOver;
 using EatMe.Leaderboard;
 using EatMe.Popup;
 using EatMe.Scripts.GameData;
-using EatMe.Scripts.Player;
 using EatMe.Scripts.Util;
 using EatMe.UI.Game;
 using EatMe.Util;

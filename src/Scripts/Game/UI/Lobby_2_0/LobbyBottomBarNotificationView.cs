@@ -1,6 +1,5 @@
 using System.Linq;
 using EatMe.GameData;
-using EatMe.Purchasing;
 using EatMe.Lobby;
 using EatMe.Tutorial;
 using BranoVex.Util;

@@ -2,19 +2,13 @@ using System;
 using System.Linq;
 using UnityEngine;
 using System.Collections;
-using EatMe.Tween;
-using EatMe.Audio;
 using UnityEngine.UI;
 using EatMe.Popup;
-using EatMe.Coin;
 using BranoVex.Auth;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 using BranoVex.Audio;
-using BranoVex.Core;
-using BranoVex.Shop;
 using EatMe.UI.Lobby_2_0;
-using EatMe.UI.Audio;
 using EatMe.Tutorial;
 using EatMe.FishBowl;
 using EatMe.FishCollection;
@@ -23,14 +17,10 @@ using EatMe.Mission;
 using EatMe.Scripts;
 using EatMe.Scripts.Util;
 using Calleza.Enums;
-using Calleza.Inventory;
 using Calleza.Packets;
-using Calleza.Rules;
-using Calleza.Static;
 using EatMe.GameOver;
 
 using EatMe.UI;
-using Calleza.Service;
 using EatMe.Scripts.GameData;
 public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController
 {

@@ -5,7 +5,6 @@ using Spine.Unity;
 using BranoVex.Util;
 using Calleza.Enums;
 using Calleza.Packets;
-using Calleza.Util;
 using EatMe.FishBowl;
 using EatMe.Util;
 using Debug = UnityEngine.Debug;

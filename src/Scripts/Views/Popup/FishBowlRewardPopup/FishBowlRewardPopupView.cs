@@ -15,7 +15,6 @@ using Calleza.Packets;
 using EatMe.FishBowl;
 
 using BranoVex.Audio;
-using BranoVex.UI;
 using BranoVex.Util;
 
 using SmartLocalization;

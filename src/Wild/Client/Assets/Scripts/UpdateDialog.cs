@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ValraLix.Engine;
 using EatMe.UI.Generic;
 using BranoVex.Util;
 

@@ -1,16 +1,9 @@
 using UnityEngine;
 using EatMe.Achievement;
-using EatMe.Diagnostics;
-using EatMe.Purchase;
-using EatMe.Progression;
-using Facebook.Unity.Canvas;
 using Calleza.Enums;
 using Calleza.Packets;
 using SmartLocalization;
-using EatMe.Debug;
-using Calleza.Models;
 using BranoVex.Util;
-using EatMe.FishCollection.Attributes;
 using EatMe.Scripts.GameData;
 
 namespace EatMe.FishCollection

@@ -5,10 +5,7 @@ using BranoVex.Util;
 using Calleza.Packets;
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using BranoVex.Persistence;
-using EatMe.Scripts.Service.Port.Persistence.Exception;
 using Calleza.Enums;
 using EatMe.Scripts.GameData;
 

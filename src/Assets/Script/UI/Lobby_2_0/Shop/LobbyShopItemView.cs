@@ -4,19 +4,15 @@ using Calleza.Models.Definitions;
 using EatMe.Character;
 using UnityEngine;
 using UnityEngine.UI;
-using EatMe.Extensions;
 using BranoVex.Util;
 using EatMe.Scripts.Util;
-using BranoVex.Common.IO.Network.API.GodzillaApi;
 using EatMe.Popup;
 using SmartLocalization;
 using EatMe.Tutorial;
 using EatMe.Ads;
-using Tapjoy;
 using TMPro;
 using EatMe.FishBowl;
 using EatMe.UI.Bubble;
-using EatMe.Audio;
 
 public class LobbyShopItemView : MonoBehaviour, IShopItemView, IGetLobbyTutorialAction
 {

@@ -5,7 +5,6 @@ using UnityEngine;
 using EatMe.Scripts.Util;
 using BranoVex.Util;
 using EatMe.GameData;
-using Calleza.Models;
 using SmartLocalization;
 using EatMe.FishCollection;
 

@@ -5,7 +5,6 @@ using BranoVex.InAppPurchase;
 using BranoVex.Util;
 using Calleza.Packets;
 using EatMe.GameData;
-using EatMe.Audio;
 
 namespace EatMe.Popup
 {

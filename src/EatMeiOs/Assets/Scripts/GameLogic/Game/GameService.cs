@@ -6,13 +6,8 @@ using BranoVex.Network.Packets;
 using BranoVex.Util;
 using UnityEngine.SceneManagement;
 using EatMe.UI.Game;
-using EatMe.Scripts.GameOver;
 using EatMe.UI.Leaderboard;
-using Calleza.Model;
-using EatMe.WearFish;
-using Calleza.Model.WearFish;
 using EatMe.Scripts.Util;
-using Zenject;
 
 public class GameService : Singleton<GameService>
 {

@@ -9,12 +9,9 @@ using UnityEngine.UI;
 using BranoVex.Audio;
 using SmartLocalization;
 using EatMe.Scripts.GameData;
-using EatMe.Scripts.WearFish;
-using EatMe.WearFish;
 using Calleza.Enums;
 using TMPro;
 using EatMe.FishCollection;
-using Calleza.Model;
 using EatMe.Scripts.Util;
 using BranoVex.Util.TaskManager;
 

@@ -6,7 +6,6 @@ using BranoVex.Util;
 using Calleza.Packets;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.Internal;
 using EatMe.Config;
 using Debug = BranoVex.Util.Debug;
 

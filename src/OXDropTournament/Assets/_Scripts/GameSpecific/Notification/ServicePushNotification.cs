@@ -11,7 +11,6 @@ using Calleza.Packets;
 using SmartLocalization;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
-using VoxelBusters.NativePlugins.Internal;
 using Debug = BranoVex.Util.Debug;
 
 public class ServicePushNotification : Singleton<ServicePushNotification>

@@ -1,6 +1,5 @@
 using EatMe.GameData;
 using EatMe.Lobby;
-using EatMe.Money;
 using BranoVex.Util;
 using Calleza.Enums;
 using UnityEngine;

@@ -7,7 +7,6 @@ using UnityEngine;
 using EatMe.Character;
 using EatMe.Config;
 using EatMe.Analytics;
-using EatMe.Scripts.Game;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using EatMe.Tutorial;

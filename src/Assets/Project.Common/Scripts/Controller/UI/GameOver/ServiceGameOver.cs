@@ -1,6 +1,5 @@
 using System.Linq;
 using EatMe.Config;
-using EatMe.DataStructre;
 using EatMe.FishBowl;
 using EatMe.GameData;
 using EatMe.GameState;
@@ -8,7 +7,6 @@ using EatMe.Profile;
 using EatMe.Scripts.Util;
 using EatMe.UI.Game;
 using EatMe.World;
-using EatMe.GameOver.Result;
 using EatMe.GameOver;
 using BranoVex.Network;
 using Calleza.Enums;
@@ -17,7 +15,6 @@ using BranoVex.Util;
 using Calleza.Packets;
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using EatMe.Scripts.GameData;
 
 namespace EatMe.GameOver

@@ -1,7 +1,6 @@
 using EatMe.Config;
 using EatMe.Scripts.Util;
 using EatMe.GameOver;
-using EatMe.UI.Bank;
 using BranoVex.InAppPurchase;
 using Calleza.Enums;
 using BranoVex.Util;

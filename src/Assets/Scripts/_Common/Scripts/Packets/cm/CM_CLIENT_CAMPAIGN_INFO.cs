@@ -1,4 +1,3 @@
-using Calleza.Packets.PlayerData;
 using BranoVex.Network;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;

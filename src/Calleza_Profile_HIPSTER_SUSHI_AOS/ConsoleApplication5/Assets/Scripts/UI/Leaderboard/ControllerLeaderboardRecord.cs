@@ -1,5 +1,3 @@
-using EatMe.Scripts.Data.Archetype;
-using BranoVex.Graphics.UI;
 using Calleza.Enums;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using Scripts.Connection;
 using UnityEngine;
 using EatMe.Scripts.Util;
 using BranoVex.Network.Buffer;

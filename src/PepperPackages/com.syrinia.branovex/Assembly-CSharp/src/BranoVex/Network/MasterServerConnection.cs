@@ -1,5 +1,4 @@
 using BranoVex.Network.Event;
-using Scripts.Connection;
 using EatMe.Scripts.Util;
 using BranoVex.Network.Packets;
 using BranoVex.EventDispatcher;

@@ -7,12 +7,7 @@ using EatMe.FishCollection;
 using BranoVex.Util;
 using EatMe.UI;
 using EatMe.UI.Lobby;
-using EatMe.Types.Data;
-using Beltedex.Analytics;
-using EatMe.UI.FindGame;
-using Calleza.Models;
 using Facebook.Unity;
-using EatMe.OpenWithGift;
 using Debug = BranoVex.Util.Debug;
 
 public class LobbyPagesController : MonoBehaviour 

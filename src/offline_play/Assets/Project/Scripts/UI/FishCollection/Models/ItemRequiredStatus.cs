@@ -1,7 +1,6 @@
 using EatMe.GameData;
 using Calleza.Enums;
 using BranoVex.Util;
-using Calleza.GameData;
 using UnityEngine;
 
 namespace EatMe.FishCollection

@@ -4,14 +4,12 @@ using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 using UnityEngine.UI;
 using Calleza.Enums;
-using EatMe.AssetImage;
 using EatMe.Config;
 using EatMe.Mission;
 using SmartLocalization;
 using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using EatMe.UI.Bubble;
-using EatMe.ComponentUI;
 using Debug = UnityEngine.Debug;
 
 

@@ -6,7 +6,6 @@ using Calleza.Enums;
 using Calleza.Packets;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
-using EatMe.AssetImage;
 using EatMe.Config;
 using EatMe.Scripts.Util;
 using Debug = UnityEngine.Debug;

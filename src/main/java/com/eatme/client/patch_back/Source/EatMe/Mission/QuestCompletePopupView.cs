@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using EatMe.AssetImage;
 using BranoVex.Util;
 using System.Collections;
 using Debug = UnityEngine.Debug;
