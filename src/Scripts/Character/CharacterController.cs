@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using EatMe.Scripts.GameData;
 using EatMe.Scripts.Util;
 using Calleza.Packets;

@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using EatMe.FishBowl;
 using EatMe.Tutorial;
 using EatMe.Util;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishCollection
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishCollection {
     public class FishSet {
@@ -282,7 +283,7 @@ namespace EatMe.FishCollection {
         }
 
         public ItemRequiredStatus[] GetGiftableResources() {
-            return evolutionInfos.SelectMany(e => e.ItemsRequiredStatus).Where(irs => irs.IsResource && irs.ItemRarity < ItemRarity.BABY && !irs.IsCollected).ToArray();
+            return evolutionInfos.SelectMany(e => e.ItemsRequiredStatus).Where(irs => irs.IsResource && irs.ItemRarity < Rarity.BABY && !irs.IsCollected).ToArray();
         }
 
         public FishSkinInfo GetFishSkinInfo(sbyte skinId)

@@ -16,6 +16,7 @@ using Calleza.Packets;
 using BranoVex.Audio;
 using BranoVex.Util;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 using Debug = BranoVex.Util.Debug;

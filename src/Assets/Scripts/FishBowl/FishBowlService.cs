@@ -125,7 +125,7 @@ namespace EatMe.FishBowl
         private void OnUnlockFishbowlResult(SM_UNLOCK_FISHBOWL_SLOT unlockBowlResponse)
         {
             Debug.LogFormat("Unlock fishbowl slot {0} result {1}", unlockBowlResponse.slotId, unlockBowlResponse.result);
-            if (unlockBowlResponse.result == FishBowlResult.OPERATION_SUCCESSFUL)
+            if (unlockBowlResponse.result == FishBowlUnlockResult.OPERATION_SUCCESSFUL)
             {
                 Singleton<ServicePushNotification>.Instance.ScheduleLocalNotificaiton(
                     GetNotificationAlias(unlockBowlResponse.slotId),
@@ -138,7 +138,7 @@ namespace EatMe.FishBowl
         private void OpenFishBowlResult(SM_OPEN_FISHBOWL_SLOT openBowlResponse)
         {
             Debug.LogFormat("Open fishbowl slot {0} result {1} with {2} rewards", openBowlResponse.slotId, openBowlResponse.result, openBowlResponse.rewards.Length);
-            if (openBowlResponse.result == FishBowlResult.OPERATION_SUCCESSFUL)
+            if (openBowlResponse.result == FishBowlOpenResult.OPERATION_SUCCESSFUL)
             {
                 FishBowlTemplate fishBowlTemplate = fishBowlTemplates[openBowlResponse.fishbowlTemplateId];
                 FishBowlRewardData[] fishBowlRewardDatas = GenerateFishBowlRewardData(openBowlResponse,fishBowlTemplate);

@@ -7,6 +7,7 @@ using BranoVex.Util;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.UI.Loading
 {

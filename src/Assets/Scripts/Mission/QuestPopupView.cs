@@ -49,7 +49,7 @@ namespace EatMe.Mission
 		private List<Mission> missions;
 		private bool showFishQuestsOnly;
 
-		private TaskManager.Task task;
+		private Task task;
 
 		private bool isFishQuestClaimable = false;
 

@@ -1,5 +1,6 @@
 using EatMe.Scripts.Util;
 using BranoVex.Network;
+using BranoVex.Network.Packets;
 using Prime31;
 using System.Diagnostics;
 using System.Linq;

@@ -23,6 +23,7 @@ using BranoVex.Audio;
 using BranoVex.Network;
 using BranoVex.Network.Packets;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using Calleza.Packets;
 using Calleza.Enums;
 using Random = UnityEngine.Random;
@@ -215,7 +216,7 @@ public class WorldService : MonoSingleton<WorldService>
     {
         StopProcessingFrameUpdates();
         Server.INSTANCE.SendPacket(new CM_BACK_TO_LOBBY());
-        Singleton<LobbyController>.Instance.ShowLobby();
+        Singleton<LobbyController>.Instance.ShowLobby(true);
 
     }
 
@@ -503,7 +504,7 @@ public class WorldService : MonoSingleton<WorldService>
         if (frameData.DeathMatchEnd != null)
         {
             Singleton<GameService>.Instance.OnGameOver();
-            Singleton<GameOver.ServiceGameOver>.Instance.ExecuteDeatMatchEnd(frameData.DeathMatchEnd);
+            Singleton<EatMe.GameOver.ServiceGameOver>.Instance.ExecuteDeatMatchEnd(frameData.DeathMatchEnd);
         }
     }
 
@@ -665,7 +666,7 @@ public class WorldService : MonoSingleton<WorldService>
             GameDataContainer.ContinueCostCoin = packet.resumeCostCoins;
             Debug.Log("[OnReceivedGameOverData] resume coin cost: " + packet.resumeCostCoins);
 
-            MonoSingleton<ControllerCamera>.Instance.ZoomInAboutToDie();
+            MonoSingleton<ControllerCamera>.Instance.ZoomInAboutToDie(true);
         });
     }
 

@@ -48,7 +48,7 @@ namespace EatMe.Profile
             }
         }
 
-        public void RequestProfileInfo(long playerId, Action<SM_PROFILE_RESPONSE> onReceivedInfo, Action<long> onRecievedNoProfileInfo)
+        public void RequestProfileInfo(long playerId, Action<SM_PROFILE_RESPONSE> onReceivedInfo, Action<long> onRecievedNoProfileInfo = null)
         {
             RequestProfilePopupInfo(playerId, false);
 

@@ -5,6 +5,7 @@ using SmartLocalization;
 using EatMe.Character;
 using EatMe.Trophy;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using UnityEngine.UI;
 using TMPro;
 using EatMe.Tournament;

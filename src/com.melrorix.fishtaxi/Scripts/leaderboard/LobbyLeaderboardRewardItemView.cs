@@ -9,6 +9,7 @@ using Calleza.Enums;
 using EatMe.UI.Bubble;
 using EatMe.Tutorial;
 using BranoVex.Util;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.Leaderboard {
 	public class LobbyLeaderboardRewardItemView : MonoBehaviour {

@@ -1,6 +1,7 @@
 using System;
 using Calleza.Packets;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 using EatMe.Pool;
@@ -15,6 +16,7 @@ using BranoVex.Audio;
 using Spine.Unity;
 
 using CharacterController = EatMe.Character.CharacterController;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.FishEggs
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using BranoVex.Util;
 using BranoVex.Util.TaskManager;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EatMe.Pool;
 using Calleza.Packets;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using EatMe.Movement;
 using EatMe.Character;
 using EatMe.DailyReward;

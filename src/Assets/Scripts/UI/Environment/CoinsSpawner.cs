@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using EatMe.Scripts.Util;
 using Calleza.Packets;
 using UnityEngine;
+using Vector2 = UnityEngine.Vector2;
 using BranoVex.Audio;
 using BranoVex.Network;
 using BranoVex.Util;

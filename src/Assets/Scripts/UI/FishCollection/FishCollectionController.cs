@@ -7,9 +7,9 @@ using EatMe.UI.Lobby_2_0;
 using EatMe.Tutorial;
 using Calleza.Enums;
 using Calleza.Packets;
-using Event = EatMe.Events.Event;
 using EatMe.UI;
 using EatMe.FishBowl;
+using Debug = BranoVex.Util.Debug;
 
 public class FishCollectionController : SingletonController<FishCollectionController, IFishCollectionView>, ILobbyPageController {
     private const int HAS_NOT_BEEN_SET_BEFORE = -1;

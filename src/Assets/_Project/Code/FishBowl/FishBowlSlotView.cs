@@ -12,6 +12,7 @@ using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishBowl
 {

@@ -156,7 +156,7 @@ namespace EatMe.FishBowl
 				}
 				else
 				{
-					PopupController<NotEnoughCurrencyPopupController>.Instance.ShowNotEnoughPopup(CurrencyType.DIAMOND, InAppPurchase.AcquireItemSource.NOT_ENOUGH_FISHBOWL_OPEN_NOW);
+					PopupController<NotEnoughCurrencyPopupController>.Instance.ShowNotEnoughPopup(CurrencyType.DIAMOND, BranoVex.InAppPurchase.AcquireItemSource.NOT_ENOUGH_FISHBOWL_OPEN_NOW);
 				}
 			}
 			else 

@@ -205,7 +205,7 @@ public class LobbyService : Singleton<LobbyService>
     Server.INSTANCE.SendPacket(packet);
     AchievementService.Instance.ResetCounters();
 
-    if (TutorialStateService.Instance.currentLobbyTutorialState >= TutorialLobbyState.FIRST_GAME_LOADING) {
+    if (TutorialStateService.Instance.currentLobbyTutorialState >= LobbyTutorialState.FIRST_GAME_LOADING) {
       int battleCount = ConfigService.Instance.GetConfigInt(ConfigNames.BATTLE_COUNT);
       ConfigService.Instance.SetPlayerPref(ConfigNames.BATTLE_COUNT,battleCount + 1);
     }else{

@@ -65,7 +65,7 @@ namespace EatMe.Config
             config[ConfigNames.DEFAULT_MUSIC_VOLUME] = GetPlayerPref(ConfigNames.DEFAULT_MUSIC_VOLUME, packet.DefaultMusicVol);
             config[ConfigNames.DEFAULT_SOUND_VOLUME] = GetPlayerPref(ConfigNames.DEFAULT_SOUND_VOLUME, packet.DefaultSoundVol);
 
-            config[ConfigNames.DEFAULT_CONTROLS] = GetPlayerPref(ConfigNames.DEFAULT_CONTROLS, packet.DefaultControlsJoystick ? MovementType.Joystick : MovementType.Tap);
+            config[ConfigNames.DEFAULT_CONTROLS] = GetPlayerPref(ConfigNames.DEFAULT_CONTROLS, packet.DefaultControlsJoystick ? MovementType.JOYSTICK : MovementType.TAP);
             config[ConfigNames.MIN_SCORE_TO_SHOW_BANNER] = packet.MinScoreToShowBanner;
             config[ConfigNames.POOR_CONNECTION_MS] = packet.PoorConnectionMs;
             config[ConfigNames.SHOW_AD_EVENT_INTERVAL_SECONDS] = packet.ShowAddEventIntervalSec;

@@ -22,6 +22,7 @@ using EatMe.GameOver;
 
 using EatMe.UI;
 using EatMe.Scripts.GameData;
+using Debug = BranoVex.Util.Debug;
 public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController
 {
     public event Action OnPlayButtonClickedEvent = delegate { };
@@ -117,7 +118,7 @@ public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController
     {
         SetLobbyTutorialState(TutorialStateService.Instance.currentLobbyTutorialState, true);
 
-        var welcomeQuest = MissionService.Instance.GetTutorialQuest(TutorialQuestType.PROVING_GROUNDS_I, isAll:true);
+        var welcomeQuest = MissionService.Instance.GetTutorialQuest(TutorialQuestType.PROVING_GROUNDS_I, ignoreHasClaimed:true);
         if (welcomeQuest != null)
         {
             if (welcomeQuest.HasClaimed)
@@ -397,7 +398,7 @@ public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController
     {
         view.UpdateQuestButton(MissionService.Instance.GetQuestsCount() == 0, MissionService.Instance.HasNewQuests(), MissionService.Instance.HasQuestsToClaim());
 
-        var activeQuest = MissionService.Instance.GetTutorialQuest(TutorialQuestType.PROVING_GROUNDS_I, isAll:false);
+        var activeQuest = MissionService.Instance.GetTutorialQuest(TutorialQuestType.PROVING_GROUNDS_I, ignoreHasClaimed:false);
         if (activeQuest != null)
         {
             if (activeQuest.Completed)

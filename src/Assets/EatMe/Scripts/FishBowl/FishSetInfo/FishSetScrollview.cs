@@ -6,6 +6,7 @@ using BranoVex.CustomScrollview;
 using BranoVex.Util;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishCollection
 {

@@ -24,9 +24,11 @@ using EatMe.Config;
 using EatMe.Movement;
 using Debug = BranoVex.Util.Debug;
 using CharacterController = EatMe.Character.CharacterController;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.UI.Game
 {
+    using GameState = Calleza.Enums.GameState;
     public class GameController : SingletonController<GameController, IGameView>
     {
         private int _minFoodForSkill;

@@ -14,9 +14,11 @@ using TMPro;
 using EatMe.FishCollection;
 using EatMe.Scripts.Util;
 using BranoVex.Util.TaskManager;
+using SkillType = EatMe.Skills.SkillType;
 
 namespace EatMe.UI.Game
 {
+    using GameState = Calleza.Enums.GameState;
     public class GameView : MonoBehaviour, IGameView, IView
     {
         private const string TIMER_FORMAT = "{0:00}:{1:00}";

@@ -3,6 +3,7 @@ using EatMe.Lobby;
 using BranoVex.Util;
 using Calleza.Enums;
 using UnityEngine;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.UI.Lobby_2_0
 {

@@ -8,7 +8,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Calleza.Enums;
-using StringUtils = BranoVex.Util.StringUtils;
 
 namespace EatMe.Leaderboard
 {

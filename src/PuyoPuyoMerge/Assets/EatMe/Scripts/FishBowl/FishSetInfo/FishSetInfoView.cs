@@ -11,6 +11,7 @@ using SmartLocalization;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
+using Debug = BranoVex.Util.Debug;
 
 namespace EatMe.FishCollection
 {

@@ -27,7 +27,7 @@ public class BuyCurrencyPopupController : PopupViewController<BuyCurrencyPopupCo
         {
             ServiceIAP.Instance.PurchaseConsumableProduct(Item.ProductId);
         }
-        else if (Item.itemType == ItemType.DIAMOND)
+        else if (Item.PriceCurrency == CurrencyType.DIAMOND)
         {
             PopupController<NotEnoughCurrencyPopupController>.Instance.ShowNotEnoughPopup(CurrencyType.DIAMOND, AcquireItemSource.NOT_ENOUGH_FOR_COIN_PACKS);
         }

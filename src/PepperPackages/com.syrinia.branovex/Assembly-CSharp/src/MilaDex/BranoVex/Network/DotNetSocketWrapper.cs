@@ -116,7 +116,8 @@ namespace MilaDex.BranoVex.Network
             var readBuffer = readState.ReadBuffer;
 
             // Read data from the remote device.            
-            var read = socket.EndReceive(ar);
+            var read = 0;
+            try { read = socket.EndReceive(ar); } catch (Exception e) { Debug.Log("Socket: receive failed: " + e.Message); }
             ReadByteBuffer(read, readBuffer, readState);
 
             if (active)

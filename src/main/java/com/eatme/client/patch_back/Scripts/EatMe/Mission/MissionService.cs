@@ -279,7 +279,7 @@ namespace EatMe.Mission
 		[PacketListener]
 		private void OnReceiveDialyTaskReward(SM_DAILY_TASK_REWARD rewardInfo)
 		{
-			if (rewardInfo.result == RESULT.SUCCESS)
+			if (rewardInfo.result == DailyTaskClaimResult.SUCCESS)
 			{
 				var mission = allMissions[rewardInfo.taskId];
 				if (mission.Period == DailyTaskPeriod.NONE) {

@@ -1,0 +1,7 @@
+namespace EatMe.DeathEffect
+{
+	public class DeathData
+	{
+		public long id;
+	}
+}

@@ -1,0 +1,8 @@
+namespace EatMe.UI.Game
+{
+	public enum AnimationState
+	{
+		COMPLETED,
+		IN_PROGRESS
+	}
+}

@@ -1,0 +1,6 @@
+namespace EatMe.UI
+{
+	public interface IEvolutionProgressBarView
+	{
+	}
+}

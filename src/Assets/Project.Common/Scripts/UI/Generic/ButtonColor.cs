@@ -1,0 +1,8 @@
+public enum ButtonColor
+{
+	GREEN,
+	RED,
+	GRAY,
+	FACEBOOK,
+	GOOGLE
+}

@@ -1,0 +1,6 @@
+namespace Calleza.Models.Definitions
+{
+	public interface IShopItemView
+	{
+	}
+}

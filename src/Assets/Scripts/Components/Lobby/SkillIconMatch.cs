@@ -1,0 +1,10 @@
+using System;
+using Calleza.Enums;
+using UnityEngine;
+
+[Serializable]
+public struct SkillIconMatch
+{
+	public SkillType skillType;
+	public Sprite sprite;
+}

@@ -1,0 +1,5 @@
+using BranoVex.Util;
+
+public class LogsHandler : Singleton<LogsHandler>
+{
+}

@@ -1,0 +1,9 @@
+namespace EatMe.GameData
+{
+	public enum SavedDataNames
+	{
+		FIRST_LOGIN,
+		LAST_LOGIN,
+		SELECTED_FISH
+	}
+}

@@ -1,0 +1,7 @@
+namespace EatMe.Leaderboard
+{
+	public enum LeaderboardGroup
+	{
+		Global = 0
+	}
+}

@@ -1,0 +1,6 @@
+namespace EatMe.Trophy
+{
+	public interface ILobbyTrophyView
+	{
+	}
+}

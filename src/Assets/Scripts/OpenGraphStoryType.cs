@@ -1,0 +1,4 @@
+// The Facebook Open Graph stories the game can publish (OpenGraphService.OpenGraphStoryList is keyed by it).
+public enum OpenGraphStoryType
+{
+}

@@ -1,0 +1,6 @@
+namespace EatMe.FishCollection
+{
+	public interface IFishCardView
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace EatMe.Skins
+{
+	public interface IFishSkin
+	{
+		void SetSkinType(sbyte skinId);
+	}
+}

@@ -1,0 +1,11 @@
+using Calleza.Enums;
+
+namespace EatMe.FriendList
+{
+	public interface IPotentialFriendData
+	{
+		long Id { get; }
+		string DisplayName { get; }
+		FriendActivity Activity { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace BranoVex.EventDispatcher
+{
+    public abstract class DispatchedEvent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace BranoVex.EventDispatcher.Unity.UnityEventListeners
+{
+    public class UnityUpdateEvent : DispatchedEvent
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BranoVex.Network.Packets
+{
+    public enum PacketIdType
+    {
+        SHORT
+    }
+}

@@ -1,0 +1,13 @@
+using MilaDex.BranoVex.Network;
+
+namespace BranoVex.Network.Packets
+{
+    public interface PacketReceivedService
+    {
+        long PacketsReceived { get; }
+        void HandleReceivedPacket(ReadStateObject readStateObject, SocketContext socketContext);
+        void RegisterPacketListeners(object objectInstance);
+        void UnregisterPacketListeners(object objectInstance);
+        void ExecuteReceivedPacketTask();
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace BranoVex.Network
+{
+    public static class PlatformHelper
+    {
+        public static bool IsAndroidPlayer()
+        {
+            return Application.platform == RuntimePlatform.Android;
+        }
+
+        public static bool IsIosPlayer()
+        {
+            return Application.platform == RuntimePlatform.IPhonePlayer;
+        }
+    }
+}

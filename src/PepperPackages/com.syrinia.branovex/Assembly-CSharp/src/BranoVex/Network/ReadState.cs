@@ -1,0 +1,8 @@
+namespace BranoVex.Network
+{
+    public enum ReadState
+    {
+        Start,
+        Continue
+    }
+}

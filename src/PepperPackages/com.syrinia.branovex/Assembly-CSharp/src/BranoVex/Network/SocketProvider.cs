@@ -1,0 +1,9 @@
+using System.Net.Sockets;
+
+namespace BranoVex.Network
+{
+    public interface SocketProvider
+    {
+        Socket GetSocket(AddressFamily addressFamily);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace BranoVex.AndroidPlugin
+{
+	[Serializable]
+	public class CallezaAndroidConfig
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace BranoVex.Util
+{
+	public interface IView
+	{
+	}
+}

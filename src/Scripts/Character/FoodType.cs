@@ -1,0 +1,13 @@
+namespace EatMe.Character
+{
+	public enum FoodType
+	{
+		None,
+		Algea,
+		Fish,
+		Poop,
+		Coin,
+		Myself,
+		SelfSplitted
+	}
+}

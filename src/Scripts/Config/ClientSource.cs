@@ -1,0 +1,5 @@
+public enum ClientSource
+{
+	GOOGLE,
+	APPLE
+}

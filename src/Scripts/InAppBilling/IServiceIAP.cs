@@ -1,0 +1,6 @@
+namespace BranoVex.InAppPurchase
+{
+	public interface IServiceIAP
+	{
+	}
+}

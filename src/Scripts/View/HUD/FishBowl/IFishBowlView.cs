@@ -1,0 +1,6 @@
+namespace EatMe.FishBowl
+{
+	public interface IFishBowlView
+	{
+	}
+}

@@ -1,0 +1,15 @@
+namespace Calleza.Packets
+{
+    using BranoVex.Network;
+    using BranoVex.Network.Buffer;
+    using BranoVex.Network.Packets;
+
+    public class CM_ENABLE_STREAM_COMPRESSION : Packet
+    {
+        protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
+        }
+
+        protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
+        }
+    }
+}

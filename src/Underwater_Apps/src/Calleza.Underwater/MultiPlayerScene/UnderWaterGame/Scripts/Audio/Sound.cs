@@ -1,0 +1,39 @@
+namespace BranoVex.Audio
+{
+	public enum Sound
+	{
+		EatFood,
+		ButtonTap,
+		Lobby,
+		BGNormal,
+		BGBossFight,
+		AmbientWave,
+		CountDown,
+		EatEgg,
+		FishMerge,
+		FishSplit,
+		FishLayEgg,
+		FishBeingEaten,
+		FishBombTrapped,
+		PiranhaEatFish,
+		SharkEatFish,
+		PufferEatFish,
+		CrabEatFish,
+		BlueWhaleEatFish,
+		NarwhalEatFish,
+		WarlusEatFish,
+		EvolveFish1,
+		EvolveFish2,
+		Evo1,
+		Levelup,
+		SpinesIn,
+		SpinesOut,
+		UnlockFishBowl_1,
+		UnlockFishBowl_3,
+		Common,
+		Uncommon,
+		Rare,
+		Epic,
+		Legendary
+	}
+}

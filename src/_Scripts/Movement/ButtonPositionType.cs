@@ -1,0 +1,8 @@
+namespace EatMe.Movement
+{
+	public enum ButtonPositionType
+	{
+		LEFT,
+		RIGHT
+	}
+}

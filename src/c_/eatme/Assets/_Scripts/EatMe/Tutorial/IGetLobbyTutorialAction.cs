@@ -1,0 +1,7 @@
+namespace EatMe.Tutorial
+{
+	public interface IGetLobbyTutorialAction
+	{
+		LobbyTutorialAction GetLobbyTutorialAction(LobbyTutorialState state);
+	}
+}

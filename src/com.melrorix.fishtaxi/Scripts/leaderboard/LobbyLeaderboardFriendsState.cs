@@ -1,0 +1,8 @@
+namespace EatMe.Leaderboard
+{
+	public enum LobbyLeaderboardFriendsState
+	{
+		ACTIVE,
+		INACTIVE
+	}
+}

@@ -1,0 +1,6 @@
+namespace BranoVex.CustomScrollview
+{
+	public interface ICustomScrollviewItem
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace Calleza.Enums
+{
+	public enum AchievementID
+	{
+	}
+}

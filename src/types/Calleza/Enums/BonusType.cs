@@ -1,0 +1,8 @@
+namespace Calleza.Enums
+{
+	public enum BonusType
+	{
+		NONE,
+		SOUND_FX_UPGRADE
+	}
+}

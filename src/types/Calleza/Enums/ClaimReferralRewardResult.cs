@@ -1,0 +1,7 @@
+namespace Calleza.Enums
+{
+	public enum ClaimReferralRewardResult
+	{
+		SUCCESS
+	}
+}

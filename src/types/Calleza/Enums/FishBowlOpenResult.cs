@@ -1,0 +1,7 @@
+namespace Calleza.Enums
+{
+	public enum FishBowlOpenResult
+	{
+		OPERATION_SUCCESSFUL
+	}
+}

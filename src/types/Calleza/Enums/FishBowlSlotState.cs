@@ -1,0 +1,9 @@
+namespace Calleza.Enums
+{
+	public enum FishBowlSlotState
+	{
+		EMPTY,
+		LOCKED,
+		UNLOCKING
+	}
+}

@@ -1,0 +1,10 @@
+namespace Calleza.Enums
+{
+	public enum FishBowlState
+	{
+		EMPTY,
+		LOCKED,
+		OPENING,
+		UNLOCKED
+	}
+}

@@ -1,0 +1,7 @@
+namespace Calleza.Enums
+{
+	public enum FishBowlUnlockResult
+	{
+		OPERATION_SUCCESSFUL
+	}
+}

@@ -1,0 +1,12 @@
+namespace Calleza.Enums
+{
+	public enum FishEvolutionState
+	{
+		UNKNOWN,
+		LOCKED,
+		AVAILABLE,
+		BREEDING,
+		BREEDED,
+		UNLOCKED
+	}
+}

@@ -1,0 +1,9 @@
+namespace Calleza.Enums
+{
+	public enum GameState
+	{
+		OFFLINE,
+		LOBBY,
+		TABLE
+	}
+}

@@ -1,0 +1,9 @@
+namespace Calleza.Enums
+{
+	public enum IAPStickerType
+	{
+		NONE,
+		HOT,
+		BEST_VALUE
+	}
+}

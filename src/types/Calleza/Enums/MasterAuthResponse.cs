@@ -1,0 +1,8 @@
+namespace Calleza.Enums
+{
+	public enum MasterAuthResponse
+	{
+		SUCCESS,
+		NOT_ACTIVE
+	}
+}

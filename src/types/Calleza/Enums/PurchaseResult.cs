@@ -1,0 +1,8 @@
+namespace Calleza.Enums
+{
+	public enum PurchaseResult
+	{
+		SUCCESSFUL,
+		OK = SUCCESSFUL
+	}
+}

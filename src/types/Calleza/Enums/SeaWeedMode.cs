@@ -1,0 +1,8 @@
+namespace Calleza.Enums
+{
+	public enum SeaWeedMode
+	{
+		Harmless,
+		Danger
+	}
+}

@@ -1,0 +1,24 @@
+namespace Calleza.Enums
+{
+	public enum SkillType
+	{
+		POO,
+		ELECTRIC_BOMB,
+		POO_EXPLOSION,
+		INVISIBLE,
+		SHELL,
+		HERE_IM,
+		FOOD_TIME,
+		LIVING_SHADOW,
+		SPEED_UP,
+		BLOW_UP,
+		DANCE_PARTY,
+		SOLAR_FLARE,
+		SUICIDE_ATTACK,
+		TELEPORTATION,
+		SHRINK_DOWN,
+		AREA_DMG,
+		SMOKE,
+		CONFUSION
+	}
+}

@@ -1,0 +1,29 @@
+// Stand-in for Prime31's Google In-App Billing plug-in: GoogleIAB. Billing is supported as soon as init is called;
+// consuming a product removes the owned purchase of it (IAP.androidPurchasedItems).
+using UnityEngine;
+
+namespace Prime31
+{
+	public static class GoogleIAB
+	{
+		public static void init(string publicKey)
+		{
+			Debug.Log("GoogleIAB: billing service bound");
+			GoogleIABManager.OnBillingSupported();
+		}
+
+		public static void consumeProduct(string productId)
+		{
+			GooglePurchase owned = IAP.androidPurchasedItems.Find(p => p.productId == productId);
+			if (owned == null)
+			{
+				GoogleIABManager.OnConsumeFailed("Item not owned: " + productId);
+				return;
+			}
+			IAP.androidPurchasedItems.Remove(owned);
+			GoogleIABManager.OnConsumeSucceeded(owned);
+		}
+
+		public static void unbindService() { }
+	}
+}

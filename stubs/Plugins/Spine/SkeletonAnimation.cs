@@ -1,0 +1,15 @@
+// Stand-in for the Spine Unity runtime: SkeletonAnimation, a world-space skeleton playing its AnimationState every frame.
+namespace Spine.Unity
+{
+	public class SkeletonAnimation : SkeletonRenderer
+	{
+		public AnimationState state = new AnimationState();
+
+		public AnimationState AnimationState => state;
+
+		void Update()
+		{
+			state.Update(UnityEngine.Time.deltaTime);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stand-in for the Spine Unity runtime: SkeletonDataAsset, a blank placeholder for a skeleton's art and animations.
+namespace Spine.Unity
+{
+	public class SkeletonDataAsset : UnityEngine.Object
+	{
+	}
+}

@@ -1,0 +1,88 @@
+// Stand-in for the Unity engine: the values a scene or prefab would give a component's serialized fields.
+// Each public/[SerializeField] field left null gets: a Component type -> a blank child GameObject named after the field
+// with that component (a field named *prefab* gets an inactive template outside the scene instead); GameObject -> a blank
+// child; other non-abstract asset types (Sprite, AudioClip, Material, ...) -> a blank asset; string -> ""; arrays and
+// lists -> empty; [Serializable] classes -> a new instance filled the same way. Interfaces and [HideInInspector] object
+// fields stay null. Placeholder components are filled too, down to MaxDepth levels.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class SceneData
+	{
+		const int MaxDepth = 2;
+
+		public static void Fill(Component component)
+		{
+			if (component == null) return;
+			PlayerLoop.suspend++;
+			try { FillObject(component, component.gameObject, 1); }
+			finally { PlayerLoop.Resume(); }
+		}
+
+		static void FillObject(object target, GameObject owner, int depth)
+		{
+			foreach (var f in Serialization.Fields(target.GetType(), false))
+			{
+				var v = f.GetValue(target);
+				if (v == null)
+				{
+					v = Make(f, owner, depth);
+					if (v != null) f.SetValue(target, v);
+				}
+				else if (depth < 8 && !(v is Object) && v is IEnumerable items && !(v is string))
+				{
+					foreach (var e in items)
+						if (e != null && Serialization.IsPlainSerializable(e.GetType())) FillObject(e, owner, depth + 1);
+				}
+				else if (depth < 8 && Serialization.IsPlainSerializable(v.GetType())) FillObject(v, owner, depth + 1);
+			}
+		}
+
+		static object Make(FieldInfo f, GameObject owner, int depth)
+		{
+			var t = f.FieldType;
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (Serialization.IsList(t)) return Activator.CreateInstance(t);
+			if (Serialization.IsPlainSerializable(t))
+			{
+				var o = Serialization.New(t);
+				if (depth < 8) FillObject(o, owner, depth + 1);
+				return o;
+			}
+			if (!typeof(Object).IsAssignableFrom(t) || t.IsAbstract || f.IsDefined(typeof(HideInInspector), true)) return null;
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+			{
+				if (owner == null) return null;
+				var go = Placeholder(f.Name, owner);
+				if (t == typeof(GameObject)) return go;
+				var c = go.AddComponent(t);
+				if (depth < MaxDepth)
+					foreach (var each in go.components.ToArray()) FillObject(each, go, depth + 1);
+				return c;
+			}
+			if (typeof(ScriptableObject).IsAssignableFrom(t)) { var so = ScriptableObject.CreateInstance(t); so.name = f.Name; return so; }
+			if (t.GetConstructor(Type.EmptyTypes) == null) return null;
+			var asset = (Object)Activator.CreateInstance(t);
+			asset.name = f.Name;
+			return asset;
+		}
+
+		static GameObject Placeholder(string name, GameObject owner)
+		{
+			bool template = name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+			if (template || !owner.inScene) PlayerLoop.templates++;
+			try
+			{
+				var go = new GameObject(name);
+				if (owner.transform is RectTransform) go.AddComponent<RectTransform>();
+				if (!template) go.transform.SetParent(owner.transform, false);
+				return go;
+			}
+			finally { if (template || !owner.inScene) PlayerLoop.templates--; }
+		}
+	}
+}

@@ -1,0 +1,38 @@
+// Stand-in for the Unity engine: the UnityEngine.UI layout and effect components, kept as plain data (no layout pass).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class LayoutGroup : UIBehaviour { }
+
+	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	{
+		public float spacing { get; set; }
+	}
+
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+
+	public class GridLayoutGroup : LayoutGroup
+	{
+		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+		public Vector2 spacing { get; set; }
+	}
+
+	public class LayoutElement : UIBehaviour
+	{
+		public float minHeight { get; set; } = -1f;
+	}
+
+	public class AspectRatioFitter : UIBehaviour
+	{
+		public float aspectRatio { get; set; } = 1f;
+	}
+
+	public class CanvasScaler : UIBehaviour
+	{
+		public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+	}
+
+	public class Shadow : UIBehaviour { }
+}

@@ -1,0 +1,39 @@
+// Stand-in for the Unity engine: UnityEngine.UI.Selectable (interactable, colour block) and ColorBlock.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color disabledColor { get; set; }
+
+		public static ColorBlock defaultColorBlock => new ColorBlock
+		{
+			normalColor = new Color(1f, 1f, 1f, 1f),
+			disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
+		};
+	}
+
+	[RequireComponent(typeof(RectTransform))]
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable { get; set; } = true;
+		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+		public Graphic targetGraphic { get; set; }
+
+		// Interactable unless a CanvasGroup on the object or above it (up to one that ignores its parents) says no.
+		public virtual bool IsInteractable()
+		{
+			if (!interactable) return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				CanvasGroup g = t.GetComponent<CanvasGroup>();
+				if (g == null || !g.enabled) continue;
+				if (!g.interactable) return false;
+				if (g.ignoreParentGroups) return true;
+			}
+			return true;
+		}
+	}
+}
