@@ -200,7 +200,7 @@ namespace LocalServer
 			}
 			return new SM_DAILY_REWARD_INFO
 			{
-				loginDays = (sbyte)Math.Min(LoginDays, sbyte.MaxValue), mayClaimDay = LastDailyRewardDay == now.Date ? (sbyte)-1 : (sbyte)day, rewards = rewards,
+				loginDays = (sbyte)Math.Min(LoginDays, sbyte.MaxValue), mayClaimDay = claimedToday ? (sbyte)-1 : (sbyte)today, rewards = rewards,
 				startDate = cycleStart.ToString("yyyy-MM-dd"), endDate = cycleStart.AddDays(GameData.DailyRewardDays - 1).ToString("yyyy-MM-dd")
 			};
 		}

@@ -20,7 +20,7 @@ namespace BranoVex.EventDispatcher
         {
             lock (listeners)
             {
-                if (!registered.Add(listener))
+                if (registered.Contains(listener))
                 {
                     return;
                 }
@@ -46,6 +46,7 @@ namespace BranoVex.EventDispatcher
                             listeners[parameters[0].ParameterType] = methods = new List<KeyValuePair<object, MethodInfo>>();
                         }
                         methods.Add(new KeyValuePair<object, MethodInfo>(listener, method));
+                        registered.Add(listener); // only objects with listeners are kept
                     }
                 }
             }

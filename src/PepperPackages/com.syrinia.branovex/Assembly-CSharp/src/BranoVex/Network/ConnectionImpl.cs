@@ -167,6 +167,10 @@ namespace BranoVex.Network
                     connectedSocket = null;
                     clientFullyLoaded = false;
                 }
+                if (closedSocket == socket)
+                {
+                    ReleaseSocket();
+                }
             }
             closedSocket.Close(); // its read loop has ended
             if (lost)

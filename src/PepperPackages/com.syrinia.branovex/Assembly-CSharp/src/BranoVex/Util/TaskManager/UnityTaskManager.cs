@@ -67,7 +67,7 @@ namespace BranoVex.Util.TaskManager
 
         private void Update()
         {
-            float now = Time.realtimeSinceStartup;
+            float now = Time.unscaledTime;
             lock (added)
             {
                 foreach (var pair in added)
