@@ -1,5 +1,8 @@
 using BranoVex.Util;
 
-public class LogsHandler : Singleton<LogsHandler>
+namespace EatMe.Instances
 {
+	public class LogsHandler : Singleton<LogsHandler>
+	{
+	}
 }

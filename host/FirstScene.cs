@@ -1,0 +1,65 @@
+using BranoVex.Audio;
+using BranoVex.EventDispatcher.Unity.UnityEventListeners;
+using BranoVex.InAppPurchase;
+using BranoVex.Util.TaskManager;
+using EatMe.Achievement;
+using EatMe.Auth;
+using EatMe.Config;
+using EatMe.PingPong;
+using EatMe.Popup;
+using EatMe.UI.Loading;
+using EatMe.Util;
+using UnityEngine;
+
+namespace EatMe.Host
+{
+	// The scenes Unity would load: the first one (build index 0) with the objects start-up finds in it, and the game
+	// scene (build index 1) that GameLoader loads additively. Their serialized fields are filled as the engine fills them.
+	public static class FirstScene
+	{
+		public static void Build()
+		{
+			PlayerLoop.RegisterScene(1, GameScene);
+			PlayerLoop.BeginScene();
+			try
+			{
+				Add<UnityTaskManager>();
+				Add<UnityEventBroadcaster>();
+				Add<ConfigService>();
+				Add<AudioService>();
+				Add<AdjustInitializer>();
+				Add<PingPongService>();
+				Add<AchievementService>();
+				Add<TagLineService>();
+				Add<EatMeServiceIAP>();
+				Add<EatMeAuthService>();
+				Add<GameLoader>();
+
+				var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)) { tag = "Canvas" };
+				Panel("DefaultInterface", canvas).tag = "DefaultInterface";
+				Panel("Popup", canvas).tag = "Popup";
+				Panel("PopupManager", canvas).AddComponent<PopupManager>();
+				Panel("LoadingView", canvas).AddComponent<LoadingView>();
+
+				Add<EatMeGameLauncher>();
+			}
+			finally
+			{
+				PlayerLoop.EndScene();
+			}
+		}
+
+		static void GameScene()
+		{
+		}
+
+		static T Add<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
+
+		static GameObject Panel(string name, GameObject parent)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+	}
+}

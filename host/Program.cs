@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Concurrent;
+using System.Threading;
+using EatMe.Tutorial;
+using UnityEngine;
+
+namespace EatMe.Host
+{
+	// `dotnet run --project host [-- --tutorial-done]`: builds the first scene and runs the player loop in real time.
+	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, quit.
+	// --tutorial-done stores TutorialStateNew = COMPLETED in the PlayerPrefs file (EATME_PLAYERPREFS), as a device whose
+	// first-run tutorial is done has it.
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			foreach (var arg in args)
+			{
+				if (arg != "--tutorial-done")
+				{
+					Console.Error.WriteLine("usage: Host [--tutorial-done]   then type: screen | tap NAME | quit");
+					return 2;
+				}
+				PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			}
+
+			var commands = new ConcurrentQueue<string>();
+			new Thread(() =>
+			{
+				string line;
+				while ((line = Console.ReadLine()) != null) commands.Enqueue(line);
+				commands.Enqueue("quit");
+			}) { IsBackground = true, Name = "stdin" }.Start();
+			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; commands.Enqueue("quit"); };
+
+			PlayerLoop.RealTime = true;
+			FirstScene.Build();
+			while (!PlayerLoop.HasQuit)
+			{
+				while (commands.TryDequeue(out var command)) Execute(command.Trim());
+				PlayerLoop.Step();
+			}
+			return 0;
+		}
+
+		static void Execute(string command)
+		{
+			if (command == "screen")
+			{
+				Console.WriteLine(TouchScreen.Describe());
+			}
+			else if (command.StartsWith("tap "))
+			{
+				string name = command.Substring(4).Trim();
+				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
+			}
+			else if (command == "quit")
+			{
+				Application.Quit();
+			}
+			else if (command.Length > 0)
+			{
+				Console.WriteLine("commands: screen | tap NAME | quit");
+			}
+		}
+	}
+}

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace EatMe.Host
+{
+	// The touch screen as text: what is shown (buttons by name with their labels, the texts) and a tap on a button.
+	// Hidden: inactive objects, disabled components, and whatever sits under a CanvasGroup faded to 0.
+	public static class TouchScreen
+	{
+		public static string Describe()
+		{
+			var lines = new List<string>();
+			foreach (var root in Roots()) lines.AddRange(Lines(root));
+			return string.Join("\n", lines);
+		}
+
+		// Taps the topmost shown button whose object name, or else whose label, is the name given; false if none.
+		public static bool Tap(string name)
+		{
+			var shown = Buttons().ToList();
+			var button = shown.LastOrDefault(b => b.name == name)
+				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
+			return button != null && button.Press();
+		}
+
+		public static IEnumerable<Button> Buttons() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Button>()).Where(Usable);
+
+		static IEnumerable<Transform> Roots() => Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+
+		static bool Visible(Transform t)
+		{
+			if (!t.gameObject.activeInHierarchy) return false;
+			var group = t.GetComponent<CanvasGroup>();
+			return group == null || !group.enabled || group.alpha > 0f;
+		}
+
+		static IEnumerable<Transform> Shown(Transform t)
+		{
+			if (!Visible(t)) yield break;
+			yield return t;
+			foreach (Transform child in t)
+				foreach (var shown in Shown(child)) yield return shown;
+		}
+
+		static bool Usable(Button b) => b != null && b.isActiveAndEnabled && b.IsInteractable();
+
+		static string Label(Transform t)
+		{
+			var text = t.GetComponent<Text>();
+			if (text != null && text.isActiveAndEnabled && !string.IsNullOrWhiteSpace(text.text)) return text.text;
+			var tmp = t.GetComponent<TMP_Text>();
+			if (tmp != null && tmp.isActiveAndEnabled && !string.IsNullOrWhiteSpace(tmp.text)) return tmp.text;
+			return null;
+		}
+
+		static IEnumerable<string> Texts(Transform t) => Shown(t).Select(Label).Where(s => s != null);
+
+		static string Quote(string s) => "\"" + s.Replace("\n", " ").Trim() + "\"";
+
+		// A button is one line with its labels; a text is one line; an object with two or more children showing
+		// something becomes a heading over them, indented.
+		static List<string> Lines(Transform t)
+		{
+			var lines = new List<string>();
+			if (!Visible(t)) return lines;
+			var button = t.GetComponent<Button>();
+			if (Usable(button))
+			{
+				lines.Add(string.Join(" ", new[] { "[" + t.name + "]" }.Concat(Texts(t).Select(Quote))));
+				return lines;
+			}
+			var label = Label(t);
+			if (label != null) lines.Add(Quote(label));
+			var groups = new List<List<string>>();
+			foreach (Transform child in t)
+			{
+				var childLines = Lines(child);
+				if (childLines.Count > 0) groups.Add(childLines);
+			}
+			if (groups.Count >= 2)
+			{
+				lines.Add(t.name + ":");
+				lines.AddRange(groups.SelectMany(g => g).Select(l => "  " + l));
+			}
+			else
+			{
+				lines.AddRange(groups.SelectMany(g => g));
+			}
+			return lines;
+		}
+	}
+}
