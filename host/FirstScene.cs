@@ -1,4 +1,3 @@
-using BranoVex.Audio;
 using BranoVex.EventDispatcher.Unity.UnityEventListeners;
 using BranoVex.InAppPurchase;
 using BranoVex.Util.TaskManager;
@@ -26,11 +25,12 @@ namespace EatMe.Host
 				Add<UnityTaskManager>();
 				Add<UnityEventBroadcaster>();
 				Add<ConfigService>();
-				Add<AudioService>();
+				Object.Instantiate(Resources.Load<GameObject>("Util/AudioService")).name = "AudioService";
 				Add<AdjustInitializer>();
 				Add<PingPongService>();
 				Add<AchievementService>();
 				Add<TagLineService>();
+				Add<ControllerParticleCamera>().gameObject.AddComponent<Camera>();
 				Add<EatMeServiceIAP>();
 				Add<EatMeAuthService>();
 				Add<GameLoader>();

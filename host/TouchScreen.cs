@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using BranoVex.Util;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,8 +61,9 @@ namespace EatMe.Host
 
 		static string Quote(string s) => "\"" + s.Replace("\n", " ").Trim() + "\"";
 
-		// A button is one line with its labels; a text is one line; an object with two or more children showing
-		// something becomes a heading over them, indented.
+		// A button is one line with its labels; a text is one line; an instantiated prefab (a view, a popup) and an
+		// object with two or more children showing something become a heading over them, indented; a popup with
+		// nothing else to show is its name.
 		static List<string> Lines(Transform t)
 		{
 			var lines = new List<string>();
@@ -80,10 +82,16 @@ namespace EatMe.Host
 				var childLines = Lines(child);
 				if (childLines.Count > 0) groups.Add(childLines);
 			}
-			if (groups.Count >= 2)
+			bool instance = t.name.EndsWith("(Clone)");
+			string name = instance ? t.name.Substring(0, t.name.Length - 7) : t.name;
+			if (groups.Count >= 2 || instance && groups.Count > 0)
 			{
-				lines.Add(t.name + ":");
+				lines.Add(name + ":");
 				lines.AddRange(groups.SelectMany(g => g).Select(l => "  " + l));
+			}
+			else if (groups.Count == 0 && t.GetComponent<IPopupController>() != null)
+			{
+				lines.Add(name);
 			}
 			else
 			{

@@ -158,7 +158,6 @@ namespace LocalServer
 				DateTime now = GameServer.Now;
 				account.OnLogin(now);
 				Send(GameData.Settings());
-				Send(account.PlayerInfo());
 				Send(new SM_FISHBOWL_TEMPLATES { templates = GameData.BowlTemplates() });
 				for (sbyte slot = 0; slot < GameData.SlotCount; slot++)
 				{
@@ -167,6 +166,8 @@ namespace LocalServer
 				Send(account.FishCollection());
 				Send(new SM_SELECTED_FISH { fishId = account.SelectedFish });
 				Send(account.BoughtSkins());
+				// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
+				Send(account.PlayerInfo());
 				foreach (var item in account.Items)
 				{
 					Send(new SM_ITEM_INFO { itemId = item.Key, amount = item.Value });

@@ -20,11 +20,16 @@ namespace UnityEngine
 			try
 			{
 				var root = Node(doc.RootElement, null, defaultName, fields);
+				var keepNull = new Dictionary<Component, HashSet<string>>();
 				foreach (var (c, values) in fields)
 					if (values.ValueKind == JsonValueKind.Object)
-						foreach (var p in values.EnumerateObject()) Set(c, p.Name, p.Value, root);
+						foreach (var p in values.EnumerateObject())
+						{
+							Set(c, p.Name, p.Value, root);
+							if (p.Value.ValueKind == JsonValueKind.Null) (keepNull.TryGetValue(c, out var names) ? names : keepNull[c] = new HashSet<string>()).Add(p.Name);
+						}
 				foreach (var t in root.GetComponentsInChildren<Transform>(true))
-					foreach (var c in t.gameObject.components.ToArray()) SceneData.Fill(c);
+					foreach (var c in t.gameObject.components.ToArray()) SceneData.Fill(c, keepNull.GetValueOrDefault(c));
 				return root;
 			}
 			finally { PlayerLoop.templates--; }

@@ -2,30 +2,33 @@
 // Each public/[SerializeField] field left null gets: a Component type -> a blank child GameObject named after the field
 // with that component (a field named *prefab* gets an inactive template outside the scene instead); GameObject -> a blank
 // child; other non-abstract asset types (Sprite, AudioClip, Material, ...) -> a blank asset; string -> ""; arrays and
-// lists -> empty; [Serializable] classes -> a new instance filled the same way. Interfaces and [HideInInspector] object
-// fields stay null. Placeholder components are filled too, down to MaxDepth levels.
+// lists -> empty; [Serializable] classes -> a new instance filled the same way. Interfaces, [HideInInspector] object fields
+// and fields a prefab gives as null stay null. Placeholder components are filled too, down to MaxDepth levels (not a type their owners already hold).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
 {
 	public static class SceneData
 	{
-		const int MaxDepth = 2;
+		const int MaxDepth = 6;
 
-		public static void Fill(Component component)
+		// keepNull: fields the prefab gives as null on purpose (the code sets them at run time).
+		public static void Fill(Component component, ICollection<string> keepNull = null)
 		{
 			if (component == null) return;
 			PlayerLoop.suspend++;
-			try { FillObject(component, component.gameObject, 1); }
+			try { FillObject(component, component.gameObject, 1, keepNull); }
 			finally { PlayerLoop.Resume(); }
 		}
 
-		static void FillObject(object target, GameObject owner, int depth)
+		static void FillObject(object target, GameObject owner, int depth, ICollection<string> keepNull = null)
 		{
 			foreach (var f in Serialization.Fields(target.GetType(), false))
 			{
+				if (keepNull != null && keepNull.Contains(f.Name)) continue;
 				var v = f.GetValue(target);
 				if (v == null)
 				{
@@ -60,7 +63,7 @@ namespace UnityEngine
 				var go = Placeholder(f.Name, owner);
 				if (t == typeof(GameObject)) return go;
 				var c = go.AddComponent(t);
-				if (depth < MaxDepth)
+				if (depth < MaxDepth && !OnPath(t, owner))
 					foreach (var each in go.components.ToArray()) FillObject(each, go, depth + 1);
 				return c;
 			}
@@ -69,6 +72,14 @@ namespace UnityEngine
 			var asset = (Object)Activator.CreateInstance(t);
 			asset.name = f.Name;
 			return asset;
+		}
+
+		// A placeholder of a type its owners already hold is left unfilled, so a type that holds itself does not recurse.
+		static bool OnPath(Type t, GameObject owner)
+		{
+			for (var tr = owner.transform; tr != null; tr = tr.parent)
+				if (tr.gameObject.GetComponent(t) != null) return true;
+			return false;
 		}
 
 		static GameObject Placeholder(string name, GameObject owner)

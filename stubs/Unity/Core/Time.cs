@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Time, advanced by PlayerLoop.Step.
+// Stand-in for the Unity engine: UnityEngine.Time, advanced by PlayerLoop.Step. realtimeSinceStartup is the real clock
+// when the loop runs in real time, else the loop's own (unscaled) clock, so stepped tests see one time.
 namespace UnityEngine
 {
 	public static class Time
@@ -12,7 +13,7 @@ namespace UnityEngine
 		public static float timeScale { get; set; } = 1f;
 		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup => (float)PlayerLoop.clock.Elapsed.TotalSeconds;
+		public static float realtimeSinceStartup => PlayerLoop.RealTime ? (float)PlayerLoop.clock.Elapsed.TotalSeconds : unscaledTime;
 
 		internal static void Reset()
 		{
