@@ -25,12 +25,12 @@ namespace EatMe.Host
 				Add<UnityTaskManager>();
 				Add<UnityEventBroadcaster>();
 				Add<ConfigService>();
-				Object.Instantiate(Resources.Load<GameObject>("Util/AudioService")).name = "AudioService";
+				Object.Instantiate(Resources.Load<GameObject>("Util/AudioService")).name = "AudioService"; // with its clip table
 				Add<AdjustInitializer>();
 				Add<PingPongService>();
 				Add<AchievementService>();
 				Add<TagLineService>();
-				Add<ControllerParticleCamera>().gameObject.AddComponent<Camera>();
+				Add<ControllerParticleCamera>();
 				Add<EatMeServiceIAP>();
 				Add<EatMeAuthService>();
 				Add<GameLoader>();
@@ -41,7 +41,7 @@ namespace EatMe.Host
 				Panel("PopupManager", canvas).AddComponent<PopupManager>();
 				Panel("LoadingView", canvas).AddComponent<LoadingView>();
 
-				Add<EatMeGameLauncher>();
+				Add<EatMeGameLauncher>(); // last: its Awake starts the services, once the other objects have had theirs
 			}
 			finally
 			{
@@ -49,6 +49,7 @@ namespace EatMe.Host
 			}
 		}
 
+		// The game scene: start-up only waits for it to load; the match's objects are not placed yet.
 		static void GameScene()
 		{
 		}

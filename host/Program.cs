@@ -37,7 +37,11 @@ namespace EatMe.Host
 			FirstScene.Build();
 			while (!PlayerLoop.HasQuit)
 			{
-				while (commands.TryDequeue(out var command)) Execute(command.Trim());
+				while (commands.TryDequeue(out var command))
+				{
+					try { Execute(command.Trim()); }
+					catch (Exception e) { Debug.LogException(e); } // as Unity's event system logs a failing click
+				}
 				PlayerLoop.Step();
 			}
 			return 0;

@@ -27,7 +27,7 @@ namespace EatMe.Host
 			return button != null && button.Press();
 		}
 
-		public static IEnumerable<Button> Buttons() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Button>()).Where(Usable);
+		static IEnumerable<Button> Buttons() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Button>()).Where(Usable);
 
 		static IEnumerable<Transform> Roots() => Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace BranoVex.Audio
 {
 	[Serializable]
-	public class AudioClipData
+	public struct AudioClipData
 	{
 		public Sound sound;
 		public AudioClip audioClip;

@@ -5,7 +5,7 @@ using UnityEngine.Audio;
 namespace BranoVex.Audio
 {
 	[Serializable]
-	public class AudioMixerData
+	public struct AudioMixerData
 	{
 		public AudioMixerType mixerType;
 		public AudioMixerGroup mixerGroup;
