@@ -18,7 +18,7 @@ namespace EatMe.Host
 	{
 		public static void Build()
 		{
-			PlayerLoop.RegisterScene(1, GameScene);
+			PlayerLoop.RegisterScene(1, () => { }); // the game scene: start-up only waits for it to load
 			PlayerLoop.BeginScene();
 			try
 			{
@@ -47,11 +47,6 @@ namespace EatMe.Host
 			{
 				PlayerLoop.EndScene();
 			}
-		}
-
-		// The game scene: start-up only waits for it to load; the match's objects are not placed yet.
-		static void GameScene()
-		{
 		}
 
 		static T Add<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();

@@ -12,17 +12,10 @@ namespace EatMe.Host
 	// first-run tutorial is done has it.
 	public static class Program
 	{
-		public static int Main(string[] args)
+		public static void Main(string[] args)
 		{
-			foreach (var arg in args)
-			{
-				if (arg != "--tutorial-done")
-				{
-					Console.Error.WriteLine("usage: Host [--tutorial-done]   then type: screen | tap NAME | quit");
-					return 2;
-				}
+			if (Array.IndexOf(args, "--tutorial-done") >= 0)
 				PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
-			}
 
 			var commands = new ConcurrentQueue<string>();
 			new Thread(() =>
@@ -31,7 +24,6 @@ namespace EatMe.Host
 				while ((line = Console.ReadLine()) != null) commands.Enqueue(line);
 				commands.Enqueue("quit");
 			}) { IsBackground = true, Name = "stdin" }.Start();
-			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; commands.Enqueue("quit"); };
 
 			PlayerLoop.RealTime = true;
 			FirstScene.Build();
@@ -44,7 +36,6 @@ namespace EatMe.Host
 				}
 				PlayerLoop.Step();
 			}
-			return 0;
 		}
 
 		static void Execute(string command)

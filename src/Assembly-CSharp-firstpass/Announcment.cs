@@ -1,7 +1,7 @@
 // A queued in-game announcement (AnnouncmentService sorts them by type, then by value).
 public struct Announcment
 {
-	public AnnouncmentController announcmentController;
-	public AnnouncmentType announcmentType;
-	public object announcmentValue;
+    public AnnouncmentController announcmentController;
+    public AnnouncmentType announcmentType;
+    public object announcmentValue;
 }

@@ -1,9 +1,9 @@
 public enum AnnouncmentType
 {
-	BLACK_TRANSPARENT,
-	COIN,
-	FISH_COUNT,
-	KILL_COUNT,
-	LEADERBOARD,
-	RANK_UP
+    BLACK_TRANSPARENT,
+    COIN,
+    FISH_COUNT,
+    KILL_COUNT,
+    LEADERBOARD,
+    RANK_UP
 }

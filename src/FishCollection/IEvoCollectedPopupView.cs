@@ -1,6 +1,6 @@
 namespace EatMe.FishCollection
 {
-	public interface IEvoCollectedPopupView
-	{
-	}
+    public interface IEvoCollectedPopupView
+    {
+    }
 }

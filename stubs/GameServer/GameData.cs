@@ -1,6 +1,5 @@
 // Stand-in for the game's auth and master server: the server-side game definitions (settings, fish bowl templates,
-// fish and their skills, leaderboard rewards) that the packets carry to the client.
-using System.Collections.Generic;
+// the starter fish and its skill, the daily and weekly task) that the login sequence carries to the client.
 using Calleza.Enums;
 using Calleza.Packets;
 
@@ -9,14 +8,10 @@ namespace LocalServer
 	public static class GameData
 	{
 		public const int SlotCount = 5;
-		public const int EvolutionCount = 3;
-		public const short TicketItemId = 30000;
-		public const int MaxTournamentTickets = 3;
-		public const short DailyTaskBowl = 20, WeeklyTaskBowl = 21, FirstDailyRewardBowl = 31, DailyRewardDays = 7;
-
-		// The skill of each fish type (index = fish id, FishType order).
-		private static readonly SkillType[] fishSkills =
-			{ SkillType.POO, SkillType.SPEED_UP, SkillType.BLOW_UP, SkillType.SMOKE, SkillType.SHRINK_DOWN, SkillType.DANCE_PARTY, SkillType.SHELL };
+		public const sbyte StarterFishId = 0;
+		public const short SlotBowl = 1, DailyTaskBowl = 20, WeeklyTaskBowl = 21, TicketItemId = 30000;
+		// The starter fish's evolutions: the first owned, the second locked, the third not known yet.
+		static readonly FishEvolutionState[] starterEvolutions = { FishEvolutionState.UNLOCKED, FishEvolutionState.LOCKED, FishEvolutionState.UNKNOWN };
 
 		public static SM_GAME_SETTINGS Settings()
 		{
@@ -27,15 +22,15 @@ namespace LocalServer
 				FBConnectBonus = 100, OpenFishBowlPerMinuteCost = 0.25f, referralLimit = 5, continueCountdownSec = 10,
 				fbFriendsLimit = 50, fbFriendInviteChipReward = 20, coinsForWatchingVideo = 20, shellsForWatchingVideo = 2,
 				fbFriendInvitePremiumReward = 1, pooTutorialOn = true, ClaimFishPerMinuteCost = 0.25f,
-				maxTournamentTickets = MaxTournamentTickets, watchingVideoDailyLimit = 5
+				maxTournamentTickets = 3, watchingVideoDailyLimit = 5
 			};
 		}
 
 		public static FishBowlTemplate[] BowlTemplates()
 		{
-			List<FishBowlTemplate> templates = new List<FishBowlTemplate>
+			return new[]
 			{
-				Bowl(1, FishBowlRarity.COMMON, 5 * 60, Reward(FishBowlRewardType.GOLD, 20, 40), Reward(FishBowlRewardType.COMMON_FISH_PART, 1, 3)),
+				Bowl(SlotBowl, FishBowlRarity.COMMON, 5 * 60, Reward(FishBowlRewardType.GOLD, 20, 40), Reward(FishBowlRewardType.COMMON_FISH_PART, 1, 3)),
 				Bowl(2, FishBowlRarity.UNCOMMON, 15 * 60, Reward(FishBowlRewardType.GOLD, 40, 80), Reward(FishBowlRewardType.UNCOMMON_FISH_PART, 1, 3)),
 				Bowl(3, FishBowlRarity.RARE, 60 * 60, Reward(FishBowlRewardType.GOLD, 80, 160), Reward(FishBowlRewardType.RARE_FISH_PART, 1, 3)),
 				Bowl(4, FishBowlRarity.EPIC, 3 * 60 * 60, Reward(FishBowlRewardType.GOLD, 160, 320), Reward(FishBowlRewardType.EPIC_FISH_PART, 1, 2)),
@@ -46,15 +41,17 @@ namespace LocalServer
 				Bowl(DailyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 50, 50)),
 				Bowl(WeeklyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 200, 200), Reward(FishBowlRewardType.PREMIUM_CURRENCY, 5, 5))
 			};
-			for (short day = 0; day < DailyRewardDays; day++)
-			{
-				templates.Add(Bowl((short)(FirstDailyRewardBowl + day), FishBowlRarity.DAILY, 0, Reward(FishBowlRewardType.GOLD, (short)(25 * (day + 1)), (short)(25 * (day + 1)))));
-			}
-			for (short place = 0; place < 3; place++)
-			{
-				templates.Add(Bowl((short)(41 + place), (FishBowlRarity)(FishBowlRarity.EPIC - place), 0, Reward(FishBowlRewardType.GOLD, (short)(500 >> place), (short)(500 >> place))));
-			}
-			return templates.ToArray();
+		}
+
+		// Daily (ranking 1) and weekly (ranking 2) trophy boards and the tournament (group 1): places 1, 2-3, 4-10.
+		public static LeaderboardRewardInfo[] LeaderboardRewards()
+		{
+			var rewards = new System.Collections.Generic.List<LeaderboardRewardInfo>();
+			int[][] places = { new[] { 1, 1 }, new[] { 2, 3 }, new[] { 4, 10 } };
+			foreach (sbyte[] board in new[] { new sbyte[] { 0, 1 }, new sbyte[] { 0, 2 }, new sbyte[] { 1, 0 } })
+				for (int i = 0; i < places.Length; i++)
+					rewards.Add(new LeaderboardRewardInfo { groupId = board[0], rankingType = board[1], posStart = places[i][0], posEnd = places[i][1], reward = BowlTemplate((short)(4 - i)), awards = board[0] == 1 ? (sbyte)(3 - i) : (sbyte)0 });
+			return rewards.ToArray();
 		}
 
 		public static FishBowlTemplate BowlTemplate(short templateId)
@@ -62,37 +59,33 @@ namespace LocalServer
 			return System.Array.Find(BowlTemplates(), t => t.templateId == templateId);
 		}
 
-		// Daily (ranking 1) and weekly (ranking 2) trophy boards, and tier 0 of the tournament (group 1): places 1, 2-3, 4-10.
-		public static LeaderboardRewardInfo[] LeaderboardRewards()
+		// The starter fish (Piranha); a later evolution needs parts of its own (item id = (fish id * 10 + evolution) * 10 + rarity).
+		public static SM_FISH_INFO StarterFish()
 		{
-			List<LeaderboardRewardInfo> rewards = new List<LeaderboardRewardInfo>();
-			int[][] places = { new[] { 1, 1 }, new[] { 2, 3 }, new[] { 4, 10 } };
-			foreach (sbyte[] board in new[] { new sbyte[] { 0, 1 }, new sbyte[] { 0, 2 }, new sbyte[] { 1, 0 } })
+			SM_FISH_EVOLUTION_INFO[] evolutions = new SM_FISH_EVOLUTION_INFO[starterEvolutions.Length];
+			for (int e = 0; e < evolutions.Length; e++)
 			{
-				for (int i = 0; i < places.Length; i++)
+				evolutions[e] = new SM_FISH_EVOLUTION_INFO
 				{
-					rewards.Add(new LeaderboardRewardInfo
-					{
-						groupId = board[0], rankingType = board[1], tier = 0, posStart = places[i][0], posEnd = places[i][1],
-						reward = BowlTemplate((short)(41 + i)), awards = board[0] == 1 ? (sbyte)(3 - i) : (sbyte)0
-					});
-				}
+					evolution = (sbyte)e, data = Fish(e), fishState = starterEvolutions[e],
+					unlockCosts = e == 0 ? new SM_ITEM_INFO[0]
+						: new[] { new SM_ITEM_INFO { itemId = (short)((StarterFishId * 10 + e) * 10 + (int)(e == 1 ? Rarity.COMMON : Rarity.UNCOMMON)), amount = (short)(e * 3) } }
+				};
 			}
-			return rewards.ToArray();
+			FishLevelTemplate[] levels = new FishLevelTemplate[5];
+			for (int i = 0; i < levels.Length; i++)
+			{
+				levels[i] = new FishLevelTemplate { expCost = 100 << i, bonus = i == 2 ? BonusType.SOUND_FX_UPGRADE : BonusType.NONE, bonusMod = i == 2 ? 1f : 0f };
+			}
+			return new SM_FISH_INFO { fishId = StarterFishId, rarity = Rarity.COMMON, lvlInfos = levels, evolutions = evolutions };
 		}
 
-		// The part an evolution needs: item template id = item id * 10 + rarity, item id = fish id * 10 + evolution.
-		public static short PartItem(sbyte fishId, int evolution)
+		public static SM_DAILY_TASK_INFO Task(int id, DailyTaskPeriod period, int maxProgress, short rewardTemplateId)
 		{
-			return (short)((fishId * 10 + evolution) * 10 + (evolution == 1 ? (int)Rarity.COMMON : (int)Rarity.UNCOMMON));
+			return new SM_DAILY_TASK_INFO { taskId = id, fishId = -1, period = period, reward = BowlTemplate(rewardTemplateId), maxProgress = maxProgress };
 		}
 
-		public static SM_ITEM_INFO[] UnlockCosts(sbyte fishId, int evolution)
-		{
-			return evolution == 0 ? new SM_ITEM_INFO[0] : new[] { new SM_ITEM_INFO { itemId = PartItem(fishId, evolution), amount = (short)(evolution * 3) } };
-		}
-
-		public static FishData Fish(sbyte fishId, int evolution)
+		static FishData Fish(int evolution)
 		{
 			return new FishData
 			{
@@ -100,29 +93,19 @@ namespace LocalServer
 				maxFoodCount = (short)(100 * (evolution + 1)), respawnFoodCount = 5, soundFxLvl = (sbyte)evolution, respawnTime = 3,
 				skill = new SM_SKILL_INFO
 				{
-					skillId = (short)(fishId * 10 + evolution), skillLvl = (sbyte)(evolution + 1), name = fishSkills[fishId].ToString(), description = string.Empty,
-					skillType = fishSkills[fishId], foodCost = 2, foodCostMod = 0.1f, cooldownMs = 5000 - 1000 * evolution,
+					skillId = (short)(StarterFishId * 10 + evolution), skillLvl = (sbyte)(evolution + 1), name = SkillType.POO.ToString(), description = string.Empty,
+					skillType = SkillType.POO, foodCost = 2, foodCostMod = 0.1f, cooldownMs = 5000 - 1000 * evolution,
 					statType = SkillStatType.EFFECT_TIME, statValue = 2f + evolution, statType2 = SkillStatType.SIZE, statValue2 = 1f + 0.5f * evolution
 				}
 			};
 		}
 
-		public static FishLevelTemplate[] FishLevels()
-		{
-			FishLevelTemplate[] levels = new FishLevelTemplate[5];
-			for (int i = 0; i < levels.Length; i++)
-			{
-				levels[i] = new FishLevelTemplate { expCost = 100 << i, bonus = i == 2 ? BonusType.SOUND_FX_UPGRADE : BonusType.NONE, bonusMod = i == 2 ? 1f : 0f };
-			}
-			return levels;
-		}
-
-		private static FishBowlTemplate Bowl(short id, FishBowlRarity rarity, int unlockSec, params FishBowlReward[] rewards)
+		static FishBowlTemplate Bowl(short id, FishBowlRarity rarity, int unlockSec, params FishBowlReward[] rewards)
 		{
 			return new FishBowlTemplate { templateId = id, rarity = rarity, totalUnlockTimeSec = unlockSec, rewards = rewards };
 		}
 
-		private static FishBowlReward Reward(FishBowlRewardType type, short min, short max)
+		static FishBowlReward Reward(FishBowlRewardType type, short min, short max)
 		{
 			return new FishBowlReward { type = type, min = min, max = max };
 		}

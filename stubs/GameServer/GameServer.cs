@@ -1,7 +1,7 @@
 // Stand-in for the game's auth and master server: one process on localhost. The auth endpoint answers a login over
 // plain HTTP (GET /auth?type=&deviceId=&token=&userId=...) with an account, a fresh token and the master server's
 // address; the master server (MasterSession, one per connection) speaks the game's framing and packet classes.
-// Accounts live in memory: the same device or social id gets the same account again.
+// Accounts live in memory: the same device (guest) or social id gets the same account again.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -20,11 +20,6 @@ namespace LocalServer
 {
 	public class GameServer
 	{
-		public const int DefaultAuthPort = 18080;
-		public const int DefaultMasterPort = 18081;
-
-		private static readonly string[] loginTypes = { "GUEST", "GOOGLE", "GAMECENTER", "FACEBOOK" };
-
 		private readonly object sync = new object();
 		private readonly Dictionary<long, Account> accounts = new Dictionary<long, Account>();
 		private readonly Dictionary<string, Account> accountsByLogin = new Dictionary<string, Account>();
@@ -40,6 +35,7 @@ namespace LocalServer
 		public string AuthUrl { get { return "http://localhost:" + AuthPort + "/auth"; } }
 		public Action<string> Output = Console.WriteLine;
 
+		// Port 0 takes any free port.
 		public void Start(int authPort, int masterPort)
 		{
 			authListener = new TcpListener(IPAddress.Loopback, authPort);
@@ -68,7 +64,12 @@ namespace LocalServer
 
 		public static DateTime Now { get { return DateTime.UtcNow; } }
 
-		public static long NowMs { get { return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(); } }
+		public static long NowMs { get { return Epoch(Now); } }
+
+		public static long Epoch(DateTime time)
+		{
+			return new DateTimeOffset(time, TimeSpan.Zero).ToUnixTimeMilliseconds();
+		}
 
 		public void Log(string source, string message)
 		{
@@ -77,11 +78,8 @@ namespace LocalServer
 
 		public Account FindByToken(long accountId, string token)
 		{
-			lock (sync)
-			{
-				Account account;
-				return token != null && accounts.TryGetValue(accountId, out account) && account.Token == token ? account : null;
-			}
+			Account account = FindAccount(accountId);
+			return account != null && token != null && account.Token == token ? account : null;
 		}
 
 		public Account FindAccount(long accountId)
@@ -110,11 +108,7 @@ namespace LocalServer
 				{
 					client = listener.AcceptTcpClient();
 				}
-				catch (SocketException)
-				{
-					return;
-				}
-				catch (ObjectDisposedException)
+				catch (Exception e) when (e is SocketException || e is ObjectDisposedException)
 				{
 					return;
 				}
@@ -146,11 +140,10 @@ namespace LocalServer
 					{
 					}
 					Uri uri = request.Length > 1 ? new Uri(new Uri("http://localhost/"), request[1]) : null;
-					object answer = uri != null && request[0] == "GET" && uri.AbsolutePath == "/auth"
-						? Login(HttpUtility.ParseQueryString(uri.Query))
-						: new { error = "NOT_FOUND", details = request[0] + " " + (request.Length > 1 ? request[1] : string.Empty) };
+					bool found = uri != null && request[0] == "GET" && uri.AbsolutePath == "/auth";
+					object answer = found ? Login(HttpUtility.ParseQueryString(uri.Query)) : new { error = "NOT_FOUND", details = string.Join(" ", request) };
 					byte[] body = JsonSerializer.SerializeToUtf8Bytes(answer);
-					string head = "HTTP/1.1 " + (uri != null && uri.AbsolutePath == "/auth" ? "200 OK" : "404 Not Found") + "\r\nContent-Type: application/json\r\n"
+					string head = "HTTP/1.1 " + (found ? "200 OK" : "404 Not Found") + "\r\nContent-Type: application/json\r\n"
 						+ "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n";
 					stream.Write(Encoding.ASCII.GetBytes(head));
 					stream.Write(body);
@@ -162,50 +155,33 @@ namespace LocalServer
 			}
 		}
 
-		// A guest is known by its device id, a social login by its user id (Google) or token; a social id seen for the
-		// first time joins the account of the device it logs in from.
+		// A guest is known by its device id, a social login by its user id (Google) or token.
 		private object Login(NameValueCollection query)
 		{
 			string type = query["type"];
-			string deviceId = query["deviceId"];
-			string socialId = type == "GUEST" ? null : !string.IsNullOrEmpty(query["userId"]) ? query["userId"] : query["token"];
-			string error = Array.IndexOf(loginTypes, type) < 0 ? "UNKNOWN_LOGIN_TYPE"
-				: type == "GUEST" && string.IsNullOrEmpty(deviceId) ? "MISSING_DEVICE_ID"
-				: type != "GUEST" && string.IsNullOrEmpty(socialId) ? "MISSING_TOKEN" : null;
-			if (error != null)
+			string id = type == "GUEST" ? query["deviceId"] : !string.IsNullOrEmpty(query["userId"]) ? query["userId"] : query["token"];
+			if (string.IsNullOrEmpty(type) || string.IsNullOrEmpty(id))
 			{
-				Log("auth", "login refused: " + error + " (" + query + ")");
-				return new { error, details = "type=" + type };
+				Log("auth", "login refused: no type or id (" + query + ")");
+				return new { error = "MISSING_ID", details = "type=" + type };
 			}
 
 			Account account;
 			bool created = false;
 			lock (sync)
 			{
-				if ((socialId == null || !accountsByLogin.TryGetValue(type + ":" + socialId, out account))
-					&& (string.IsNullOrEmpty(deviceId) || !accountsByLogin.TryGetValue("GUEST:" + deviceId, out account)))
+				if (!accountsByLogin.TryGetValue(type + ":" + id, out account))
 				{
 					account = new Account(nextAccountId++, Now);
 					accounts[account.Id] = account;
+					accountsByLogin[type + ":" + id] = account;
 					created = true;
-				}
-				if (!string.IsNullOrEmpty(deviceId) && !accountsByLogin.ContainsKey("GUEST:" + deviceId))
-				{
-					accountsByLogin["GUEST:" + deviceId] = account;
-				}
-				if (socialId != null)
-				{
-					accountsByLogin[type + ":" + socialId] = account;
 				}
 				account.Token = Guid.NewGuid().ToString("N");
 			}
-			Log("auth", type + " login, device " + deviceId + (socialId != null ? ", id " + socialId : string.Empty) + ", client " + query["clientVersion"]
-				+ " " + query["source"] + " -> account " + account.Id + (created ? " (new)" : string.Empty) + ", token " + account.Token);
-			return new
-			{
-				accountId = account.Id, authToken = account.Token, host = "localhost", port = MasterPort,
-				ip = ((IPEndPoint)masterListener.LocalEndpoint).Address.ToString(), updateAvailable = false, forceUpdate = false
-			};
+			Log("auth", type + " login " + id + ", client " + query["clientVersion"] + " " + query["source"] + " -> account " + account.Id
+				+ (created ? " (new)" : string.Empty) + ", token " + account.Token);
+			return new { accountId = account.Id, authToken = account.Token, host = "localhost", port = MasterPort };
 		}
 	}
 }

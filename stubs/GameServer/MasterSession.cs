@@ -1,12 +1,11 @@
-// Stand-in for the game's auth and master server: one client connection to the master server. Frames both ways are
-// an int16 length counting itself, then the packet id (uint16) and body, read and written by the game's own packet
-// classes (EatMePacketFactory, DefaultProtocol; NestedLengthCodec on the way out). Every packet in and out is logged.
+// Stand-in for the game's auth and master server: one client connection to the master server. Frames are read with
+// the game's own packet classes (EatMePacketFactory, DefaultProtocol) and written by NestedLengthCodec. It answers
+// the login, pings and profile requests; every packet in and out is logged.
 using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
 using Calleza.Enums;
@@ -16,16 +15,11 @@ namespace LocalServer
 {
 	public class MasterSession
 	{
-		private const int MaxFrame = 16384;
-		private const int PingIntervalMs = 10000;
-
 		private readonly GameServer server;
 		private readonly TcpClient client;
 		private readonly NetworkStream stream;
 		private readonly NestedLengthCodec codec;
-		private readonly ByteBuffer writeBuffer = ByteBuffer.allocate(MaxFrame);
 		private readonly string name;
-		private Timer pingTimer;
 		private Account account;
 
 		public MasterSession(GameServer server, TcpClient client, int number)
@@ -43,12 +37,11 @@ namespace LocalServer
 			try
 			{
 				Send(new SM_MASTER_SERVER_INIT { serverTime = GameServer.NowMs });
-				pingTimer = new Timer(state => Send(new MASTER_PING()), null, PingIntervalMs, PingIntervalMs);
 				byte[] head = new byte[2];
 				while (ReadFully(head))
 				{
 					int length = (short)(head[0] << 8 | head[1]);
-					if (length < 4 || length > MaxFrame)
+					if (length < 4)
 					{
 						throw new IOException("bad frame length " + length);
 					}
@@ -77,7 +70,6 @@ namespace LocalServer
 
 		public void Close()
 		{
-			pingTimer?.Dispose();
 			client.Close();
 			server.Remove(this);
 		}
@@ -102,101 +94,59 @@ namespace LocalServer
 		{
 			if (packet is CM_MASTER_AUTH auth)
 			{
-				Authenticate(auth);
+				account = server.FindByToken(auth.accountId, auth.authToken);
+				Send(new SM_MASTER_AUTH_RESPONSE { authResponse = account != null ? MasterAuthResponse.SUCCESS : MasterAuthResponse.NOT_ACTIVE });
+				if (account != null)
+				{
+					SendLoginSequence();
+				}
 			}
 			else if (packet is CM_PING)
 			{
 				Send(new SM_PONG { serverTimeMs = GameServer.NowMs });
 			}
-			else if (packet is MASTER_PONG || packet is CM_ENABLE_STREAM_COMPRESSION)
+			else if (packet is CM_PROFILE_REQUEST request && account != null)
 			{
-				// Nothing to answer: pongs only show the client is alive, and stream compression stays off.
-			}
-			else if (account == null)
-			{
-				server.Log(name, "    not authenticated: " + packet.GetType().Name + " ignored");
-			}
-			else if (packet is CM_PROFILE_REQUEST profileRequest)
-			{
-				Account player = server.FindAccount(profileRequest.uniqueId);
-				if (player == null)
-				{
-					Send(new SM_PROFILE_NOT_EXIST_RESPONSE { uniqueId = profileRequest.uniqueId });
-				}
-				else
-				{
-					lock (player)
-					{
-						Send(player.Profile());
-					}
-				}
+				Account player = server.FindAccount(request.uniqueId);
+				Send(player != null ? player.Profile() : new SM_PROFILE_NOT_EXIST_RESPONSE { uniqueId = request.uniqueId });
 			}
 			else
 			{
-				server.Log(name, "    no answer for " + packet.GetType().Name + " yet");
+				server.Log(name, "    no answer for " + packet.GetType().Name);
 			}
 		}
 
-		private void Authenticate(CM_MASTER_AUTH auth)
-		{
-			Account found = server.FindByToken(auth.accountId, auth.authToken);
-			if (found == null)
-			{
-				Send(new SM_MASTER_AUTH_RESPONSE { authResponse = MasterAuthResponse.NOT_ACTIVE });
-				return;
-			}
-			account = found;
-			Send(new SM_MASTER_AUTH_RESPONSE { authResponse = MasterAuthResponse.SUCCESS });
-			SendLoginSequence();
-		}
-
-		// What the client needs before its lobby (shared/notes/jobs.md (a)), all from the account's state.
+		// What the client needs before its lobby (shared/notes/jobs.md (a)).
 		private void SendLoginSequence()
 		{
-			lock (account)
+			Send(GameData.Settings());
+			Send(new SM_FISHBOWL_TEMPLATES { templates = GameData.BowlTemplates() });
+			for (sbyte slot = 0; slot < GameData.SlotCount; slot++)
 			{
-				DateTime now = GameServer.Now;
-				account.OnLogin(now);
-				Send(GameData.Settings());
-				Send(new SM_FISHBOWL_TEMPLATES { templates = GameData.BowlTemplates() });
-				for (sbyte slot = 0; slot < GameData.SlotCount; slot++)
-				{
-					Send(account.BowlSlot(slot, now));
-				}
-				Send(account.FishCollection());
-				Send(new SM_SELECTED_FISH { fishId = account.SelectedFish });
-				Send(account.BoughtSkins());
-				// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
-				Send(account.PlayerInfo());
-				foreach (var item in account.Items)
-				{
-					Send(new SM_ITEM_INFO { itemId = item.Key, amount = item.Value });
-				}
-				foreach (Account.DailyTask task in account.Tasks)
-				{
-					Send(account.TaskInfo(task));
-				}
-				Send(new SM_LEADERBOARDS_REWARDS { rewards = GameData.LeaderboardRewards() });
-				Send(account.TournamentInfo(now));
-				Send(account.DailyRewardInfo(now));
-				Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
+				Send(new SM_FISHBOWL_SLOT { slotId = slot, state = FishBowlSlotState.EMPTY, item = GameData.BowlTemplate(GameData.SlotBowl) });
 			}
+			Send(new SM_FISH_COLLECTION { fishes = new[] { GameData.StarterFish() } });
+			Send(new SM_SELECTED_FISH { fishId = GameData.StarterFishId });
+			Send(new SM_BOUGHT_SKINS { skins = new SM_BOUGHT_SKIN[0] });
+			// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
+			Send(account.PlayerInfo());
+			Send(new SM_ITEM_INFO { itemId = GameData.TicketItemId, amount = account.Tickets });
+			Send(GameData.Task(1, DailyTaskPeriod.DAILY, 3, GameData.DailyTaskBowl));
+			Send(GameData.Task(2, DailyTaskPeriod.WEEKLY, 20, GameData.WeeklyTaskBowl));
+			Send(new SM_LEADERBOARDS_REWARDS { rewards = GameData.LeaderboardRewards() });
+			DateTime now = GameServer.Now;
+			Send(new SM_TOURNAMENT_INFO { tournamentSeasonEndTimestamp = GameServer.Epoch(now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7)) });
+			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
+			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
 		}
 
 		public void Send(Packet packet)
 		{
-			lock (writeBuffer)
+			lock (codec)
 			{
 				try
 				{
-					packet.SetPacketId(server.Factory.GetPacketId(packet));
-					writeBuffer.clear();
-					writeBuffer.position(2);
-					packet.WritePacketBody(codec, writeBuffer, codec);
-					int length = writeBuffer.Position;
-					writeBuffer.position(0);
-					writeBuffer.putShort((short)length);
-					stream.Write(writeBuffer.array(), 0, length);
+					stream.Write(codec.Frame(packet));
 					server.Log(name, "out " + Describe(packet));
 				}
 				catch (Exception e)

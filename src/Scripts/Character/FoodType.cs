@@ -1,13 +1,11 @@
-namespace EatMe.Character
-{
-	public enum FoodType
-	{
-		None,
-		Algea,
-		Fish,
-		Poop,
-		Coin,
-		Myself,
-		SelfSplitted
-	}
+namespace EatMe.Character {
+    public enum FoodType {
+        None,
+        Algea,
+        Fish,
+        Poop,
+        Coin,
+        Myself,
+        SelfSplitted
+    }
 }

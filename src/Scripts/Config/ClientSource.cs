@@ -1,5 +1,5 @@
 public enum ClientSource
 {
-	GOOGLE,
-	APPLE
+    GOOGLE,
+    APPLE
 }

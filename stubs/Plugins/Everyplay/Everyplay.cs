@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class Everyplay
 {
-	public enum FaceCamPreviewOrigin { TopLeft, TopRight, BottomLeft, BottomRight }
+	public enum FaceCamPreviewOrigin { TopLeft }
 
 	public static event Action<bool> ReadyForRecording;
 	public static event Action RecordingStarted;

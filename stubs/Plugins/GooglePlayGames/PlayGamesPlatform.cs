@@ -78,7 +78,6 @@ namespace GooglePlayGames
 		}
 
 		public void ShowAchievementsUI() { }
-		public void ShowLeaderboardUI() { }
 		public void ShowLeaderboardUI(string leaderboardId) { }
 
 		class Achievement : IAchievement

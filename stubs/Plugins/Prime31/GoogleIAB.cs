@@ -1,5 +1,5 @@
 // Stand-in for Prime31's Google In-App Billing plug-in: GoogleIAB. Billing is supported as soon as init is called;
-// consuming a product removes the owned purchase of it (IAP.androidPurchasedItems).
+// nothing is ever owned (every purchase is declined), so consuming a product fails.
 using UnityEngine;
 
 namespace Prime31
@@ -14,14 +14,7 @@ namespace Prime31
 
 		public static void consumeProduct(string productId)
 		{
-			GooglePurchase owned = IAP.androidPurchasedItems.Find(p => p.productId == productId);
-			if (owned == null)
-			{
-				GoogleIABManager.OnConsumeFailed("Item not owned: " + productId);
-				return;
-			}
-			IAP.androidPurchasedItems.Remove(owned);
-			GoogleIABManager.OnConsumeSucceeded(owned);
+			GoogleIABManager.OnConsumeFailed("Item not owned: " + productId);
 		}
 
 		public static void unbindService() { }

@@ -16,9 +16,7 @@ namespace Prime31
 		public static event Action<string> consumePurchaseFailedEvent;
 
 		internal static void OnBillingSupported() => billingSupportedEvent?.Invoke();
-		internal static void OnPurchaseSucceeded(GooglePurchase purchase) => purchaseSucceededEvent?.Invoke(purchase);
 		internal static void OnPurchaseFailed(string error, int code) => purchaseFailedEvent?.Invoke(error, code);
-		internal static void OnConsumeSucceeded(GooglePurchase purchase) => consumePurchaseSucceededEvent?.Invoke(purchase);
 		internal static void OnConsumeFailed(string error) => consumePurchaseFailedEvent?.Invoke(error);
 	}
 }

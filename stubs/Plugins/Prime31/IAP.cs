@@ -1,6 +1,6 @@
 // Stand-in for Prime31's cross-platform IAP (Android side). The store answers unpaid: every purchase fails
-// (purchaseFailedEvent and the callback get the reason) and nothing is owned, unless a test has set SimulatePaid,
-// which lets the next purchase succeed. A purchase answers on the next frame, as the real store answers later.
+// (purchaseFailedEvent and the callback get the reason) and nothing is owned. A purchase answers on the next frame,
+// as the real store answers later.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -10,12 +10,8 @@ namespace Prime31
 	public static class IAP
 	{
 		const int BillingError = 6;
-		const string NonConsumablePayload = "nonconsume";
 
 		public static readonly List<GooglePurchase> androidPurchasedItems = new List<GooglePurchase>();
-
-		/// <summary>For tests only: makes the next purchase succeed (then it turns back to false).</summary>
-		public static bool SimulatePaid { get; set; }
 
 		public static void requestProductData(string[] iosProductIdentifiers, string[] androidSkus, Action<List<IAPProduct>> completionHandler)
 		{
@@ -25,41 +21,22 @@ namespace Prime31
 			completionHandler?.Invoke(products);
 		}
 
-		public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler) => Purchase(productId, string.Empty, completionHandler);
+		public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler) => Decline(productId, completionHandler);
 
-		public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler) => Purchase(productId, NonConsumablePayload, completionHandler);
+		public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler) => Decline(productId, completionHandler);
 
 		public static void restoreCompletedTransactions(Action<string> completionHandler)
 		{
 			completionHandler?.Invoke(androidPurchasedItems.Count + " purchases restored");
 		}
 
-		static void Purchase(string productId, string payload, Action<bool, string> completionHandler)
+		static void Decline(string productId, Action<bool, string> completionHandler)
 		{
-			bool paid = SimulatePaid;
-			SimulatePaid = false;
 			NextFrame.Post(() =>
 			{
-				if (!paid)
-				{
-					string error = "Purchase failed for " + productId + ": payment declined (no store here)";
-					GoogleIABManager.OnPurchaseFailed(error, BillingError);
-					completionHandler?.Invoke(false, error);
-					return;
-				}
-				string orderId = "GPA.local-" + Guid.NewGuid().ToString("N");
-				var purchase = new GooglePurchase
-				{
-					orderId = orderId,
-					productId = productId,
-					developerPayload = payload,
-					purchaseState = GooglePurchase.GooglePurchaseState.Purchased,
-					originalJson = "{\"orderId\":\"" + orderId + "\",\"productId\":\"" + productId + "\",\"purchaseState\":0,\"developerPayload\":\"" + payload + "\"}",
-					signature = "local-signature"
-				};
-				androidPurchasedItems.Add(purchase);
-				GoogleIABManager.OnPurchaseSucceeded(purchase);
-				completionHandler?.Invoke(true, null);
+				string error = "Purchase failed for " + productId + ": payment declined (no store here)";
+				GoogleIABManager.OnPurchaseFailed(error, BillingError);
+				completionHandler?.Invoke(false, error);
 			});
 		}
 

@@ -11,7 +11,7 @@ namespace SmartLocalization
 
 		protected Text uiText => text != null ? text : (text = GetComponent<Text>());
 
-		protected virtual void Start()
+		void Start()
 		{
 			if (uiText != null)
 				uiText.text = LanguageManager.Instance.GetTextValue(localizedKey);

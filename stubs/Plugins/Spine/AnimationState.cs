@@ -15,7 +15,7 @@ namespace Spine
 
 		public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
 		{
-			var entry = new TrackEntry(animationName, loop);
+			var entry = new TrackEntry(loop);
 			tracks[trackIndex] = entry;
 			queued.Remove(trackIndex);
 			return entry;
@@ -25,14 +25,12 @@ namespace Spine
 		{
 			if (!tracks.ContainsKey(trackIndex))
 				return SetAnimation(trackIndex, animationName, loop);
-			var entry = new TrackEntry(animationName, loop);
+			var entry = new TrackEntry(loop);
 			if (!queued.TryGetValue(trackIndex, out Queue<TrackEntry> queue))
 				queued[trackIndex] = queue = new Queue<TrackEntry>();
 			queue.Enqueue(entry);
 			return entry;
 		}
-
-		public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out TrackEntry entry) ? entry : null;
 
 		public void Update(float delta)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime: Skeleton, holding the skin name and tint set on it.
+// Stand-in for the Spine runtime: Skeleton, holding the tint set on it (skins and poses are not drawn here).
 using UnityEngine;
 
 namespace Spine
@@ -7,9 +7,7 @@ namespace Spine
 	{
 		Color color = Color.white;
 
-		public string Skin { get; private set; }
-
-		public void SetSkin(string skinName) { Skin = skinName; }
+		public void SetSkin(string skinName) { }
 		public void SetToSetupPose() { }
 		public void UpdateWorldTransform() { }
 		public Color GetColor() => color;

@@ -5,8 +5,6 @@ namespace Spine.Unity
 	{
 		public AnimationState state = new AnimationState();
 
-		public AnimationState AnimationState => state;
-
 		void Update()
 		{
 			state.Update(UnityEngine.Time.deltaTime);

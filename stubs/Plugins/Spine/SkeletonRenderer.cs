@@ -5,7 +5,6 @@ namespace Spine.Unity
 {
 	public class SkeletonRenderer : MonoBehaviour
 	{
-		public SkeletonDataAsset skeletonDataAsset;
 		public string initialSkinName;
 		public Skeleton skeleton = new Skeleton();
 

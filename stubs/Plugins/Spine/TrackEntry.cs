@@ -3,13 +3,11 @@ namespace Spine
 {
 	public class TrackEntry
 	{
-		public string Animation { get; }
 		public bool Loop { get; }
 		public event AnimationState.CompleteDelegate Complete;
 
-		internal TrackEntry(string animation, bool loop)
+		internal TrackEntry(bool loop)
 		{
-			Animation = animation;
 			Loop = loop;
 		}
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+	public enum AnimatorControllerParameterType { Float = 1, Bool = 4, Trigger = 9 }
 
 	public class AnimatorControllerParameter
 	{
@@ -52,7 +52,6 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => values[name] = (AnimatorControllerParameterType.Bool, value ? 1f : 0f);
 		public bool GetBool(string name) => values.TryGetValue(name, out var v) && v.value != 0f;
 		public void SetFloat(string name, float value) => values[name] = (AnimatorControllerParameterType.Float, value);
-		public float GetFloat(string name) => values.TryGetValue(name, out var v) ? v.value : 0f;
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { state = state };
 

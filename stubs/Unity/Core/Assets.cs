@@ -15,23 +15,17 @@ namespace UnityEngine
 		public void SetTextureOffset(string name, Vector2 value) => offsets[name] = value;
 	}
 
-	public class Texture : Object
-	{
-		public virtual int width { get; protected set; }
-		public virtual int height { get; protected set; }
-	}
+	public class Texture : Object { }
 
-	// Pixels are RGB bytes; there is no screen, so ReadPixels reads black.
+	// RGB pixels; there is no screen, so ReadPixels reads black.
 	public class Texture2D : Texture
 	{
-		readonly byte[] pixels;
+		readonly int width, height;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGB24, false) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
 		{
 			this.width = width;
 			this.height = height;
-			pixels = new byte[width * height * 3];
 		}
 
 		public void ReadPixels(Rect source, int destX, int destY) { }
@@ -40,11 +34,8 @@ namespace UnityEngine
 		public byte[] EncodeToPNG()
 		{
 			var raw = new MemoryStream();
-			for (int y = 0; y < height; y++)
-			{
-				raw.WriteByte(0);
-				raw.Write(pixels, y * width * 3, width * 3);
-			}
+			var row = new byte[1 + width * 3]; // filter type 0, then the row's black pixels
+			for (int y = 0; y < height; y++) raw.Write(row);
 			var z = new MemoryStream();
 			using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
 			var png = new MemoryStream();

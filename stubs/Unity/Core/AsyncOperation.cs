@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		readonly Action activate;
 
@@ -16,7 +16,6 @@ namespace UnityEngine
 		public bool isDone { get; private set; }
 		public float progress { get; private set; }
 		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 
 		// One step per frame: loaded (progress 0.9) on the first, then activated once allowed.
 		internal void Tick()

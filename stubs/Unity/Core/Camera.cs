@@ -13,9 +13,8 @@ namespace UnityEngine
 			get
 			{
 				Camera any = null;
-				foreach (var go in PlayerLoop.objects)
+				foreach (var go in PlayerLoop.Active())
 				{
-					if (go.destroyed || !go.activeInHierarchy) continue;
 					var cam = go.GetComponent<Camera>();
 					if (cam == null || !cam.enabled) continue;
 					if (go.tag == "MainCamera") return cam;

@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation)
 		{
-			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			var map = new Dictionary<object, Object>(ReferenceEqualityComparer.Instance);
 			var root = original as GameObject ?? (original as Component)?.gameObject;
 			if (root == null)
@@ -42,7 +41,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, Object> map)
 		{
-			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+			var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, cloned = true };
 			go.SetActive(src.activeSelf);
 			map[src] = go;
 			foreach (var c in src.components)

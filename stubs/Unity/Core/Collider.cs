@@ -1,9 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.Collider (3D collider, plain data).
+// Stand-in for the Unity engine: UnityEngine.Collider (3D collider; there is no 3D geometry).
 namespace UnityEngine
 {
-	public class Collider : Component
-	{
-		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
-	}
+	public class Collider : Component { }
 }

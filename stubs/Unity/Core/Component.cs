@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Component (attached to a GameObject; lookups go through it).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -11,11 +9,8 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go?.transform;
-		public string tag { get => go.tag; set => go.tag = value; }
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);

@@ -1,11 +1,9 @@
-// Stand-in for the Unity engine: UnityEngine.YieldInstruction and UnityEngine.Coroutine (a running coroutine).
+// Stand-in for the Unity engine: UnityEngine.Coroutine (a running coroutine) and the yield instructions.
 using System.Collections;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal enum Wait { Frame, Seconds, FixedUpdate, EndOfFrame, Child, Async }
 
@@ -20,17 +18,15 @@ namespace UnityEngine
 		internal AsyncOperation op;
 
 		internal Coroutine() { }
-
-		internal void Stop() { done = true; }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForFixedUpdate { }
 }

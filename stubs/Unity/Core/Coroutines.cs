@@ -9,9 +9,9 @@ namespace UnityEngine
 	{
 		static readonly List<Coroutine> running = new List<Coroutine>();
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, Coroutine waiter)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
-			var c = new Coroutine { owner = owner, routine = routine, waiter = waiter };
+			var c = new Coroutine { owner = owner, routine = routine };
 			running.Add(c);
 			Advance(c);
 			return c;
@@ -30,47 +30,46 @@ namespace UnityEngine
 			if (c.owner.destroyed) { c.done = true; return; }
 			bool more;
 			try { more = c.routine.MoveNext(); }
-			catch (Exception e) { Lifecycle.Report(e); more = false; }
+			catch (Exception e) { Debug.LogException(e); more = false; }
 			if (c.done) return;
-			if (!more) { Finish(c); return; }
+			if (!more)
+			{
+				c.done = true;
+				if (c.waiter != null && !c.waiter.done) Advance(c.waiter);
+				return;
+			}
 			c.frame = Time.frameCount;
+			c.wait = Coroutine.Wait.Frame;
 			switch (c.routine.Current)
 			{
 				case WaitForSeconds w: c.wait = Coroutine.Wait.Seconds; c.until = Time.time + w.seconds; break;
 				case WaitForEndOfFrame _: c.wait = Coroutine.Wait.EndOfFrame; break;
 				case WaitForFixedUpdate _: c.wait = Coroutine.Wait.FixedUpdate; break;
-				case Coroutine child:
-					c.wait = child.done ? Coroutine.Wait.Frame : Coroutine.Wait.Child;
-					if (!child.done) child.waiter = c;
-					break;
-				case IEnumerator nested:
-					c.wait = Coroutine.Wait.Child;
-					Start(c.owner, nested, c);
-					break;
 				case AsyncOperation op: c.wait = Coroutine.Wait.Async; c.op = op; break;
-				default: c.wait = Coroutine.Wait.Frame; break;
+				case IEnumerator nested: WaitFor(c, Start(c.owner, nested)); break;
+				case Coroutine child: WaitFor(c, child); break;
 			}
 		}
 
-		static void Finish(Coroutine c)
+		// A child that has already ended lets its parent go on in the next frame.
+		static void WaitFor(Coroutine c, Coroutine child)
 		{
-			c.done = true;
-			var w = c.waiter;
-			if (w != null && !w.done && w.wait == Coroutine.Wait.Child) Advance(w);
+			if (child.done) return;
+			c.wait = Coroutine.Wait.Child;
+			child.waiter = c;
 		}
 
 		// Resumes, in start order, the coroutines whose wait of the given kind is over.
 		internal static void Resume(Coroutine.Wait kind)
 		{
-			var snapshot = running.ToArray();
-			foreach (var c in snapshot)
+			foreach (var c in running.ToArray())
 			{
 				if (c.done) continue;
 				bool ready = c.wait switch
 				{
 					Coroutine.Wait.Frame => kind == Coroutine.Wait.Frame && c.frame < Time.frameCount,
 					Coroutine.Wait.Seconds => kind == Coroutine.Wait.Frame && c.frame < Time.frameCount && Time.time >= c.until,
-					Coroutine.Wait.Async => kind == Coroutine.Wait.Frame && c.op.isDone,
+					Coroutine.Wait.Async => kind == Coroutine.Wait.Frame && c.frame < Time.frameCount && c.op.isDone,
 					Coroutine.Wait.Child => false,
 					_ => kind == c.wait
 				};

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.GameObject (components, active flags, tags; scene objects are registered with the player loop).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -9,10 +8,10 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal readonly bool inScene;   // false for prefab templates loaded by Resources: no messages, not found
+		internal bool cloned;             // made by Instantiate from a filled original: EndScene leaves its fields alone
 		internal Transform m_transform;
 		bool m_active = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
 		public GameObject(string name, params Type[] components)
 		{
@@ -48,9 +47,7 @@ namespace UnityEngine
 			if (m_active == value || destroyed) return;
 			bool was = activeInHierarchy;
 			m_active = value;
-			bool now = activeInHierarchy;
-			if (was == now || !inScene) return;
-			if (now) Lifecycle.Activate(this); else Lifecycle.Deactivate(this);
+			Lifecycle.ActiveChanged(this, was);
 		}
 
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -65,7 +62,7 @@ namespace UnityEngine
 				return rt;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (var t in new[] { req.m_Type0, req.m_Type1 })
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
@@ -79,12 +76,7 @@ namespace UnityEngine
 			components.Add(c);
 		}
 
-		public T GetComponent<T>()
-		{
-			foreach (var c in components)
-				if (c is T t && !c.destroyed) return t;
-			return default;
-		}
+		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in components)
@@ -102,15 +94,8 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
-			if (!includeInactive && !activeInHierarchy) return default;
-			var c = GetComponent<T>();
-			if (c != null) return c;
-			foreach (var child in m_transform.children)
-			{
-				c = child.go.GetComponentInChildren<T>(includeInactive);
-				if (c != null) return c;
-			}
-			return default;
+			var all = GetComponentsInChildren<T>(includeInactive);
+			return all.Length > 0 ? all[0] : default;
 		}
 
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -123,8 +108,7 @@ namespace UnityEngine
 		void Collect<T>(List<T> list, bool includeInactive)
 		{
 			if (!includeInactive && !m_active) return;
-			foreach (var c in components)
-				if (c is T t && !c.destroyed) list.Add(t);
+			list.AddRange(GetComponents<T>());
 			foreach (var child in m_transform.children) child.go.Collect(list, includeInactive);
 		}
 
@@ -142,12 +126,10 @@ namespace UnityEngine
 		// Active scene objects only, as Unity does.
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			foreach (var go in PlayerLoop.objects)
-				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
+			foreach (var go in PlayerLoop.Active())
+				if (go.tag == tag) return go;
 			return null;
 		}
 		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject[] FindGameObjectsWithTag(string tag) =>
-			PlayerLoop.objects.FindAll(go => !go.destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the timers behind MonoBehaviour.Invoke/InvokeRepeating (run after Update).
+// Stand-in for the Unity engine: the timers behind MonoBehaviour.InvokeRepeating (run after Update).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,14 +12,11 @@ namespace UnityEngine
 		internal static void Add(MonoBehaviour owner, string name, float time, float rate) =>
 			entries.Add(new Entry { owner = owner, name = name, next = Time.time + time, rate = rate });
 
-		internal static void Cancel(MonoBehaviour owner, string name)
+		internal static void Cancel(MonoBehaviour owner)
 		{
 			foreach (var e in entries)
-				if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true;
+				if (e.owner == (object)owner) e.cancelled = true;
 		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name) =>
-			entries.Exists(e => !e.cancelled && e.owner == (object)owner && e.name == name);
 
 		internal static void Run()
 		{
@@ -27,10 +24,8 @@ namespace UnityEngine
 			{
 				if (e.cancelled || e.owner.destroyed) { e.cancelled = true; continue; }
 				if (Time.time < e.next) continue;
-				if (e.rate > 0f) e.next += e.rate; else e.cancelled = true;
-				var m = Messages.Find(e.owner.GetType(), e.name);
-				if (m == null) Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.name + " couldn't be called.");
-				else Lifecycle.Call(e.owner, m, null);
+				e.next += e.rate;
+				Lifecycle.Send(e.owner, e.name);
 			}
 			entries.RemoveAll(e => e.cancelled);
 		}

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -11,8 +10,7 @@ namespace UnityEngine
 		internal static object Call(Component c, MethodInfo m, object arg)
 		{
 			try { return m.Invoke(c, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-			catch (TargetInvocationException e) { Report(e.InnerException); }
-			catch (Exception e) { Report(e); }
+			catch (Exception e) { Debug.LogException(e is TargetInvocationException t ? t.InnerException : e); }
 			return null;
 		}
 
@@ -22,23 +20,20 @@ namespace UnityEngine
 			return m == null ? null : Call(c, m, arg);
 		}
 
-		internal static void Report(Exception e)
-		{
-			Debug.LogException(e);
-			if (PlayerLoop.RethrowExceptions) ExceptionDispatchInfo.Capture(e).Throw();
-		}
-
 		// Awake (first time) and OnEnable for the MonoBehaviours of one active scene object.
 		internal static void Awaken(GameObject go)
 		{
 			if (PlayerLoop.suspend > 0) { PlayerLoop.AddPending(go); return; }
 			foreach (var c in go.components.ToArray())
-			{
-				if (!(c is MonoBehaviour mb) || mb.destroyed) continue;
-				if (go.destroyed || !go.inScene || !go.activeInHierarchy) return;
-				if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
-				if (mb.enabled && !mb.enabledSent && !mb.destroyed && go.activeInHierarchy) Enable(mb);
-			}
+				if (c is MonoBehaviour mb) Wake(mb);
+		}
+
+		static void Wake(MonoBehaviour mb)
+		{
+			var go = mb.go;
+			if (mb.destroyed || go.destroyed || !go.inScene || !go.activeInHierarchy) return;
+			if (!mb.awoken) { mb.awoken = true; Send(mb, "Awake"); }
+			if (mb.enabled && !mb.enabledSent && !mb.destroyed && go.activeInHierarchy) Enable(mb);
 		}
 
 		static void Enable(MonoBehaviour mb)
@@ -54,26 +49,31 @@ namespace UnityEngine
 			Send(mb, "OnDisable");
 		}
 
-		// The subtree of go has just become active in the hierarchy.
-		internal static void Activate(GameObject go)
+		// After go was made active or inactive, or moved to another parent.
+		internal static void ActiveChanged(GameObject go, bool was)
 		{
-			if (!go.inScene) return;
+			bool now = go.activeInHierarchy;
+			if (was == now || !go.inScene || go.destroyed) return;
+			if (now) Activate(go); else Deactivate(go);
+		}
+
+		static void Activate(GameObject go)
+		{
 			Awaken(go);
-			foreach (Transform child in go.transform.children.ToArray())
+			foreach (var child in go.transform.children.ToArray())
 				if (child.go.activeSelf && go.activeInHierarchy) Activate(child.go);
 		}
 
 		// The subtree of go has just become inactive: OnDisable, and its coroutines stop.
-		internal static void Deactivate(GameObject go)
+		static void Deactivate(GameObject go)
 		{
-			if (!go.inScene) return;
 			foreach (var c in go.components.ToArray())
 				if (c is MonoBehaviour mb)
 				{
 					Coroutines.Stop(mb, _ => true);
 					if (mb.enabledSent) Disable(mb);
 				}
-			foreach (Transform child in go.transform.children.ToArray())
+			foreach (var child in go.transform.children.ToArray())
 				if (child.go.activeSelf) Deactivate(child.go);
 		}
 
@@ -86,11 +86,10 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
-			var go = c.go;
-			if (!go.inScene) return;
-			if (c is MonoBehaviour mb) PlayerLoop.behaviours.Add(mb);
-			if (PlayerLoop.suspend > 0) PlayerLoop.AddPending(go);
-			else if (go.activeInHierarchy) Awaken(go);
+			if (!c.go.inScene || !(c is MonoBehaviour mb)) return;
+			PlayerLoop.behaviours.Add(mb);
+			if (PlayerLoop.suspend > 0) PlayerLoop.AddPending(c.go);
+			else Wake(mb);
 		}
 
 		internal static void RunStart(MonoBehaviour mb)
@@ -111,12 +110,9 @@ namespace UnityEngine
 					go.transform.Detach();
 					DestroyTree(go);
 					break;
-				case Transform _:
-					Debug.LogError("Destroying the transform component is not allowed.");
-					break;
 				case Component c:
 					DestroyComponent(c);
-					c.go?.components.Remove(c);
+					c.go.components.Remove(c);
 					break;
 				default:
 					o.destroyed = true;
@@ -128,7 +124,7 @@ namespace UnityEngine
 		{
 			foreach (var c in go.components.ToArray()) DestroyComponent(c);
 			go.destroyed = true;
-			foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.go);
+			foreach (var child in go.transform.children.ToArray()) DestroyTree(child.go);
 		}
 
 		static void DestroyComponent(Component c)
@@ -139,7 +135,7 @@ namespace UnityEngine
 				if (mb.enabledSent) Disable(mb);
 				if (mb.awoken) Send(mb, "OnDestroy");
 				Coroutines.Stop(mb, _ => true);
-				Invokes.Cancel(mb, null);
+				Invokes.Cancel(mb);
 			}
 			c.destroyed = true;
 		}

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: UnityEngine.Object (identity, Unity's "fake null" after Destroy, Instantiate, Find).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,49 +30,34 @@ namespace UnityEngine
 		public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
 		public override int GetHashCode() => id;
 
-		// Destroy waits for the end of the frame (or t seconds), as Unity does; DestroyImmediate acts now.
-		public static void Destroy(Object obj) => Destroy(obj, 0f);
-		public static void Destroy(Object obj, float t)
+		// Destroy waits for the end of the frame, as Unity does; DestroyImmediate acts now.
+		public static void Destroy(Object obj)
 		{
-			if (!IsNull(obj)) PlayerLoop.QueueDestroy(obj, t);
+			if (!IsNull(obj)) PlayerLoop.destroys.Add(obj);
 		}
 		public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Lifecycle.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
-		public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Instantiate(original, null, true, position, rotation);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Cloner.Instantiate(original, parent, true, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Cloner.Instantiate(original, parent, worldPositionStays, null, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Instantiate(original, null, true, position, rotation);
 
 		// Active scene objects only, classes or interfaces, in creation order.
-		public static T FindObjectOfType<T>() => (T)(object)FindObjectOfType(typeof(T));
-		public static Object FindObjectOfType(Type type)
+		public static T FindObjectOfType<T>()
 		{
-			foreach (var go in PlayerLoop.objects)
+			foreach (var go in PlayerLoop.Active())
 			{
-				if (go.destroyed || !go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) return go;
-				foreach (var c in go.components)
-					if (!c.destroyed && type.IsInstanceOfType(c)) return c;
+				if (go is T g) return g;
+				var c = go.GetComponent<T>();
+				if (c != null) return c;
 			}
-			return null;
+			return default;
 		}
 		public static T[] FindObjectsOfType<T>()
 		{
 			var list = new List<T>();
-			foreach (var go in PlayerLoop.objects)
-			{
-				if (go.destroyed || !go.activeInHierarchy) continue;
-				foreach (var c in go.components)
-					if (!c.destroyed && c is T t) list.Add(t);
-			}
+			foreach (var go in PlayerLoop.Active()) list.AddRange(go.GetComponents<T>());
 			return list.ToArray();
 		}
 	}

@@ -27,10 +27,9 @@ namespace UnityEngine
 		internal static void Step()
 		{
 			var all = new List<CircleCollider2D>();
-			foreach (var go in PlayerLoop.objects)
-				if (!go.destroyed && go.activeInHierarchy)
-					foreach (var c in go.components)
-						if (c is CircleCollider2D cc && cc.enabled && !cc.destroyed) all.Add(cc);
+			foreach (var go in PlayerLoop.Active())
+				foreach (var cc in go.GetComponents<CircleCollider2D>())
+					if (cc.enabled) all.Add(cc);
 			var now = new HashSet<(int, int)>();
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)

@@ -5,17 +5,9 @@ namespace UnityEngine
 {
 	public static class Screen
 	{
-		public static int width { get; set; } = 1080;
-		public static int height { get; set; } = 1920;
-		public static float dpi => 420f;
+		public static int width => 1080;
+		public static int height => 1920;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-		internal static void Reset()
-		{
-			width = 1080;
-			height = 1920;
-			sleepTimeout = SleepTimeout.SystemSetting;
-		}
 	}
 
 	public static class SystemInfo

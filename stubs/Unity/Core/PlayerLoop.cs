@@ -1,33 +1,18 @@
 // Stand-in for the Unity engine: the player loop that the host and tests step (all engine calls on one thread).
+// Step() is one frame: Start, FixedUpdate (+ 2D triggers, WaitForFixedUpdate), Update, Invoke timers, coroutines,
+// LateUpdate, deferred Destroy, WaitForEndOfFrame, then a requested Application.Quit. Time advances 1/60 s a frame, or
+// the real time elapsed when RealTime. Exceptions in messages are logged and the loop goes on, as in Unity.
+// BeginScene(); create objects and set fields; EndScene(): fills the serialized fields still null (SceneData) and
+// sends Awake/OnEnable in creation order. RegisterScene(index, builder) makes a scene SceneManager can load.
 //
-// PlayerLoop.Step(): one frame. Time advances by FrameDelta (default 1/60 s) or, with RealTime, by the real time since
-//   the previous Step (pacing to FrameDelta); then Start, FixedUpdate every Time.fixedDeltaTime (+ 2D trigger messages,
-//   WaitForFixedUpdate), Update, Invoke timers, coroutines (null/0, WaitForSeconds, AsyncOperation, nested), LateUpdate,
-//   deferred Destroy, WaitForEndOfFrame; then Application.Quit is honoured (OnApplicationQuit, all destroyed, HasQuit).
-// Run(frames); RunUntil(condition, timeoutSeconds) -> bool (timeout on the loop's clock); Quit(); Reset() (drops every
-//   object, timer, coroutine, registered scene and engine static, for a fresh test); SendApplicationPause(bool),
-//   SendApplicationFocus(bool); RethrowExceptions (else exceptions in messages are logged and the loop goes on, as Unity).
-// Scene: BeginScene(); create GameObjects/components, set fields; EndScene(): no Awake in between; EndScene fills the
-//   serialized fields still null (SceneData.Fill) and sends Awake/OnEnable in creation order. RegisterScene(index,
-//   builder): SceneManager.LoadSceneAsync(index, mode) runs builder between BeginScene and EndScene.
-// SceneData.Fill(component): fills its public/[SerializeField] fields left null (blank children named after the field).
-// Input.SetMouse(position, pressed), SetTouches(touches), SetKey(key, pressed), SetAxis(name, value), touchSupported:
-//   seen from the next Step (GetMouseButtonDown/GetKeyDown hold for one frame). Object.FindObjectsOfType<T>() lists
-//   what is active. Resources: folder AppContext.BaseDirectory + "Resources/", or env EATME_RESOURCES. PlayerPrefs:
-//   JSON file named by env EATME_PLAYERPREFS, default PlayerPrefs.json in the working directory, written on every change.
-//
-// Prefab (Resources/<path>.json; <path>.txt is a TextAsset):
+// Prefab file (Resources/<path>.json; <path>.txt is a TextAsset):
 //   { "name": "Popup", "active": true, "tag": "Untagged", "layer": 0,
-//     "components": [ { "type": "RectTransform", "fields": { "sizeDelta": [400, 300] } },
-//                     { "type": "GenericPopupView", "fields": { "titleText": { "ref": "Title" }, "count": 3,
-//                       "mode": "Big", "ids": [1, 2], "config": { "EmailAddress": "a@b" },
-//                       "ButtonPrefab": { "asset": "Popup/Button" } } } ],
+//     "components": [ { "type": "GenericPopupView", "fields": { "titleText": { "ref": "Title" }, "count": 3,
+//                       "mode": "Big", "ids": [1, 2], "ButtonPrefab": { "asset": "Popup/Button" } } } ],
 //     "children": [ { "name": "Title", "components": [ { "type": "UnityEngine.UI.Text", "fields": { "text": "Hi" } } ] } ] }
-//   Types by full or short name in any loaded assembly; fields or settable properties, any visibility; vectors and
-//   colours as arrays or objects; enums by name; {"ref": "a/b"} is the object at that path below the root ("" the root;
-//   the component of the field's type on it); {"asset": "path"} another Resources asset. Children of a RectTransform get
-//   one. Fields left null are filled as in a scene. A loaded prefab is a template outside the scene (no messages, not
-//   found); Instantiate clones it into the scene with its "active" flag.
+//   Types by full or short name; fields or settable properties, any visibility; structs as arrays (fields in order) or
+//   objects; enums by name; {"ref": "a/b"} the object at that path below the root ("" the root); {"asset": "path"}
+//   another Resources asset. A loaded prefab is a template outside the scene; Instantiate clones it into the scene.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -43,15 +28,14 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> starts = new List<MonoBehaviour>();
 		internal static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
 		internal static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
-		static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
+		internal static readonly List<Object> destroys = new List<Object>();
 		static readonly List<GameObject> pending = new List<GameObject>();
 		static readonly HashSet<GameObject> pendingSet = new HashSet<GameObject>();
 		internal static int suspend, templates;
 		static double lastStep = -1;
 
-		public static float FrameDelta { get; set; } = 1f / 60f;
+		const float FrameDelta = 1f / 60f, MaximumDeltaTime = 1f / 3f;
 		public static bool RealTime { get; set; }
-		public static bool RethrowExceptions { get; set; }
 		public static bool HasQuit { get; private set; }
 
 		public static void Step()
@@ -63,19 +47,18 @@ namespace UnityEngine
 				double now = clock.Elapsed.TotalSeconds;
 				if (lastStep >= 0 && now - lastStep < FrameDelta) Thread.Sleep(TimeSpan.FromSeconds(FrameDelta - (now - lastStep)));
 				now = clock.Elapsed.TotalSeconds;
-				dt = lastStep < 0 ? FrameDelta : Math.Min((float)(now - lastStep), Time.maximumDeltaTime);
+				dt = lastStep < 0 ? FrameDelta : Math.Min((float)(now - lastStep), MaximumDeltaTime);
 				lastStep = now;
 			}
 			Time.frameCount++;
-			Time.unscaledDeltaTime = dt;
 			Time.unscaledTime += dt;
-			Time.deltaTime = dt * Time.timeScale;
-			Time.time += Time.deltaTime;
+			Time.deltaTime = dt;
+			Time.time += dt;
 			Input.NewFrame();
 
 			RunStarts();
-			float frameTime = Time.time, frameDelta = Time.deltaTime;
-			while (Time.fixedDeltaTime > 0f && Time.fixedTime + Time.fixedDeltaTime <= frameTime)
+			float frameTime = Time.time;
+			while (Time.fixedTime + Time.fixedDeltaTime <= frameTime)
 			{
 				Time.fixedTime += Time.fixedDeltaTime;
 				Time.time = Time.fixedTime;
@@ -85,7 +68,7 @@ namespace UnityEngine
 				Coroutines.Resume(Coroutine.Wait.FixedUpdate);
 			}
 			Time.time = frameTime;
-			Time.deltaTime = frameDelta;
+			Time.deltaTime = dt;
 			RunStarts();
 			Broadcast("Update");
 			Invokes.Run();
@@ -94,8 +77,9 @@ namespace UnityEngine
 			Coroutines.Resume(Coroutine.Wait.Frame);
 			RunStarts();
 			Broadcast("LateUpdate");
-			foreach (var d in destroys.ToArray())
-				if (d.at <= Time.time) { destroys.Remove(d); Lifecycle.DestroyNow(d.obj); }
+			var doomed = destroys.ToArray();
+			destroys.Clear();
+			foreach (var d in doomed) Lifecycle.DestroyNow(d);
 			Coroutines.Resume(Coroutine.Wait.EndOfFrame);
 			objects.RemoveAll(go => go.destroyed);
 			behaviours.RemoveAll(mb => mb.destroyed);
@@ -134,7 +118,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void QueueDestroy(Object obj, float t) => destroys.Add((obj, t > 0f ? Time.time + t : float.NegativeInfinity));
+		internal static IEnumerable<GameObject> Active() => objects.FindAll(go => !go.destroyed && go.activeInHierarchy);
 
 		internal static void AddPending(GameObject go)
 		{
@@ -150,8 +134,7 @@ namespace UnityEngine
 				var batch = pending.ToArray();
 				pending.Clear();
 				pendingSet.Clear();
-				foreach (var go in batch)
-					if (!go.destroyed && go.inScene && go.activeInHierarchy) Lifecycle.Awaken(go);
+				foreach (var go in batch) Lifecycle.Awaken(go);
 			}
 		}
 
@@ -160,7 +143,8 @@ namespace UnityEngine
 		public static void EndScene()
 		{
 			foreach (var go in pending.ToArray())
-				foreach (var c in go.components.ToArray()) SceneData.Fill(c);
+				if (!go.cloned)
+					foreach (var c in go.components.ToArray()) SceneData.Fill(c);
 			Resume();
 		}
 
@@ -182,9 +166,8 @@ namespace UnityEngine
 				if (mb.awoken && !mb.destroyed && mb.isActiveAndEnabled) Lifecycle.Send(mb, message, arg);
 		}
 
-		public static void Quit()
+		static void Quit()
 		{
-			if (HasQuit) return;
 			SendToAll("OnApplicationQuit", null);
 			HasQuit = true;
 			foreach (var go in objects.ToArray())
@@ -216,8 +199,7 @@ namespace UnityEngine
 			Triggers.Clear();
 			Time.Reset();
 			Input.Reset();
-			Application.Reset();
-			Screen.Reset();
+			Application.quitRequested = false;
 			Resources.Reset();
 			PlayerPrefs.Reset();
 		}

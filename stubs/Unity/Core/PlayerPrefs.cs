@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.PlayerPrefs, kept in a JSON file ({"int":{},"float":{},"string":{}}) whose path is
-// the environment variable EATME_PLAYERPREFS or PlayerPrefs.json in the working directory; every change is written at once.
+// Stand-in for the Unity engine: UnityEngine.PlayerPrefs, kept in a JSON file ({"int":{},"string":{}}) whose path is the
+// environment variable EATME_PLAYERPREFS or PlayerPrefs.json in the working directory; every change is written at once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,12 +12,10 @@ namespace UnityEngine
 		sealed class Store
 		{
 			public Dictionary<string, int> @int { get; set; } = new Dictionary<string, int>();
-			public Dictionary<string, float> @float { get; set; } = new Dictionary<string, float>();
 			public Dictionary<string, string> @string { get; set; } = new Dictionary<string, string>();
 		}
 
 		static readonly object gate = new object();
-		static readonly JsonSerializerOptions Options = new JsonSerializerOptions { WriteIndented = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
 		static Store store;
 
 		static string FilePath
@@ -29,43 +27,23 @@ namespace UnityEngine
 			}
 		}
 
-		static Store Data
-		{
-			get
-			{
-				if (store != null) return store;
-				try { store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), Options) : null; }
-				catch (Exception e) { Debug.LogWarning("PlayerPrefs: unreadable " + FilePath + ": " + e.Message); }
-				return store ??= new Store();
-			}
-		}
+		static Store Data => store ??= File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath)) : new Store();
 
 		public static int GetInt(string key, int defaultValue = 0) { lock (gate) return Data.@int.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0f) { lock (gate) return Data.@float.TryGetValue(key, out var v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { lock (gate) return Data.@string.TryGetValue(key, out var v) ? v : defaultValue; }
-		public static bool HasKey(string key) { lock (gate) return Data.@int.ContainsKey(key) || Data.@float.ContainsKey(key) || Data.@string.ContainsKey(key); }
+		public static bool HasKey(string key) { lock (gate) return Data.@int.ContainsKey(key) || Data.@string.ContainsKey(key); }
 
-		public static void SetInt(string key, int value) { lock (gate) { Remove(key); Data.@int[key] = value; Write(); } }
-		public static void SetFloat(string key, float value) { lock (gate) { Remove(key); Data.@float[key] = value; Write(); } }
-		public static void SetString(string key, string value) { lock (gate) { Remove(key); Data.@string[key] = value ?? ""; Write(); } }
-		public static void DeleteKey(string key) { lock (gate) { Remove(key); Write(); } }
-		public static void DeleteAll() { lock (gate) { store = new Store(); Write(); } }
-		public static void Save() { lock (gate) Write(); }
+		public static void SetInt(string key, int value) { lock (gate) { Remove(key); Data.@int[key] = value; Save(); } }
+		public static void SetString(string key, string value) { lock (gate) { Remove(key); Data.@string[key] = value ?? ""; Save(); } }
+		public static void DeleteKey(string key) { lock (gate) { Remove(key); Save(); } }
 
 		static void Remove(string key)
 		{
 			Data.@int.Remove(key);
-			Data.@float.Remove(key);
 			Data.@string.Remove(key);
 		}
 
-		static void Write()
-		{
-			var path = FilePath;
-			var dir = Path.GetDirectoryName(Path.GetFullPath(path));
-			Directory.CreateDirectory(dir);
-			File.WriteAllText(path, JsonSerializer.Serialize(Data, Options));
-		}
+		public static void Save() { lock (gate) File.WriteAllText(FilePath, JsonSerializer.Serialize(Data)); }
 
 		// Forget the cached values; the file is read again on next use (the path may have changed).
 		internal static void Reset() { lock (gate) store = null; }

@@ -49,16 +49,13 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		bool playing = true;
-		public bool isPlaying => playing && gameObject.activeInHierarchy;
-		public bool isStopped => !isPlaying;
-		public void Play() => Play(true);
-		public void Play(bool withChildren) { Each(withChildren, p => p.playing = true); }
-		public void Stop() => Stop(true);
-		public void Stop(bool withChildren) { Each(withChildren, p => p.playing = false); }
-		void Each(bool withChildren, System.Action<ParticleSystem> f)
+		public bool isStopped => !playing || !gameObject.activeInHierarchy;
+		public void Play(bool withChildren) => Each(withChildren, true);
+		public void Stop() => Each(true, false);
+		void Each(bool withChildren, bool play)
 		{
-			if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) f(p);
-			else f(this);
+			if (!withChildren) playing = play;
+			else foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = play;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
-		public static Object Load(string path, Type type)
+		internal static Object Load(string path, Type type)
 		{
 			path = path.Trim('/');
 			var file = Path.Combine(Root, path);
@@ -33,8 +33,8 @@ namespace UnityEngine
 				asset = Cached(path + ".json", () => Prefab.Build(File.ReadAllText(file + ".json"), Path.GetFileName(path)));
 			else if (File.Exists(file + ".txt") && type.IsAssignableFrom(typeof(TextAsset)))
 				asset = Cached(path + ".txt", () => new TextAsset(File.ReadAllText(file + ".txt")) { name = Path.GetFileName(path) });
-			else if (!type.IsAbstract && typeof(Object).IsAssignableFrom(type) && type != typeof(Object) && type != typeof(GameObject) && type != typeof(TextAsset)
-				&& !typeof(Component).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+			else if (!type.IsAbstract && type != typeof(Object) && type != typeof(TextAsset) && !typeof(Component).IsAssignableFrom(type)
+				&& type.GetConstructor(Type.EmptyTypes) != null)
 				asset = Cached(path + ":" + type.FullName, () => { var o = (Object)Activator.CreateInstance(type); o.name = Path.GetFileName(path); return o; });
 			if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
 			return asset;
@@ -46,26 +46,22 @@ namespace UnityEngine
 			return cache[key] = load();
 		}
 
-		// Every asset under the folder (and its subfolders), by path.
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
-		public static Object[] LoadAll(string path, Type type)
+		// Every prefab under the folder (and its subfolders), by path.
+		public static T[] LoadAll<T>(string path) where T : Object
 		{
 			var dir = Path.Combine(Root, path.Trim('/'));
-			if (!Directory.Exists(dir)) return new Object[0];
-			return Directory.GetFiles(dir, "*", SearchOption.AllDirectories)
-				.Where(f => f.EndsWith(".json") || f.EndsWith(".txt"))
-				.Select(f => Path.GetRelativePath(Root, f).Replace('\\', '/'))
+			if (!Directory.Exists(dir)) return new T[0];
+			return Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories)
+				.Select(f => Path.GetRelativePath(Root, f)[..^5])
 				.OrderBy(f => f, StringComparer.Ordinal)
-				.Select(f => f.EndsWith(".json") ? Load(f.Substring(0, f.Length - 5), type) : type.IsAssignableFrom(typeof(TextAsset)) ? Load(f.Substring(0, f.Length - 4), typeof(TextAsset)) : null)
-				.Where(o => o != null && type.IsInstanceOfType(o))
+				.Select(f => Load(f, typeof(T)) as T)
+				.Where(o => o != null)
 				.ToArray();
 		}
 
 		public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-		public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Load(path, type));
+		static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Load(path, type));
 
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation(null);
 

@@ -1,9 +1,9 @@
 // Stand-in for the Unity engine: the values a scene or prefab would give a component's serialized fields.
-// Each public/[SerializeField] field left null gets: a Component type -> a blank child GameObject named after the field
-// with that component (a field named *prefab* gets an inactive template outside the scene instead); GameObject -> a blank
-// child; other non-abstract asset types (Sprite, AudioClip, Material, ...) -> a blank asset; string -> ""; arrays and
-// lists -> empty; [Serializable] classes -> a new instance filled the same way. Interfaces, [HideInInspector] object fields
-// and fields a prefab gives as null stay null. Placeholder components are filled too, down to MaxDepth levels (not a type their owners already hold).
+// Each public/[SerializeField] field left null gets: a Component or GameObject -> a blank child named after the field
+// (a field named *prefab* gets a template outside the scene instead); another asset type -> a blank asset; string -> "";
+// arrays and lists -> empty; [Serializable] classes -> a new instance filled the same way. Interfaces, [HideInInspector]
+// object fields and fields a prefab gives as null stay null. Placeholder components are filled too, MaxDepth levels down
+// (not a type an owner already holds).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,14 +11,13 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public static class SceneData
+	internal static class SceneData
 	{
 		const int MaxDepth = 6;
 
 		// keepNull: fields the prefab gives as null on purpose (the code sets them at run time).
-		public static void Fill(Component component, ICollection<string> keepNull = null)
+		internal static void Fill(Component component, ICollection<string> keepNull = null)
 		{
-			if (component == null) return;
 			PlayerLoop.suspend++;
 			try { FillObject(component, component.gameObject, 1, keepNull); }
 			finally { PlayerLoop.Resume(); }

@@ -35,11 +35,7 @@ namespace UnityEngine
 				var ps = m_parent != null ? m_parent.lossyScale : Vector3.one;
 				m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			bool now = go.activeInHierarchy;
-			if (was != now && go.inScene && !go.destroyed)
-			{
-				if (now) Lifecycle.Activate(go); else Lifecycle.Deactivate(go);
-			}
+			Lifecycle.ActiveChanged(go, was);
 		}
 
 		internal void Detach()
@@ -101,8 +97,6 @@ namespace UnityEngine
 			set => m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
 		}
 
-		public void Rotate(Vector3 eulers) => m_localRotation = m_localRotation * Quaternion.Euler(eulers);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void Rotate(Vector3 axis, float angle) => m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
 
 		static float Div(float a, float b) => b == 0f ? 0f : a / b;

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-	public enum ShowResult { Failed, Skipped, Finished }
+	public enum ShowResult { Failed, Finished = 2 }
 
 	public class ShowOptions
 	{
@@ -14,7 +14,7 @@ namespace UnityEngine.Advertisements
 	public static class Advertisement
 	{
 		public static bool isSupported => true;
-		public static bool isInitialized { get; private set; }
+		static bool isInitialized;
 
 		public static void Initialize(string gameId, bool testMode)
 		{

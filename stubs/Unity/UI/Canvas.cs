@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.Canvas, CanvasGroup and CanvasRenderer (plain data the UI reads).
+// Stand-in for the Unity engine: UnityEngine.Canvas and CanvasGroup (plain data the UI reads).
 namespace UnityEngine
 {
 	[RequireComponent(typeof(RectTransform))]
@@ -12,14 +12,5 @@ namespace UnityEngine
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
-		public bool ignoreParentGroups { get; set; }
-	}
-
-	// Holds the alpha that Graphic.CrossFadeAlpha fades.
-	public sealed class CanvasRenderer : Component
-	{
-		float alpha = 1f;
-		public float GetAlpha() => alpha;
-		public void SetAlpha(float value) { alpha = value; }
 	}
 }

@@ -3,17 +3,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	[RequireComponent(typeof(RectTransform))]
-	public abstract class LayoutGroup : UIBehaviour { }
-
-	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+	public class VerticalLayoutGroup : UIBehaviour
 	{
 		public float spacing { get; set; }
 	}
 
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-	public class GridLayoutGroup : LayoutGroup
+	public class GridLayoutGroup : UIBehaviour
 	{
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
 		public Vector2 spacing { get; set; }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect. No layout is computed: the normalized positions are kept
-// as set, and a change raises onValueChanged with the new normalizedPosition.
+// Stand-in for the Unity engine: UnityEngine.UI.ScrollRect. No layout is computed: the position is kept as set, and a
+// change raises onValueChanged with the new normalized position.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -8,26 +8,23 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour
 	{
-		public class ScrollRectEvent : UnityEvent<Vector2> { }
-
 		Vector2 position = new Vector2(0f, 1f);
 
 		public RectTransform content;
 		public bool horizontal { get; set; } = true;
 		public bool inertia { get; set; } = true;
 		public Vector2 velocity { get; set; }
-		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+		public UnityEvent<Vector2> onValueChanged { get; set; } = new UnityEvent<Vector2>();
 
-		public Vector2 normalizedPosition
+		public float horizontalNormalizedPosition
 		{
-			get { return position; }
+			get { return position.x; }
 			set
 			{
-				if (position == value) return;
-				position = value;
-				onValueChanged.Invoke(value);
+				if (position.x == value) return;
+				position.x = value;
+				onValueChanged.Invoke(position);
 			}
 		}
-		public float horizontalNormalizedPosition { get { return position.x; } set { normalizedPosition = new Vector2(value, position.y); } }
 	}
 }

@@ -7,31 +7,23 @@ namespace UnityEngine.UI
 	{
 		public Color normalColor { get; set; }
 		public Color disabledColor { get; set; }
-
-		public static ColorBlock defaultColorBlock => new ColorBlock
-		{
-			normalColor = new Color(1f, 1f, 1f, 1f),
-			disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f)
-		};
 	}
 
 	[RequireComponent(typeof(RectTransform))]
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
-		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+		public ColorBlock colors { get; set; } = new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
 		public Graphic targetGraphic { get; set; }
 
-		// Interactable unless a CanvasGroup on the object or above it (up to one that ignores its parents) says no.
+		// Interactable unless a CanvasGroup on the object or above it says no.
 		public virtual bool IsInteractable()
 		{
 			if (!interactable) return false;
 			for (Transform t = transform; t != null; t = t.parent)
 			{
 				CanvasGroup g = t.GetComponent<CanvasGroup>();
-				if (g == null || !g.enabled) continue;
-				if (!g.interactable) return false;
-				if (g.ignoreParentGroups) return true;
+				if (g != null && g.enabled && !g.interactable) return false;
 			}
 			return true;
 		}

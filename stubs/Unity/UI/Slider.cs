@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: UnityEngine.UI.Slider. value stays within [minValue, maxValue]; a new value raises
+// Stand-in for the Unity engine: UnityEngine.UI.Slider. value stays within [0, maxValue]; a new value raises
 // onValueChanged.
 using UnityEngine.Events;
 
@@ -6,19 +6,16 @@ namespace UnityEngine.UI
 {
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float> { }
+		float max = 1f, current;
 
-		float min, max = 1f, current;
+		public UnityEvent<float> onValueChanged { get; set; } = new UnityEvent<float>();
 
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-
-		public float minValue { get { return min; } set { min = value; Set(current); } }
 		public float maxValue { get { return max; } set { max = value; Set(current); } }
 		public float value { get { return current; } set { Set(value); } }
 
 		void Set(float v)
 		{
-			v = Mathf.Clamp(v, min, max);
+			v = Mathf.Clamp(v, 0f, max);
 			if (current == v) return;
 			current = v;
 			onValueChanged.Invoke(v);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.SocialPlatforms and UnityEngine.Social. The default platform is local:
-// its one player signs in at once and has no friends; reported progress and scores are kept in memory.
+// its one player signs in at once and has no friends; reported achievement progress is kept in memory.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -62,7 +62,6 @@ namespace UnityEngine.SocialPlatforms
 
 		readonly User user = new User();
 		readonly Dictionary<string, Achievement> achievements = new Dictionary<string, Achievement>();
-		readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
 		public ILocalUser localUser => user;
 
@@ -81,12 +80,7 @@ namespace UnityEngine.SocialPlatforms
 		public void LoadAchievements(Action<IAchievement[]> callback)
 			=> callback?.Invoke(user.authenticated ? new List<IAchievement>(achievements.Values).ToArray() : new IAchievement[0]);
 
-		public void ReportScore(long score, string board, Action<bool> callback)
-		{
-			if (!user.authenticated || string.IsNullOrEmpty(board)) { callback?.Invoke(false); return; }
-			scores[board] = scores.TryGetValue(board, out long best) ? Math.Max(best, score) : score;
-			callback?.Invoke(true);
-		}
+		public void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(user.authenticated && !string.IsNullOrEmpty(board));
 
 		public void ShowAchievementsUI() { }
 	}

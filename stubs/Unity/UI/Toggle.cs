@@ -5,13 +5,11 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler
+	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool> { }
-
 		bool on;
 
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+		public UnityEvent<bool> onValueChanged { get; set; } = new UnityEvent<bool>();
 
 		public bool isOn
 		{
@@ -23,16 +21,6 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(on);
 			}
 		}
-
-		// Clicks the toggle, flipping it; false if it is inactive, disabled or not interactable.
-		public bool Press()
-		{
-			if (!IsActive() || !IsInteractable()) return false;
-			isOn = !on;
-			return true;
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
 	}
 
 	public class ToggleGroup : UIBehaviour { }

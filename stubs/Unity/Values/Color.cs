@@ -31,6 +31,6 @@ namespace UnityEngine
 		public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
 		public override bool Equals(object o) => o is Color c && Equals(c);
 		public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-		public override string ToString() => Fmt.F("RGBA({0}, {1}, {2}, {3})", "F3", r, g, b, a);
+		public override string ToString() => FormattableString.Invariant($"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})");
 	}
 }

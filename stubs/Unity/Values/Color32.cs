@@ -17,7 +17,5 @@ namespace UnityEngine
 			t = Mathf.Clamp01(t);
 			return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
 		}
-
-		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
 	}
 }

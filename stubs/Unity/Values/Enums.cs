@@ -1,32 +1,23 @@
-// Stand-in for the Unity engine: the plain UnityEngine enums and constant holders the game reads.
+// Stand-in for the Unity engine: the plain UnityEngine enums and constant holders the game reads (Unity's numbers).
 namespace UnityEngine
 {
-	public enum KeyCode
-	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, S = 115, W = 119,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276
-	}
+	public enum KeyCode { None = 0, Return = 13, Escape = 27, B = 98, D = 100, F = 102, RightArrow = 275, LeftArrow = 276 }
 
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-		LinuxPlayer = 13, LinuxEditor = 16, WP8Player = 20
-	}
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, WP8Player = 20 }
 
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
-	public enum StackTraceLogType { None, ScriptOnly, Full }
+	public enum StackTraceLogType { None }
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+	public enum AnimatorCullingMode { AlwaysAnimate, CullCompletely = 2 }
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began = 0, Ended = 3 }
 
 	public sealed class SleepTimeout
 	{

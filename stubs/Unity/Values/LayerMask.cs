@@ -10,20 +10,11 @@ namespace UnityEngine
 		{
 			{ "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }
 		};
-		static int next = 8;
 
 		public static int NameToLayer(string layerName)
 		{
-			if (string.IsNullOrEmpty(layerName)) return -1;
-			lock (layers)
-			{
-				if (!layers.TryGetValue(layerName, out int layer))
-				{
-					if (next > 31) return -1;
-					layers[layerName] = layer = next++;
-				}
-				return layer;
-			}
+			if (!layers.TryGetValue(layerName, out int layer)) layers[layerName] = layer = layers.Count + 3;
+			return layer;
 		}
 	}
 }

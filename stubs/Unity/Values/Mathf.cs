@@ -34,26 +34,21 @@ namespace UnityEngine
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
 
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
 		{
-			if (deltaTime <= 0f) return current;
+			float dt = Time.deltaTime;
 			smoothTime = Math.Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime, x = omega * deltaTime;
+			float omega = 2f / smoothTime, x = omega * dt;
 			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target, originalTo = target, maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
+			float change = current - target, temp = (currentVelocity + omega * change) * dt;
 			currentVelocity = (currentVelocity - omega * temp) * exp;
 			float output = target + (change + temp) * exp;
-			if (originalTo - current > 0f == output > originalTo)
+			if (target - current > 0f == output > target)
 			{
-				output = originalTo;
-				currentVelocity = (output - originalTo) / deltaTime;
+				output = target;
+				currentVelocity = 0f;
 			}
 			return output;
 		}
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-			=> SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
 	}
 }

@@ -3,10 +3,8 @@ namespace UnityEngine
 {
 	public struct Ray
 	{
-		public Vector3 origin { get; set; }
-		Vector3 dir;
-		public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+		public Vector3 origin { get; }
+		public Vector3 direction { get; }
 	}
 }

@@ -43,6 +43,6 @@ namespace UnityEngine
 		public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
 		public override bool Equals(object o) => o is Vector3 v && Equals(v);
 		public override int GetHashCode() => HashCode.Combine(x, y, z);
-		public override string ToString() => Fmt.F("({0}, {1}, {2})", "F1", x, y, z);
+		public override string ToString() => FormattableString.Invariant($"({x:F1}, {y:F1}, {z:F1})");
 	}
 }

@@ -5,7 +5,6 @@ using BranoVex.Util;
 using EatMe.Config;
 using EatMe.GameState;
 using EatMe.Host;
-using EatMe.Scripts.Util;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
@@ -19,6 +18,7 @@ namespace EatMe.Tests.Jobs
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
+		bool serverUp;
 		readonly string prefs = Path.Combine(Path.GetTempPath(), "eatme-prefs-" + Guid.NewGuid().ToString("N") + ".json");
 
 		public BootedGame()
@@ -28,7 +28,7 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.RealTime = false;
 			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
 			Server.Start(0, 0);
-			ServerUp = true;
+			serverUp = true;
 			FirstScene.Build();
 			MonoSingleton<ConfigService>.Instance.Config.NetworkConfig.authUrl.Local = Server.AuthUrl;
 			PlayerLoop.Run(3);
@@ -54,18 +54,16 @@ namespace EatMe.Tests.Jobs
 			return true;
 		}
 
-		public bool ServerUp { get; private set; }
-
 		public void StopServer()
 		{
 			Server.Stop();
-			ServerUp = false;
+			serverUp = false;
 		}
 
 		public void StartServer()
 		{
-			if (!ServerUp) Server.Start(Server.AuthPort, Server.MasterPort);
-			ServerUp = true;
+			if (!serverUp) Server.Start(Server.AuthPort, Server.MasterPort);
+			serverUp = true;
 		}
 
 		public void Dispose()

@@ -1,4 +1,3 @@
-using BranoVex.Util;
 using Xunit;
 
 namespace EatMe.Tests.Jobs

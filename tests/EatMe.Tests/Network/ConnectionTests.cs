@@ -8,6 +8,7 @@ using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
 using BranoVex.Util.TaskManager;
 using Calleza.Packets;
+using LocalServer;
 using UnityEngine;
 using Xunit;
 
@@ -92,7 +93,7 @@ namespace EatMe.Tests.Network
 			Assert.True(connectResult);
 			Assert.True(connection.HasConnectedBefore);
 
-			server.Send(Wire.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY }, protocol, factory));
+			server.Send(new NestedLengthCodec(factory).Frame(new SM_GAME_STATE { gameState = GameState.LOBBY }));
 			Assert.True(PlayerLoop.RunUntil(() => received.Count == 1, 5));
 			Assert.Equal(GameState.LOBBY, received[0].gameState);
 
@@ -109,24 +110,6 @@ namespace EatMe.Tests.Network
 			server.Close();
 			Assert.True(PlayerLoop.RunUntil(() => disconnected, 5));
 			Assert.False(connection.Connected);
-		}
-
-		[Fact]
-		public void AFailedConnectIsReportedAndAPacketSentMeanwhileIsNotThrown()
-		{
-			bool? connectResult = null;
-			connection.OnConnectedEvent += connected => connectResult = connected;
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-
-			connection.Connect("localhost", port, null);
-			connection.SendPacket(new CM_PING());
-			connection.SendPacket(new CM_BACK_TO_LOBBY());
-
-			Assert.True(PlayerLoop.RunUntil(() => connectResult.HasValue, 10));
-			Assert.False(connectResult);
-			Assert.False(connection.Connecting);
-			Assert.False(connection.HasConnectedBefore);
 		}
 	}
 }

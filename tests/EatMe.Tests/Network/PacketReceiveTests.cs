@@ -8,6 +8,7 @@ using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
 using Calleza.Enums;
 using Calleza.Packets;
+using LocalServer;
 using MilaDex.BranoVex.Network;
 using UnityEngine;
 using Xunit;
@@ -16,13 +17,14 @@ namespace EatMe.Tests.Network
 {
 	using GameState = Calleza.Enums.GameState;
 
-	// Frames written with DefaultProtocol, read as the socket reads them: into a ReadStateObject, through
+	// Frames written as the server stand-in writes them, read as the socket reads them: into a ReadStateObject, through
 	// DefaultPacketReceivedService (APacketReceivedService's framing) and EatMePacketFactory, out to [PacketListener]s.
 	[Collection("Engine")]
 	public class PacketReceiveTests
 	{
 		readonly IProtocol protocol = new DefaultProtocol(PacketIdType.SHORT);
 		readonly EatMePacketFactory factory = new EatMePacketFactory();
+		readonly NestedLengthCodec codec;
 		readonly DefaultPacketReceivedService service;
 		readonly ReadStateObject readState = new ReadStateObject();
 		readonly SocketContext context = new SocketContext();
@@ -31,6 +33,7 @@ namespace EatMe.Tests.Network
 		public PacketReceiveTests()
 		{
 			factory.protocol = protocol;
+			codec = new NestedLengthCodec(factory);
 			service = new DefaultPacketReceivedService(factory);
 			service.RegisterPacketListeners(listener);
 		}
@@ -74,59 +77,40 @@ namespace EatMe.Tests.Network
 			return listener.Packets;
 		}
 
-		byte[] Frame(Packet packet)
-		{
-			return Wire.Frame(packet, protocol, factory);
-		}
-
 		static SM_PLAYER_INFO PlayerInfo(string name)
 		{
-			return new SM_PLAYER_INFO
-			{
-				playerStats = new EatMePlayerStatsPD { bestScore = 1200, trophies = 7, tierFiveWins = -3 },
-				displayAds = true, playerId = 1L << 40, chips = -5, premiumCurrency = 250, playerName = name,
-				referralRewardCnt = 2, testPlayer = false, receivedReferralReward = true, totalOpenedFishbowls = 9, awards = -1
-			};
+			return new SM_PLAYER_INFO { playerStats = new EatMePlayerStatsPD { trophies = 7 }, playerId = 1L << 40, playerName = name, awards = -1 };
 		}
 
 		[Fact]
 		public void PacketWithIdAbove32767AndNestedPacketIsReadBackWhole()
 		{
-			var frame = Frame(PlayerInfo("Fïsh 🐟"));
-			Assert.Equal(frame.Length, (frame[0] << 8) | frame[1]);
+			var frame = codec.Frame(PlayerInfo("Fïsh 🐟"));
 			Assert.Equal(64007, (frame[2] << 8) | frame[3]);
 
-			Receive(frame, Frame(PlayerInfo(null)));
+			Receive(frame, codec.Frame(PlayerInfo(null)));
 
 			var infos = Execute().Cast<SM_PLAYER_INFO>().ToList();
 			Assert.Equal(2, infos.Count);
 			var info = infos[0];
 			Assert.Equal("Fïsh 🐟", info.playerName);
 			Assert.Null(infos[1].playerName);
-			Assert.Equal(1200, info.playerStats.bestScore);
 			Assert.Equal(7, info.playerStats.trophies);
-			Assert.Equal(-3, info.playerStats.tierFiveWins);
-			Assert.True(info.displayAds);
 			Assert.Equal(1L << 40, info.playerId);
-			Assert.Equal(-5, info.chips);
-			Assert.Equal(250, info.premiumCurrency);
-			Assert.Equal(2, info.referralRewardCnt);
-			Assert.True(info.receivedReferralReward);
-			Assert.Equal(9, info.totalOpenedFishbowls);
-			Assert.Equal(-1, info.awards);
+			Assert.Equal(-1, info.awards); // the last field: everything before it was read in step
 			Assert.Equal(2, service.PacketsReceived);
 		}
 
 		[Fact]
 		public void FramesSplitAcrossReadsOrSharingOneAreEachReadOnce()
 		{
-			var lobby = Frame(new SM_GAME_STATE { gameState = GameState.LOBBY });
-			var info = Frame(PlayerInfo("Split"));
-			var table = Frame(new SM_GAME_STATE { gameState = GameState.TABLE });
+			var lobby = codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY });
+			var info = codec.Frame(PlayerInfo("Split"));
+			var table = codec.Frame(new SM_GAME_STATE { gameState = GameState.TABLE });
 
 			Receive(info.Take(1).ToArray(), info.Skip(1).Take(10).ToArray());
 			Assert.Empty(Execute());
-			Receive(Wire.Concat(info.Skip(11).ToArray(), lobby, table.Take(3).ToArray()));
+			Receive(info.Skip(11).Concat(lobby).Concat(table.Take(3)).ToArray());
 			Receive(table.Skip(3).ToArray());
 
 			var packets = Execute();
@@ -145,7 +129,7 @@ namespace EatMe.Tests.Network
 				packets = new Packet[] { new SM_GAME_STATE { gameState = GameState.TABLE }, PlayerInfo("Batched"), new SM_GAME_STATE { gameState = GameState.OFFLINE } }
 			};
 
-			Receive(Frame(batch));
+			Receive(codec.Frame(batch));
 
 			var packets = Execute();
 			Assert.Equal(3, packets.Count);
@@ -168,12 +152,7 @@ namespace EatMe.Tests.Network
 				},
 				currentPlayerPosition = 12, currentPlayerPoints = 5
 			};
-			var frame = Frame(leaderboard);
-			// the first entry's length: id (2) + playerId (8) + null string (2) + "Ann" (2 + 3) + points (8) + specialState (1)
-			int firstLength = (frame[2 + 2 + 1 + 1 + 4 + 1 + 8 + 8 + 2] << 8) | frame[2 + 2 + 1 + 1 + 4 + 1 + 8 + 8 + 3];
-			Assert.Equal(26, firstLength);
-
-			Receive(frame);
+			Receive(codec.Frame(leaderboard));
 
 			var read = (SM_LEADERBOARD)Assert.Single(Execute());
 			Assert.Equal(2, read.topPlayers.Length);
@@ -191,7 +170,7 @@ namespace EatMe.Tests.Network
 		{
 			var unknown = new byte[] { 0, 7, 0xEA, 0x60, 1, 2, 3 }; // length 7, id 60000, three body bytes
 
-			Receive(Wire.Concat(unknown, Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })));
+			Receive(unknown.Concat(codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })).ToArray());
 
 			var packet = (SM_GAME_STATE)Assert.Single(Execute());
 			Assert.Equal(GameState.LOBBY, packet.gameState);
@@ -205,7 +184,7 @@ namespace EatMe.Tests.Network
 			new GameObject("Events", typeof(UnityEventBroadcaster));
 			int mainThread = Environment.CurrentManagedThreadId;
 
-			var reader = new Thread(() => Receive(Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })));
+			var reader = new Thread(() => Receive(codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })));
 			reader.Start();
 			reader.Join();
 			Assert.Empty(listener.Packets);

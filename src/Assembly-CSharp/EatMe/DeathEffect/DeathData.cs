@@ -1,7 +1,7 @@
 namespace EatMe.DeathEffect
 {
-	public class DeathData
-	{
-		public long id;
-	}
+    public class DeathData
+    {
+        public long id;
+    }
 }

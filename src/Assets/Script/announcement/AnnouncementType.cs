@@ -1,9 +1,7 @@
-namespace EatMe.UI.Announcements
-{
-	public enum AnnouncementType
-	{
-		FISH_NOT_OWNED,
-		EVOLUTION_NOT_OWNED,
-		SKIN_ALREADY_OWNED
-	}
+namespace EatMe.UI.Announcements {
+    public enum AnnouncementType {
+        FISH_NOT_OWNED,
+        EVOLUTION_NOT_OWNED,
+        SKIN_ALREADY_OWNED
+    }
 }

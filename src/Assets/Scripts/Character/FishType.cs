@@ -1,13 +1,13 @@
 namespace EatMe.Character
 {
-	public enum FishType
-	{
-		Piranha,
-		Shark,
-		PufferFish,
-		Octopus,
-		BlueWhale,
-		Seahorse,
-		Turtle
-	}
+    public enum FishType
+    {
+        Piranha,
+        Shark,
+        PufferFish,
+        Octopus,
+        BlueWhale,
+        Seahorse,
+        Turtle
+    }
 }

@@ -2,7 +2,7 @@ using BranoVex.Util;
 
 namespace EatMe.Instances
 {
-	public class LogsHandler : Singleton<LogsHandler>
-	{
-	}
+    public class LogsHandler : Singleton<LogsHandler>
+    {
+    }
 }

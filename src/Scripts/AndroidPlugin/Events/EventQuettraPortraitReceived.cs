@@ -4,11 +4,6 @@ namespace BranoVex.AndroidPlugin.Events
 {
 	public class EventQuettraPortraitReceived : DispatchedEvent
 	{
-		public EventQuettraPortraitReceived(string portrait)
-		{
-			Portrait = portrait;
-		}
-
 		public string Portrait { get; private set; }
 	}
 }

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -17,10 +16,6 @@ namespace BranoVex.Util
 				name = name.Substring(1);
 			}
 			GameObject prefab = Resources.Load<GameObject>(VIEWS_PATH + name);
-			if (prefab == null)
-			{
-				throw new InvalidOperationException("No view prefab at Resources/" + VIEWS_PATH + name);
-			}
 			GameObject view = Object.Instantiate(prefab, GameObject.FindGameObjectWithTag(parentTag).transform, false);
 			return view.GetComponentInChildren<V>(true);
 		}

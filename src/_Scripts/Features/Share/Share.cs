@@ -2,16 +2,16 @@ using UnityEngine;
 
 namespace BranoVex.Share
 {
-	public static class Share
-	{
-		public static void ShareText(string text)
-		{
-			Debug.Log("Share text: " + text);
-		}
+    public static class Share
+    {
+        public static void ShareText(string text)
+        {
+            Debug.Log("Share text: " + text);
+        }
 
-		public static void ShareImage(byte[] image, string text)
-		{
-			Debug.Log("Share image (" + image.Length + " bytes PNG): " + text);
-		}
-	}
+        public static void ShareImage(byte[] image, string text)
+        {
+            Debug.Log("Share image (" + image.Length + " bytes PNG): " + text);
+        }
+    }
 }

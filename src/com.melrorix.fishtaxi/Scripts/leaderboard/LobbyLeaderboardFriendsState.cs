@@ -1,7 +1,5 @@
-namespace EatMe.Leaderboard
-{
-	public enum LobbyLeaderboardFriendsState
-	{
+namespace EatMe.Leaderboard {
+	public enum LobbyLeaderboardFriendsState {
 		ACTIVE,
 		INACTIVE
 	}

@@ -2,6 +2,5 @@ namespace Calleza.Enums
 {
 	public enum ClaimReferralRewardResult
 	{
-		SUCCESS
 	}
 }

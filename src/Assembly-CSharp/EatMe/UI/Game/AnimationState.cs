@@ -1,8 +1,8 @@
 namespace EatMe.UI.Game
 {
-	public enum AnimationState
-	{
-		COMPLETED,
-		IN_PROGRESS
-	}
+    public enum AnimationState
+    {
+        COMPLETED,
+        IN_PROGRESS
+    }
 }

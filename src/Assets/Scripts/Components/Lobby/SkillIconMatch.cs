@@ -5,6 +5,6 @@ using UnityEngine;
 [Serializable]
 public struct SkillIconMatch
 {
-	public SkillType skillType;
-	public Sprite sprite;
+    public SkillType skillType;
+    public Sprite sprite;
 }

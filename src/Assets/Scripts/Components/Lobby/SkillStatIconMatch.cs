@@ -5,6 +5,6 @@ using UnityEngine;
 [Serializable]
 public struct SkillStatIconMatch
 {
-	public SkillStatType statType;
-	public Sprite sprite;
+    public SkillStatType statType;
+    public Sprite sprite;
 }

@@ -1,6 +1,6 @@
 namespace EatMe.Trophy
 {
-	public interface ILobbyTrophyView
-	{
-	}
+    public interface ILobbyTrophyView
+    {
+    }
 }

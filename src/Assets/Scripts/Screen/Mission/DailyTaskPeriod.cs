@@ -1,7 +1,7 @@
 // Quests have no period; daily and weekly tasks reset on their period.
 public enum DailyTaskPeriod
 {
-	NONE,
-	DAILY,
-	WEEKLY
+    NONE,
+    DAILY,
+    WEEKLY
 }

@@ -3,10 +3,10 @@ using BranoVex.Util;
 
 namespace EatMe.Mission
 {
-	public interface IMissionPopupView : IView
-	{
-		event Action<int, DailyTaskPeriod> OnRequestClaimAndClose;
-		event Action OnRequestClose;
-		void ShowMissionsInfo(Mission dailyMission, Mission weeklyMission, bool canClaimReward);
-	}
+    public interface IMissionPopupView : IView
+    {
+        event Action<int, DailyTaskPeriod> OnRequestClaimAndClose;
+        event Action OnRequestClose;
+        void ShowMissionsInfo(Mission dailyMission, Mission weeklyMission, bool canClaimReward);
+    }
 }

@@ -2,6 +2,5 @@ namespace EatMe.Skins
 {
 	public interface IFishSkin
 	{
-		void SetSkinType(sbyte skinId);
 	}
 }

@@ -3,8 +3,8 @@ using BranoVex.Util;
 
 namespace EatMe.DailyReward
 {
-	public interface IDailyRewardPopupView : IView
-	{
-		event Action OnClickedClaim;
-	}
+    public interface IDailyRewardPopupView : IView
+    {
+        event Action OnClickedClaim;
+    }
 }

@@ -3,9 +3,9 @@ using BranoVex.Util;
 
 namespace EatMe.FishCollection
 {
-	public interface IFishSetLeveledUpPopupView : IView
-	{
-		event Action OnRequestCloseEvent;
-		void UpdateFishSetData(FishSet collection);
-	}
+    public interface IFishSetLeveledUpPopupView : IView
+    {
+        event Action OnRequestCloseEvent;
+        void UpdateFishSetData(FishSet collection);
+    }
 }

@@ -1,6 +1,6 @@
 namespace Calleza.Models.Definitions
 {
-	public interface IShopItemView
-	{
-	}
+    public interface IShopItemView
+    {
+    }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using BranoVex.Util;
 
 namespace BranoVex.EventDispatcher
 {
@@ -14,39 +13,27 @@ namespace BranoVex.EventDispatcher
         public static readonly GlobalEventDispatcher GED = new GlobalEventDispatcher();
 
         private readonly Dictionary<Type, List<KeyValuePair<object, MethodInfo>>> listeners = new Dictionary<Type, List<KeyValuePair<object, MethodInfo>>>();
-        private readonly HashSet<object> registered = new HashSet<object>(ReferenceEqualityComparer.Instance);
 
         public void AddEventListener(object listener)
         {
             lock (listeners)
             {
-                if (registered.Contains(listener))
-                {
-                    return;
-                }
                 // Walk the base classes too: GetMethods does not return private methods declared in a base class.
                 for (var type = listener.GetType(); type != null; type = type.BaseType)
                 {
-                    var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly;
-                    foreach (var method in type.GetMethods(flags))
+                    foreach (var method in type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
                     {
                         if (!method.IsDefined(typeof(EventListener), false))
                         {
                             continue;
                         }
-                        var parameters = method.GetParameters();
-                        if (parameters.Length != 1 || !typeof(DispatchedEvent).IsAssignableFrom(parameters[0].ParameterType))
-                        {
-                            Debug.LogError("EventListener " + type.FullName + "." + method.Name + " must take one DispatchedEvent");
-                            continue;
-                        }
+                        var eventType = method.GetParameters()[0].ParameterType;
                         List<KeyValuePair<object, MethodInfo>> methods;
-                        if (!listeners.TryGetValue(parameters[0].ParameterType, out methods))
+                        if (!listeners.TryGetValue(eventType, out methods))
                         {
-                            listeners[parameters[0].ParameterType] = methods = new List<KeyValuePair<object, MethodInfo>>();
+                            listeners[eventType] = methods = new List<KeyValuePair<object, MethodInfo>>();
                         }
                         methods.Add(new KeyValuePair<object, MethodInfo>(listener, method));
-                        registered.Add(listener); // only objects with listeners are kept
                     }
                 }
             }
@@ -58,7 +45,7 @@ namespace BranoVex.EventDispatcher
             lock (listeners)
             {
                 List<KeyValuePair<object, MethodInfo>> list;
-                if (!listeners.TryGetValue(evt.GetType(), out list) || list.Count == 0)
+                if (!listeners.TryGetValue(evt.GetType(), out list))
                 {
                     return;
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
 using BranoVex.Util;
@@ -11,10 +10,9 @@ using BranoVex.Util.TaskManager;
 namespace BranoVex.Network
 {
     /// <summary>
-    /// A connection to one server: connects asynchronously, frames and sends packets (int16 frame length counting
-    /// itself, then packet id and body), and reports connects and server-side disconnects.
-    /// Until OnClientFullyLoaded only PreloadingPackets are sent; other packets wait in a queue until then.
-    /// OnConnected/OnConnectedEvent are raised on the socket's thread, OnDisconnected on the main thread.
+    /// A connection to one server: frames packets (int16 length counting itself, packet id, body); until
+    /// OnClientFullyLoaded only PreloadingPackets go out. The socket never reports a refused connect, so a connect
+    /// unanswered after CONNECT_TIMEOUT_MS on the task manager's clock fails.
     /// </summary>
     public class ConnectionImpl
     {
@@ -30,7 +28,7 @@ namespace BranoVex.Network
 
         private Socket socket;
         private Socket connectedSocket;
-        private Timer connectTimeout;
+        private SingleTask connectTimeout;
         private IPEndPoint lastEndPoint;
         private bool clientFullyLoaded;
         private long bytesSentBefore;
@@ -93,10 +91,7 @@ namespace BranoVex.Network
 
         public void ConnectToLastEndPoint()
         {
-            if (lastEndPoint != null)
-            {
-                ConnectTo(lastEndPoint);
-            }
+            ConnectTo(lastEndPoint);
         }
 
         private void ConnectTo(IPEndPoint endPoint)
@@ -110,7 +105,7 @@ namespace BranoVex.Network
                 Connecting = true;
                 clientFullyLoaded = false;
                 newSocket.OnDisconnectedFromServer += () => OnSocketDisconnected(newSocket);
-                connectTimeout = new Timer(state => OnSocketConnected(newSocket, false), null, CONNECT_TIMEOUT_MS, Timeout.Infinite);
+                connectTimeout = UnityTaskManager.Instance.AddTask(() => OnSocketConnected(newSocket, false), CONNECT_TIMEOUT_MS);
             }
             Debug.Log("[" + ConnectionName + "] Connecting to " + endPoint);
             newSocket.BeginConnect(endPoint, connected => OnSocketConnected(newSocket, connected));
@@ -128,8 +123,7 @@ namespace BranoVex.Network
                     }
                     return;
                 }
-                Connecting = false;
-                connectTimeout.Dispose();
+                connectTimeout.Cancel();
                 if (connected)
                 {
                     HasConnectedBefore = true;
@@ -139,9 +133,10 @@ namespace BranoVex.Network
                 {
                     ReleaseSocket(); // never closed while its connect may still be pending
                 }
+                Debug.Log("[" + ConnectionName + "] Connected: " + connected);
+                RaiseConnected(connected);
+                Connecting = false; // Connected turns true only once the handlers have run
             }
-            Debug.Log("[" + ConnectionName + "] Connected: " + connected);
-            RaiseConnected(connected);
         }
 
         private void RaiseConnected(bool connected)
@@ -182,15 +177,7 @@ namespace BranoVex.Network
 
         private void RaiseDisconnected()
         {
-            var taskManager = UnityTaskManager.Instance;
-            if (taskManager != null)
-            {
-                taskManager.AddTask(() => { if (OnDisconnected != null) OnDisconnected(); });
-            }
-            else if (OnDisconnected != null)
-            {
-                OnDisconnected();
-            }
+            UnityTaskManager.Instance.AddTask(() => { if (OnDisconnected != null) OnDisconnected(); });
         }
 
         public void Disconnect()
@@ -207,7 +194,7 @@ namespace BranoVex.Network
                 if (Connecting)
                 {
                     Connecting = false;
-                    connectTimeout.Dispose();
+                    connectTimeout.Cancel();
                     ReleaseSocket();
                     return;
                 }

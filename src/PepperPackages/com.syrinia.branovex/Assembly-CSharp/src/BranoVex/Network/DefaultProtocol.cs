@@ -13,11 +13,8 @@ namespace BranoVex.Network
     {
         private const short NULL_STRING_LENGTH = -1;
 
-        private readonly PacketIdType packetIdType;
-
         public DefaultProtocol(PacketIdType packetIdType)
         {
-            this.packetIdType = packetIdType;
         }
 
         public int ReadPacketId(ByteBuffer buffer)
@@ -115,10 +112,6 @@ namespace BranoVex.Network
                 return;
             }
             var bytes = Encoding.UTF8.GetBytes(value);
-            if (bytes.Length > short.MaxValue)
-            {
-                throw new ArgumentException("String of " + bytes.Length + " bytes is too long to write");
-            }
             buffer.putShort((short)bytes.Length);
             buffer.put(bytes);
         }

@@ -10,11 +10,8 @@ namespace BranoVex.Network
         long BytesReceived { get; }
         long BytesSent { get; }
         void BeginConnect(IPEndPoint endPoint, Action<bool> OnConnectedResult);
-        void Connect(IPEndPoint ipEndPoint, Action<bool> OnConnectedResult);
-        void BeginSend(byte[] byteArray, int startIndex, int endIndex);
         void Send(byte[] byteArray, int startIndex, int endIndex);
         void Shutdown();
-        void Disconnect(bool reuse = false);
         void Close();
     }
 }

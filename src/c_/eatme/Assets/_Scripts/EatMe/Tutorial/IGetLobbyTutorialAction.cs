@@ -1,7 +1,7 @@
 namespace EatMe.Tutorial
 {
-	public interface IGetLobbyTutorialAction
-	{
-		LobbyTutorialAction GetLobbyTutorialAction(LobbyTutorialState state);
-	}
+    public interface IGetLobbyTutorialAction
+    {
+        LobbyTutorialAction GetLobbyTutorialAction(LobbyTutorialState state);
+    }
 }

@@ -1,10 +1,10 @@
 namespace EatMe.Tutorial
 {
-	public enum LobbyTutorialActionType
-	{
-		TOOLTIP,
-		CALLOUT,
-		FORCE_CLICK,
-		FORCE_INTRO
-	}
+    public enum LobbyTutorialActionType
+    {
+        TOOLTIP,
+        CALLOUT,
+        FORCE_CLICK,
+        FORCE_INTRO
+    }
 }

@@ -3,10 +3,10 @@ using UnityEngine;
 
 namespace EatMe.UI
 {
-	public interface ILobbyPageController
-	{
-		PageType pageType { get; }
-		Transform ViewTransform { get; }
-		void ShowPage(bool flag);
-	}
+    public interface ILobbyPageController
+    {
+        PageType pageType { get; }
+        Transform ViewTransform { get; }
+        void ShowPage(bool flag);
+    }
 }

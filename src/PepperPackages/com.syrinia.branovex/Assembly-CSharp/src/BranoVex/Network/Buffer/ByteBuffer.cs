@@ -35,10 +35,6 @@ namespace BranoVex.Network.Buffer
 
         public ByteBuffer limit(int newLimit)
         {
-            if (newLimit < 0 || newLimit > Capacity)
-            {
-                throw new ArgumentOutOfRangeException("newLimit", newLimit, ToString());
-            }
             limit_ = newLimit;
             if (position_ > limit_)
             {
@@ -49,10 +45,6 @@ namespace BranoVex.Network.Buffer
 
         public ByteBuffer position(int newPosition)
         {
-            if (newPosition < 0 || newPosition > limit_)
-            {
-                throw new ArgumentOutOfRangeException("newPosition", newPosition, ToString());
-            }
             position_ = newPosition;
             return this;
         }

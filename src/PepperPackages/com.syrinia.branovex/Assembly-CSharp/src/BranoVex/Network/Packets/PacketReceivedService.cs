@@ -7,7 +7,5 @@ namespace BranoVex.Network.Packets
         long PacketsReceived { get; }
         void HandleReceivedPacket(ReadStateObject readStateObject, SocketContext socketContext);
         void RegisterPacketListeners(object objectInstance);
-        void UnregisterPacketListeners(object objectInstance);
-        void ExecuteReceivedPacketTask();
     }
 }

@@ -6,28 +6,22 @@ using UnityEngine;
 
 namespace BranoVex.Util.TaskManager
 {
-    /// <summary>
-    /// Runs tasks on the main thread in Update. Tasks may be added from any thread (socket callbacks do): they are queued
-    /// under a lock and scheduled, from the time the next Update takes them, after their delay.
-    /// </summary>
+    /// <summary>Runs tasks on the main thread in Update; they may be added from any thread (socket callbacks do).</summary>
     public class UnityTaskManager : MonoSingleton<UnityTaskManager>
     {
         private readonly List<KeyValuePair<Task, long>> added = new List<KeyValuePair<Task, long>>();
         private readonly List<Task> tasks = new List<Task>();
 
-        /// <summary>Runs the action once, in the next frame.</summary>
         public SingleTask AddTask(Action action)
         {
             return AddTask(action, 0);
         }
 
-        /// <summary>Runs the action once, after delayMs milliseconds.</summary>
         public SingleTask AddTask(Action action, long delayMs)
         {
             return Add(new SingleTask(action), delayMs);
         }
 
-        /// <summary>Runs the function every frame, for as long as it returns true.</summary>
         public RepeatableTask AddRepetableTask(Func<bool> action)
         {
             return AddRepetableTask(action, 0, true);
@@ -38,8 +32,6 @@ namespace BranoVex.Util.TaskManager
             return AddRepetableTask(action, intervalMs, false);
         }
 
-        /// <summary>Runs the function every intervalMs milliseconds for as long as it returns true; the first run comes
-        /// in the next frame if runImmediately, else after one interval.</summary>
         public RepeatableTask AddRepetableTask(Func<bool> action, long intervalMs, bool runImmediately)
         {
             return Add(new RepeatableTask(action, intervalMs), runImmediately ? 0 : intervalMs);

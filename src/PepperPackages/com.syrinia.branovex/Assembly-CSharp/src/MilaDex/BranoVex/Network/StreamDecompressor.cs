@@ -3,10 +3,7 @@ using BranoVex.Util;
 
 namespace MilaDex.BranoVex.Network
 {
-    /// <summary>
-    /// Incoming stream decompression. The client asks for compression only when NetworkConfig.StreamCompression is on,
-    /// which the shipped config turns off, so frames pass through unchanged.
-    /// </summary>
+    /// <summary>Frames pass through unchanged: the shipped config keeps NetworkConfig.StreamCompression off.</summary>
     public class StreamDecompressor
     {
         public ByteBuffer decompress(ByteBuffer buffer)

@@ -4,12 +4,12 @@ using UnityEngine;
 
 namespace BranoVex.Audio
 {
-	[Serializable]
-	public struct AudioClipData
-	{
-		public Sound sound;
-		public AudioClip audioClip;
-		public AudioMixerType mixerType;
-		public float loopAfterSec;
-	}
+    [Serializable]
+    public struct AudioClipData
+    {
+        public Sound sound;
+        public AudioClip audioClip;
+        public AudioMixerType mixerType;
+        public float loopAfterSec;
+    }
 }

@@ -4,10 +4,10 @@ using UnityEngine.Audio;
 
 namespace BranoVex.Audio
 {
-	[Serializable]
-	public struct AudioMixerData
-	{
-		public AudioMixerType mixerType;
-		public AudioMixerGroup mixerGroup;
-	}
+    [Serializable]
+    public struct AudioMixerData
+    {
+        public AudioMixerType mixerType;
+        public AudioMixerGroup mixerGroup;
+    }
 }
