@@ -1,4 +1,3 @@
-using System;
 using BranoVex.Util;
 using EatMe.Host;
 using EatMe.Mission;
@@ -9,7 +8,7 @@ using NetServer = BranoVex.Network.Server;
 namespace EatMe.Tests.Jobs
 {
 	[Collection("Engine")]
-	public class LobbyJobsTests : IClassFixture<BootedGame>, IDisposable
+	public class LobbyJobsTests : IClassFixture<BootedGame>
 	{
 		readonly BootedGame game;
 
@@ -19,8 +18,6 @@ namespace EatMe.Tests.Jobs
 			game.StartServer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 		}
-
-		public void Dispose() => PlayerLoop.RealTime = false;
 
 		// J1: the loading screen, a guest login, then the lobby with the account's name, coins and shells.
 		[Fact]
@@ -44,9 +41,6 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void TheDisconnectPopupShowsWhileTheServerIsGoneAndGoesWhenTheGameReconnects()
 		{
-			// In real time: a refused connect is only noticed after ConnectionImpl's 3 s real-time timeout, and the next
-			// attempt, the one that reaches the server again, has to come before the 10 s give-up.
-			PlayerLoop.RealTime = true;
 			game.StopServer();
 			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
 			Assert.Contains("DisconnectPopupController", game.Screen);

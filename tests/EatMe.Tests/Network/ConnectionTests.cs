@@ -106,6 +106,7 @@ namespace EatMe.Tests.Network
 			Assert.True(connection.BytesSent >= 8);
 			Assert.True(connection.BytesReceived >= 5);
 
+			listener.Stop();
 			server.Shutdown(SocketShutdown.Both);
 			server.Close();
 			Assert.True(PlayerLoop.RunUntil(() => disconnected, 5));
