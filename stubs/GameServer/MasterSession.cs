@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using BranoVex.Network.Buffer;
 using BranoVex.Network.Packets;
 using Calleza.Enums;
@@ -21,6 +22,7 @@ namespace LocalServer
 		private readonly NestedLengthCodec codec;
 		private readonly string name;
 		private Account account;
+		private Timer pingTimer;
 
 		public MasterSession(GameServer server, TcpClient client, int number)
 		{
@@ -37,6 +39,7 @@ namespace LocalServer
 			try
 			{
 				Send(new SM_MASTER_SERVER_INIT { serverTime = GameServer.NowMs });
+				pingTimer = new Timer(state => Send(new MASTER_PING()), null, 10000, 10000);
 				byte[] head = new byte[2];
 				while (ReadFully(head))
 				{
@@ -70,6 +73,7 @@ namespace LocalServer
 
 		public void Close()
 		{
+			pingTimer?.Dispose();
 			client.Close();
 			server.Remove(this);
 		}
@@ -104,6 +108,10 @@ namespace LocalServer
 			else if (packet is CM_PING)
 			{
 				Send(new SM_PONG { serverTimeMs = GameServer.NowMs });
+			}
+			else if (packet is MASTER_PONG || packet is CM_ENABLE_STREAM_COMPRESSION)
+			{
+				// nothing to answer: a pong only shows the client is alive, and stream compression stays off
 			}
 			else if (packet is CM_PROFILE_REQUEST request && account != null)
 			{
