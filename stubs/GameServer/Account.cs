@@ -4,7 +4,7 @@ using Calleza.Packets;
 
 namespace LocalServer
 {
-	public class Account
+	public partial class Account
 	{
 		public readonly long Id;
 		public readonly DateTime Registered;

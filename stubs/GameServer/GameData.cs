@@ -5,7 +5,7 @@ using Calleza.Packets;
 
 namespace LocalServer
 {
-	public static class GameData
+	public static partial class GameData
 	{
 		public const int SlotCount = 5;
 		public const sbyte StarterFishId = 0;

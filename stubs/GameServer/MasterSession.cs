@@ -1,8 +1,11 @@
 // Stand-in for the game's auth and master server: one client connection to the master server. Frames are read with
 // the game's own packet classes (EatMePacketFactory, DefaultProtocol) and written by NestedLengthCodec. It answers
-// the login, pings and profile requests; every packet in and out is logged.
+// the login, pings and profile requests; every packet in and out is logged. Each job's packets are answered in a
+// partial file of its own (MasterSession.<Job>.cs): a method On(CM_X) answers CM_X, every Login*() method adds its
+// packets to the login sequence before the lobby state, and every AfterMatch*(MatchSummary) runs when a match ends.
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -14,7 +17,7 @@ using Calleza.Packets;
 
 namespace LocalServer
 {
-	public class MasterSession
+	public partial class MasterSession
 	{
 		private readonly GameServer server;
 		private readonly TcpClient client;
@@ -118,9 +121,32 @@ namespace LocalServer
 				Account player = server.FindAccount(request.uniqueId);
 				Send(player != null ? player.Profile() : new SM_PROFILE_NOT_EXIST_RESPONSE { uniqueId = request.uniqueId });
 			}
-			else
+			else if (!RunHandler(packet))
 			{
 				server.Log(name, "    no answer for " + packet.GetType().Name);
+			}
+		}
+
+		private bool RunHandler(Packet packet)
+		{
+			MethodInfo handler = GetType().GetMethod("On", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { packet.GetType() }, null);
+			if (handler == null || account == null)
+			{
+				return false;
+			}
+			lock (account)
+			{
+				handler.Invoke(this, new object[] { packet });
+			}
+			return true;
+		}
+
+		// Calls every method of this session whose name starts with the prefix, in name order, with the arguments given.
+		private void RunHooks(string prefix, params object[] args)
+		{
+			foreach (MethodInfo hook in Array.FindAll(GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance), m => m.Name.StartsWith(prefix)).OrderBy(m => m.Name))
+			{
+				hook.Invoke(this, args);
 			}
 		}
 
@@ -145,6 +171,7 @@ namespace LocalServer
 			DateTime now = GameServer.Now;
 			Send(new SM_TOURNAMENT_INFO { tournamentSeasonEndTimestamp = GameServer.Epoch(now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7)) });
 			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
+			RunHooks("Login");
 			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
 		}
 
