@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
+using MonoSingletonConfig = MonoSingleton<EatMe.Config.ConfigService>;
 using EatMe.Tutorial;
 using UnityEngine;
 
@@ -27,6 +28,9 @@ namespace EatMe.Host
 
 			PlayerLoop.RealTime = true;
 			FirstScene.Build();
+			string authPort = Environment.GetEnvironmentVariable("EATME_AUTH_PORT"); // a server stand-in on other ports
+			if (authPort != null)
+				MonoSingletonConfig.Instance.Config.NetworkConfig.authUrl.Local = "http://localhost:" + authPort + "/auth";
 			while (!PlayerLoop.HasQuit)
 			{
 				while (commands.TryDequeue(out var command))
