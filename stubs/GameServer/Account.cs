@@ -13,12 +13,18 @@ namespace LocalServer
 		public long Coins = 500;
 		public int Shells = 20;
 		public short Tickets = 1;
+		// The fish bowl slots, empty at first: matches, tasks and rewards put bowls in them.
+		public readonly SM_FISHBOWL_SLOT[] Slots = new SM_FISHBOWL_SLOT[GameData.SlotCount];
 
 		public Account(long id, DateTime now)
 		{
 			Id = id;
 			Registered = now;
 			Name = "Guest" + id;
+			for (sbyte slot = 0; slot < Slots.Length; slot++)
+			{
+				Slots[slot] = new SM_FISHBOWL_SLOT { slotId = slot, state = Calleza.Enums.FishBowlSlotState.EMPTY, item = GameData.BowlTemplate(GameData.SlotBowl) };
+			}
 		}
 
 		private EatMePlayerStatsPD Stats()

@@ -155,9 +155,9 @@ namespace LocalServer
 		{
 			Send(GameData.Settings());
 			Send(new SM_FISHBOWL_TEMPLATES { templates = GameData.BowlTemplates() });
-			for (sbyte slot = 0; slot < GameData.SlotCount; slot++)
+			foreach (SM_FISHBOWL_SLOT slot in account.Slots)
 			{
-				Send(new SM_FISHBOWL_SLOT { slotId = slot, state = FishBowlSlotState.EMPTY, item = GameData.BowlTemplate(GameData.SlotBowl) });
+				Send(slot);
 			}
 			Send(new SM_FISH_COLLECTION { fishes = new[] { GameData.StarterFish() } });
 			Send(new SM_SELECTED_FISH { fishId = GameData.StarterFishId });
@@ -173,6 +173,12 @@ namespace LocalServer
 			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
 			RunHooks("Login");
 			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
+		}
+
+		// A match of the match's job (MasterSession.Match.cs); CM_PLAY, CM_PLAY_WITH_FRIEND and CM_PLAY_TOURNAMENT start one.
+		private void StartMatch(bool tournament)
+		{
+			server.Log(name, "    no match yet" + (tournament ? " (tournament)" : string.Empty));
 		}
 
 		public void Send(Packet packet)
