@@ -27,6 +27,19 @@ namespace LocalServer
 			}
 		}
 
+		// Puts a bowl of the template given in the first empty slot (locked, to be unlocked); the slot, or null when all are full.
+		public SM_FISHBOWL_SLOT PutBowl(short templateId)
+		{
+			SM_FISHBOWL_SLOT slot = System.Array.Find(Slots, s => s.state == Calleza.Enums.FishBowlSlotState.EMPTY);
+			if (slot != null)
+			{
+				slot.state = Calleza.Enums.FishBowlSlotState.LOCKED;
+				slot.item = GameData.BowlTemplate(templateId);
+				slot.stateChangeTimeLeftSec = slot.item.totalUnlockTimeSec;
+			}
+			return slot;
+		}
+
 		private EatMePlayerStatsPD Stats()
 		{
 			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins };
