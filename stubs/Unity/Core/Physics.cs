@@ -31,12 +31,15 @@ namespace UnityEngine
 				foreach (var cc in go.GetComponents<CircleCollider2D>())
 					if (cc.enabled) all.Add(cc);
 			var now = new HashSet<(int, int)>();
+			var centres = new Vector2[all.Count];
+			var radii = new float[all.Count];
+			for (int i = 0; i < all.Count; i++) { centres[i] = all[i].transform.position; radii[i] = Radius(all[i]); }
 			for (int i = 0; i < all.Count; i++)
 				for (int j = i + 1; j < all.Count; j++)
 				{
 					var a = all[i];
 					var b = all[j];
-					if (!a.isTrigger && !b.isTrigger || a.gameObject == b.gameObject || !Overlap(a, b)) continue;
+					if (!a.isTrigger && !b.isTrigger || !Overlap(centres[i], radii[i], centres[j], radii[j]) || a.gameObject == b.gameObject) continue;
 					var key = (a.id, b.id);
 					now.Add(key);
 					if (touching.ContainsKey(key)) continue;
@@ -51,11 +54,10 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Overlap(CircleCollider2D a, CircleCollider2D b)
+		static bool Overlap(Vector2 pa, float ra, Vector2 pb, float rb)
 		{
-			Vector2 pa = a.transform.position, pb = b.transform.position;
-			float r = Radius(a) + Radius(b);
-			return (pa - pb).sqrMagnitude < r * r;
+			float dx = pa.x - pb.x, dy = pa.y - pb.y, r = ra + rb;
+			return dx * dx + dy * dy < r * r;
 		}
 
 		static float Radius(CircleCollider2D c)

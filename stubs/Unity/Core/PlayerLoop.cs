@@ -10,7 +10,7 @@
 //     "components": [ { "type": "GenericPopupView", "fields": { "titleText": { "ref": "Title" }, "count": 3,
 //                       "mode": "Big", "ids": [1, 2], "ButtonPrefab": { "asset": "Popup/Button" } } } ],
 //     "children": [ { "name": "Title", "components": [ { "type": "UnityEngine.UI.Text", "fields": { "text": "Hi" } } ] } ] }
-//   Types by full or short name; fields or settable properties, any visibility; structs as arrays (fields in order) or
+//   "layer" a number or a layer name; types by full or short name; fields or settable properties, any visibility; structs as arrays (fields in order) or
 //   objects; enums by name; {"ref": "a/b"} the object at that path below the root ("" the root); {"asset": "path"}
 //   another Resources asset. A loaded prefab is a template outside the scene; Instantiate clones it into the scene.
 using System;

@@ -39,7 +39,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(Str(e, "name") ?? defaultName);
 			if (e.TryGetProperty("tag", out var tag)) go.tag = tag.GetString();
-			if (e.TryGetProperty("layer", out var layer)) go.layer = layer.GetInt32();
+			if (e.TryGetProperty("layer", out var layer)) go.layer = layer.ValueKind == JsonValueKind.String ? LayerMask.NameToLayer(layer.GetString()) : layer.GetInt32();
 			if (e.TryGetProperty("active", out var active)) go.SetActive(active.GetBoolean());
 			if (parent is RectTransform) go.AddComponent<RectTransform>();
 			if (parent != null) go.transform.SetParent(parent, false);

@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using BranoVex.EventDispatcher;
 using System.IO;
 using System.Threading;
 using BranoVex.Util;
@@ -8,31 +12,71 @@ using EatMe.Host;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
+using NetServer = BranoVex.Network.Server;
 
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
 	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
 	// singletons live for the process, as they do for an app's run.
-	public sealed class BootedGame : IDisposable
+	public class BootedGame : IDisposable
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
 		bool serverUp;
 		readonly string prefs = Path.Combine(Path.GetTempPath(), "eatme-prefs-" + Guid.NewGuid().ToString("N") + ".json");
 
-		public BootedGame()
+		public BootedGame() : this(true)
+		{
+		}
+
+		// tutorialDone false: a fresh device, which starts in the first-run tutorial.
+		protected BootedGame(bool tutorialDone)
 		{
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", prefs);
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
-			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			if (tutorialDone) PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			NewProcess();
+			BeforeStart();
 			Server.Start(0, 0);
 			serverUp = true;
 			FirstScene.Build();
 			MonoSingleton<ConfigService>.Instance.Config.NetworkConfig.authUrl.Local = Server.AuthUrl;
 			PlayerLoop.Run(3);
 			FirstScreen = Screen;
+		}
+
+		// Each start is a new run of the app: the services (Singleton<T>) of an earlier start in this process are dropped,
+		// and so are the packet and event listeners of its services and scene objects (the network client's own stay).
+		static void NewProcess()
+		{
+			var stale = new HashSet<object>();
+			foreach (Type type in typeof(NetServer).Assembly.GetTypes())
+				for (Type t = type; t != null && !type.ContainsGenericParameters; t = t.BaseType)
+					if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Singleton<>))
+					{
+						FieldInfo instance = t.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
+						if (instance.GetValue(null) != null) stale.Add(instance.GetValue(null));
+						instance.SetValue(null, null);
+					}
+			Func<object, bool> isStale = o => stale.Contains(o) || o is UnityEngine.Object;
+			object received = typeof(NetServer).GetField("PacketReceivedService", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NetServer.INSTANCE);
+			var packetListeners = (IDictionary)typeof(BranoVex.Network.Packets.APacketReceivedService).GetField("packetListeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(received);
+			var eventListeners = (IDictionary)typeof(GlobalEventDispatcher).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalEventDispatcher.GED);
+			lock (packetListeners)
+				foreach (IList methods in packetListeners.Values)
+					for (int i = methods.Count - 1; i >= 0; i--)
+						if (isStale(methods[i].GetType().GetField("PacketListenerInstance", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(methods[i]))) methods.RemoveAt(i);
+			lock (eventListeners)
+				foreach (IList methods in eventListeners.Values)
+					for (int i = methods.Count - 1; i >= 0; i--)
+						if (isStale(methods[i].GetType().GetProperty("Key").GetValue(methods[i]))) methods.RemoveAt(i);
+		}
+
+		// Runs before the server and the first scene start.
+		protected virtual void BeforeStart()
+		{
 		}
 
 		public string Screen => TouchScreen.Describe();

@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Packets;
+using Calleza.Enums;
+using EatMe.FishBowl;
+using EatMe.GameState;
+using EatMe.Food;
+using EatMe.Host;
+using EatMe.Tutorial;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// A fresh device: no PlayerPrefs, so the game starts in the first-run tutorial.
+	public class FreshGame : BootedGame
+	{
+		public readonly List<TutorialState> Steps = new List<TutorialState>();
+		public readonly Dictionary<TutorialState, string> Screens = new Dictionary<TutorialState, string>();
+		bool played;
+
+		public FreshGame() : base(false)
+		{
+		}
+
+		public static TutorialStateService Tutorial => Singleton<TutorialStateService>.Instance;
+
+		public bool InTutorial => MonoSingleton<TutorialUI>.Instance != null && MonoSingleton<TutorialWorldService>.Instance != null
+			&& MonoSingleton<TutorialWorldService>.Instance.IsPlayerAlive;
+
+		// Plays the tutorial through as a player would, once: swims toward the food in sight, taps Split and the skill
+		// while their step asks, and claims the reward; notes each step and the screen it opens with.
+		public void PlayTutorial()
+		{
+			if (played) return;
+			played = true;
+			Assert.True(RunUntil(() => InTutorial && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY, 20f), Screen);
+			while (Tutorial.currentState != TutorialState.COMPLETED && Time.unscaledTime < 300f)
+			{
+				TutorialState state = Tutorial.currentState;
+				if (Steps.Count == 0 || Steps[Steps.Count - 1] != state)
+				{
+					Steps.Add(state);
+					Screens[state] = Screen;
+				}
+				var world = MonoSingleton<TutorialWorldService>.Instance;
+				if (world.IsPlayerAlive && world.ComputerFish != null) Touch(world.PlayerParentFish.transform.position - world.ComputerFish.transform.position);
+				else if (world.IsPlayerAlive) TouchTowardFood();
+				if (state == TutorialState.SPLIT) TouchScreen.Tap("Split");
+				if (state == TutorialState.POO) TouchScreen.Tap("Skill");
+				if (state == TutorialState.REWARD) TouchScreen.Tap("CliamBtn");
+				PlayerLoop.RealTime = state == TutorialState.POO; // the skill button's cooldown runs on the clock of the day
+				RunUntil(() => false, 0.5f);
+			}
+			PlayerLoop.RealTime = false;
+			Assert.True(RunUntil(() => InLobby, 20f), Screen);
+		}
+
+		// A finger held on the tap-to-move area, toward the food nearest the player's fish (as the event system hands it on).
+		public static void TouchTowardFood()
+		{
+			Vector3 fish = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.transform.position;
+			Transform nearest = MonoSingleton<TutorialFoodSpawner>.Instance.GetComponentsInChildren<FoodController>()
+				.Select(food => food.transform).OrderBy(food => (food.position - fish).sqrMagnitude).FirstOrDefault();
+			Touch(nearest != null ? nearest.position - fish : Vector3.right);
+		}
+
+		// A finger held on the tap-to-move area in that direction from the player's fish.
+		public static void Touch(Vector3 direction)
+		{
+			Vector3 target = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.transform.position + direction.normalized * 8f;
+			MonoSingleton<TutorialGameUI>.Instance.tapControl.OnPointerDown(new PointerEventData { position = Tutorial.GetMainCamera().WorldToScreenPoint(target) });
+		}
+	}
+
+	public class TapToMoveGame : FreshGame
+	{
+		protected override void BeforeStart()
+		{
+			PlayerPrefs.SetString("DEFAULT_CONTROLS", "TAP");
+		}
+	}
+
+	[Collection("Engine")]
+	public class TutorialJobsTests : IClassFixture<TapToMoveGame>
+	{
+		readonly TapToMoveGame game;
+
+		public TutorialJobsTests(TapToMoveGame game)
+		{
+			this.game = game;
+			game.PlayTutorial();
+		}
+
+		// J5: a fresh device starts in the tutorial; each step shows its instruction and moves on as the player does it;
+		// the reward's claim ends in the lobby with the tutorial's bowl in a slot.
+		[Fact]
+		public void TheTutorialRunsItsStepsInOrderAndEndsInTheLobbyWithTheTutorialBowl()
+		{
+			Assert.Equal(new[] { TutorialState.EAT_FOOD, TutorialState.SPLIT, TutorialState.REGROUP, TutorialState.POO, TutorialState.TIMER,
+				TutorialState.LEADERBOARD, TutorialState.FAKE_GAME, TutorialState.REWARD }, game.Steps);
+			Assert.DoesNotContain("LobbyView", game.FirstScreen);
+			Assert.Contains("TutorialEatFoodHeader", game.Screens[TutorialState.EAT_FOOD]);
+			Assert.Contains("[Split]", game.Screens[TutorialState.SPLIT]);
+			Assert.Contains("[Skill]", game.Screens[TutorialState.POO]);
+			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
+			Assert.Contains("00:", game.Screens[TutorialState.TIMER]);
+			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
+			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
+
+			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			Assert.Contains(account.Slots, s => s.item.rarity == FishBowlRarity.TUTORIAL);
+			Assert.Contains("LobbyView", game.Screen);
+			Assert.DoesNotContain("TutorialPanel", game.Screen);
+			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+		}
+
+		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
+		// the server gives the tutorial bowl once: a later CM_TUTORIAL_REWARD is answered with slot -1 and no bowl.
+		[Fact]
+		public void TheCompletedTutorialIsSavedAndItsRewardIsGivenOnce()
+		{
+			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
+			Assert.True(FreshGame.Tutorial.IsTutorialCompleted);
+			Assert.False(FreshGame.Tutorial.IsPlayingTutorial);
+
+			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			int bowls = account.Slots.Count(s => s.state != FishBowlSlotState.EMPTY);
+			string answer = null;
+			game.Server.Output = line => { if (line.Contains("out SM_TUTORIAL_REWARD")) answer = line; };
+			NetServer.INSTANCE.SendPacket(new CM_TUTORIAL_REWARD());
+			Assert.True(game.RunUntil(() => answer != null, 5f));
+			game.Server.Output = line => { };
+			Assert.EndsWith("slotId=-1", answer);
+			Assert.Equal(bowls, account.Slots.Count(s => s.state != FishBowlSlotState.EMPTY));
+		}
+	}
+}
