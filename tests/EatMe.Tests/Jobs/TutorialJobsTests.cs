@@ -138,4 +138,39 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(bowls, account.Slots.Count(s => s.state != FishBowlSlotState.EMPTY));
 		}
 	}
+
+	[Collection("Engine")]
+	public class TutorialSkipJobsTests : IClassFixture<TapToMoveGame>
+	{
+		readonly TapToMoveGame game;
+
+		public TutorialSkipJobsTests(TapToMoveGame game)
+		{
+			this.game = game;
+		}
+
+		// J5: Skip shows from the split step on; its popup's Yes ends the tutorial in the same lobby, with the tutorial bowl.
+		[Fact]
+		public void SkipAndYesEndTheTutorialInTheLobbyWithTheTutorialBowl()
+		{
+			Assert.True(game.RunUntil(() => game.InTutorial && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY, 20f), game.Screen);
+			Assert.DoesNotContain("[Skip]", game.Screen);
+			Assert.True(game.RunUntil(() =>
+			{
+				FreshGame.TouchTowardFood();
+				return FreshGame.Tutorial.currentState == TutorialState.SPLIT;
+			}, 60f), game.Screen);
+
+			Assert.True(TouchScreen.Tap("Skip"), game.Screen);
+			PlayerLoop.Run(2);
+			Assert.Contains("[Yes]", game.Screen);
+			Assert.True(TouchScreen.Tap("Yes"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 20f), game.Screen);
+
+			Assert.DoesNotContain("TutorialPanel", game.Screen);
+			Assert.Contains("[playButton]", game.Screen);
+			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
+			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+		}
+	}
 }
