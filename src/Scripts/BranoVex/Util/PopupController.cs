@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using EatMe.Popup;
 using UnityEngine;
 
@@ -34,10 +35,20 @@ namespace BranoVex.Util
 			get { return isPopupShown; }
 		}
 
+		// A popup's objects wake and start as the prefab loads, so its views are ready by the first Show; one not shown by
+		// then hides once they all have started.
 		protected virtual void Awake()
 		{
-			instance = (T)this;
-			gameObject.SetActive(false);
+			instance = (T)this; System.Console.WriteLine("DBG awake " + typeof(T).Name + " active=" + gameObject.activeInHierarchy);
+		}
+
+		protected virtual IEnumerator Start()
+		{
+			System.Console.WriteLine("DBG start " + typeof(T).Name); yield return null;
+			if (!isPopupShown)
+			{
+				gameObject.SetActive(false);
+			}
 		}
 
 		public virtual void Show()
