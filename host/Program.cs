@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Threading;
 using MonoSingletonConfig = MonoSingleton<EatMe.Config.ConfigService>;
 using EatMe.Tutorial;
@@ -8,7 +9,8 @@ using UnityEngine;
 namespace EatMe.Host
 {
 	// `dotnet run --project host [-- --tutorial-done]`: builds the first scene and runs the player loop in real time.
-	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, quit.
+	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, set SLIDER VALUE,
+	// pause, resume, quit.
 	// --tutorial-done stores TutorialStateNew = COMPLETED in the PlayerPrefs file (EATME_PLAYERPREFS), as a device whose
 	// first-run tutorial is done has it.
 	public static class Program
@@ -53,13 +55,21 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
 			}
+			else if (command.StartsWith("set ") && command.Split(' ').Length == 3 && float.TryParse(command.Split(' ')[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+			{
+				if (!TouchScreen.Slide(command.Split(' ')[1], value)) Console.WriteLine("no slider shown named " + command.Split(' ')[1]);
+			}
+			else if (command == "pause" || command == "resume")
+			{
+				PlayerLoop.SendApplicationPause(command == "pause"); // the app sent to the background and back
+			}
 			else if (command == "quit")
 			{
 				Application.Quit();
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | quit");
+				Console.WriteLine("commands: screen | tap NAME | set SLIDER VALUE | pause | resume | quit");
 			}
 		}
 	}

@@ -7,7 +7,8 @@ using UnityEngine.UI;
 
 namespace EatMe.Host
 {
-	// The touch screen as text: what is shown (buttons by name with their labels, the texts) and a tap on a button.
+	// The touch screen as text: what is shown (buttons, toggles with on/off and sliders with their value, by name with
+	// their labels; the texts), a tap on a button or toggle, and a slider dragged to a value.
 	// Hidden: inactive objects, disabled components, and whatever sits under a CanvasGroup faded to 0.
 	public static class TouchScreen
 	{
@@ -18,16 +19,31 @@ namespace EatMe.Host
 			return string.Join("\n", lines);
 		}
 
-		// Taps the topmost shown button whose object name, or else whose label, is the name given; false if none.
+		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none.
+		// A toggle in a group turns on; one alone flips.
 		public static bool Tap(string name)
 		{
-			var shown = Buttons().ToList();
-			var button = shown.LastOrDefault(b => b.name == name)
-				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
-			return button != null && button.Press();
+			var control = Find(name);
+			if (control is Toggle toggle) toggle.isOn = toggle.group != null || !toggle.isOn;
+			return control is Button button ? button.Press() : control != null;
 		}
 
-		static IEnumerable<Button> Buttons() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Button>()).Where(Usable);
+		// Drags the shown slider of that name to the value given; false if none.
+		public static bool Slide(string name, float value)
+		{
+			if (!(Find(name) is Slider slider)) return false;
+			slider.value = value;
+			return true;
+		}
+
+		static Selectable Find(string name)
+		{
+			var shown = Controls().ToList();
+			return shown.LastOrDefault(b => b.name == name)
+				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
+		}
+
+		static IEnumerable<Selectable> Controls() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Selectable>()).Where(Usable);
 
 		static IEnumerable<Transform> Roots() => Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
 
@@ -46,7 +62,7 @@ namespace EatMe.Host
 				foreach (var shown in Shown(child)) yield return shown;
 		}
 
-		static bool Usable(Button b) => b != null && b.isActiveAndEnabled && b.IsInteractable();
+		static bool Usable(Selectable b) => b != null && b.isActiveAndEnabled && b.IsInteractable();
 
 		static string Label(Transform t)
 		{
@@ -68,10 +84,11 @@ namespace EatMe.Host
 		{
 			var lines = new List<string>();
 			if (!Visible(t)) return lines;
-			var button = t.GetComponent<Button>();
-			if (Usable(button))
+			var control = t.GetComponent<Selectable>();
+			if (Usable(control))
 			{
-				lines.Add(string.Join(" ", new[] { "[" + t.name + "]" }.Concat(Texts(t).Select(Quote))));
+				string state = control is Toggle toggle ? (toggle.isOn ? " on" : " off") : control is Slider slider ? " " + slider.value.ToString("0.00") : string.Empty;
+				lines.Add(string.Join(" ", new[] { "[" + t.name + "]" + state }.Concat(Texts(t).Select(Quote))));
 				return lines;
 			}
 			var label = Label(t);

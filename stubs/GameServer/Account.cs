@@ -47,7 +47,7 @@ namespace LocalServer
 
 		public SM_PLAYER_INFO PlayerInfo()
 		{
-			return new SM_PLAYER_INFO { playerStats = Stats(), displayAds = true, playerId = Id, chips = Coins, premiumCurrency = Shells, playerName = Name };
+			return new SM_PLAYER_INFO { playerStats = Stats(), displayAds = true, playerId = Id, chips = Coins, premiumCurrency = Shells, playerName = Name, receivedFbConnectBonus = ReceivedFbConnectBonus };
 		}
 
 		public SM_PROFILE_RESPONSE Profile()

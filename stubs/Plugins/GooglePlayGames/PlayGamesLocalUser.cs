@@ -1,4 +1,5 @@
-// Stand-in for the Google Play Games plug-in: PlayGamesLocalUser, the one local player; signing in always succeeds.
+// Stand-in for the Google Play Games plug-in: PlayGamesLocalUser, the one local player; signing in succeeds unless the
+// player cancels it (CancelsSignIn, which only a test sets).
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -13,11 +14,12 @@ namespace GooglePlayGames
 		public Texture2D image => null;
 		public IUserProfile[] friends => new IUserProfile[0];
 		public bool authenticated { get; internal set; }
+		public static bool CancelsSignIn;
 
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = true;
-			callback?.Invoke(true);
+			authenticated = !CancelsSignIn;
+			callback?.Invoke(authenticated);
 		}
 
 		public void LoadFriends(Action<bool> callback)

@@ -1,6 +1,6 @@
 // Stand-in for VoxelBusters Cross-Platform Native Plugins: NotificationService (reached through NPBinding). There is no
-// push service or notification tray here: registering and scheduling are only logged, scheduled notifications
-// never show, and the events (there for the game to subscribe) never fire.
+// push service or notification tray here: registering for remote notifications gives this device a local registration
+// id at once; scheduling is only logged, scheduled notifications never show, and the launch events never fire.
 using System;
 using UnityEngine;
 
@@ -21,7 +21,9 @@ namespace VoxelBusters.NativePlugins
 
 		public void RegisterForRemoteNotifications()
 		{
-			Debug.Log("Notifications: no push service here");
+			string id = "local-push-" + SystemInfo.deviceUniqueIdentifier;
+			Debug.Log("Notifications: registered for remote notifications as " + id);
+			DidFinishRegisterForRemoteNotificationEvent?.Invoke(id, null);
 		}
 
 		public string ScheduleLocalNotification(CrossPlatformNotification notification)

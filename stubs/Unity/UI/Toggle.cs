@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.UI.Toggle and ToggleGroup. Setting isOn to a new value raises
-// onValueChanged.
+// onValueChanged; a toggle of a group that turns on turns the group's others off.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -8,6 +8,7 @@ namespace UnityEngine.UI
 	public class Toggle : Selectable
 	{
 		bool on;
+		public ToggleGroup group;
 
 		public UnityEvent<bool> onValueChanged { get; set; } = new UnityEvent<bool>();
 
@@ -18,6 +19,9 @@ namespace UnityEngine.UI
 			{
 				if (on == value) return;
 				on = value;
+				if (on && group != null)
+					foreach (var other in Object.FindObjectsOfType<Toggle>())
+						if (other != this && other.group == group) other.isOn = false;
 				onValueChanged.Invoke(on);
 			}
 		}

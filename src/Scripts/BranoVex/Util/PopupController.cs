@@ -39,12 +39,12 @@ namespace BranoVex.Util
 		// then hides once they all have started.
 		protected virtual void Awake()
 		{
-			instance = (T)this; System.Console.WriteLine("DBG awake " + typeof(T).Name + " active=" + gameObject.activeInHierarchy);
+			instance = (T)this;
 		}
 
 		protected virtual IEnumerator Start()
 		{
-			System.Console.WriteLine("DBG start " + typeof(T).Name); yield return null;
+			yield return null;
 			if (!isPopupShown)
 			{
 				gameObject.SetActive(false);

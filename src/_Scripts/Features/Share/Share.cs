@@ -1,3 +1,5 @@
+// Stand-in for the maker's native share (BranoVex.Share): there is no phone share sheet here, so it logs what the
+// sheet would get.
 using UnityEngine;
 
 namespace BranoVex.Share

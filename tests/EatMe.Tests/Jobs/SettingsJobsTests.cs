@@ -1,0 +1,177 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using BranoVex.Util;
+using BranoVex.Auth;
+using EatMe.Config;
+using EatMe.Host;
+using EatMe.Movement;
+using GooglePlayGames;
+using UnityEngine;
+using VoxelBusters.NativePlugins;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// Settings, the social accounts, rate us and push registration, from the lobby's top-bar gear.
+	[Collection("Engine")]
+	public class SettingsJobsTests : IClassFixture<BootedGame>
+	{
+		readonly BootedGame game;
+		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
+
+		public SettingsJobsTests(BootedGame game)
+		{
+			this.game = game;
+			game.Server.Output = serverLog.Enqueue;
+			game.StartServer();
+			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		LocalServer.Account Account => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+
+		ConfigService Config => MonoSingleton<ConfigService>.Instance;
+
+		void OpenSettings()
+		{
+			Assert.True(TouchScreen.Tap("setting"), game.Screen);
+			Assert.True(game.RunUntil(() => PopupController<ControllerPopupSettings>.Instance.isVisible, 2f));
+		}
+
+		bool ServerGot(string text) => game.RunUntil(() => serverLog.Any(line => line.Contains(text)), 10f);
+
+		// What the game writes to its log while the action runs (the engine's Debug.Log goes to the console).
+		static string LogOf(Action action)
+		{
+			var output = Console.Out;
+			var log = new StringWriter();
+			Console.SetOut(log);
+			try { action(); }
+			finally { Console.SetOut(output); }
+			return log.ToString();
+		}
+
+		// As the start and the can't-connect popup's Retry do: log in again with the last login type.
+		void LogInAgain()
+		{
+			MonoSingleton<LoginService>.Instance.Login();
+			Assert.True(game.RunUntil(() => game.InLobby && MonoSingleton<LoginService>.Instance.CurrentLoginState == LoginService.LoginState.LOGGED_IN, 20f), game.Screen);
+		}
+
+		// J31: the first tap opens the settings with the player's id; tap control and a lower music volume are kept,
+		// reported on close, and read back at the next login.
+		[Fact]
+		public void SettingsOpenOnTheFirstTapAndKeepTheControlsAndVolume()
+		{
+			OpenSettings();
+			Assert.Contains("Player ID: " + Account.Id, game.Screen);
+			Assert.Contains("[ToggleJoystick] on", game.Screen);
+
+			Assert.True(TouchScreen.Tap("ToggleTapToMove"));
+			Assert.True(TouchScreen.Slide("SliderMusic", 0.3f));
+			Assert.True(TouchScreen.Tap("CloseButton"));
+			Assert.True(ServerGot("CM_CLIENT_EVENT_WITH_VALUE value=0.3 type=MUSIC_VOLUME_STATE_UPDATED"));
+			Assert.False(PopupController<ControllerPopupSettings>.Instance.isVisible);
+
+			LogInAgain();
+			Assert.Equal(MovementType.TAP, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+			OpenSettings();
+			Assert.Contains("[ToggleTapToMove] on", game.Screen);
+			Assert.Contains("[SliderMusic] 0.30", game.Screen);
+			Assert.True(TouchScreen.Tap("ToggleJoystick"));
+			Assert.True(TouchScreen.Tap("CloseButton"));
+		}
+
+		// A setting the player has not changed takes the server's default at each login; a kept one wins over it.
+		[Fact]
+		public void KeptSettingsWinOverTheServersDefaultsAndTheOthersTakeThem()
+		{
+			PlayerPrefs.SetString(ConfigNames.DEFAULT_CONTROLS.ToString(), MovementType.TAP.ToString());
+			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_MUSIC_VOLUME.ToString());
+			LogInAgain();
+			Assert.Equal(MovementType.TAP, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+			Assert.Equal(1f, Config.GetConfigFloat(ConfigNames.DEFAULT_MUSIC_VOLUME));
+
+			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_CONTROLS.ToString());
+			LogInAgain();
+			Assert.Equal(MovementType.JOYSTICK, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+		}
+
+		// J2: signing in with Google Play logs the game in again as that account, and the next login signs in the same
+		// way; a sign-in the player cancels falls back to the device's own account.
+		[Fact]
+		public void GooglePlaySignInSwitchesAccountsIsRememberedAndFallsBackToTheDevice()
+		{
+			long deviceAccount = Account.Id;
+			OpenSettings();
+			Assert.True(TouchScreen.Tap("SocialLoginButton"));
+			Assert.True(game.RunUntil(() => game.InLobby && NetServer.INSTANCE.AuthServer.AccountId != deviceAccount, 20f), game.Screen);
+			long socialAccount = Account.Id;
+			Assert.Equal("GOOGLE_PLAY_GAMES", PlayerPrefs.GetString("LAST_LOGIN_TYPE"));
+
+			LogInAgain();
+			Assert.Equal(socialAccount, Account.Id);
+
+			MonoSingleton<LoginService>.Instance.LogoutSocialPlatform();
+			PlayGamesLocalUser.CancelsSignIn = true;
+			try { LogInAgain(); }
+			finally { PlayGamesLocalUser.CancelsSignIn = false; }
+			Assert.Equal(deviceAccount, Account.Id);
+			Assert.Equal("DEVICE", PlayerPrefs.GetString("LAST_LOGIN_TYPE"));
+		}
+
+		// J4: connecting Facebook sends its id and brings the connect reward once; disconnecting and connecting again
+		// brings none.
+		[Fact]
+		public void ConnectingFacebookRewardsOnce()
+		{
+			long coins = Account.Coins;
+			OpenSettings();
+			Assert.True(TouchScreen.Tap("FacebookButton"));
+			Assert.True(game.RunUntil(() => Account.FacebookId != null && game.Screen.Contains("\"" + (coins + 100) + "\""), 10f), game.Screen);
+
+			OpenSettings();
+			Assert.True(TouchScreen.Tap("FacebookButton")); // disconnects
+			Assert.False(Facebook.Unity.FB.IsLoggedIn);
+			OpenSettings();
+			Assert.True(TouchScreen.Tap("FacebookButton"));
+			Assert.True(ServerGot("CM_UPDATE_FACEBOOK_ID"));
+			Assert.Equal(2, serverLog.Count(line => line.Contains("in  CM_UPDATE_FACEBOOK_ID")));
+			Assert.Single(serverLog, line => line.Contains("out SM_FB_CONNECT_REWARD"));
+			Assert.Equal(coins + 100, Account.Coins);
+		}
+
+		// J32: rate us opens the game's store page.
+		[Fact]
+		public void RateUsOpensTheStorePage()
+		{
+			OpenSettings();
+			string log = LogOf(() => TouchScreen.Tap("RateUsButton"));
+			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", log);
+		}
+
+		// J34: the app going to the background with a bowl to unlock sets a reminder, which registers the device for push:
+		// the server keeps its id; with push turned off the device registers an empty id.
+		[Fact]
+		public void PushRegistrationSendsTheDevicesIdOrAnEmptyOneWhenTurnedOff()
+		{
+			Account.PutBowl(1);
+			LogInAgain();
+			PlayerLoop.SendApplicationPause(true);
+			PlayerLoop.SendApplicationPause(false);
+			Assert.True(ServerGot("CM_REGISTER_DEVICE_PUSH_NOTIFICATION"));
+			Assert.Equal("local-push-" + SystemInfo.deviceUniqueIdentifier, Account.PushId);
+
+			PlayerPrefs.SetString(ConfigNames.TOGGLE_PUSH_NOTIFICATION.ToString(), "False");
+			try
+			{
+				LogInAgain();
+				NPBinding.NotificationService.RegisterForRemoteNotifications(); // as at the next start
+				Assert.True(game.RunUntil(() => Account.PushId == string.Empty, 10f));
+			}
+			finally { PlayerPrefs.DeleteKey(ConfigNames.TOGGLE_PUSH_NOTIFICATION.ToString()); }
+		}
+	}
+}
