@@ -8,12 +8,21 @@ using EatMe.Host;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
-	// singletons live for the process, as they do for an app's run.
+	// ports; the player loop is stepped in fake time (the network is real). One start for all the job tests (the "Game"
+	// collection): the game's singletons live for the process, as they do for an app's run. Each test class's
+	// constructor brings the game back to the lobby.
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<BootedGame>
+	{
+	}
+
 	public sealed class BootedGame : IDisposable
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };

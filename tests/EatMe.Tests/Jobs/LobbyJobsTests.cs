@@ -7,8 +7,8 @@ using NetServer = BranoVex.Network.Server;
 
 namespace EatMe.Tests.Jobs
 {
-	[Collection("Engine")]
-	public class LobbyJobsTests : IClassFixture<BootedGame>
+	[Collection("Game")]
+	public class LobbyJobsTests
 	{
 		readonly BootedGame game;
 
