@@ -5,6 +5,7 @@ using System.Linq;
 using BranoVex.Util;
 using BranoVex.Auth;
 using EatMe.Config;
+using EatMe.FishBowl;
 using EatMe.Host;
 using EatMe.Movement;
 using GooglePlayGames;
@@ -16,8 +17,8 @@ using NetServer = BranoVex.Network.Server;
 namespace EatMe.Tests.Jobs
 {
 	// Settings, the social accounts, rate us and push registration, from the lobby's top-bar gear.
-	[Collection("Engine")]
-	public class SettingsJobsTests : IClassFixture<BootedGame>
+	[Collection("Game")]
+	public class SettingsJobsTests : IDisposable
 	{
 		readonly BootedGame game;
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
@@ -28,6 +29,12 @@ namespace EatMe.Tests.Jobs
 			game.Server.Output = serverLog.Enqueue;
 			game.StartServer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		public void Dispose()
+		{
+			game.Server.Output = line => { };
+			if (PopupController<ControllerPopupSettings>.Instance.isVisible) TouchScreen.Tap("CloseButton");
 		}
 
 		LocalServer.Account Account => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
@@ -56,8 +63,10 @@ namespace EatMe.Tests.Jobs
 		// As the start and the can't-connect popup's Retry do: log in again with the last login type.
 		void LogInAgain()
 		{
+			int logins = serverLog.Count(line => line.Contains("out SM_GAME_STATE gameState=LOBBY"));
 			MonoSingleton<LoginService>.Instance.Login();
-			Assert.True(game.RunUntil(() => game.InLobby && MonoSingleton<LoginService>.Instance.CurrentLoginState == LoginService.LoginState.LOGGED_IN, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => serverLog.Count(line => line.Contains("out SM_GAME_STATE gameState=LOBBY")) > logins, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 20f), game.Screen);
 		}
 
 		// J31: the first tap opens the settings with the player's id; tap control and a lower music volume are kept,
@@ -67,16 +76,16 @@ namespace EatMe.Tests.Jobs
 		{
 			OpenSettings();
 			Assert.Contains("Player ID: " + Account.Id, game.Screen);
-			Assert.Contains("[ToggleJoystick] on", game.Screen);
 
 			Assert.True(TouchScreen.Tap("ToggleTapToMove"));
+			Assert.Contains("[ToggleJoystick] off", game.Screen);
 			Assert.True(TouchScreen.Slide("SliderMusic", 0.3f));
 			Assert.True(TouchScreen.Tap("CloseButton"));
 			Assert.True(ServerGot("CM_CLIENT_EVENT_WITH_VALUE value=0.3 type=MUSIC_VOLUME_STATE_UPDATED"));
 			Assert.False(PopupController<ControllerPopupSettings>.Instance.isVisible);
 
 			LogInAgain();
-			Assert.Equal(MovementType.TAP, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+			Assert.True(game.RunUntil(() => Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS) == MovementType.TAP, 5f));
 			OpenSettings();
 			Assert.Contains("[ToggleTapToMove] on", game.Screen);
 			Assert.Contains("[SliderMusic] 0.30", game.Screen);
@@ -89,14 +98,16 @@ namespace EatMe.Tests.Jobs
 		public void KeptSettingsWinOverTheServersDefaultsAndTheOthersTakeThem()
 		{
 			PlayerPrefs.SetString(ConfigNames.DEFAULT_CONTROLS.ToString(), MovementType.TAP.ToString());
-			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_MUSIC_VOLUME.ToString());
+			PlayerPrefs.SetString(ConfigNames.DEFAULT_MUSIC_VOLUME.ToString(), "0.3");
 			LogInAgain();
-			Assert.Equal(MovementType.TAP, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
-			Assert.Equal(1f, Config.GetConfigFloat(ConfigNames.DEFAULT_MUSIC_VOLUME));
+			Assert.True(game.RunUntil(() => Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS) == MovementType.TAP, 5f));
+			Assert.Equal(0.3f, Config.GetConfigFloat(ConfigNames.DEFAULT_MUSIC_VOLUME));
 
 			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_CONTROLS.ToString());
+			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_MUSIC_VOLUME.ToString());
 			LogInAgain();
-			Assert.Equal(MovementType.JOYSTICK, Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS));
+			Assert.True(game.RunUntil(() => Config.GetConfigEnum<MovementType>(ConfigNames.DEFAULT_CONTROLS) == MovementType.JOYSTICK, 5f));
+			Assert.Equal(1f, Config.GetConfigFloat(ConfigNames.DEFAULT_MUSIC_VOLUME));
 		}
 
 		// J2: signing in with Google Play logs the game in again as that account, and the next login signs in the same
@@ -130,7 +141,9 @@ namespace EatMe.Tests.Jobs
 			long coins = Account.Coins;
 			OpenSettings();
 			Assert.True(TouchScreen.Tap("FacebookButton"));
-			Assert.True(game.RunUntil(() => Account.FacebookId != null && game.Screen.Contains("\"" + (coins + 100) + "\""), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Account.FacebookId != null, 10f));
+			Assert.True(TouchScreen.Tap("CloseButton")); // the top bar counts the coins up once no popup shows
+			Assert.True(game.RunUntil(() => game.Screen.Contains("\"" + (coins + 100) + "\""), 5f), game.Screen);
 
 			OpenSettings();
 			Assert.True(TouchScreen.Tap("FacebookButton")); // disconnects
@@ -157,8 +170,9 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void PushRegistrationSendsTheDevicesIdOrAnEmptyOneWhenTurnedOff()
 		{
-			Account.PutBowl(1);
+			var slot = Account.PutBowl(1);
 			LogInAgain();
+			Assert.True(game.RunUntil(() => Singleton<FishBowlService>.Instance.HasFishBowlToUnlock(), 5f));
 			PlayerLoop.SendApplicationPause(true);
 			PlayerLoop.SendApplicationPause(false);
 			Assert.True(ServerGot("CM_REGISTER_DEVICE_PUSH_NOTIFICATION"));
@@ -171,7 +185,11 @@ namespace EatMe.Tests.Jobs
 				NPBinding.NotificationService.RegisterForRemoteNotifications(); // as at the next start
 				Assert.True(game.RunUntil(() => Account.PushId == string.Empty, 10f));
 			}
-			finally { PlayerPrefs.DeleteKey(ConfigNames.TOGGLE_PUSH_NOTIFICATION.ToString()); }
+			finally
+			{
+				PlayerPrefs.DeleteKey(ConfigNames.TOGGLE_PUSH_NOTIFICATION.ToString());
+				slot.state = Calleza.Enums.FishBowlSlotState.EMPTY;
+			}
 		}
 	}
 }
