@@ -12,13 +12,23 @@ using EatMe.Host;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
+using Xunit;
 using NetServer = BranoVex.Network.Server;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
-	// singletons live for the process, as they do for an app's run.
+	// ports; the player loop is stepped in fake time (the network is real). One start for all the job tests (the "Game"
+	// collection): the game's singletons live for the process, as they do for an app's run. Each test class's
+	// constructor brings the game back to the lobby. A test that needs a start of its own (a fresh device) boots a
+	// subclass; each start is then a new run of the app (NewProcess).
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<BootedGame>
+	{
+	}
+
 	public class BootedGame : IDisposable
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };
