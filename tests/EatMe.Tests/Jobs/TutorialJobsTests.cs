@@ -62,9 +62,12 @@ namespace EatMe.Tests.Jobs
 		// A finger held on the tap-to-move area, toward the food nearest the player's fish (as the event system hands it on).
 		public static void TouchTowardFood()
 		{
-			Vector3 fish = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.transform.position;
+			TutorialFishController player = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish;
+			Vector3 fish = player.transform.position;
+			// food close by to one side would take a turn tighter than the fish's: that waits until it is ahead
 			Transform nearest = MonoSingleton<TutorialFoodSpawner>.Instance.GetComponentsInChildren<FoodController>()
-				.Select(food => food.transform).OrderBy(food => (food.position - fish).sqrMagnitude).FirstOrDefault();
+				.Select(food => food.transform).OrderBy(food => (food.position - fish).sqrMagnitude)
+				.FirstOrDefault(food => (food.position - fish).magnitude > 4f || Vector3.Dot((food.position - fish).normalized, player.faceDirection) > 0.8f);
 			Touch(nearest != null ? nearest.position - fish : Vector3.right);
 		}
 
