@@ -110,7 +110,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("[Split]", game.Screens[TutorialState.SPLIT]);
 			Assert.Contains("[Skill]", game.Screens[TutorialState.POO]);
 			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
-			Assert.Contains("00:", game.Screens[TutorialState.TIMER]);
+			Assert.Contains("TutorialTimerHeader", game.Screens[TutorialState.TIMER]);
 			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
 			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
 
