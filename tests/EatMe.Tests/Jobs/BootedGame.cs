@@ -70,6 +70,9 @@ namespace EatMe.Tests.Jobs
 						if (instance.GetValue(null) != null) stale.Add(instance.GetValue(null));
 						instance.SetValue(null, null);
 					}
+			// a new run has no session to resume: it logs in again rather than reconnecting to the last master server
+			typeof(NetServer).GetField("timeSinceDisconnection", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(NetServer.INSTANCE, DateTime.MinValue);
+			typeof(NetServer).GetField("hasAuthedBefore", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(NetServer.INSTANCE, false);
 			Func<object, bool> isStale = o => stale.Contains(o) || o is UnityEngine.Object;
 			object received = typeof(NetServer).GetField("PacketReceivedService", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NetServer.INSTANCE);
 			var packetListeners = (IDictionary)typeof(BranoVex.Network.Packets.APacketReceivedService).GetField("packetListeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(received);
