@@ -15,8 +15,10 @@ namespace LocalServer
 			}
 		}
 
-		// Sent on every start once the tutorial is done: the first time the tutorial bowl goes into a slot and the answer
-		// names that slot; afterwards (or with every slot full) the answer is slot -1 and no bowl.
+		// Sent on every start once the tutorial is done: the first time the tutorial bowl goes into the first empty slot
+		// (SM_FISHBOWL_SLOT), later no second bowl. The answer's slot is -1 either way: the client takes a negative slot as
+		// the fish-bowl part of its tutorial done (its reward screen showed the bowl) and starts the lobby's callouts,
+		// which point at the tutorial bowl while one is in a slot.
 		private void On(CM_TUTORIAL_REWARD packet)
 		{
 			SM_FISHBOWL_SLOT slot = account.TutorialRewardGiven ? null : account.PutBowl(GameData.TutorialBowl);
@@ -25,7 +27,7 @@ namespace LocalServer
 				account.TutorialRewardGiven = true;
 				Send(slot);
 			}
-			Send(new SM_TUTORIAL_REWARD { slotId = slot != null ? slot.slotId : (sbyte)-1 });
+			Send(new SM_TUTORIAL_REWARD { slotId = -1 });
 		}
 	}
 }

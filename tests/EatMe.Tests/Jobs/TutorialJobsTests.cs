@@ -121,6 +121,27 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
 		}
 
+		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
+		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup.
+		[Fact]
+		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlWhoseTapOpensIt()
+		{
+			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FISH_BOWL_SLOT"), 10f), game.Screen);
+			string callout = game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:"));
+			Assert.Contains("FishBowlSlotViewPrefab:", callout);
+			Assert.Contains("[slotButton]", callout);
+			Assert.Contains("5s", callout); // the tutorial bowl's unlock time
+
+			Assert.True(TouchScreen.Tap("slotButton"), game.Screen);
+			Assert.True(game.RunUntil(() => PopupController<FishBowlPopupController>.Instance.isPopupShown, 5f), game.Screen);
+			Assert.Contains("FishBowlRarity_TUTORIAL", game.Screen);
+			Assert.DoesNotContain("Tutorial_TAP_FISH_BOWL_SLOT", game.Screen);
+			Assert.True(TouchScreen.Tap("ClosePopup"), game.Screen);
+		}
+
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
 		// the server gives the tutorial bowl once: a later CM_TUTORIAL_REWARD is answered with slot -1 and no bowl.
 		[Fact]
