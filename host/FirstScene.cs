@@ -29,6 +29,7 @@ namespace EatMe.Host
 				Add<AdjustInitializer>();
 				Add<PingPongService>();
 				Add<AchievementService>();
+				Add<ServiceUpdateReward>();
 				Add<TagLineService>();
 				Add<ControllerParticleCamera>();
 				Add<EatMeServiceIAP>();

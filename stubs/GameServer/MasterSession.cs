@@ -165,8 +165,6 @@ namespace LocalServer
 			// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
 			Send(account.PlayerInfo());
 			Send(new SM_ITEM_INFO { itemId = GameData.TicketItemId, amount = account.Tickets });
-			Send(GameData.Task(1, DailyTaskPeriod.DAILY, 3, GameData.DailyTaskBowl));
-			Send(GameData.Task(2, DailyTaskPeriod.WEEKLY, 20, GameData.WeeklyTaskBowl));
 			Send(new SM_LEADERBOARDS_REWARDS { rewards = GameData.LeaderboardRewards() });
 			DateTime now = GameServer.Now;
 			Send(new SM_TOURNAMENT_INFO { tournamentSeasonEndTimestamp = GameServer.Epoch(now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7)) });

@@ -1,6 +1,7 @@
 // Stand-in for the Google Play Games plug-in: PlayGamesPlatform, the Social platform once Activate is called.
 // Sign-in succeeds for one local player with no friends; the server auth code is a local token; reported
-// achievement progress is kept in memory (scores and increments are accepted, not kept); the UIs show nothing.
+// achievement progress is kept in memory (scores are accepted, not kept); the UIs show nothing. The game's achievements
+// are those its console defines: here the googleId and steps columns of the game's Resources/AchievementData table.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -47,7 +48,10 @@ namespace GooglePlayGames
 
 		public void IncrementAchievement(string achievementID, int steps, Action<bool> callback)
 		{
-			callback?.Invoke(user.authenticated && !string.IsNullOrEmpty(achievementID));
+			bool ok = user.authenticated && !string.IsNullOrEmpty(achievementID);
+			if (ok && GameAchievements().TryGetValue(achievementID, out Achievement a) && a.totalSteps > 0)
+				a.percentCompleted = Math.Min(100.0, a.percentCompleted + steps * 100.0 / a.totalSteps);
+			callback?.Invoke(ok);
 		}
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -55,7 +59,7 @@ namespace GooglePlayGames
 			bool ok = user.authenticated && !string.IsNullOrEmpty(achievementID);
 			if (ok)
 			{
-				if (!achievements.TryGetValue(achievementID, out Achievement a))
+				if (!GameAchievements().TryGetValue(achievementID, out Achievement a))
 					achievements[achievementID] = a = new Achievement { id = achievementID };
 				a.percentCompleted = Math.Max(a.percentCompleted, progress);
 			}
@@ -64,7 +68,21 @@ namespace GooglePlayGames
 
 		public void LoadAchievements(Action<IAchievement[]> callback)
 		{
-			callback?.Invoke(user.authenticated ? new List<IAchievement>(achievements.Values).ToArray() : new IAchievement[0]);
+			callback?.Invoke(user.authenticated ? new List<IAchievement>(GameAchievements().Values).ToArray() : new IAchievement[0]);
+		}
+
+		Dictionary<string, Achievement> GameAchievements()
+		{
+			var table = achievements.Count == 0 ? Resources.Load<TextAsset>("AchievementData") : null;
+			string[] lines = table != null ? table.text.Split('\n') : new string[0];
+			int id = lines.Length > 0 ? Array.IndexOf(lines[0].Trim().Split(','), "googleId") : -1, steps = id >= 0 ? Array.IndexOf(lines[0].Trim().Split(','), "steps") : -1;
+			for (int i = 1; id >= 0 && i < lines.Length; i++)
+			{
+				string[] row = lines[i].Trim().Split(',');
+				if (row.Length > Math.Max(id, steps) && row[id].Length > 0)
+					achievements[row[id]] = new Achievement { id = row[id], totalSteps = steps >= 0 && int.TryParse(row[steps], out int n) ? n : 0 };
+			}
+			return achievements;
 		}
 
 		public void ReportScore(long score, string board, Action<bool> callback)
@@ -83,6 +101,7 @@ namespace GooglePlayGames
 		class Achievement : IAchievement
 		{
 			public string id { get; set; }
+			public int totalSteps;
 			public double percentCompleted { get; set; }
 			public bool completed => percentCompleted >= 100.0;
 			public bool hidden => false;

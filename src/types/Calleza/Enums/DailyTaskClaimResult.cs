@@ -2,6 +2,9 @@ namespace Calleza.Enums
 {
 	public enum DailyTaskClaimResult
 	{
-		SUCCESS
+		SUCCESS,
+		NOT_COMPLETED,
+		ALREADY_CLAIMED,
+		NO_FREE_SLOT
 	}
 }

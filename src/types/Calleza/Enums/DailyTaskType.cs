@@ -2,5 +2,8 @@ namespace Calleza.Enums
 {
 	public enum DailyTaskType
 	{
+		PLAY_BATTLES,
+		EAT_FOOD,
+		EAT_FISH
 	}
 }

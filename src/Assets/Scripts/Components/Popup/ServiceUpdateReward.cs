@@ -19,6 +19,7 @@ public class ServiceUpdateReward : MonoSingleton<ServiceUpdateReward>
 
         PopupManager.Instance.Open<ControllerPopupUpdate>();
         PopupController<ControllerPopupUpdate>.Instance.SetPopupForSuccess(packets.reward);
+        PopupController<ControllerPopupUpdate>.Instance.Show();
     }
 
     [PacketListener]
@@ -28,5 +29,6 @@ public class ServiceUpdateReward : MonoSingleton<ServiceUpdateReward>
 
         PopupManager.Instance.Open<ControllerPopupUpdate>();
         PopupController<ControllerPopupUpdate>.Instance.SetPopupForUpdate(packets.reward);
+        PopupController<ControllerPopupUpdate>.Instance.Show();
     }
 }

@@ -31,16 +31,16 @@ public class ControllerPopupUpdate : PopupController<ControllerPopupUpdate>
 
     public void SetPopupForUpdate( int coins )
     {
-        title.text = UPDATE_AVAILABLE.TitleKey;
-        message.text = string.Format( UPDATE_AVAILABLE.MessageKey, coins );
+        title.text = SmartLocalization.LanguageManager.Instance.GetTextValue(UPDATE_AVAILABLE.TitleKey);
+        message.text = string.Format( SmartLocalization.LanguageManager.Instance.GetTextValue(UPDATE_AVAILABLE.MessageKey), coins );
         updateElements.SetActive(true);
         successElements.SetActive(false);
     }
 
     public void SetPopupForSuccess( int coins )
     {
-        title.text = UPDATE_DONE.TitleKey;
-        message.text = string.Format( UPDATE_DONE.MessageKey, coins );
+        title.text = SmartLocalization.LanguageManager.Instance.GetTextValue(UPDATE_DONE.TitleKey);
+        message.text = string.Format( SmartLocalization.LanguageManager.Instance.GetTextValue(UPDATE_DONE.MessageKey), coins );
         updateElements.SetActive(false);
         successElements.SetActive(true);
     }
