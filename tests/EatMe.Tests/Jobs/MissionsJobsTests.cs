@@ -200,27 +200,36 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("You already own Piranha."), 5f));
 		}
 
+		// Signs in to Play Games (the local player) and loads its achievement list into AchievementService, as
+		// SocialService.GetAchievementData does after the sign-in.
+		AchievementService SignedInAchievements()
+		{
+			var achievements = AchievementService.Instance;
+			Social.localUser.Authenticate(ok => Assert.True(ok));
+			if (achievements.achievementCategoryList.Count == 0)
+				Social.LoadAchievements(list => achievements.OnReceivingAchievmentData(list.ToList()));
+			Assert.True(game.RunUntil(() => achievements.achievementCategoryList.Count == Enum.GetValues(typeof(AchievementType)).Length, 2f));
+			return achievements;
+		}
+
 		// J33: once the player is signed in to Play Games and its achievement list has loaded, coins collected in
 		// matches reach CollectCoin100: the game reports it and the server's reward is counted, once.
 		[Fact]
 		public void AnAchievementReachingItsStepIsReportedAndRewardedOnce()
 		{
-			var achievements = AchievementService.Instance;
 			long coins = game.Account.Coins;
 			var received = new System.Collections.Concurrent.ConcurrentQueue<string>();
 			game.Server.Output = line => { if (line.Contains("] in  ")) received.Enqueue(line); };
-			Social.localUser.Authenticate(ok => Assert.True(ok));
 			try
 			{
-				Social.LoadAchievements(list => achievements.OnReceivingAchievmentData(list.ToList()));
-				Assert.True(game.RunUntil(() => achievements.achievementCategoryList.Count == Enum.GetValues(typeof(AchievementType)).Length, 2f));
-
+				var achievements = SignedInAchievements();
+				int completed = achievements.achievementsCompletedInGame, earned = achievements.coinsEarnedFromAchievements;
 				achievements.UpdateCoinCount(60);
 				game.RunUntil(() => false, 0.5f);
-				Assert.Equal(0, achievements.achievementsCompletedInGame);
+				Assert.Equal(completed, achievements.achievementsCompletedInGame);
 				achievements.UpdateCoinCount(40);
-				Assert.True(game.RunUntil(() => achievements.achievementsCompletedInGame == 1, 3f));
-				Assert.Equal(LocalServer.GameData.AchievementCoins, achievements.coinsEarnedFromAchievements);
+				Assert.True(game.RunUntil(() => achievements.achievementsCompletedInGame == completed + 1, 3f));
+				Assert.Equal(earned + LocalServer.GameData.AchievementCoins, achievements.coinsEarnedFromAchievements);
 				Assert.Contains(AchievementID.CollectCoin100, game.Account.RewardedAchievements);
 				Assert.Equal(coins + LocalServer.GameData.AchievementCoins, game.Account.Coins);
 				Assert.Single(received, l => l.Contains("CM_CLIENT_EVENT_WITH_VALUE") && l.Contains("=UNLOCKED_ACHIEVEMENT") && l.Contains("=CollectCoin100"));
@@ -228,13 +237,64 @@ namespace EatMe.Tests.Jobs
 
 				achievements.UpdateCoinCount(100);
 				game.RunUntil(() => false, 0.5f);
-				Assert.Equal(1, achievements.achievementsCompletedInGame);
+				Assert.Equal(completed + 1, achievements.achievementsCompletedInGame);
 			}
 			finally
 			{
 				GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
 				game.Server.Output = line => { };
 			}
+		}
+
+		// The counters reach their steps: a size achievement at its size, a leaderboard one once its count of top-5
+		// places reaches its step; each completes once.
+		[Fact]
+		public void AchievementCountersCompleteAnAchievementAtItsStepOnly()
+		{
+			try
+			{
+				var achievements = SignedInAchievements();
+				int completed = achievements.achievementsCompletedInGame;
+				achievements.UpdateFishSize(499);
+				achievements.UpdateLeaderBoardPos(7);
+				game.RunUntil(() => false, 0.5f);
+				Assert.Equal(completed, achievements.achievementsCompletedInGame);
+
+				achievements.UpdateFishSize(500);
+				Assert.True(game.RunUntil(() => achievements.achievementsCompletedInGame == completed + 1, 3f));
+				Assert.Contains(AchievementID.FishSize500, game.Account.RewardedAchievements);
+				achievements.UpdateLeaderBoardPos(3);
+				Assert.True(game.RunUntil(() => achievements.achievementsCompletedInGame == completed + 2, 3f));
+				Assert.Contains(AchievementID.LBoardTop5FirstTime, game.Account.RewardedAchievements);
+
+				achievements.UpdateFishSize(800);
+				achievements.UpdateLeaderBoardPos(4);
+				game.RunUntil(() => false, 0.5f);
+				Assert.Equal(completed + 2, achievements.achievementsCompletedInGame);
+				Assert.DoesNotContain(AchievementID.FishSize1500, game.Account.RewardedAchievements);
+			}
+			finally
+			{
+				GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+			}
+		}
+
+		// The task popup shows the DAILY and the WEEKLY task: it cannot open before both have come.
+		[Fact]
+		public void TheTaskPopupNeedsBothTheDailyAndTheWeeklyTask()
+		{
+			var missions = new MissionService();
+			MethodInfo received = typeof(MissionService).GetMethod("OnReceivedTaskInfo", BindingFlags.NonPublic | BindingFlags.Instance);
+			received.Invoke(missions, new object[] { new SM_DAILY_TASK_INFO { taskId = 7, fishId = -1, period = DailyTaskPeriod.DAILY, progress = 1, maxProgress = 2 } });
+			Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => missions.ShowDailyTaskPopup());
+			Assert.False(PopupController<MissionPopupController>.Instance.isVisible);
+
+			received.Invoke(missions, new object[] { new SM_DAILY_TASK_INFO { taskId = 8, fishId = -1, period = DailyTaskPeriod.WEEKLY, progress = 0, maxProgress = 9 } });
+			missions.ShowDailyTaskPopup();
+			Assert.True(PopupController<MissionPopupController>.Instance.isVisible);
+			Assert.Contains("\"1/2\"", game.Screen);
+			Assert.Contains("\"0/9\"", game.Screen);
+			TouchScreen.Tap("closeMission");
 		}
 	}
 }
