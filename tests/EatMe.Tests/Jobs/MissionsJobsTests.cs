@@ -104,9 +104,11 @@ namespace EatMe.Tests.Jobs
 		{
 			var questButton = UnityEngine.Object.FindObjectOfType<QuestButtonView>();
 			Assert.False(questButton.checkIcon.gameObject.activeSelf);
+			Assert.DoesNotContain("\"!\"", game.Screen);
 			game.EndMatch(new MatchSummary { Kills = 5 });
 			Assert.True(game.RunUntil(() => MissionService.Instance.HasQuestsToClaim(), 5f));
 			Assert.True(questButton.checkIcon.gameObject.activeSelf);
+			Assert.Contains("\"!\"", game.Screen);
 			Assert.True(PopupController<QuestCompletePopupController>.Instance.isVisible);
 			Assert.Contains("MissionName_101", game.Screen);
 			PopupController<QuestCompletePopupController>.Instance.Hide();
