@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
-using BranoVex.EventDispatcher;
 using BranoVex.Util;
 using EatMe.Config;
 using EatMe.GameState;
@@ -10,13 +8,22 @@ using EatMe.Host;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
-	// singletons live for the process, as they do for an app's run.
-	public class BootedGame : IDisposable
+	// ports; the player loop is stepped in fake time (the network is real). One start for all the job tests (the "Game"
+	// collection): the game's singletons live for the process, as they do for an app's run. Each test class's
+	// constructor brings the game back to the lobby.
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<BootedGame>
+	{
+	}
+
+	public sealed class BootedGame : IDisposable
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
@@ -29,18 +36,14 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
 			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_TASK", "0"); // the task and quest buttons open without matches played
+			PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_QUEST", "0");
 			Server.Start(0, 0);
 			serverUp = true;
-			BeforeStart();
 			FirstScene.Build();
 			MonoSingleton<ConfigService>.Instance.Config.NetworkConfig.authUrl.Local = Server.AuthUrl;
 			PlayerLoop.Run(3);
 			FirstScreen = Screen;
-		}
-
-		// What a test class's device holds before the game starts (PlayerPrefs).
-		protected virtual void BeforeStart()
-		{
 		}
 
 		public string Screen => TouchScreen.Describe();
@@ -84,20 +87,6 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.Reset();
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", null);
 			File.Delete(prefs);
-			ForgetTheRun();
-		}
-
-		// The app's run ends with the process on a device: its singletons, its event listeners and its network server go,
-		// so the next test class starts the game as a new run.
-		static void ForgetTheRun()
-		{
-			foreach (Type type in typeof(EatMe.GameState.GameStateService).Assembly.GetTypes())
-				for (Type b = type.BaseType; b != null; b = b.BaseType)
-					if (b.IsGenericType && !b.ContainsGenericParameters)
-						b.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(null, null);
-			var listeners = typeof(GlobalEventDispatcher).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalEventDispatcher.GED);
-			lock (listeners) ((System.Collections.IDictionary)listeners).Clear();
-			BranoVex.Network.Server.INSTANCE = new BranoVex.Network.Server();
 		}
 	}
 }
