@@ -75,6 +75,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"Play 3 battles\"", game.Screen);
 			Assert.Contains("\"" + ServerTask(1).progress + "/3\"", game.Screen);
 			Assert.Contains("\"Eat 300 food\"", game.Screen);
+			Assert.Equal(ServerTask(1).progress == 3, game.Screen.Contains("[claimDaily]")); // no Claim before the task is completed
 			Assert.True(TouchScreen.Tap("closeMission"));
 			Assert.False(PopupController<MissionPopupController>.Instance.isVisible);
 
