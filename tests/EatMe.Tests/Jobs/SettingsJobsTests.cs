@@ -182,6 +182,7 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				LogInAgain();
+				Assert.True(game.RunUntil(() => !Config.GetConfigBool(ConfigNames.TOGGLE_PUSH_NOTIFICATION), 5f));
 				NPBinding.NotificationService.RegisterForRemoteNotifications(); // as at the next start
 				Assert.True(game.RunUntil(() => Account.PushId == string.Empty, 10f));
 			}
