@@ -8,7 +8,8 @@ using UnityEngine;
 namespace EatMe.Host
 {
 	// `dotnet run --project host [-- --tutorial-done]`: builds the first scene and runs the player loop in real time.
-	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, quit.
+	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, touch X Y, release,
+	// joystick DX DY, doubletap X Y, quit.
 	// --tutorial-done stores TutorialStateNew = COMPLETED in the PlayerPrefs file (EATME_PLAYERPREFS), as a device whose
 	// first-run tutorial is done has it.
 	public static class Program
@@ -53,14 +54,39 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
 			}
+			else if (command.StartsWith("touch ") && Numbers(command, out float[] at))
+			{
+				TouchScreen.Touch(at[0], at[1]);
+			}
+			else if (command == "release")
+			{
+				TouchScreen.Release();
+			}
+			else if (command.StartsWith("joystick ") && Numbers(command, out float[] direction))
+			{
+				if (!TouchScreen.Joystick(direction[0], direction[1])) Console.WriteLine("no joystick shown");
+			}
+			else if (command.StartsWith("doubletap ") && Numbers(command, out float[] point))
+			{
+				TouchScreen.DoubleTap(point[0], point[1]);
+			}
 			else if (command == "quit")
 			{
 				Application.Quit();
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | quit");
+				Console.WriteLine("commands: screen | tap NAME | touch X Y | release | joystick DX DY | doubletap X Y | quit");
 			}
+		}
+
+		// The two numbers after the command word (screen pixels, or a direction).
+		static bool Numbers(string command, out float[] numbers)
+		{
+			string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			numbers = new float[2];
+			return words.Length == 3 && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out numbers[0])
+				&& float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out numbers[1]);
 		}
 	}
 }

@@ -3,14 +3,77 @@ using System.Linq;
 using BranoVex.Util;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace EatMe.Host
 {
 	// The touch screen as text: what is shown (buttons by name with their labels, the texts) and a tap on a button.
 	// Hidden: inactive objects, disabled components, and whatever sits under a CanvasGroup faded to 0.
+	// A finger on the play field (Touch, Release, DoubleTap) drives Input's touches and mouse button and the pointer
+	// events of the topmost shown control that takes them (tap-to-move, the joystick mode's taps), as Unity's event
+	// system would; Joystick pushes the shown on-screen joystick.
 	public static class TouchScreen
 	{
+		static MonoBehaviour pressed; // the control a held finger went down on
+		static UltimateJoystick pushed;
+
+		// A finger put down at screen point (x, y) in pixels and held until Release.
+		public static void Touch(float x, float y)
+		{
+			Release();
+			Input.HoldFinger(new Vector2(x, y));
+			pressed = Controls().LastOrDefault();
+			(pressed as IPointerDownHandler)?.OnPointerDown(Pointer(x, y, 0));
+		}
+
+		// Lifts the finger (a click on the control it went down on) and lets the joystick go.
+		public static void Release()
+		{
+			if (pushed != null) pushed.OnPointerUp(Pointer(0, 0, 0));
+			pushed = null;
+			if (pressed == null) return;
+			Vector2 at = Input.touches.Select(t => t.position).DefaultIfEmpty(Vector2.zero).First();
+			Input.ReleaseFinger();
+			(pressed as IPointerUpHandler)?.OnPointerUp(Pointer(at.x, at.y, 0));
+			(pressed as IPointerClickHandler)?.OnPointerClick(Pointer(at.x, at.y, 1));
+			pressed = null;
+		}
+
+		// Two quick taps at screen point (x, y): two clicks, the second one counted as a double tap.
+		public static void DoubleTap(float x, float y)
+		{
+			Release();
+			var control = Controls().LastOrDefault();
+			for (int count = 1; count <= 2; count++)
+			{
+				(control as IPointerDownHandler)?.OnPointerDown(Pointer(x, y, 0));
+				(control as IPointerUpHandler)?.OnPointerUp(Pointer(x, y, count));
+				(control as IPointerClickHandler)?.OnPointerClick(Pointer(x, y, count));
+			}
+			Input.SetTouches(new UnityEngine.Touch { position = new Vector2(x, y), phase = TouchPhase.Ended, tapCount = 2, deltaTime = 0.2f });
+		}
+
+		// Pushes the shown joystick all the way in direction (dx, dy) until Release; false if no joystick is shown.
+		public static bool Joystick(float dx, float dy)
+		{
+			Release();
+			pushed = Roots().SelectMany(Shown).Select(t => t.GetComponent<UltimateJoystick>()).LastOrDefault(j => j != null && j.isActiveAndEnabled);
+			if (pushed == null) return false;
+			Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+			pushed.OnPointerDown(Pointer(centre.x, centre.y, 0));
+			Vector2 to = centre + new Vector2(dx, dy).normalized * pushed.Radius;
+			pushed.OnDrag(Pointer(to.x, to.y, 0));
+			return true;
+		}
+
+		// The shown controls that take a finger on the play field, bottom first (the on-screen joystick is pushed apart).
+		static IEnumerable<MonoBehaviour> Controls() => Roots().SelectMany(Shown).SelectMany(t => t.gameObject.GetComponents<MonoBehaviour>())
+			.Where(c => c.isActiveAndEnabled && !(c is UltimateJoystick) && !(c is Selectable)
+				&& (c is IPointerDownHandler || c is IPointerUpHandler || c is IPointerClickHandler));
+
+		static PointerEventData Pointer(float x, float y, int clicks) => new PointerEventData { position = new Vector2(x, y), clickCount = clicks, clickTime = Time.unscaledTime };
+
 		public static string Describe()
 		{
 			var lines = new List<string>();

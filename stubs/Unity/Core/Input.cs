@@ -7,6 +7,8 @@ namespace UnityEngine
 	{
 		static bool pressed, pressEvent, down;
 		static Touch[] nextTouches, frameTouches = new Touch[0];
+		static Touch? finger; // a finger held on the screen (HoldFinger) until ReleaseFinger
+		static float fingerDown;
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> nextDown = new HashSet<KeyCode>(), nextUp = new HashSet<KeyCode>();
 
@@ -35,6 +37,26 @@ namespace UnityEngine
 		// Touches for the next frame only.
 		public static void SetTouches(params Touch[] touches) => nextTouches = touches;
 
+		// A finger put down at a screen point and held: the mouse button is down and touches show it, Began in the next
+		// frame and Stationary after; ReleaseFinger shows it Ended, with its tap count, for one frame.
+		public static void HoldFinger(Vector2 position, int tapCount = 1)
+		{
+			finger = new Touch { fingerId = 0, position = position, phase = TouchPhase.Began, tapCount = tapCount };
+			fingerDown = Time.unscaledTime;
+			SetMouseButton(true);
+		}
+
+		public static void ReleaseFinger()
+		{
+			if (finger == null) return;
+			Touch touch = finger.Value;
+			touch.phase = TouchPhase.Ended;
+			touch.deltaTime = Time.unscaledTime - fingerDown;
+			nextTouches = new[] { touch };
+			finger = null;
+			SetMouseButton(false);
+		}
+
 		internal static void NewFrame()
 		{
 			down = pressEvent;
@@ -45,14 +67,21 @@ namespace UnityEngine
 			keysUp.UnionWith(nextUp);
 			nextDown.Clear();
 			nextUp.Clear();
-			frameTouches = nextTouches ?? new Touch[0];
+			frameTouches = nextTouches ?? (finger != null ? new[] { finger.Value } : new Touch[0]);
 			nextTouches = null;
+			if (finger != null)
+			{
+				Touch held = finger.Value;
+				held.phase = TouchPhase.Stationary;
+				finger = held;
+			}
 		}
 
 		internal static void Reset()
 		{
 			pressed = pressEvent = down = false;
 			nextTouches = null;
+			finger = null;
 			frameTouches = new Touch[0];
 			keys.Clear(); keysDown.Clear(); keysUp.Clear(); nextDown.Clear(); nextUp.Clear();
 		}

@@ -17,7 +17,7 @@ namespace UnityEngine
 
 	public enum AnimatorCullingMode { AlwaysAnimate, CullCompletely = 2 }
 
-	public enum TouchPhase { Began = 0, Ended = 3 }
+	public enum TouchPhase { Began = 0, Stationary = 2, Ended = 3 }
 
 	public sealed class SleepTimeout
 	{
