@@ -18,7 +18,7 @@ namespace EatMe.Host
 	{
 		public static void Build()
 		{
-			PlayerLoop.RegisterScene(1, () => { }); // the game scene: start-up only waits for it to load
+			PlayerLoop.RegisterScene(1, GameScene); // the game scene, loaded additively by GameLoader
 			PlayerLoop.BeginScene();
 			try
 			{
@@ -31,6 +31,7 @@ namespace EatMe.Host
 				Add<AchievementService>();
 				Add<TagLineService>();
 				Add<ControllerParticleCamera>();
+				Add<EatMe.Ads.AdsService>(); // Unity Ads: the rewarded videos (J20)
 				Add<EatMeServiceIAP>();
 				Add<EatMeAuthService>();
 				Add<GameLoader>();
@@ -47,6 +48,13 @@ namespace EatMe.Host
 			{
 				PlayerLoop.EndScene();
 			}
+		}
+
+		// Scene 1: the match's world services and spawners, and its controls on the canvas.
+		static void GameScene()
+		{
+			Object.Instantiate(Resources.Load<GameObject>("Util/GameScene")).name = "Game";
+			Object.Instantiate(Resources.Load<GameObject>("Util/GameSceneUI"), GameObject.FindGameObjectWithTag("Canvas").transform, false).name = "GameUI";
 		}
 
 		static T Add<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();

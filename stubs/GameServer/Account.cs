@@ -42,7 +42,7 @@ namespace LocalServer
 
 		private EatMePlayerStatsPD Stats()
 		{
-			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins };
+			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins, gamesPlayed = GamesPlayed };
 		}
 
 		public SM_PLAYER_INFO PlayerInfo()

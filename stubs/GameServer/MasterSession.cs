@@ -77,6 +77,7 @@ namespace LocalServer
 		public void Close()
 		{
 			pingTimer?.Dispose();
+			StopMatch();
 			client.Close();
 			server.Remove(this);
 		}
@@ -173,12 +174,6 @@ namespace LocalServer
 			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
 			RunHooks("Login");
 			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
-		}
-
-		// A match of the match's job (MasterSession.Match.cs); CM_PLAY, CM_PLAY_WITH_FRIEND and CM_PLAY_TOURNAMENT start one.
-		private void StartMatch(bool tournament)
-		{
-			server.Log(name, "    no match yet" + (tournament ? " (tournament)" : string.Empty));
 		}
 
 		public void Send(Packet packet)

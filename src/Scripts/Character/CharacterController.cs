@@ -924,7 +924,7 @@ namespace EatMe.Character {
             isFishProtectingByShell = _enabled;
 
             fishShellPrefab.SetActive(_enabled);
-            fishShellPrefab.GetComponentInChildren<Animator>().Rebind();
+            fishShellPrefab.GetComponentInChildren<Animator>(true).Rebind();
         }
 
         public void SetAffectedConfusionEffect(GameObject effect) {

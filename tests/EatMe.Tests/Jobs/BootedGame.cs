@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using BranoVex.EventDispatcher;
 using BranoVex.Util;
 using EatMe.Config;
 using EatMe.GameState;
@@ -14,7 +16,7 @@ namespace EatMe.Tests.Jobs
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
 	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
 	// singletons live for the process, as they do for an app's run.
-	public sealed class BootedGame : IDisposable
+	public class BootedGame : IDisposable
 	{
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
@@ -29,10 +31,16 @@ namespace EatMe.Tests.Jobs
 			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
 			Server.Start(0, 0);
 			serverUp = true;
+			BeforeStart();
 			FirstScene.Build();
 			MonoSingleton<ConfigService>.Instance.Config.NetworkConfig.authUrl.Local = Server.AuthUrl;
 			PlayerLoop.Run(3);
 			FirstScreen = Screen;
+		}
+
+		// What a test class's device holds before the game starts (PlayerPrefs).
+		protected virtual void BeforeStart()
+		{
 		}
 
 		public string Screen => TouchScreen.Describe();
@@ -52,6 +60,22 @@ namespace EatMe.Tests.Jobs
 				Thread.Sleep(1);
 			}
 			return true;
+		}
+
+		public bool InMatch => GameStateService.Instance.CurrentState == Calleza.Enums.GameState.TABLE && WorldService.Instance != null && WorldService.Instance.IsPlayerAlive
+			&& !LoadingController.Instance.isLoading;
+
+		public bool ResultsShown => UnityEngine.Object.FindObjectOfType<EatMe.GameOver.GameOverView>() != null;
+
+		// Plays a whole match from the lobby: taps Play, runs until the results screen, taps Continue (and then the won
+		// bowl's Claim, or Discard when the slots are full), runs until the lobby. The match lasts
+		// LocalServer.GameData.MatchSeconds of real time (the server's clock): set it short first.
+		public void PlayMatch(float seconds = 120f)
+		{
+			if (!TouchScreen.Tap("playButton")) throw new InvalidOperationException("no Play button shown:\n" + Screen);
+			if (!RunUntil(() => ResultsShown && TouchScreen.Tap("ContinueButton"), seconds)) throw new TimeoutException("no results screen:\n" + Screen);
+			if (!RunUntil(() => InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f) || !RunUntil(() => InLobby, seconds))
+				throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
 		public void StopServer()
@@ -76,6 +100,20 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.Reset();
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", null);
 			File.Delete(prefs);
+			ForgetTheRun();
+		}
+
+		// The app's run ends with the process on a device: its singletons, its event listeners and its network server go,
+		// so the next test class starts the game as a new run.
+		static void ForgetTheRun()
+		{
+			foreach (Type type in typeof(EatMe.GameState.GameStateService).Assembly.GetTypes())
+				for (Type b = type.BaseType; b != null; b = b.BaseType)
+					if (b.IsGenericType && !b.ContainsGenericParameters)
+						b.GetField("instance", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)?.SetValue(null, null);
+			var listeners = typeof(GlobalEventDispatcher).GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GlobalEventDispatcher.GED);
+			lock (listeners) ((System.Collections.IDictionary)listeners).Clear();
+			BranoVex.Network.Server.INSTANCE = new BranoVex.Network.Server();
 		}
 	}
 }
