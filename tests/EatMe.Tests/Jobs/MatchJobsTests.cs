@@ -1,6 +1,11 @@
 using System.Linq;
 using BranoVex.Util;
+using Calleza.Enums;
 using EatMe.Character;
+using EatMe.Config;
+using EatMe.FishEggs;
+using EatMe.Movement;
+using EatMe.Scripts.GameData;
 using EatMe.Host;
 using LocalServer;
 using ServerData = LocalServer.GameData;
@@ -31,7 +36,26 @@ namespace EatMe.Tests.Jobs
 			TouchScreen.Release();
 			ServerData.MatchSeconds = 90;
 			ServerData.BigEaterX = 18f;
+			ServerData.StartFood = 10;
+			ServerData.FoodCount = 60;
+			StarterEvolutions[1] = FishEvolutionState.LOCKED;
+			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
+			// a match still running ends with the connection: the game logs in again to the lobby
+			if (!game.InLobby)
+			{
+				game.StopServer();
+				game.StartServer();
+				Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			}
 		}
+
+		// The starter fish's evolution states as the server stand-in holds them.
+		static FishEvolutionState[] StarterEvolutions => (FishEvolutionState[])typeof(ServerData)
+			.GetField("starterEvolutions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+
+		CharacterController[] MyFish => MonoSingleton<CharacterManager>.Instance.GetAllSplitCharactersForOwner(WorldService.Instance.PlayerId).ToArray();
+
+		bool ContinueShown => game.Screen.Contains("GameContinueView:");
 
 		CharacterController Me => MonoSingleton<CharacterManager>.Instance.MyCharacterController;
 
@@ -50,7 +74,6 @@ namespace EatMe.Tests.Jobs
 			string screen = game.Screen;
 			Assert.Contains("GameView:", screen);
 			Assert.Contains("Score: 0", screen);
-			Assert.Contains("[Split]", screen);
 			Assert.Contains("[Skill]", screen);
 			Assert.Contains("00:2", screen);
 		}
@@ -68,6 +91,109 @@ namespace EatMe.Tests.Jobs
 			Assert.True(account.Coins > coins);
 			Assert.Equal(played + 1, EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
 			Assert.Contains(account.Coins.ToString(), game.Screen);
+		}
+	
+		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
+		// food an unlocked evolution costs evolves it.
+		[Fact]
+		public void TheJoystickMovesTheFishWhichEatsFoodScoresAndEvolves()
+		{
+			ServerData.FoodCount = 1500;
+			ServerData.StartFood = 38;
+			StarterEvolutions[1] = FishEvolutionState.UNLOCKED;
+			Play();
+			float startY = Me.transform.position.y;
+			Assert.True(TouchScreen.Joystick(0, 1));
+			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 20f), "y " + Me.transform.position.y);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 10f), "food " + Me.FoodEatenCount);
+			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
+		}
+
+		// J8: in tap mode a finger held to the right of the fish moves it right; held to the left, it turns back.
+		[Fact]
+		public void InTapModeAHeldTouchMovesTheFishTowardIt()
+		{
+			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.TAP);
+			Play();
+			float startX = Me.transform.position.x;
+			TouchScreen.Touch(UnityEngine.Screen.width - 10, UnityEngine.Screen.height / 2f);
+			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 20f), "x " + Me.transform.position.x);
+			TouchScreen.Touch(10, UnityEngine.Screen.height / 2f);
+			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 20f), "x " + Me.transform.position.x);
+		}
+
+		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off.
+		[Fact]
+		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldown()
+		{
+			Play();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("Split"));
+			Assert.True(game.RunUntil(() => MyFish.Length == 2, 10f), game.Screen);
+			Assert.Equal(ServerData.StartFood, MyFish.Sum(f => f.FoodEatenCount));
+			Assert.DoesNotContain("[Split]", game.Screen);
+		}
+
+		// J9: a fish with less food than a split needs gets no Split button, and a double tap asks for nothing.
+		[Fact]
+		public void AFishWithTooLittleFoodCannotSplit()
+		{
+			ServerData.StartFood = 5;
+			Play();
+			game.RunUntil(() => false, 3f);
+			Assert.DoesNotContain("[Split]", game.Screen);
+			TouchScreen.DoubleTap(500, 500);
+			game.RunUntil(() => false, 3f);
+			Assert.Single(MyFish);
+		}
+
+		// J10: the skill button lays the fish's egg behind it for the skill's food cost; then its cooldown turns it off.
+		[Fact]
+		public void TheSkillLaysAnEggForItsFoodCostThenCoolsDown()
+		{
+			Play();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 10f), game.Screen);
+			int food = Me.FoodEatenCount;
+			Assert.True(TouchScreen.Tap("Skill"));
+			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 5f), "food " + Me.FoodEatenCount);
+			Assert.DoesNotContain("[Skill]", game.Screen);
+		}
+
+		// J11: eaten by the big eater: the continue screen; respawn now costs the coins; with too few coins on the
+		// server the game falls back to a plain respawn; left alone, the countdown respawns the fish.
+		[Fact]
+		public void EatenTheFishRespawnsForCoinsOrFreeWhenShortOrWhenTheCountdownEnds()
+		{
+			ServerData.BigEaterX = 3f;
+			Play();
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			long coins = account.Coins;
+			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.Equal(coins - ServerData.ContinueCostCoins, account.Coins);
+			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 5f));
+
+			account.Coins = 10; // the server knows better than the client
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.Equal(10, account.Coins);
+
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+		}
+
+		// J11: with 10 s or less of the match left, the continue screen offers no respawn.
+		[Fact]
+		public void NoRespawnIsOfferedWithTenSecondsOrLessLeft()
+		{
+			ServerData.MatchSeconds = 10;
+			ServerData.BigEaterX = 3f;
+			Play();
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.DoesNotContain("RespawnNowBtn", game.Screen);
 		}
 	}
 }
