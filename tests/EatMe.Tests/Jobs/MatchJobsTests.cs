@@ -16,8 +16,8 @@ namespace EatMe.Tests.Jobs
 {
 	// J7-J12: a match from the lobby's Play button against the server stand-in's plain match, played with the host's
 	// touch commands. The server's match runs in real time; its settings (GameData) are made short here.
-	[Collection("Engine")]
-	public class MatchJobsTests : IClassFixture<BootedGame>, System.IDisposable
+	[Collection("Game")]
+	public class MatchJobsTests : System.IDisposable
 	{
 		readonly BootedGame game;
 		readonly Account account;
