@@ -254,7 +254,7 @@ namespace LocalServer
 					return;
 				}
 				SM_SKILL_INFO skill = fish.evolutions[main.Evolution].data.skill;
-				if (main.Food <= skill.foodCost || (frame - lastEggFrame) * FrameMs < skill.cooldownMs)
+				if (main.Food < skill.foodCost || (frame - lastEggFrame) * FrameMs < skill.cooldownMs)
 				{
 					return;
 				}

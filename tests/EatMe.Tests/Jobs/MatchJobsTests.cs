@@ -3,6 +3,7 @@ using BranoVex.Util;
 using Calleza.Enums;
 using EatMe.Character;
 using EatMe.Config;
+using EatMe.FishBowl;
 using EatMe.FishEggs;
 using EatMe.Movement;
 using EatMe.Scripts.GameData;
@@ -78,21 +79,33 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("00:2", screen);
 		}
 
-		// J12: the timer ends the match: the results screen, then Continue leads back to the lobby with the match's
-		// coins, one more game played and the reward bowl in slot 4.
+		// J12: the timer ends the match: the results list both players by rank, the reward is the match's coins and a
+		// bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
 			ServerData.MatchSeconds = 2;
 			long coins = account.Coins;
 			int played = account.GamesPlayed;
-			game.PlayMatch();
+			var slot = System.Array.Find(account.Slots, s => s.state == FishBowlSlotState.EMPTY);
+			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
+			string results = game.Screen;
+			Assert.Contains("GameOverView:", results);
+			Assert.Matches("Result:\\s+\"1\"\\s+\"Big Bob\"", results);
+			Assert.Matches("Result:\\s+\"2\"\\s+\"" + account.Name + "\"", results);
+			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
+
+			Assert.True(TouchScreen.Tap("ContinueButton"));
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
 			Assert.Equal(played + 1, account.GamesPlayed);
-			Assert.True(account.Coins > coins);
-			Assert.Equal(played + 1, EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
-			Assert.Contains(account.Coins.ToString(), game.Screen);
+			Assert.Equal(coins + 10, account.Coins);
+			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
+			Assert.Contains("\"" + account.Coins + "\"", game.Screen);
+			Assert.Equal(ServerData.MatchBowl, FishBowlService.Instance.GetFishBowl(slot.slotId).Template.templateId);
 		}
-	
+
 		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
 		// food an unlocked evolution costs evolves it.
 		[Fact]
@@ -135,17 +148,20 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("[Split]", game.Screen);
 		}
 
-		// J9: a fish with less food than a split needs gets no Split button, and a double tap asks for nothing.
+		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
+		// costs no Skill button, and a double tap asks for nothing.
 		[Fact]
-		public void AFishWithTooLittleFoodCannotSplit()
+		public void AFishWithTooLittleFoodCannotSplitNorUseItsSkill()
 		{
-			ServerData.StartFood = 5;
+			ServerData.StartFood = 1;
 			Play();
 			game.RunUntil(() => false, 3f);
 			Assert.DoesNotContain("[Split]", game.Screen);
+			Assert.DoesNotContain("[Skill]", game.Screen);
 			TouchScreen.DoubleTap(500, 500);
 			game.RunUntil(() => false, 3f);
 			Assert.Single(MyFish);
+			Assert.Equal(1, Me.FoodEatenCount);
 		}
 
 		// J10: the skill button lays the fish's egg behind it for the skill's food cost; then its cooldown turns it off.
@@ -194,6 +210,26 @@ namespace EatMe.Tests.Jobs
 			Play();
 			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
 			Assert.DoesNotContain("RespawnNowBtn", game.Screen);
+		}
+	
+		// The render frame follows the server's clock (FrameDuration ms a frame, FramesDelay behind), never goes back
+		// and never falls behind the latest frame received.
+		[Fact]
+		public void TheRenderFrameFollowsTheServersClockAndNeverFallsBehind()
+		{
+			Play();
+			var world = WorldService.Instance;
+			int first = world.CurrentRenderFrame, last = first;
+			var start = System.DateTime.Now;
+			game.RunUntil(() =>
+			{
+				Assert.True(world.CurrentRenderFrame >= last);
+				Assert.True(world.CurrentRenderFrame >= world.LatestReceivedFrame);
+				last = world.CurrentRenderFrame;
+				return (System.DateTime.Now - start).TotalSeconds >= 1.5;
+			}, 100f);
+			int expected = (int)((System.DateTime.Now - start).TotalMilliseconds / ServerData.FrameMs);
+			Assert.InRange(last - first, expected - 4, expected + 4);
 		}
 	}
 }
