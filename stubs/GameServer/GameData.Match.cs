@@ -15,6 +15,7 @@ namespace LocalServer
 		public static int BigEaterFood = 300;        // the larger eater that waits at BigEaterX, BigEaterY
 		public static float BigEaterX = 18f, BigEaterY = 0f;
 		public static int ContinueCostCoins = 50;    // respawn now
+		public static int MergeSeconds = 8;          // split eaters join again after this
 		public static int LeaderboardEveryFrames = 10;
 		public static short MatchBowl = 2;           // the reward bowl's template (uncommon)
 

@@ -1,11 +1,12 @@
 // Stand-in for the game's auth and master server: one plain match per CM_PLAY / CM_PLAY_WITH_FRIEND (and per
 // CM_PLAY_TOURNAMENT, whose handler calls StartMatch(true)). A timer thread steps the world every GameData.FrameMs:
 // the player's eaters move toward the point asked (or along the direction asked), eat the food they touch and grow,
-// evolve after the food their fish asks, split and pop eggs when the rules allow; one larger eater waits at a set
-// place and eats the player on touch (SM_GAME_OVER with the continue cost; CM_RESUME_WITH_COINS / CM_RESUME respawn).
-// After GameData.MatchSeconds the match ends with SM_DEATH_MATCH_END, coins and a reward bowl (the first empty slot;
-// slot 4, the extra one the results screen offers to open now or discard, when the others are full); the
-// AfterMatch* hooks get its MatchSummary. State changes run under lock (account), as the packet handlers do.
+// evolve after the food their fish asks, split (and join again after GameData.MergeSeconds) and pop eggs when the
+// rules allow; one larger eater waits at a set place and eats the player on touch (SM_GAME_OVER with the continue
+// cost; CM_RESUME_WITH_COINS / CM_RESUME respawn). After GameData.MatchSeconds the match ends with SM_DEATH_MATCH_END,
+// coins and a reward bowl (the first empty slot; slot 4, the extra one the results screen offers to open now or
+// discard, when the others are full); the AfterMatch* hooks get its MatchSummary. State changes run under
+// lock (account), as the packet handlers do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -93,6 +94,7 @@ namespace LocalServer
 			public int Food;
 			public sbyte Evolution;
 			public int GodTill;
+			public int MergeFrame; // a split eater joins its owner's others from this frame on
 
 			public float Radius => GameData.Radius(Food);
 
@@ -241,6 +243,7 @@ namespace LocalServer
 				float distance = fish.evolutions[largest.Evolution].data.splitDistance + largest.Radius;
 				var split = new Eater { Id = nextEaterId++, Owner = account.Id, Name = account.Name, Food = largest.Food / 2, Evolution = largest.Evolution, X = Clamp(largest.X + dx / length * distance), Y = Clamp(largest.Y + dy / length * distance) };
 				largest.Food -= split.Food;
+				largest.MergeFrame = split.MergeFrame = frame + GameData.MergeSeconds * 1000 / FrameMs;
 				eaters.Add(split);
 				session.Send(new SM_EATER_SPLIT { FrameNumber = frame, updatedEaters = new[] { Data(largest) }, newEaters = new[] { Data(split) } });
 			}
@@ -335,6 +338,16 @@ namespace LocalServer
 				}
 
 				var eatersEaten = new List<EaterEatEater>();
+				foreach (Eater e in Mine.OrderBy(m => m.Food).ToList())
+				{
+					Eater other = Mine.Where(m => m != e && m.Food >= e.Food && m.MergeFrame <= frame && e.MergeFrame <= frame).FirstOrDefault(m => m.Distance(e.X, e.Y) < m.Radius + e.Radius);
+					if (other != null)
+					{
+						eaters.Remove(e);
+						other.Food += e.Food;
+						eatersEaten.Add(new EaterEatEater { eaterId = other.Id, eatenId = e.Id, newPrimaryEaterId = Mine.OrderByDescending(m => m.Food).First().Id });
+					}
+				}
 				Eater big = eaters.First(e => e.Id == BigEaterId);
 				foreach (Eater e in Mine.ToList())
 				{

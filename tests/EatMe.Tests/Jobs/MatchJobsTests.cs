@@ -39,6 +39,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.BigEaterX = 18f;
 			ServerData.StartFood = 10;
 			ServerData.FoodCount = 60;
+			ServerData.MergeSeconds = 8;
 			StarterEvolutions[1] = FishEvolutionState.LOCKED;
 			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
 			// a match still running ends with the connection: the game logs in again to the lobby
@@ -136,16 +137,21 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 20f), "x " + Me.transform.position.x);
 		}
 
-		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off.
+		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
+		// their merge time the two join again.
 		[Fact]
-		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldown()
+		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldownAndTheyJoinAgain()
 		{
+			ServerData.MergeSeconds = 1;
 			Play();
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("Split"));
 			Assert.True(game.RunUntil(() => MyFish.Length == 2, 10f), game.Screen);
 			Assert.Equal(ServerData.StartFood, MyFish.Sum(f => f.FoodEatenCount));
 			Assert.DoesNotContain("[Split]", game.Screen);
+			Assert.True(TouchScreen.Joystick(0, -1));
+			Assert.True(game.RunUntil(() => MyFish.Length == 1, 30f), game.Screen);
+			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
 		}
 
 		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
