@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Threading;
 using MonoSingletonConfig = MonoSingleton<EatMe.Config.ConfigService>;
 using EatMe.Tutorial;
@@ -8,8 +9,8 @@ using UnityEngine;
 namespace EatMe.Host
 {
 	// `dotnet run --project host [-- --tutorial-done]`: builds the first scene and runs the player loop in real time.
-	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, touch X Y, release,
-	// joystick DX DY, doubletap X Y, quit.
+	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, set SLIDER VALUE,
+	// touch X Y, release, joystick DX DY, doubletap X Y, pause, resume, quit.
 	// --tutorial-done stores TutorialStateNew = COMPLETED in the PlayerPrefs file (EATME_PLAYERPREFS), as a device whose
 	// first-run tutorial is done has it.
 	public static class Program
@@ -70,13 +71,21 @@ namespace EatMe.Host
 			{
 				TouchScreen.DoubleTap(point[0], point[1]);
 			}
+			else if (command.StartsWith("set ") && command.Split(' ').Length == 3 && float.TryParse(command.Split(' ')[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+			{
+				if (!TouchScreen.Slide(command.Split(' ')[1], value)) Console.WriteLine("no slider shown named " + command.Split(' ')[1]);
+			}
+			else if (command == "pause" || command == "resume")
+			{
+				PlayerLoop.SendApplicationPause(command == "pause"); // the app sent to the background and back
+			}
 			else if (command == "quit")
 			{
 				Application.Quit();
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | touch X Y | release | joystick DX DY | doubletap X Y | quit");
+				Console.WriteLine("commands: screen | tap NAME | set SLIDER VALUE | touch X Y | release | joystick DX DY | doubletap X Y | pause | resume | quit");
 			}
 		}
 
@@ -85,8 +94,8 @@ namespace EatMe.Host
 		{
 			string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			numbers = new float[2];
-			return words.Length == 3 && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out numbers[0])
-				&& float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out numbers[1]);
+			return words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[0])
+				&& float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[1]);
 		}
 	}
 }
