@@ -1,0 +1,241 @@
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Enums;
+using EatMe.Character;
+using EatMe.Config;
+using EatMe.FishBowl;
+using EatMe.FishEggs;
+using EatMe.Movement;
+using EatMe.Scripts.GameData;
+using EatMe.Host;
+using LocalServer;
+using ServerData = LocalServer.GameData;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// J7-J12: a match from the lobby's Play button against the server stand-in's plain match, played with the host's
+	// touch commands. The server's match runs in real time; its settings (GameData) are made short here.
+	[Collection("Game")]
+	public class MatchJobsTests : System.IDisposable
+	{
+		readonly BootedGame game;
+		readonly Account account;
+
+		public MatchJobsTests(BootedGame game)
+		{
+			this.game = game;
+			game.StartServer();
+			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			ServerData.MatchSeconds = 30;
+		}
+
+		public void Dispose()
+		{
+			TouchScreen.Release();
+			ServerData.MatchSeconds = 90;
+			ServerData.BigEaterX = 18f;
+			ServerData.StartFood = 10;
+			ServerData.FoodCount = 60;
+			ServerData.MergeSeconds = 8;
+			StarterEvolutions[1] = FishEvolutionState.LOCKED;
+			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
+			// a match still running ends with the connection: the game logs in again to the lobby
+			if (!game.InLobby)
+			{
+				game.StopServer();
+				game.StartServer();
+				Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			}
+		}
+
+		// The starter fish's evolution states as the server stand-in holds them.
+		static FishEvolutionState[] StarterEvolutions => (FishEvolutionState[])typeof(ServerData)
+			.GetField("starterEvolutions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+
+		CharacterController[] MyFish => MonoSingleton<CharacterManager>.Instance.GetAllSplitCharactersForOwner(WorldService.Instance.PlayerId).ToArray();
+
+		bool ContinueShown => game.Screen.Contains("GameContinueView:");
+
+		CharacterController Me => MonoSingleton<CharacterManager>.Instance.MyCharacterController;
+
+		void Play()
+		{
+			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+		}
+
+		// J7: Play brings up the match: the HUD with the score, the timer and the top list with the big eater.
+		[Fact]
+		public void PlayStartsAMatchWithTheHudTimerAndTopList()
+		{
+			Play();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob"), 10f), game.Screen);
+			string screen = game.Screen;
+			Assert.Contains("GameView:", screen);
+			Assert.Contains("Score: 0", screen);
+			Assert.Contains("[Skill]", screen);
+			Assert.Contains("00:2", screen);
+		}
+
+		// J12: the timer ends the match: the results list both players by rank, the reward is the match's coins and a
+		// bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
+		[Fact]
+		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
+		{
+			ServerData.MatchSeconds = 2;
+			long coins = account.Coins;
+			int played = account.GamesPlayed;
+			var slot = System.Array.Find(account.Slots, s => s.state == FishBowlSlotState.EMPTY);
+			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
+			string results = game.Screen;
+			Assert.Contains("GameOverView:", results);
+			Assert.Matches("Result:\\s+\"1\"\\s+\"Big Bob\"", results);
+			Assert.Matches("Result:\\s+\"2\"\\s+\"" + account.Name + "\"", results);
+			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
+
+			Assert.True(TouchScreen.Tap("ContinueButton"));
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			Assert.Equal(played + 1, account.GamesPlayed);
+			Assert.Equal(coins + 10, account.Coins);
+			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
+			Assert.Contains("\"" + account.Coins + "\"", game.Screen);
+			Assert.Equal(ServerData.MatchBowl, FishBowlService.Instance.GetFishBowl(slot.slotId).Template.templateId);
+		}
+
+		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
+		// food an unlocked evolution costs evolves it.
+		[Fact]
+		public void TheJoystickMovesTheFishWhichEatsFoodScoresAndEvolves()
+		{
+			ServerData.FoodCount = 1500;
+			ServerData.StartFood = 38;
+			StarterEvolutions[1] = FishEvolutionState.UNLOCKED;
+			Play();
+			float startY = Me.transform.position.y;
+			Assert.True(TouchScreen.Joystick(0, 1));
+			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 20f), "y " + Me.transform.position.y);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 10f), "food " + Me.FoodEatenCount);
+			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
+		}
+
+		// J8: in tap mode a finger held to the right of the fish moves it right; held to the left, it turns back.
+		[Fact]
+		public void InTapModeAHeldTouchMovesTheFishTowardIt()
+		{
+			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.TAP);
+			Play();
+			float startX = Me.transform.position.x;
+			TouchScreen.Touch(UnityEngine.Screen.width - 10, UnityEngine.Screen.height / 2f);
+			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 20f), "x " + Me.transform.position.x);
+			TouchScreen.Touch(10, UnityEngine.Screen.height / 2f);
+			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 20f), "x " + Me.transform.position.x);
+		}
+
+		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
+		// their merge time the two join again.
+		[Fact]
+		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldownAndTheyJoinAgain()
+		{
+			ServerData.MergeSeconds = 1;
+			Play();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("Split"));
+			Assert.True(game.RunUntil(() => MyFish.Length == 2, 10f), game.Screen);
+			Assert.Equal(ServerData.StartFood, MyFish.Sum(f => f.FoodEatenCount));
+			Assert.DoesNotContain("[Split]", game.Screen);
+			Assert.True(TouchScreen.Joystick(0, -1));
+			Assert.True(game.RunUntil(() => MyFish.Length == 1, 30f), game.Screen);
+			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
+		}
+
+		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
+		// costs no Skill button, and a double tap asks for nothing.
+		[Fact]
+		public void AFishWithTooLittleFoodCannotSplitNorUseItsSkill()
+		{
+			ServerData.StartFood = 1;
+			Play();
+			game.RunUntil(() => false, 3f);
+			Assert.DoesNotContain("[Split]", game.Screen);
+			Assert.DoesNotContain("[Skill]", game.Screen);
+			TouchScreen.DoubleTap(500, 500);
+			game.RunUntil(() => false, 3f);
+			Assert.Single(MyFish);
+			Assert.Equal(1, Me.FoodEatenCount);
+		}
+
+		// J10: the skill button lays the fish's egg behind it for the skill's food cost; then its cooldown turns it off.
+		[Fact]
+		public void TheSkillLaysAnEggForItsFoodCostThenCoolsDown()
+		{
+			Play();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 10f), game.Screen);
+			int food = Me.FoodEatenCount;
+			Assert.True(TouchScreen.Tap("Skill"));
+			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 5f), "food " + Me.FoodEatenCount);
+			Assert.DoesNotContain("[Skill]", game.Screen);
+		}
+
+		// J11: eaten by the big eater: the continue screen; respawn now costs the coins; with too few coins on the
+		// server the game falls back to a plain respawn; left alone, the countdown respawns the fish.
+		[Fact]
+		public void EatenTheFishRespawnsForCoinsOrFreeWhenShortOrWhenTheCountdownEnds()
+		{
+			ServerData.BigEaterX = 3f;
+			Play();
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			long coins = account.Coins;
+			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.Equal(coins - ServerData.ContinueCostCoins, account.Coins);
+			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 5f));
+
+			account.Coins = 10; // the server knows better than the client
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.Equal(10, account.Coins);
+
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+		}
+
+		// J11: with 10 s or less of the match left, the continue screen offers no respawn.
+		[Fact]
+		public void NoRespawnIsOfferedWithTenSecondsOrLessLeft()
+		{
+			ServerData.MatchSeconds = 10;
+			ServerData.BigEaterX = 3f;
+			Play();
+			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.DoesNotContain("RespawnNowBtn", game.Screen);
+		}
+	
+		// The render frame follows the server's clock (FrameDuration ms a frame, FramesDelay behind), never goes back
+		// and never falls behind the latest frame received.
+		[Fact]
+		public void TheRenderFrameFollowsTheServersClockAndNeverFallsBehind()
+		{
+			Play();
+			var world = WorldService.Instance;
+			int first = world.CurrentRenderFrame, last = first;
+			var start = System.DateTime.Now;
+			game.RunUntil(() =>
+			{
+				Assert.True(world.CurrentRenderFrame >= last);
+				Assert.True(world.CurrentRenderFrame >= world.LatestReceivedFrame);
+				last = world.CurrentRenderFrame;
+				return (System.DateTime.Now - start).TotalSeconds >= 1.5;
+			}, 100f);
+			int expected = (int)((System.DateTime.Now - start).TotalMilliseconds / ServerData.FrameMs);
+			Assert.InRange(last - first, expected - 4, expected + 4);
+		}
+	}
+}
