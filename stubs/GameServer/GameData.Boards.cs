@@ -8,7 +8,8 @@ namespace LocalServer
 	{
 		public const sbyte TrophyBoards = 0, TournamentBoard = 1;
 		public const sbyte TotalRanking = 0, DailyRanking = 1, WeeklyRanking = 2;
-		public const int BoardRefreshSec = 60, TournamentCooldownSec = 30, TicketsPerBattleNow = 1;
+		public const int TicketsPerBattleNow = 1;
+		public static int BoardRefreshSec = 60, TournamentCooldownSec = 30;  // fields, so a test or a run can make them shorter
 
 		// Another player on the boards: points on the total, daily and weekly boards (rankings 0-2), in the tournament, and stars.
 		public class Rival

@@ -1,0 +1,132 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Enums;
+using Calleza.Packets;
+using EatMe.Config;
+using EatMe.Host;
+using EatMe.Leaderboard;
+using EatMe.OfflineReward;
+using LocalServer;
+using UnityEngine;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// J22 (the tournament) and J23 (the leaderboards), from the lobby's bottom bar against the server stand-in.
+	[Collection("Engine")]
+	public class BoardsJobsTests : IClassFixture<BootedGame>
+	{
+		readonly BootedGame game;
+		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
+		readonly Account account;
+
+		public BoardsJobsTests(BootedGame game)
+		{
+			this.game = game;
+			game.StartServer();
+			game.Server.Output = serverLog.Enqueue;
+			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			// The pages open from the first match on (PlayerPrefs BATTLE_COUNT_TO_UNLOCK_*), as the bottom bar reads them.
+			var config = MonoSingleton<ConfigService>.Instance;
+			config.SetPlayerPref(ConfigNames.BATTLE_COUNT_TO_UNLOCK_LEADERBOARD, 0);
+			config.SetPlayerPref(ConfigNames.BATTLE_COUNT_TO_UNLOCK_TOURAMENT, 0);
+			var bar = Object.FindObjectOfType<ControllerLobbyBottomBar>();
+			bar.buttonTrophy.SetUnlockRequire(config.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_LEADERBOARD));
+			bar.buttonTournament.SetUnlockRequire(config.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_TOURAMENT));
+			bar.UpdateBlockImages();
+		}
+
+		int Requests(string packet) => serverLog.Count(line => (line + " ").Contains("] in  " + packet));
+
+		void Tap(string name, string thenShown, float seconds = 5f)
+		{
+			Assert.True(TouchScreen.Tap(name), "no " + name + " on\n" + game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains(thenShown), seconds), "no " + thenShown + " on\n" + game.Screen);
+		}
+
+		// The page opens on the board shown last; its tabs answer once that board is in (the loading panel gone).
+		void OpenLeaderboardPage()
+		{
+			Tap("Leaderboard", "LeaderboardPage:");
+			var view = Object.FindObjectOfType<LobbyLeaderboardView>();
+			Assert.True(game.RunUntil(() => !view.LoadingPanel.activeSelf, 5f), game.Screen);
+		}
+
+		static string Row(int rank, long points, string name) => "[LobbyLeaderboardRankItemView(Clone)] \"" + rank + "\" \"" + points + "\" \"" + name + "\"";
+
+		// J23: the global board lists the players by points with the player's own rank; weekly and daily are each asked
+		// once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
+		// friends list without the server; a row asks for that player's profile.
+		[Fact]
+		public void TheLeaderboardPageShowsEachBoardByPointsAsksEachOnceThenUsesItsCache()
+		{
+			OpenLeaderboardPage();
+			Tap("globalBtn", Row(1, 900, "Barracuda"));
+			Assert.Contains(Row(5, 0, account.Name), game.Screen);
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Assert.Contains("LeaderBoardEndsIn_Weekly", game.Screen);
+			Tap("dailyBtn", Row(1, 40, "Barracuda"));
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Tap("globalBtn", Row(1, 900, "Barracuda"));
+			Tap("dailyBtn", Row(1, 40, "Barracuda"));
+			for (int ranking = 0; ranking < 3; ranking++)
+				Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=" + ranking + " "));
+
+			Tap("switchPrizeBtn", "\"4 - 10\"");
+			Assert.Contains("[Top1] \"1\"", game.Screen);
+			Assert.Contains("RewardTitle_DAILY", game.Screen);
+			Tap("switchPrizeBtn", Row(1, 40, "Barracuda"));
+
+			Tap("friendBtn", Row(1, 0, account.Name));
+			Assert.DoesNotContain("Barracuda", game.Screen);
+			Assert.Equal(0, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=3 "));
+
+			Tap("globalBtn", Row(1, 900, "Barracuda"));
+			Assert.True(TouchScreen.Tap("Barracuda"));
+			Assert.True(game.RunUntil(() => Requests("CM_PROFILE_REQUEST uniqueId=11 ") == 1, 3f));
+		}
+
+		// J23: a board is asked again once its refresh time has passed (here the server gives boards no fresh time).
+		[Fact]
+		public void ABoardPastItsRefreshTimeIsAskedAgain()
+		{
+			LocalServer.GameData.BoardRefreshSec = 0;
+			try
+			{
+				OpenLeaderboardPage();
+				int asked = Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 ");
+				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+				Tap("dailyBtn", Row(1, 40, "Barracuda"));
+				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+				Assert.Equal(asked + 2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
+			}
+			finally
+			{
+				LocalServer.GameData.BoardRefreshSec = 60;
+			}
+		}
+
+		// J23/J24: a board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
+		// in the reward popup, and its Leaderboard button the final-standing popup, not the page.
+		[Fact]
+		public void ABoardPastItsResetGoesToTheFinalStandingPopup()
+		{
+			var reward = new SM_OFFLINE_REWARD { id = 7, rewardType = OfflineRewardType.TOURNAMENT, args = new[] { "0", "3", "", "" }, reward = new FishBowlTemplate { rarity = FishBowlRarity.RARE, rewards = new FishBowlReward[0] } };
+			var popup = PopupController<OfflineRewardPopupController>.Instance;
+			popup.Show(reward, false);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Your rank: 5"), 3f), game.Screen);
+			Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=1 rankingId=0 periodId=3 "));
+
+			Tap("leaderboardBtn", "LobbyLeaderboardFinalStandingPopupController:");
+			var standing = PopupController<LobbyLeaderboardFinalStandingPopupController>.Instance;
+			Assert.True(game.RunUntil(() => game.Screen.Contains(Row(5, 0, account.Name)), 3f), game.Screen);
+			Assert.Contains("[Top1] \"1\" \"120\" \"Barracuda\"", game.Screen);
+			Tap("closeBtn", "LobbyView");
+			Assert.False(standing.isVisible);
+			popup.Hide();
+		}
+	}
+}
