@@ -16,7 +16,7 @@ namespace EatMe.Tests.Jobs
 {
 	// J22 (the tournament) and J23 (the leaderboards), from the lobby's bottom bar against the server stand-in.
 	[Collection("Engine")]
-	public class BoardsJobsTests : IClassFixture<BootedGame>
+	public class BoardsJobsTests : IClassFixture<BootedGame>, System.IDisposable
 	{
 		readonly BootedGame game;
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
@@ -37,6 +37,12 @@ namespace EatMe.Tests.Jobs
 			bar.buttonTrophy.SetUnlockRequire(config.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_LEADERBOARD));
 			bar.buttonTournament.SetUnlockRequire(config.GetConfigInt(ConfigNames.BATTLE_COUNT_TO_UNLOCK_TOURAMENT));
 			bar.UpdateBlockImages();
+		}
+
+		// Each test leaves the lobby on its Battle page, as the other classes sharing the game expect it.
+		public void Dispose()
+		{
+			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
 
 		int Requests(string packet) => serverLog.Count(line => (line + " ").Contains("] in  " + packet));

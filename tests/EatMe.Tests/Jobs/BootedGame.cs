@@ -12,17 +12,27 @@ using UnityEngine;
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
-	// singletons live for the process, as they do for an app's run.
+	// ports; the player loop is stepped in fake time (the network is real). One start per test run: the game's
+	// singletons live for the process, as they do for an app's run, and stay bound to the first start's scene, so each
+	// test class gets that same game (and leaves it in the lobby); it stops when the run ends.
 	public sealed class BootedGame : IDisposable
 	{
+		static BootedGame started;
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
-		bool serverUp;
+		static bool serverUp;
 		readonly string prefs = Path.Combine(Path.GetTempPath(), "eatme-prefs-" + Guid.NewGuid().ToString("N") + ".json");
 
 		public BootedGame()
 		{
+			if (started != null)
+			{
+				Server = started.Server;
+				FirstScreen = started.FirstScreen;
+				return;
+			}
+			started = this;
+			AppDomain.CurrentDomain.ProcessExit += (sender, args) => Stop();
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", prefs);
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
@@ -68,13 +78,11 @@ namespace EatMe.Tests.Jobs
 
 		public void Dispose()
 		{
-			var connection = BranoVex.Network.Server.INSTANCE.GetMasterServerConnection();
-			connection.SetReconnectionBlocked(true);
-			connection.Disconnect();
-			PlayerLoop.Run(5);
-			StopServer();
-			PlayerLoop.Reset();
-			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", null);
+		}
+
+		void Stop()
+		{
+			if (serverUp) Server.Stop();
 			File.Delete(prefs);
 		}
 	}
