@@ -29,8 +29,7 @@ namespace LocalServer
 			sbyte fishId = GameData.StarterFishId;
 			if (!account.TournamentRegistered || account.OnTournamentCooldown(fishId, now) && (!request.payWithTicket || account.Tickets < GameData.TicketsPerBattleNow))
 			{
-				Send(new SM_PLAY_TOURNAMENT_FAILED());
-				Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
+				Send(new SM_PLAY_TOURNAMENT_FAILED()); // the client has no listener for it (shared/notes/jobs.md J22)
 				return;
 			}
 			if (account.OnTournamentCooldown(fishId, now))

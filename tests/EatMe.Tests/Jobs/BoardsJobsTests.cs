@@ -4,6 +4,9 @@ using BranoVex.Util;
 using Calleza.Enums;
 using Calleza.Packets;
 using EatMe.Config;
+using EatMe.FishCollection;
+using EatMe.Scripts.GameData;
+using EatMe.Tournament;
 using EatMe.Host;
 using EatMe.Leaderboard;
 using EatMe.OfflineReward;
@@ -11,6 +14,7 @@ using LocalServer;
 using UnityEngine;
 using Xunit;
 using NetServer = BranoVex.Network.Server;
+using ServerData = LocalServer.GameData;
 
 namespace EatMe.Tests.Jobs
 {
@@ -29,6 +33,7 @@ namespace EatMe.Tests.Jobs
 			game.Server.Output = serverLog.Enqueue;
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			account.TournamentStars = 7; // earned in seasons before: tier 2 and 2 stars, sent with the registration
 			// The pages open from the first match on (PlayerPrefs BATTLE_COUNT_TO_UNLOCK_*), as the bottom bar reads them.
 			var config = MonoSingleton<ConfigService>.Instance;
 			config.SetPlayerPref(ConfigNames.BATTLE_COUNT_TO_UNLOCK_LEADERBOARD, 0);
@@ -99,7 +104,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void ABoardPastItsRefreshTimeIsAskedAgain()
 		{
-			LocalServer.GameData.BoardRefreshSec = 0;
+			ServerData.BoardRefreshSec = 0;
 			try
 			{
 				OpenLeaderboardPage();
@@ -111,7 +116,7 @@ namespace EatMe.Tests.Jobs
 			}
 			finally
 			{
-				LocalServer.GameData.BoardRefreshSec = 60;
+				ServerData.BoardRefreshSec = 60;
 			}
 		}
 
@@ -133,6 +138,60 @@ namespace EatMe.Tests.Jobs
 			Tap("closeBtn", "LobbyView");
 			Assert.False(standing.isVisible);
 			popup.Hide();
+		}
+
+		// J22: the Tournament page offers to join; Join registers (the board, the top bar and the fish panel with the tier
+		// from the stars show); Battle selects the fish and plays it in the tournament, which puts it on cooldown. A fish
+		// on cooldown battles only with a ticket (item 30000), which the server takes; without one its Battle-now is blocked.
+		[Fact]
+		public void TheTournamentPageJoinsThenBattlesAFishThenOnlyWithATicketWhileItCoolsDown()
+		{
+			Tap("Tournament", "[joinButton]");
+			Assert.Contains("tournamentTopbarView:", game.Screen);
+			Tap("joinButton", "tournament_tier_2");
+			Assert.True(account.TournamentRegistered);
+			Assert.Contains(Row(1, 120, "Barracuda"), game.Screen);
+			Assert.Contains(Row(5, 0, account.Name), game.Screen);
+			Assert.Contains("\"1/3\"", game.Screen); // one ticket of at most three
+			Assert.Equal(2, GameDataContainer.PlayerData.StarCount);
+
+			Tap("battleBtn", "LoadingView");
+			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False ") == 1, 3f));
+			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
+			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
+			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
+			LoadingController.Instance.LoadCompleted(); // until a match runs: its end brings the lobby back
+			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+
+			Tap("Tournament", "[battleNowBtn]");
+			Assert.DoesNotContain("[battleBtn]", game.Screen);
+			Tap("battleNowBtn", "LoadingView");
+			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
+			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
+			LoadingController.Instance.LoadCompleted();
+			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+
+			Tap("Tournament", "tournamentFishPanelView:");
+			var panel = Object.FindObjectOfType<TournamentsFishPanelView>();
+			Assert.True(game.RunUntil(() => panel.buttonNowBlockMask.gameObject.activeInHierarchy, 3f), game.Screen);
+			Assert.False(TouchScreen.Tap("battleNowBtn"));
+			Assert.False(TouchScreen.Tap("battleBtn"));
+		}
+
+		// The tier is one per five stars, counted from 1; the rank-up popup animates from the tier before the stars won.
+		[Fact]
+		public void TheTierComesFromEachFiveStarsAndTheRankUpPopupShowsIt()
+		{
+			var player = GameDataContainer.PlayerData;
+			Assert.Equal(1, (int)player.CalculateTier(4));
+			Assert.Equal(2, (int)player.CalculateTier(5));
+			Assert.Equal(3, (int)player.CalculateTier(14));
+
+			var popup = PopupController<TournamentRankUpPopupController>.Instance;
+			popup.Show(0);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("You reached the " + (int)player.TournamentTier + " tier!"), 3f), game.Screen);
+			Tap("Background", "LobbyView");
+			Assert.False(popup.isVisible);
 		}
 	}
 }

@@ -16,8 +16,8 @@ namespace EatMe.Leaderboard
 		public void Show(int starsWon)
 		{
 			var oldStars = Mathf.Max (GameDataContainer.PlayerData.StarCount - starsWon, 0);
-			View.Show (GameDataContainer.PlayerData.CalculateTier(oldStars), GameDataContainer.PlayerData.TournamentTier, oldStars % 5, GameDataContainer.PlayerData.StarCount);
 			base.Show ();
+			View.Show (GameDataContainer.PlayerData.CalculateTier(oldStars), GameDataContainer.PlayerData.TournamentTier, oldStars % 5, GameDataContainer.PlayerData.StarCount);
 		}
 	}
 }
