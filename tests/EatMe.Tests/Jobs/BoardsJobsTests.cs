@@ -19,8 +19,8 @@ using ServerData = LocalServer.GameData;
 namespace EatMe.Tests.Jobs
 {
 	// J22 (the tournament) and J23 (the leaderboards), from the lobby's bottom bar against the server stand-in.
-	[Collection("Engine")]
-	public class BoardsJobsTests : IClassFixture<BootedGame>, System.IDisposable
+	[Collection("Game")]
+	public class BoardsJobsTests : System.IDisposable
 	{
 		readonly BootedGame game;
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();

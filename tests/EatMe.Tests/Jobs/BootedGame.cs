@@ -8,31 +8,30 @@ using EatMe.Host;
 using EatMe.Tutorial;
 using LocalServer;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test run: the game's
-	// singletons live for the process, as they do for an app's run, and stay bound to the first start's scene, so each
-	// test class gets that same game (and leaves it in the lobby); it stops when the run ends.
+	// ports; the player loop is stepped in fake time (the network is real). One start for all the job tests (the "Game"
+	// collection): the game's singletons live for the process, as they do for an app's run. Each test class's
+	// constructor brings the game back to the lobby.
+	[CollectionDefinition("Game")]
+	public class GameCollection : ICollectionFixture<BootedGame>
+	{
+	}
+
 	public sealed class BootedGame : IDisposable
 	{
-		static BootedGame started;
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
-		static bool serverUp;
+		bool serverUp;
 		readonly string prefs = Path.Combine(Path.GetTempPath(), "eatme-prefs-" + Guid.NewGuid().ToString("N") + ".json");
 
 		public BootedGame()
 		{
-			if (started != null)
-			{
-				Server = started.Server;
-				FirstScreen = started.FirstScreen;
-				return;
-			}
-			started = this;
-			AppDomain.CurrentDomain.ProcessExit += (sender, args) => Stop();
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", prefs);
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
@@ -78,11 +77,13 @@ namespace EatMe.Tests.Jobs
 
 		public void Dispose()
 		{
-		}
-
-		void Stop()
-		{
-			if (serverUp) Server.Stop();
+			var connection = BranoVex.Network.Server.INSTANCE.GetMasterServerConnection();
+			connection.SetReconnectionBlocked(true);
+			connection.Disconnect();
+			PlayerLoop.Run(5);
+			StopServer();
+			PlayerLoop.Reset();
+			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", null);
 			File.Delete(prefs);
 		}
 	}
