@@ -6,8 +6,7 @@ namespace LocalServer
 {
 	public static partial class GameData
 	{
-		public const sbyte TrophyBoards = 0, TournamentBoard = 1;
-		public const sbyte TotalRanking = 0, DailyRanking = 1, WeeklyRanking = 2;
+		public const sbyte TournamentBoard = 1, DailyRanking = 1, WeeklyRanking = 2; // group 1; rankings of group 0 (0: total)
 		public const int TicketsPerBattleNow = 1;
 		public static int BoardRefreshSec = 60, TournamentCooldownSec = 30;  // fields, so a test or a run can make them shorter
 
