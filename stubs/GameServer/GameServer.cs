@@ -155,6 +155,21 @@ namespace LocalServer
 			}
 		}
 
+		// The logins (device or social ids) that lead to the account are forgotten: their next login makes a new account.
+		public void ForgetLogins(long accountId)
+		{
+			lock (sync)
+			{
+				foreach (string login in new List<string>(accountsByLogin.Keys))
+				{
+					if (accountsByLogin[login].Id == accountId)
+					{
+						accountsByLogin.Remove(login);
+					}
+				}
+			}
+		}
+
 		// A guest is known by its device id, a social login by its user id (Google) or token.
 		private object Login(NameValueCollection query)
 		{

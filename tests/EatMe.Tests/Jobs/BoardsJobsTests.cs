@@ -29,7 +29,7 @@ namespace EatMe.Tests.Jobs
 		public BoardsJobsTests(BootedGame game)
 		{
 			this.game = game;
-			game.StartServer();
+			game.NewPlayer();
 			game.Server.Output = serverLog.Enqueue;
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);

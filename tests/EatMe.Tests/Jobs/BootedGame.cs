@@ -81,6 +81,20 @@ namespace EatMe.Tests.Jobs
 				throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
+		// A new player on this device, for each job test: the server forgets the device's account and the game logs in
+		// again, as its start and the Retry button do, as a new guest (starting coins, empty slots, the starter fish).
+		public void NewPlayer()
+		{
+			StartServer();
+			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
+			Server.ForgetLogins(old);
+			BranoVex.Network.Server.INSTANCE.AuthServer.ClearData(); // no fast reconnection to the old account
+			MonoSingleton<BranoVex.Auth.LoginService>.Instance.Login();
+			if (!RunUntil(() => BranoVex.Network.Server.INSTANCE.AuthServer.AccountId != old
+				&& EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerId == BranoVex.Network.Server.INSTANCE.AuthServer.AccountId && InLobby, 30f))
+				throw new TimeoutException("no new player in the lobby:\n" + Screen);
+		}
+
 		public void StopServer()
 		{
 			Server.Stop();

@@ -26,7 +26,7 @@ namespace EatMe.Tests.Jobs
 		public MatchJobsTests(BootedGame game)
 		{
 			this.game = game;
-			game.StartServer();
+			game.NewPlayer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
 			ServerData.MatchSeconds = 30;

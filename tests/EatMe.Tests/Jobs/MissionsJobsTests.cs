@@ -28,7 +28,7 @@ namespace EatMe.Tests.Jobs
 		public MissionsJobsTests(BootedGame game)
 		{
 			this.game = game;
-			game.StartServer();
+			game.NewPlayer();
 			Assert.True(game.RunUntil(() => game.InLobby && MissionService.Instance.GetQuestMisions().Length > 0), game.Screen);
 			PopupController<QuestCompletePopupController>.Instance.Hide();
 		}

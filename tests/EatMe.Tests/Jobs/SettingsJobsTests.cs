@@ -27,7 +27,7 @@ namespace EatMe.Tests.Jobs
 		{
 			this.game = game;
 			game.Server.Output = serverLog.Enqueue;
-			game.StartServer();
+			game.NewPlayer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 		}
 
