@@ -10,7 +10,7 @@ namespace EatMe.Host
 {
 	// `dotnet run --project host [-- --tutorial-done]`: builds the first scene and runs the player loop in real time.
 	// Typed commands stand in for the touch screen, run between frames: screen, tap NAME, set SLIDER VALUE,
-	// pause, resume, quit.
+	// touch X Y, release, joystick DX DY, doubletap X Y, pause, resume, quit.
 	// --tutorial-done stores TutorialStateNew = COMPLETED in the PlayerPrefs file (EATME_PLAYERPREFS), as a device whose
 	// first-run tutorial is done has it.
 	public static class Program
@@ -55,6 +55,22 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
 			}
+			else if (command.StartsWith("touch ") && Numbers(command, out float[] at))
+			{
+				TouchScreen.Touch(at[0], at[1]);
+			}
+			else if (command == "release")
+			{
+				TouchScreen.Release();
+			}
+			else if (command.StartsWith("joystick ") && Numbers(command, out float[] direction))
+			{
+				if (!TouchScreen.Joystick(direction[0], direction[1])) Console.WriteLine("no joystick shown");
+			}
+			else if (command.StartsWith("doubletap ") && Numbers(command, out float[] point))
+			{
+				TouchScreen.DoubleTap(point[0], point[1]);
+			}
 			else if (command.StartsWith("set ") && command.Split(' ').Length == 3 && float.TryParse(command.Split(' ')[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
 			{
 				if (!TouchScreen.Slide(command.Split(' ')[1], value)) Console.WriteLine("no slider shown named " + command.Split(' ')[1]);
@@ -69,8 +85,17 @@ namespace EatMe.Host
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | set SLIDER VALUE | pause | resume | quit");
+				Console.WriteLine("commands: screen | tap NAME | set SLIDER VALUE | touch X Y | release | joystick DX DY | doubletap X Y | pause | resume | quit");
 			}
+		}
+
+		// The two numbers after the command word (screen pixels, or a direction).
+		static bool Numbers(string command, out float[] numbers)
+		{
+			string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			numbers = new float[2];
+			return words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[0])
+				&& float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[1]);
 		}
 	}
 }

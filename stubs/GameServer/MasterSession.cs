@@ -77,6 +77,7 @@ namespace LocalServer
 		public void Close()
 		{
 			pingTimer?.Dispose();
+			StopMatch();
 			client.Close();
 			server.Remove(this);
 		}
@@ -165,20 +166,12 @@ namespace LocalServer
 			// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
 			Send(account.PlayerInfo());
 			Send(new SM_ITEM_INFO { itemId = GameData.TicketItemId, amount = account.Tickets });
-			Send(GameData.Task(1, DailyTaskPeriod.DAILY, 3, GameData.DailyTaskBowl));
-			Send(GameData.Task(2, DailyTaskPeriod.WEEKLY, 20, GameData.WeeklyTaskBowl));
 			Send(new SM_LEADERBOARDS_REWARDS { rewards = GameData.LeaderboardRewards() });
 			DateTime now = GameServer.Now;
 			Send(new SM_TOURNAMENT_INFO { tournamentSeasonEndTimestamp = GameServer.Epoch(now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7)) });
 			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
 			RunHooks("Login");
 			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
-		}
-
-		// A match of the match's job (MasterSession.Match.cs); CM_PLAY, CM_PLAY_WITH_FRIEND and CM_PLAY_TOURNAMENT start one.
-		private void StartMatch(bool tournament)
-		{
-			server.Log(name, "    no match yet" + (tournament ? " (tournament)" : string.Empty));
 		}
 
 		public void Send(Packet packet)

@@ -46,7 +46,12 @@ namespace EatMe.Tests.Jobs
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", prefs);
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
-			if (tutorialDone) PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			if (tutorialDone)
+			{
+				PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_TASK", "0"); // the task and quest buttons open without matches played
+				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_QUEST", "0");
+			}
 			NewProcess();
 			BeforeStart();
 			Server.Start(0, 0);
@@ -109,6 +114,36 @@ namespace EatMe.Tests.Jobs
 				Thread.Sleep(1);
 			}
 			return true;
+		}
+
+		public bool InMatch => GameStateService.Instance.CurrentState == Calleza.Enums.GameState.TABLE && WorldService.Instance != null && WorldService.Instance.IsPlayerAlive
+			&& !LoadingController.Instance.isLoading;
+
+		public bool ResultsShown => UnityEngine.Object.FindObjectOfType<EatMe.GameOver.GameOverView>() != null;
+
+		// Plays a whole match from the lobby: taps Play, runs until the results screen, taps Continue (and then the won
+		// bowl's Claim, or Discard when the slots are full), runs until the lobby. The match lasts
+		// LocalServer.GameData.MatchSeconds of real time (the server's clock): set it short first.
+		public void PlayMatch(float seconds = 120f)
+		{
+			if (!TouchScreen.Tap("playButton")) throw new InvalidOperationException("no Play button shown:\n" + Screen);
+			if (!RunUntil(() => ResultsShown && TouchScreen.Tap("ContinueButton"), seconds)) throw new TimeoutException("no results screen:\n" + Screen);
+			if (!RunUntil(() => InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f) || !RunUntil(() => InLobby, seconds))
+				throw new TimeoutException("not back in the lobby:\n" + Screen);
+		}
+
+		// A new player on this device, for each job test: the server forgets the device's account and the game logs in
+		// again, as its start and the Retry button do, as a new guest (starting coins, empty slots, the starter fish).
+		public void NewPlayer()
+		{
+			StartServer();
+			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
+			Server.ForgetLogins(old);
+			BranoVex.Network.Server.INSTANCE.AuthServer.ClearData(); // no fast reconnection to the old account
+			MonoSingleton<BranoVex.Auth.LoginService>.Instance.Login();
+			if (!RunUntil(() => BranoVex.Network.Server.INSTANCE.AuthServer.AccountId != old
+				&& EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerId == BranoVex.Network.Server.INSTANCE.AuthServer.AccountId && InLobby, 30f))
+				throw new TimeoutException("no new player in the lobby:\n" + Screen);
 		}
 
 		public void StopServer()
