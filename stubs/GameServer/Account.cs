@@ -13,6 +13,7 @@ namespace LocalServer
 		public long Coins = 500;
 		public int Shells = 20;
 		public short Tickets = 1;
+		public int GamesPlayed;
 		// The fish bowl slots, empty at first: matches, tasks and rewards put bowls in them.
 		public readonly SM_FISHBOWL_SLOT[] Slots = new SM_FISHBOWL_SLOT[GameData.SlotCount];
 
@@ -42,7 +43,7 @@ namespace LocalServer
 
 		private EatMePlayerStatsPD Stats()
 		{
-			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins };
+			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins, gamesPlayed = GamesPlayed };
 		}
 
 		public SM_PLAYER_INFO PlayerInfo()

@@ -170,7 +170,6 @@ namespace LocalServer
 			Send(new SM_LEADERBOARDS_REWARDS { rewards = GameData.LeaderboardRewards() });
 			DateTime now = GameServer.Now;
 			Send(new SM_TOURNAMENT_INFO { tournamentSeasonEndTimestamp = GameServer.Epoch(now.Date.AddDays(7 - ((int)now.DayOfWeek + 6) % 7)) });
-			Send(new SM_DAILY_REWARD_INFO { mayClaimDay = -1, rewards = new FishBowlTemplate[0] }); // no daily reward to claim here
 			RunHooks("Login");
 			Send(new SM_GAME_STATE { gameState = GameState.LOBBY });
 		}
