@@ -19,12 +19,22 @@ namespace EatMe.Host
 		}
 
 		// Taps the topmost shown button whose object name, or else whose label, is the name given; false if none.
+		// PARENT/NAME names the button NAME under an object PARENT (e.g. Slot1/slotButton).
 		public static bool Tap(string name)
 		{
 			var shown = Buttons().ToList();
-			var button = shown.LastOrDefault(b => b.name == name)
+			var button = shown.LastOrDefault(b => Named(b.transform, name.Split('/')))
 				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
 			return button != null && button.Press();
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			int i = path.Length - 1;
+			if (t.name != path[i--]) return false;
+			for (var p = t.parent; p != null && i >= 0; p = p.parent)
+				if (p.name == path[i]) i--;
+			return i < 0;
 		}
 
 		static IEnumerable<Button> Buttons() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Button>()).Where(Usable);

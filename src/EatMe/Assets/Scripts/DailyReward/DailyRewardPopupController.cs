@@ -33,6 +33,9 @@ namespace EatMe.DailyReward
 
         public void QueueToShow(sbyte mayClaimDay, sbyte totalDaysComeBack, FishBowlTemplate[] rewards, string startDate, string endDate)
         {
+            rewardtoClaim = rewards[mayClaimDay];
+            View.SetDailyRewardData(mayClaimDay + 1, totalDaysComeBack, rewards, startDate, endDate);
+            QueueShow();
         }
 
     }
