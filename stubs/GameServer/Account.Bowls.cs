@@ -18,7 +18,7 @@ namespace LocalServer
 		public DateTime LastLogin = DateTime.MinValue;
 		public sbyte LoginDays;
 		public bool OfflineRewardClaimed;
-		public bool LoggedIn;
+		public bool FirstBowlsGiven;
 		private readonly Random random = new Random();
 
 		public long OfflineRewardId { get { return Id * 100 + 1; } }

@@ -12,9 +12,9 @@ namespace LocalServer
 		// reward; the offline reward.
 		private void LoginBowls()
 		{
-			if (!account.LoggedIn)
+			if (!account.FirstBowlsGiven)
 			{
-				account.LoggedIn = true;
+				account.FirstBowlsGiven = true;
 				foreach (short templateId in GameData.FirstLoginBowls)
 				{
 					SM_FISHBOWL_SLOT bowl = account.PutBowl(templateId);
