@@ -81,10 +81,13 @@ namespace EatMe.Tests.Jobs
 				throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
-		// A new player on this device, for each job test: the server forgets the device's account and the game logs in
-		// again, as its start and the Retry button do, as a new guest (starting coins, empty slots, the starter fish).
+		// A new player on this device, for each job test: the popups a test left open close, the server forgets the
+		// device's account and the game logs in again, as its start and the Retry button do, as a new guest (starting
+		// coins, empty slots, the starter fish).
 		public void NewPlayer()
 		{
+			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
 			StartServer();
 			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
 			Server.ForgetLogins(old);

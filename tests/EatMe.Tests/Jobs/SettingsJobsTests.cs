@@ -150,8 +150,8 @@ namespace EatMe.Tests.Jobs
 			Assert.False(Facebook.Unity.FB.IsLoggedIn);
 			OpenSettings();
 			Assert.True(TouchScreen.Tap("FacebookButton"));
-			Assert.True(ServerGot("CM_UPDATE_FACEBOOK_ID"));
-			Assert.Equal(2, serverLog.Count(line => line.Contains("in  CM_UPDATE_FACEBOOK_ID")));
+			Assert.True(game.RunUntil(() => serverLog.Count(line => line.Contains("in  CM_UPDATE_FACEBOOK_ID")) == 2, 10f));
+			game.RunUntil(() => false, 1f); // a reward would follow at once
 			Assert.Single(serverLog, line => line.Contains("out SM_FB_CONNECT_REWARD"));
 			Assert.Equal(coins + 100, Account.Coins);
 		}
