@@ -81,8 +81,8 @@ namespace EatMe.Shop
 			shopItem.CountMod = appProduct.CountMod;
 			shopItem.ItemExtraValue = appProduct.Amount;
 			shopItem.PriceCurrency = appProduct.MarketType == Calleza.Enums.MarketType.PREMIUM_CURRENCY_STORE
-				? CurrencyType.COINS : 
-				appProduct.MarketType == Calleza.Enums.MarketType.DAILY_CHIPS_STORE ? CurrencyType.SHELLS : CurrencyType.WON;
+				? CurrencyType.SHELLS : 
+				appProduct.MarketType == Calleza.Enums.MarketType.DAILY_CHIPS_STORE ? CurrencyType.COINS : CurrencyType.WON;
 			shopItem.ProductId = appProduct.productId;
 			return shopItem;
 		}
