@@ -31,6 +31,7 @@ namespace EatMe.Host
 				Add<AchievementService>();
 				Add<TagLineService>();
 				Add<ControllerParticleCamera>();
+				Add<EatMe.Ads.AdsService>(); // Unity Ads: the rewarded videos (J20)
 				Add<EatMeServiceIAP>();
 				Add<EatMeAuthService>();
 				Add<GameLoader>();

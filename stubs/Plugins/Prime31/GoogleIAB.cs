@@ -1,5 +1,5 @@
 // Stand-in for Prime31's Google In-App Billing plug-in: GoogleIAB. Billing is supported as soon as init is called;
-// nothing is ever owned (every purchase is declined), so consuming a product fails.
+// a product is owned only once paid for (IAP.SetPaid, for tests); consuming it ends that, and consuming one not owned fails.
 using UnityEngine;
 
 namespace Prime31
@@ -14,7 +14,14 @@ namespace Prime31
 
 		public static void consumeProduct(string productId)
 		{
-			GoogleIABManager.OnConsumeFailed("Item not owned: " + productId);
+			GooglePurchase owned = IAP.androidPurchasedItems.Find(p => p.productId == productId);
+			if (owned == null)
+			{
+				GoogleIABManager.OnConsumeFailed("Item not owned: " + productId);
+				return;
+			}
+			IAP.androidPurchasedItems.Remove(owned);
+			GoogleIABManager.OnConsumeSucceeded(owned);
 		}
 
 		public static void unbindService() { }

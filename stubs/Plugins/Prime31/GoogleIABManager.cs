@@ -18,5 +18,7 @@ namespace Prime31
 		internal static void OnBillingSupported() => billingSupportedEvent?.Invoke();
 		internal static void OnPurchaseFailed(string error, int code) => purchaseFailedEvent?.Invoke(error, code);
 		internal static void OnConsumeFailed(string error) => consumePurchaseFailedEvent?.Invoke(error);
+		internal static void OnPurchaseSucceeded(GooglePurchase purchase) => purchaseSucceededEvent?.Invoke(purchase);
+		internal static void OnConsumeSucceeded(GooglePurchase purchase) => consumePurchaseSucceededEvent?.Invoke(purchase);
 	}
 }

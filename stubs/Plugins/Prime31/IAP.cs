@@ -1,6 +1,7 @@
 // Stand-in for Prime31's cross-platform IAP (Android side). The store answers unpaid: every purchase fails
 // (purchaseFailedEvent and the callback get the reason) and nothing is owned. A purchase answers on the next frame,
-// as the real store answers later.
+// as the real store answers later. Only a test's own call to SetPaid(true) makes the store take payment: a purchase
+// then succeeds with a receipt (purchaseSucceededEvent), and the product is owned until consumed (a managed one stays).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,9 +22,33 @@ namespace Prime31
 			completionHandler?.Invoke(products);
 		}
 
-		public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler) => Decline(productId, completionHandler);
+		static bool paid;
+		static int orders;
 
-		public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler) => Decline(productId, completionHandler);
+		// For tests only: whether the store takes payment from now on.
+		public static void SetPaid(bool takesPayment) => paid = takesPayment;
+
+		public static void purchaseConsumableProduct(string productId, Action<bool, string> completionHandler) => Purchase(productId, string.Empty, completionHandler);
+
+		public static void purchaseNonconsumableProduct(string productId, Action<bool, string> completionHandler) => Purchase(productId, "nonconsume", completionHandler);
+
+		static void Purchase(string productId, string payload, Action<bool, string> completionHandler)
+		{
+			if (!paid)
+			{
+				Decline(productId, completionHandler);
+				return;
+			}
+			NextFrame.Post(() =>
+			{
+				string orderId = "GPA.local-" + ++orders;
+				var purchase = new GooglePurchase(orderId, productId, payload,
+					"{\"orderId\":\"" + orderId + "\",\"productId\":\"" + productId + "\",\"purchaseState\":0}", "unsigned");
+				androidPurchasedItems.Add(purchase);
+				GoogleIABManager.OnPurchaseSucceeded(purchase);
+				completionHandler?.Invoke(true, null);
+			});
+		}
 
 		public static void restoreCompletedTransactions(Action<string> completionHandler)
 		{

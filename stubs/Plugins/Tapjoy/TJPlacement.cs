@@ -1,5 +1,6 @@
-// Stand-in for the Tapjoy SDK: TJPlacement, a named content placement. No content ever becomes available here:
-// requests and shows are only logged, and the events (there for the game to subscribe) never fire.
+// Stand-in for the Tapjoy SDK: TJPlacement, a named content placement. A request makes its content ready the next
+// frame (OnRequestSuccess, OnContentReady); shown, the content (an offer wall with no offers) opens and is closed the
+// next frame (OnContentDismiss), with nothing earned. OnPurchaseRequest never fires.
 using System;
 using UnityEngine;
 
@@ -8,6 +9,7 @@ namespace TapjoyUnity
 	public class TJPlacement
 	{
 		readonly string name;
+		bool contentAvailable;
 
 		public static event Action<TJPlacement> OnRequestSuccess;
 		public static event Action<TJPlacement, string> OnRequestFailure;
@@ -24,16 +26,33 @@ namespace TapjoyUnity
 
 		public string GetName() => name;
 
-		public bool IsContentAvailable() => false;
+		public bool IsContentAvailable() => contentAvailable;
 
 		public void RequestContent()
 		{
 			Debug.Log("Tapjoy: content requested for " + name);
+			TapjoyFrames.Post(() =>
+			{
+				contentAvailable = true;
+				OnRequestSuccess?.Invoke(this);
+				OnContentReady?.Invoke(this);
+			});
 		}
 
 		public void ShowContent()
 		{
-			Debug.Log("Tapjoy: no content to show for " + name);
+			if (!contentAvailable)
+			{
+				Debug.Log("Tapjoy: no content to show for " + name);
+				return;
+			}
+			contentAvailable = false;
+			Debug.Log("Tapjoy: " + name + " opened (no offers)");
+			TapjoyFrames.Post(() =>
+			{
+				Debug.Log("Tapjoy: " + name + " closed, nothing earned");
+				OnContentDismiss?.Invoke(this);
+			});
 		}
 	}
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Tapjoy SDK: Tapjoy. There is no Tapjoy service here: nothing connects, the user id is only logged,
-// and the events (there for the game to subscribe) never fire.
+// Stand-in for the Tapjoy SDK: Tapjoy. It connects on its own, as the SDK's auto-connect does at start: the frame after
+// the game subscribes to OnConnectSuccess, the event fires. The user id is only logged; nothing else ever fails.
 using System;
 using UnityEngine;
 
@@ -7,13 +7,57 @@ namespace TapjoyUnity
 {
 	public static class Tapjoy
 	{
-		public static event Action OnConnectSuccess;
+		static Action connectSuccess;
+		static bool connecting;
+
+		public static event Action OnConnectSuccess
+		{
+			add
+			{
+				connectSuccess += value;
+				if (connecting) return;
+				connecting = true;
+				TapjoyFrames.Post(() =>
+				{
+					Debug.Log("Tapjoy: connected");
+					connectSuccess?.Invoke();
+				});
+			}
+			remove { connectSuccess -= value; }
+		}
+
 		public static event Action OnConnectFailure;
 		public static event Action<string> OnSetUserIDFailure;
 
 		public static void SetUserID(string userId)
 		{
 			Debug.Log("Tapjoy: user id " + userId);
+		}
+	}
+
+	// Runs posted actions at the next frame's Update, as the SDK's answers come later.
+	internal class TapjoyFrames : MonoBehaviour
+	{
+		static TapjoyFrames runner;
+		readonly System.Collections.Generic.List<Action> pending = new System.Collections.Generic.List<Action>();
+
+		public static void Post(Action action)
+		{
+			if (runner == null)
+			{
+				var host = new GameObject("Tapjoy");
+				DontDestroyOnLoad(host);
+				runner = host.AddComponent<TapjoyFrames>();
+			}
+			runner.pending.Add(action);
+		}
+
+		void Update()
+		{
+			Action[] due = pending.ToArray();
+			pending.Clear();
+			foreach (Action action in due)
+				action();
 		}
 	}
 }
