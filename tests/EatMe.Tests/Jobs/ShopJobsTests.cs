@@ -232,7 +232,13 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				Prime31.IAP.SetPaid(true);
+				// this time from the shell purchase popup that game-over and the skins open, over the Battle page
+				Tap("Battle", () => !game.Screen.Contains("ShopPage:"), "the Battle page");
+				PopupController<ShellPurchasePopupController>.Instance.ShowShellPurchase();
+				Assert.True(game.RunUntil(() => game.Screen.Contains("ShellPurchasePopupController:"), 2f), game.Screen);
 				Tap("$0.99", () => PopupController<BuyCurrencyPopupController>.Instance.isPopupShown, "the shells popup");
+				Assert.True(PopupController<ShellPurchasePopupController>.Instance.isPopupShown);
+				PopupController<ShellPurchasePopupController>.Instance.Hide();
 				Tap("BuyButton", () => account.Shells == 70, "the shells granted");
 				Shown(account.Coins, 70);
 				Assert.Empty(Prime31.IAP.androidPurchasedItems); // consumed
