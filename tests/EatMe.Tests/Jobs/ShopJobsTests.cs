@@ -24,17 +24,14 @@ namespace EatMe.Tests.Jobs
 		readonly BootedGame game;
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
 		readonly Account account;
-		readonly long coinsBefore;
-		readonly int shellsBefore;
 
 		public ShopJobsTests(BootedGame game)
 		{
 			this.game = game;
 			game.Server.Output = serverLog.Enqueue;
-			game.StartServer();
+			game.NewPlayer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 			account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
-			(coinsBefore, shellsBefore) = (account.Coins, account.Shells);
 			// The Shop page opens from the first match on (PlayerPrefs BATTLE_COUNT_TO_UNLOCK_SHOP), as the bottom bar reads it.
 			var config = MonoSingleton<ConfigService>.Instance;
 			config.SetPlayerPref(ConfigNames.BATTLE_COUNT_TO_UNLOCK_SHOP, 0);
@@ -43,16 +40,14 @@ namespace EatMe.Tests.Jobs
 			bar.UpdateBlockImages();
 		}
 
-		// Back to the Battle page with no popup, the balance as it was and the bought bowls gone, for the other tests.
+		// Back to the Battle page with no popup, for the other tests.
 		public void Dispose()
 		{
 			Prime31.IAP.SetPaid(false);
 			foreach (string close in new[] { "ButtonClose", "CloseButton", "ClosePopup", "backgroundTap" })
 				TouchScreen.Tap(close);
 			TouchScreen.Tap("Battle");
-			foreach (var slot in account.Slots.Where(s => s.state == FishBowlSlotState.LOCKED && s.item.templateId == 2))
-				slot.state = FishBowlSlotState.EMPTY;
-			Balance(coinsBefore, shellsBefore);
+			game.RunUntil(() => false, 0.5f);
 			game.Server.Output = line => { };
 		}
 
