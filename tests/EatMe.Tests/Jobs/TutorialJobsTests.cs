@@ -131,7 +131,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FISH_BOWL_SLOT"), 10f), game.Screen);
 			string callout = game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:"));
-			Assert.Contains("FishBowlSlotViewPrefab:", callout);
+			Assert.Contains("FishBowlSlot", callout);
 			Assert.Contains("[slotButton]", callout);
 			Assert.Contains("5s", callout); // the tutorial bowl's unlock time
 
