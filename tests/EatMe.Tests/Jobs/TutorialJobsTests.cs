@@ -122,9 +122,10 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
-		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup.
+		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
+		// where the callouts point at Start unlock and then, once it is tapped, at Open now.
 		[Fact]
-		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlWhoseTapOpensIt()
+		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
 			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 10f), game.Screen);
@@ -139,7 +140,13 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => PopupController<FishBowlPopupController>.Instance.isPopupShown, 5f), game.Screen);
 			Assert.Contains("FishBowlRarity_TUTORIAL", game.Screen);
 			Assert.DoesNotContain("Tutorial_TAP_FISH_BOWL_SLOT", game.Screen);
-			Assert.True(TouchScreen.Tap("ClosePopup"), game.Screen);
+
+			// in the bowl's popup the callouts go on: Start unlock, then Open now
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_START_UNLOCK"), 5f), game.Screen);
+			Assert.Contains("[StartUnlockButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+			Assert.True(TouchScreen.Tap("StartUnlockButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FORCE_OPEN"), 5f), game.Screen);
+			Assert.Contains("[OpenNowButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and

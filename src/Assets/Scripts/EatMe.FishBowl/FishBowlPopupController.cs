@@ -27,6 +27,7 @@ namespace EatMe.FishBowl
                 this.fishBowl.OnUpdated += OnFishBowlUpdated;
             }
 
+            base.Show();
             int cost = FishBowlService.Instance.GetCostToForceOpen(fishBowl);
             View.SetupView(fishBowl.State,
                            fishBowl.Template,
@@ -38,7 +39,6 @@ namespace EatMe.FishBowl
             if (fishBowl.State == FishBowlSlotState.UNLOCKING) {
                 OnFishBowlTimeLeftSecUpdate(fishBowl.TimeLeftUntilUnlockSec);
             }
-            base.Show();
         }
 
         private void OnFishBowlTimeLeftSecUpdate(int timeLeftToUnlockSec) {
