@@ -13,7 +13,6 @@ namespace LocalServer
 		public long Coins = 500;
 		public int Shells = 20;
 		public short Tickets = 1;
-		public int GamesPlayed;
 		// The fish bowl slots, empty at first: matches, tasks and rewards put bowls in them.
 		public readonly SM_FISHBOWL_SLOT[] Slots = new SM_FISHBOWL_SLOT[GameData.SlotCount];
 

@@ -73,6 +73,8 @@ namespace EatMe.Tests.Jobs
 		{
 			var first = PopupController<MissionPopupController>.Instance;
 			var second = PopupController<GenericPopupController>.Instance;
+			foreach (var shown in EatMe.Popup.PopupManager.Instance.GetComponentsInChildren<IPopupController>(true))
+				if (shown.isPopupShown) shown.Hide(); // the lobby's own (the day's daily reward) closes first
 			LoadingController.Instance.StartLoading();
 			first.QueueShow();
 			second.QueueShow();
