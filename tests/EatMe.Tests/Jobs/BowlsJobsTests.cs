@@ -29,8 +29,7 @@ namespace EatMe.Tests.Jobs
 		{
 			this.game = game;
 			PlayerPrefs.SetInt(TutorialStateService.LOBBY_TUTORIAL_STATE_KEY, (int)LobbyTutorialState.COMPLETED);
-			game.StartServer();
-			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+			game.NewPlayer();
 			CloseOtherPopups();
 		}
 
