@@ -89,8 +89,21 @@ namespace EatMe.Tests.Jobs
 			OpenSettings();
 			Assert.Contains("[ToggleTapToMove] on", game.Screen);
 			Assert.Contains("[SliderMusic] 0.30", game.Screen);
-			Assert.True(TouchScreen.Tap("ToggleJoystick"));
 			Assert.True(TouchScreen.Tap("CloseButton"));
+
+			Assert.True(PlayShortMatch());
+			Assert.Contains(serverLog, line => line.Contains("in  CM_PLAY ") && line.Contains("isJoystick=False"));
+			Assert.True(TouchScreen.Tap("ContinueButton"));
+			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_CONTROLS.ToString());
+		}
+
+		// Plays a match of a few seconds from the lobby, up to its results screen.
+		bool PlayShortMatch()
+		{
+			int seconds = LocalServer.GameData.MatchSeconds;
+			LocalServer.GameData.MatchSeconds = 3;
+			try { return TouchScreen.Tap("playButton") && game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f); }
+			finally { LocalServer.GameData.MatchSeconds = seconds; }
 		}
 
 		// A setting the player has not changed takes the server's default at each login; a kept one wins over it.
@@ -154,6 +167,17 @@ namespace EatMe.Tests.Jobs
 			game.RunUntil(() => false, 1f); // a reward would follow at once
 			Assert.Single(serverLog, line => line.Contains("out SM_FB_CONNECT_REWARD"));
 			Assert.Equal(coins + 100, Account.Coins);
+		}
+
+		// J30: the results screen's share hands the match's last snapshot (taken at an in-match banner) to the phone's
+		// share sheet (recording is not supported here, so the video share stays hidden).
+		[Fact]
+		public void TheResultsScreenSharesTheMatchsSnapshot()
+		{
+			Assert.True(PlayShortMatch(), game.Screen);
+			Assert.DoesNotContain("[shareVideoBtn]", game.Screen);
+			Assert.Contains("Share image (", LogOf(() => TouchScreen.Tap("shareImageBtn")));
+			Assert.True(TouchScreen.Tap("ContinueButton"));
 		}
 
 		// J32: rate us opens the game's store page.
