@@ -81,13 +81,14 @@ namespace EatMe.Tests.Jobs
 				throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
-		// A new player on this device, for each job test: the popups a test left open close, the server forgets the
-		// device's account and the game logs in again, as its start and the Retry button do, as a new guest (starting
-		// coins, empty slots, the starter fish).
+		// A new player on this device, for each job test: a results screen a test left is continued, the popups close,
+		// the server forgets the device's account and the game logs in again, as its start and the Retry button do, as a
+		// new guest (starting coins, empty slots, the starter fish); the popups its lobby queues close too.
 		public void NewPlayer()
 		{
-			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
+			if (ResultsShown && TouchScreen.Tap("ContinueButton"))
+				RunUntil(() => !ResultsShown && (InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn")), 10f);
+			ClosePopups();
 			StartServer();
 			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
 			Server.ForgetLogins(old);
@@ -96,6 +97,17 @@ namespace EatMe.Tests.Jobs
 			if (!RunUntil(() => BranoVex.Network.Server.INSTANCE.AuthServer.AccountId != old
 				&& EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerId == BranoVex.Network.Server.INSTANCE.AuthServer.AccountId && InLobby, 30f))
 				throw new TimeoutException("no new player in the lobby:\n" + Screen);
+			for (int frame = 0; frame < 30; frame++)
+			{
+				ClosePopups();
+				PlayerLoop.Step();
+			}
+		}
+
+		static void ClosePopups()
+		{
+			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
 		}
 
 		public void StopServer()
