@@ -169,6 +169,10 @@ namespace LocalServer
 
 			public void Respawn(bool forCoins)
 			{
+				if (over)
+				{
+					return;
+				}
 				if (!forCoins)
 				{
 					score = 0;

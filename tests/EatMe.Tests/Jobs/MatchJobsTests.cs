@@ -80,8 +80,8 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("00:2", screen);
 		}
 
-		// J12: the timer ends the match: the results list both players by rank, the reward is the match's coins and a
-		// bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
+		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
+		// stats, the reward is the match's coins and a bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
@@ -95,6 +95,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("GameOverView:", results);
 			Assert.Matches("Result:\\s+\"1\"\\s+\"Big Bob\"", results);
 			Assert.Matches("Result:\\s+\"2\"\\s+\"" + account.Name + "\"", results);
+			Assert.Matches("\\[ScreenButton\\]\\s+\"" + account.Name + "\"", results); // the player's own entry's stats
 			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
 
 			Assert.True(TouchScreen.Tap("ContinueButton"));
