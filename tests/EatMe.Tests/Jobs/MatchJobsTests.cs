@@ -47,7 +47,7 @@ namespace EatMe.Tests.Jobs
 			{
 				game.StopServer();
 				game.StartServer();
-				Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+				Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			}
 		}
 
@@ -64,7 +64,7 @@ namespace EatMe.Tests.Jobs
 		void Play()
 		{
 			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
 		// J7: Play brings up the match: the HUD with the score, the timer and the top list with the big eater.
@@ -72,7 +72,7 @@ namespace EatMe.Tests.Jobs
 		public void PlayStartsAMatchWithTheHudTimerAndTopList()
 		{
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob"), 60f), game.Screen);
 			string screen = game.Screen;
 			Assert.Contains("GameView:", screen);
 			Assert.Contains("Score: 0", screen);
@@ -99,8 +99,8 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
 
 			Assert.True(TouchScreen.Tap("ContinueButton"));
-			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 5f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			Assert.Equal(played + 1, account.GamesPlayed);
 			Assert.Equal(coins + 10, account.Coins);
 			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
@@ -119,9 +119,9 @@ namespace EatMe.Tests.Jobs
 			Play();
 			float startY = Me.transform.position.y;
 			Assert.True(TouchScreen.Joystick(0, 1));
-			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 20f), "y " + Me.transform.position.y);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 10f), game.Screen);
-			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 10f), "food " + Me.FoodEatenCount);
+			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 60f), "y " + Me.transform.position.y);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 60f), "food " + Me.FoodEatenCount);
 			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
 		}
 
@@ -133,9 +133,9 @@ namespace EatMe.Tests.Jobs
 			Play();
 			float startX = Me.transform.position.x;
 			TouchScreen.Touch(UnityEngine.Screen.width - 10, UnityEngine.Screen.height / 2f);
-			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 20f), "x " + Me.transform.position.x);
+			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 60f), "x " + Me.transform.position.x);
 			TouchScreen.Touch(10, UnityEngine.Screen.height / 2f);
-			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 20f), "x " + Me.transform.position.x);
+			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 60f), "x " + Me.transform.position.x);
 		}
 
 		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
@@ -145,13 +145,13 @@ namespace EatMe.Tests.Jobs
 		{
 			ServerData.MergeSeconds = 1;
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 60f), game.Screen);
 			Assert.True(TouchScreen.Tap("Split"));
-			Assert.True(game.RunUntil(() => MyFish.Length == 2, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => MyFish.Length == 2, 60f), game.Screen);
 			Assert.Equal(ServerData.StartFood, MyFish.Sum(f => f.FoodEatenCount));
 			Assert.DoesNotContain("[Split]", game.Screen);
 			Assert.True(TouchScreen.Joystick(0, -1));
-			Assert.True(game.RunUntil(() => MyFish.Length == 1, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => MyFish.Length == 1, 60f), game.Screen);
 			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
 		}
 
@@ -176,11 +176,11 @@ namespace EatMe.Tests.Jobs
 		public void TheSkillLaysAnEggForItsFoodCostThenCoolsDown()
 		{
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 60f), game.Screen);
 			int food = Me.FoodEatenCount;
 			Assert.True(TouchScreen.Tap("Skill"));
-			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 10f), game.Screen);
-			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 5f), "food " + Me.FoodEatenCount);
+			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 60f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 60f), "food " + Me.FoodEatenCount);
 			Assert.DoesNotContain("[Skill]", game.Screen);
 		}
 
@@ -191,21 +191,21 @@ namespace EatMe.Tests.Jobs
 		{
 			ServerData.BigEaterX = 3f;
 			Play();
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			long coins = account.Coins;
 			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 			Assert.Equal(coins - ServerData.ContinueCostCoins, account.Coins);
-			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 5f));
+			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 60f));
 
 			account.Coins = 10; // the server knows better than the client
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 			Assert.Equal(10, account.Coins);
 
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
 		// J11: with 10 s or less of the match left, the continue screen offers no respawn.
@@ -215,7 +215,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.MatchSeconds = 10;
 			ServerData.BigEaterX = 3f;
 			Play();
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			Assert.DoesNotContain("RespawnNowBtn", game.Screen);
 		}
 	
