@@ -26,6 +26,8 @@ namespace EatMe.Tests.Jobs
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
 		readonly Account account;
 
+		readonly int matchSeconds = ServerData.MatchSeconds;
+
 		public BoardsJobsTests(BootedGame game)
 		{
 			this.game = game;
@@ -47,6 +49,7 @@ namespace EatMe.Tests.Jobs
 		// Each test leaves the lobby on its Battle page, as the other classes sharing the game expect it.
 		public void Dispose()
 		{
+			ServerData.MatchSeconds = matchSeconds;
 			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
 
@@ -155,21 +158,20 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"1/3\"", game.Screen); // one ticket of at most three
 			Assert.Equal(2, GameDataContainer.PlayerData.StarCount);
 
+			ServerData.MatchSeconds = 1; // the tournament's matches end soon
 			Tap("battleBtn", "LoadingView");
 			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False ") == 1, 3f));
 			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
 			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
 			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
-			LoadingController.Instance.LoadCompleted(); // until a match runs: its end brings the lobby back
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+			game.FinishMatch(); // its end brings the lobby back
 
 			Tap("Tournament", "[battleNowBtn]");
 			Assert.DoesNotContain("[battleBtn]", game.Screen);
 			Tap("battleNowBtn", "LoadingView");
 			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
 			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
-			LoadingController.Instance.LoadCompleted();
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+			game.FinishMatch();
 
 			Tap("Tournament", "tournamentFishPanelView:");
 			var panel = Object.FindObjectOfType<TournamentsFishPanelView>();

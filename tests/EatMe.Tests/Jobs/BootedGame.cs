@@ -70,12 +70,18 @@ namespace EatMe.Tests.Jobs
 
 		public bool ResultsShown => UnityEngine.Object.FindObjectOfType<EatMe.GameOver.GameOverView>() != null;
 
-		// Plays a whole match from the lobby: taps Play, runs until the results screen, taps Continue (and then the won
-		// bowl's Claim, or Discard when the slots are full), runs until the lobby. The match lasts
-		// LocalServer.GameData.MatchSeconds of real time (the server's clock): set it short first.
+		// Plays a whole match from the lobby: taps Play, then FinishMatch. The match lasts LocalServer.GameData.MatchSeconds
+		// of real time (the server's clock): set it short first.
 		public void PlayMatch(float seconds = 120f)
 		{
 			if (!TouchScreen.Tap("playButton")) throw new InvalidOperationException("no Play button shown:\n" + Screen);
+			FinishMatch(seconds);
+		}
+
+		// Runs a started match until the results screen, taps Continue (and then the won bowl's Claim, or Discard when the
+		// slots are full) and runs until the lobby.
+		public void FinishMatch(float seconds = 120f)
+		{
 			if (!RunUntil(() => ResultsShown && TouchScreen.Tap("ContinueButton"), seconds)) throw new TimeoutException("no results screen:\n" + Screen);
 			if (!RunUntil(() => InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f) || !RunUntil(() => InLobby, seconds))
 				throw new TimeoutException("not back in the lobby:\n" + Screen);
