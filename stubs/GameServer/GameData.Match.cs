@@ -18,6 +18,7 @@ namespace LocalServer
 		public static int MergeSeconds = 8;          // split eaters join again after this
 		public static int LeaderboardEveryFrames = 10;
 		public static short MatchBowl = 2;           // the reward bowl's template (uncommon)
+		public static int TrophiesPerMatch = 5, TrophiesPerPlayerBeaten = 10;
 
 		public static WorldData World()
 		{

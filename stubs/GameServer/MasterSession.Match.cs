@@ -448,6 +448,8 @@ namespace LocalServer
 				{
 					session.Send(slot);
 				}
+				int trophies = GameData.TrophiesPerMatch + (standings.Count - rank) * GameData.TrophiesPerPlayerBeaten;
+				long trophiesBefore = tournament ? account.TournamentPoints : account.BoardPoints[0];
 				session.Send(new SM_DEATH_MATCH_END
 				{
 					frameId = frame, coinReward = coins, rewardedFishBlowSlot = slot != null ? slot.slotId : (sbyte)-1,
@@ -455,10 +457,11 @@ namespace LocalServer
 					{
 						displayName = e.displayName, points = e.points, ownerId = e.ownerId, isBot = e.ownerId != account.Id,
 						fishType = GameData.StarterFishId, foodCount = e.ownerId == account.Id ? foodEaten : e.points,
-						hightestEvolution = e.ownerId == account.Id ? Mine.Select(m => m.Evolution).DefaultIfEmpty().Max() : (sbyte)0
+						hightestEvolution = e.ownerId == account.Id ? Mine.Select(m => m.Evolution).DefaultIfEmpty().Max() : (sbyte)0,
+						trophiesGain = (short)(e.ownerId == account.Id ? trophies : 0), trophies = e.ownerId == account.Id ? (int)(trophiesBefore + trophies) : 0
 					}).ToArray()
 				});
-				session.RunHooks("AfterMatch", new MatchSummary { Tournament = tournament, FoodEaten = foodEaten, Kills = kills, Rank = rank, Points = score });
+				session.RunHooks("AfterMatch", new MatchSummary { Tournament = tournament, FoodEaten = foodEaten, Kills = kills, Rank = rank, Points = score, Trophies = trophies });
 			}
 		}
 	}

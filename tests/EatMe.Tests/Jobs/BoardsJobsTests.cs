@@ -79,7 +79,7 @@ namespace EatMe.Tests.Jobs
 		{
 			OpenLeaderboardPage();
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
-			Assert.Contains(Row(5, 0, account.Name), game.Screen);
+			Assert.Contains(Row(5, account.BoardPoints[0], account.Name), game.Screen);
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
 			Assert.Contains("LeaderBoardEndsIn_Weekly", game.Screen);
 			Tap("dailyBtn", Row(1, 40, "Barracuda"));
@@ -94,7 +94,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("RewardTitle_DAILY", game.Screen);
 			Tap("switchPrizeBtn", Row(1, 40, "Barracuda"));
 
-			Tap("friendBtn", Row(1, 0, account.Name));
+			Tap("friendBtn", Row(1, account.BoardPoints[0], account.Name));
 			Assert.DoesNotContain("Barracuda", game.Screen);
 			Assert.Equal(0, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=3 "));
 

@@ -81,13 +81,14 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
-		// stats, the reward is the match's coins and a bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
+		// stats, the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
 			ServerData.MatchSeconds = 2;
 			long coins = account.Coins;
 			int played = account.GamesPlayed;
+			long trophies = account.BoardPoints[0];
 			var slot = System.Array.Find(account.Slots, s => s.state == FishBowlSlotState.EMPTY);
 			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
 			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
@@ -106,6 +107,8 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
 			Assert.Contains("\"" + account.Coins + "\"", game.Screen);
 			Assert.Equal(ServerData.MatchBowl, FishBowlService.Instance.GetFishBowl(slot.slotId).Template.templateId);
+			Assert.Equal(trophies + ServerData.TrophiesPerMatch, account.BoardPoints[0]); // second of two
+			Assert.Equal(account.BoardPoints[0], GameDataContainer.PlayerData.PlayerStats.trophies);
 		}
 
 		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
