@@ -81,7 +81,8 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
-		// stats, the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
+		// stats; the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the
+		// coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
