@@ -16,6 +16,7 @@ namespace LocalServer
 		public static float BigEaterX = 18f, BigEaterY = 0f;
 		public static int ContinueCostCoins = 50;    // respawn now
 		public static int MergeSeconds = 8;          // split eaters join again after this
+		public static int SplitCooldownMs = 2000, MaxSplits = 4;
 		public static int LeaderboardEveryFrames = 10;
 		public static short MatchBowl = 2;           // the reward bowl's template (uncommon)
 		public static int TrophiesPerMatch = 5, TrophiesPerPlayerBeaten = 10;
@@ -39,7 +40,7 @@ namespace LocalServer
 				GameOverTimeSeconds = 3, GodModeTimeSeconds = 2,
 				SplistCamMult1 = 1f, SplistCamMult2 = 1.1f, SplistCamMult3 = 1.2f, SplistCamMult4 = 1.3f,
 				SplistCamMult5 = 1.4f, SplistCamMult6 = 1.5f, SplistCamMult7 = 1.6f, SplistCamMult8 = 1.7f,
-				SplitCooldownInMs = 2000, FishTurnSpeed = 360f, ClientMaxPositionOffsetMagnitude = 5, maxSplicCount = 4
+				SplitCooldownInMs = SplitCooldownMs, FishTurnSpeed = 360f, ClientMaxPositionOffsetMagnitude = 5, maxSplicCount = MaxSplits
 			};
 		}
 

@@ -40,6 +40,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.StartFood = 10;
 			ServerData.FoodCount = 60;
 			ServerData.MergeSeconds = 8;
+			ServerData.SplitCooldownMs = 2000;
 			StarterEvolutions[1] = FishEvolutionState.LOCKED;
 			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
 			// a match still running ends with the connection: the game logs in again to the lobby
@@ -157,6 +158,26 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Joystick(0, -1));
 			Assert.True(game.RunUntil(() => MyFish.Length == 1, 60f), game.Screen);
 			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
+		}
+
+		// J9: with the cooldown over and food enough, the Split button still goes off once the player has as many fish
+		// as the world's settings allow.
+		[Fact]
+		public void SplittingStopsAtTheMostFishAllowed()
+		{
+			ServerData.StartFood = 80;
+			ServerData.SplitCooldownMs = 0;
+			ServerData.MergeSeconds = 60;
+			Play();
+			for (int fish = 2; fish <= ServerData.MaxSplits; fish++)
+			{
+				Assert.True(game.RunUntil(() => TouchScreen.Tap("Split"), 60f), game.Screen);
+				int count = fish;
+				Assert.True(game.RunUntil(() => MyFish.Length == count, 60f), game.Screen);
+			}
+			game.RunUntil(() => false, 1f);
+			Assert.True(MyFish.All(f => f.FoodEatenCount >= 10));
+			Assert.DoesNotContain("[Split]", game.Screen);
 		}
 
 		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
