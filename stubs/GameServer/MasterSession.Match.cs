@@ -48,7 +48,7 @@ namespace LocalServer
 		// Respawn now for coins: refused (SM_RESUME_WITH_COINS_FAILED) when the coins are short.
 		private void On(CM_RESUME_WITH_COINS packet)
 		{
-			if (match == null || !match.Dead)
+			if (match == null || !match.CanRespawn)
 			{
 				return;
 			}
@@ -64,7 +64,7 @@ namespace LocalServer
 
 		private void On(CM_RESUME packet)
 		{
-			if (match != null && match.Dead)
+			if (match != null && match.CanRespawn)
 			{
 				match.Respawn(false);
 			}
@@ -122,6 +122,8 @@ namespace LocalServer
 
 			public bool Dead { get; private set; }
 
+			public bool CanRespawn => Dead && !over;
+
 			public Match(MasterSession session, bool tournament)
 			{
 				this.session = session;
@@ -169,10 +171,6 @@ namespace LocalServer
 
 			public void Respawn(bool forCoins)
 			{
-				if (over)
-				{
-					return;
-				}
 				if (!forCoins)
 				{
 					score = 0;
