@@ -83,7 +83,8 @@ namespace EatMe.Host
 		}
 
 		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none.
-		// A toggle in a group turns on; one alone flips.
+		// A toggle in a group turns on; one alone flips. PARENT/NAME names the control NAME under an object PARENT
+		// (e.g. Slot1/slotButton).
 		public static bool Tap(string name)
 		{
 			var control = Find(name);
@@ -102,8 +103,17 @@ namespace EatMe.Host
 		static Selectable Find(string name)
 		{
 			var shown = Controls().ToList();
-			return shown.LastOrDefault(b => b.name == name)
+			return shown.LastOrDefault(b => Named(b.transform, name.Split('/')))
 				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			int i = path.Length - 1;
+			if (t.name != path[i--]) return false;
+			for (var p = t.parent; p != null && i >= 0; p = p.parent)
+				if (p.name == path[i]) i--;
+			return i < 0;
 		}
 
 		static IEnumerable<Selectable> Controls() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Selectable>()).Where(Usable);
