@@ -93,7 +93,7 @@ namespace EatMe.Tests.Jobs
 
 			Assert.True(PlayShortMatch());
 			Assert.Contains(serverLog, line => line.Contains("in  CM_PLAY ") && line.Contains("isJoystick=False"));
-			Assert.True(TouchScreen.Tap("ContinueButton"));
+			game.FinishMatch(); // Continue, the reward, back to the lobby
 			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_CONTROLS.ToString());
 		}
 
@@ -177,7 +177,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(PlayShortMatch(), game.Screen);
 			Assert.DoesNotContain("[shareVideoBtn]", game.Screen);
 			Assert.Contains("Share image (", LogOf(() => TouchScreen.Tap("shareImageBtn")));
-			Assert.True(TouchScreen.Tap("ContinueButton"));
+			game.FinishMatch(); // Continue, the reward, back to the lobby
 		}
 
 		// J32: rate us opens the game's store page.
