@@ -73,7 +73,7 @@ namespace EatMe.Tests.Jobs
 		public void PlayStartsAMatchWithTheHudTimerAndTopList()
 		{
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob") && game.Screen.Contains("[Skill]"), 60f), game.Screen);
 			string screen = game.Screen;
 			Assert.Contains("GameView:", screen);
 			Assert.Contains("Score: 0", screen);
