@@ -121,24 +121,31 @@ namespace EatMe.Tests.Jobs
 
 		public bool ResultsShown => UnityEngine.Object.FindObjectOfType<EatMe.GameOver.GameOverView>() != null;
 
-		// Plays a whole match from the lobby: taps Play, runs until the results screen, taps Continue (and then the won
-		// bowl's Claim, or Discard when the slots are full), runs until the lobby. The match lasts
-		// LocalServer.GameData.MatchSeconds of real time (the server's clock): set it short first.
+		// Plays a whole match from the lobby: taps Play, then FinishMatch. The match lasts LocalServer.GameData.MatchSeconds
+		// of real time (the server's clock): set it short first.
 		public void PlayMatch(float seconds = 120f)
 		{
 			if (!TouchScreen.Tap("playButton")) throw new InvalidOperationException("no Play button shown:\n" + Screen);
+			FinishMatch(seconds);
+		}
+
+		// Runs a started match until the results screen, taps Continue (and then the won bowl's Claim, or Discard when the
+		// slots are full) and runs until the lobby.
+		public void FinishMatch(float seconds = 120f)
+		{
 			if (!RunUntil(() => ResultsShown && TouchScreen.Tap("ContinueButton"), seconds)) throw new TimeoutException("no results screen:\n" + Screen);
 			if (!RunUntil(() => InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f) || !RunUntil(() => InLobby, seconds))
 				throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
-		// A new player on this device, for each job test: the popups a test left open close, the server forgets the
-		// device's account and the game logs in again, as its start and the Retry button do, as a new guest (starting
-		// coins, empty slots, the starter fish).
+		// A new player on this device, for each job test: a results screen a test left is continued, the popups close,
+		// the server forgets the device's account and the game logs in again, as its start and the Retry button do, as a
+		// new guest (starting coins, empty slots, the starter fish); the popups its lobby queues close too.
 		public void NewPlayer()
 		{
-			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
+			if (ResultsShown && TouchScreen.Tap("ContinueButton"))
+				RunUntil(() => !ResultsShown && (InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn")), 10f);
+			ClosePopups();
 			StartServer();
 			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
 			Server.ForgetLogins(old);
@@ -147,6 +154,17 @@ namespace EatMe.Tests.Jobs
 			if (!RunUntil(() => BranoVex.Network.Server.INSTANCE.AuthServer.AccountId != old
 				&& EatMe.Scripts.GameData.GameDataContainer.PlayerData.PlayerId == BranoVex.Network.Server.INSTANCE.AuthServer.AccountId && InLobby, 30f))
 				throw new TimeoutException("no new player in the lobby:\n" + Screen);
+			for (int frame = 0; frame < 30; frame++)
+			{
+				ClosePopups();
+				PlayerLoop.Step();
+			}
+		}
+
+		static void ClosePopups()
+		{
+			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
 		}
 
 		public void StopServer()
