@@ -348,10 +348,19 @@ namespace LocalServer
 						eatersEaten.Add(new EaterEatEater { eaterId = other.Id, eatenId = e.Id, newPrimaryEaterId = Mine.OrderByDescending(m => m.Food).First().Id });
 					}
 				}
-				Eater big = eaters.First(e => e.Id == BigEaterId);
+				Eater big = eaters.FirstOrDefault(e => e.Id == BigEaterId);
 				foreach (Eater e in Mine.ToList())
 				{
-					if (e.GodTill < frame && e.Distance(big.X, big.Y) < e.Radius + big.Radius)
+					if (big != null && e.Food >= big.Food * GameData.World().RequiredSizeDifferenceToEatEater && e.Distance(big.X, big.Y) < e.Radius + big.Radius)
+					{
+						// a fish that much larger eats the big eater: a kill
+						eaters.Remove(big);
+						e.Food += big.Food;
+						kills++;
+						eatersEaten.Add(new EaterEatEater { eaterId = e.Id, eatenId = big.Id, newPrimaryEaterId = -1 });
+						big = null;
+					}
+					else if (big != null && e.GodTill < frame && e.Distance(big.X, big.Y) < e.Radius + big.Radius)
 					{
 						eaters.Remove(e);
 						big.Food += e.Food;
@@ -416,7 +425,7 @@ namespace LocalServer
 				var entries = new List<WorldLeaderboardEntry>
 				{
 					new WorldLeaderboardEntry { displayName = account.Name, points = (short)score, ownerId = account.Id },
-					new WorldLeaderboardEntry { displayName = "Big Bob", points = (short)eaters.First(e => e.Id == BigEaterId).Food, ownerId = -1 }
+					new WorldLeaderboardEntry { displayName = "Big Bob", points = (short)(eaters.FirstOrDefault(e => e.Id == BigEaterId)?.Food ?? 0), ownerId = -1 }
 				};
 				return entries.OrderByDescending(e => e.points).ToList();
 			}

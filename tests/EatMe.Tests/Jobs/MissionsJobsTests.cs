@@ -135,6 +135,45 @@ namespace EatMe.Tests.Jobs
 			Assert.False(PopupController<QuestPopupController>.Instance.isVisible);
 		}
 
+		// J36, J18: in a match, eating another fish shows the kill banner; the match's end moves the tasks on (a battle,
+		// a fish eaten) and the game shows the new progress.
+		[Fact]
+		public void EatingAFishInAMatchShowsTheKillBannerAndMovesTheTasksOn()
+		{
+			var before = Account.Tasks.ToDictionary(t => t.taskId, t => t.progress);
+			try
+			{
+				ServerData.MatchSeconds = 5;
+				ServerData.StartFood = 400; // larger than the big eater by the size difference a fish needs to eat another
+				ServerData.BigEaterX = 8f;  // and close by, to the right
+				var kill = (KillAnnouncmentController)EatMe.UI.Game.GameController.Instance.GetAnnouncmentControllers().Single(c => c is KillAnnouncmentController);
+				Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+				Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+				Assert.True(TouchScreen.Joystick(1, 0));
+				Assert.True(game.RunUntil(() => kill.isShowing, 10f), game.Screen);
+				TouchScreen.Release();
+				Assert.True(game.RunUntil(() => game.ResultsShown && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
+				Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f));
+				Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			}
+			finally
+			{
+				TouchScreen.Release();
+				ServerData.MatchSeconds = 90;
+				ServerData.StartFood = 10;
+				ServerData.BigEaterX = 18f;
+			}
+			foreach (var task in Account.Tasks.Where(t => before[t.taskId] >= 0 && t.type != DailyTaskType.EAT_FOOD))
+			{
+				Assert.Equal(Math.Min(task.maxProgress, before[task.taskId] + 1), task.progress);
+				EatMe.Mission.Mission shown = task.period == DailyTaskPeriod.NONE ? MissionService.Instance.GetQuestMisions().Single(q => q.TaskId == task.taskId) : null;
+				Assert.True(shown == null || shown.Progress == task.progress);
+			}
+			Assert.True(TouchScreen.Tap("taskButton"), game.Screen);
+			Assert.Contains("\"" + ServerTask(2).progress + "/300\"", game.Screen);
+			Assert.True(TouchScreen.Tap("closeMission"));
+		}
+
 		// A claim the server refuses (not completed, claimed already, no such task) changes nothing on either side.
 		[Fact]
 		public void AClaimForATaskNotCompletedOrClaimedAlreadyIsRefused()
