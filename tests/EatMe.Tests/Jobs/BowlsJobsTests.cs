@@ -216,6 +216,8 @@ namespace EatMe.Tests.Jobs
 				.SetValue(LobbyPopupQueueService.Instance, DateTime.MinValue);
 			Relogin();
 			var popup = PopupController<DailyRewardPopupController>.Instance;
+			// the quest popup shows first while the player has quests not seen yet; closing it lets the daily reward show
+			if (PopupController<EatMe.Mission.QuestPopupController>.Instance.isVisible) PopupController<EatMe.Mission.QuestPopupController>.Instance.Hide();
 			Assert.True(game.RunUntil(() => popup.isVisible, 5f), game.Screen);
 			Assert.Contains("Day 1", game.Screen);
 
