@@ -47,7 +47,16 @@ namespace EatMe.Tests.Jobs
 		// Each test leaves the lobby on its Battle page, as the other classes sharing the game expect it.
 		public void Dispose()
 		{
+			ServerData.MatchSeconds = 90;
 			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
+		}
+
+		// The tournament battle is a match: it ends after its time, and Continue and the won bowl's Claim bring the lobby back.
+		void FinishMatch()
+		{
+			Assert.True(game.RunUntil(() => game.ResultsShown && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f));
+			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
 		}
 
 		int Requests(string packet) => serverLog.Count(line => (line + " ").Contains("] in  " + packet));
@@ -146,6 +155,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void TheTournamentPageJoinsThenBattlesAFishThenOnlyWithATicketWhileItCoolsDown()
 		{
+			ServerData.MatchSeconds = 2; // Dispose sets it back
 			Tap("Tournament", "[joinButton]");
 			Assert.Contains("tournamentTopbarView:", game.Screen);
 			Tap("joinButton", "tournament_tier_2");
@@ -160,16 +170,14 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
 			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
 			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
-			LoadingController.Instance.LoadCompleted(); // until a match runs: its end brings the lobby back
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+			FinishMatch();
 
 			Tap("Tournament", "[battleNowBtn]");
 			Assert.DoesNotContain("[battleBtn]", game.Screen);
 			Tap("battleNowBtn", "LoadingView");
 			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
 			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
-			LoadingController.Instance.LoadCompleted();
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+			FinishMatch();
 
 			Tap("Tournament", "tournamentFishPanelView:");
 			var panel = Object.FindObjectOfType<TournamentsFishPanelView>();
