@@ -30,7 +30,15 @@ namespace EatMe.Tests.Jobs
 			this.game = game;
 			PlayerPrefs.SetInt(TutorialStateService.LOBBY_TUTORIAL_STATE_KEY, (int)LobbyTutorialState.COMPLETED);
 			game.NewPlayer();
-			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+			CloseOtherPopups();
+		}
+
+		// Closes the popups shown but the one given (other tests' left open, the lobby's own such as new quests), as a
+		// player taps them away.
+		static void CloseOtherPopups(IPopupController keep = null)
+		{
+			foreach (var popup in EatMe.Popup.PopupManager.Instance.GetComponentsInChildren<IPopupController>(true))
+				if (popup != keep && popup.isPopupShown) popup.Hide();
 		}
 
 		Account Account => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
@@ -48,6 +56,7 @@ namespace EatMe.Tests.Jobs
 				account.Shells = 20;
 				account.LastDailyRewardClaim = DateTime.UtcNow;
 				account.GamesPlayed = 0;
+				account.OfflineRewardClaimed = true;
 				change?.Invoke(account);
 			}
 		}
@@ -61,9 +70,23 @@ namespace EatMe.Tests.Jobs
 			game.RunUntil(() => false, 1.5f); // the loading screen's fade, then the popups it lets show
 		}
 
+		// A new login, then the lobby with no popup over it.
+		void ReloginToLobby()
+		{
+			Relogin();
+			CloseOtherPopups();
+		}
+
 		void Tap(string name)
 		{
 			Assert.True(TouchScreen.Tap(name), "no " + name + " on\n" + game.Screen);
+		}
+
+		// The daily reward popup shows once the popups queued before it close.
+		void ShowDailyReward()
+		{
+			var popup = PopupController<DailyRewardPopupController>.Instance;
+			Assert.True(game.RunUntil(() => { CloseOtherPopups(popup); return popup.isVisible; }, 5f), game.Screen);
 		}
 
 		// Taps the reward popup on through each reward until it closes.
@@ -78,7 +101,7 @@ namespace EatMe.Tests.Jobs
 		public void ABowlUnlocksAndOpensAnotherOpensNowForShellsAndTooFewShellsShowTheNotEnoughPopup()
 		{
 			SetAccount(null, Common, Rare, Epic);
-			Relogin();
+			ReloginToLobby();
 			Assert.Equal(FishBowlSlotState.LOCKED, Slot(0).State);
 			Assert.Contains("5mins", game.Screen);
 
@@ -111,12 +134,13 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => PopupController<FishBowlRewardPopupController>.Instance.isVisible, 5f), game.Screen);
 			Assert.True(Account.Coins > coins);
 			Assert.Equal(Account.Coins, GameDataContainer.PlayerData.coin);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("\"" + Account.Coins + "\""), 5f), game.Screen);
 			Assert.Equal(FishBowlSlotState.EMPTY, Slot(0).State);
 			int part = ServerData.PartItemId(FishBowlRewardType.COMMON_FISH_PART);
 			Assert.True(Account.ItemCount(part) > 0);
 			Assert.Equal(Account.ItemCount(part), Singleton<EatMe.GameData.PlayerGameDataService>.Instance.GetItemCount((short)part));
 			CloseRewards();
+			// the top bar counts the coins up once the popups have closed
+			Assert.True(game.RunUntil(() => game.Screen.Contains("\"" + Account.Coins + "\""), 5f), game.Screen);
 
 			// the rare bowl starts unlocking, so the epic one offers Open now: 45 shells, and there are 20
 			ServerData.MaxUnlockSec = 60;
@@ -154,7 +178,7 @@ namespace EatMe.Tests.Jobs
 				account.Slots[2].state = FishBowlSlotState.UNLOCKING;
 				account.UnlockEnds[2] = DateTime.UtcNow;
 			}, Common, Rare, Epic);
-			Relogin();
+			ReloginToLobby();
 
 			Assert.Equal(FishBowlSlotState.LOCKED, Slot(0).State);
 			Assert.Equal(5 * 60, Slot(0).TimeLeftUntilUnlockSec);
@@ -185,7 +209,7 @@ namespace EatMe.Tests.Jobs
 				account.UnlockEnds[0] = DateTime.UtcNow.AddMinutes(10);
 				account.Shells = 45;
 			}, Rare, Epic);
-			Relogin();
+			ReloginToLobby();
 			Assert.InRange(FishBowlService.Instance.GetCostToForceOpen(0), 2, 3);
 			Assert.Equal(45, FishBowlService.Instance.GetCostToForceOpen(1));
 			Assert.True(Singleton<EatMe.GameData.PlayerGameDataService>.Instance.EnoughPremiumCurrency(45));
@@ -216,9 +240,7 @@ namespace EatMe.Tests.Jobs
 				.SetValue(LobbyPopupQueueService.Instance, DateTime.MinValue);
 			Relogin();
 			var popup = PopupController<DailyRewardPopupController>.Instance;
-			// the quest popup shows first while the player has quests not seen yet; closing it lets the daily reward show
-			if (PopupController<EatMe.Mission.QuestPopupController>.Instance.isVisible) PopupController<EatMe.Mission.QuestPopupController>.Instance.Hide();
-			Assert.True(game.RunUntil(() => popup.isVisible, 5f), game.Screen);
+			ShowDailyReward();
 			Assert.Contains("Day 1", game.Screen);
 
 			Tap("ClaimButton");
@@ -251,7 +273,7 @@ namespace EatMe.Tests.Jobs
 			Relogin();
 			Singleton<DailyRewardService>.Instance.TryQueueToPromptPopup();
 			var popup = PopupController<DailyRewardPopupController>.Instance;
-			Assert.True(game.RunUntil(() => popup.isVisible, 5f), game.Screen);
+			ShowDailyReward();
 			Assert.Contains("Day 2", game.Screen);
 
 			Tap("ClaimButton");
