@@ -93,8 +93,17 @@ namespace EatMe.Tests.Jobs
 
 			Assert.True(PlayShortMatch());
 			Assert.Contains(serverLog, line => line.Contains("in  CM_PLAY ") && line.Contains("isJoystick=False"));
-			Assert.True(TouchScreen.Tap("ContinueButton"));
+			BackToLobby();
 			PlayerPrefs.DeleteKey(ConfigNames.DEFAULT_CONTROLS.ToString());
+		}
+
+		// From the results screen: Continue, the won bowl's Claim (or Discard with every slot full), then the lobby, where the
+		// next test starts.
+		void BackToLobby()
+		{
+			Assert.True(TouchScreen.Tap("ContinueButton"));
+			Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f));
+			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
 		}
 
 		// Plays a match of a few seconds from the lobby, up to its results screen.
@@ -177,7 +186,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(PlayShortMatch(), game.Screen);
 			Assert.DoesNotContain("[shareVideoBtn]", game.Screen);
 			Assert.Contains("Share image (", LogOf(() => TouchScreen.Tap("shareImageBtn")));
-			Assert.True(TouchScreen.Tap("ContinueButton"));
+			BackToLobby();
 		}
 
 		// J32: rate us opens the game's store page.
