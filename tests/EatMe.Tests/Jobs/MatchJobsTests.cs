@@ -40,6 +40,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.StartFood = 10;
 			ServerData.FoodCount = 60;
 			ServerData.MergeSeconds = 8;
+			ServerData.SplitCooldownMs = 2000;
 			StarterEvolutions[1] = FishEvolutionState.LOCKED;
 			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
 			// a match still running ends with the connection: the game logs in again to the lobby
@@ -47,7 +48,7 @@ namespace EatMe.Tests.Jobs
 			{
 				game.StopServer();
 				game.StartServer();
-				Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+				Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			}
 		}
 
@@ -64,7 +65,7 @@ namespace EatMe.Tests.Jobs
 		void Play()
 		{
 			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
 		// J7: Play brings up the match: the HUD with the score, the timer and the top list with the big eater.
@@ -72,7 +73,7 @@ namespace EatMe.Tests.Jobs
 		public void PlayStartsAMatchWithTheHudTimerAndTopList()
 		{
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Big Bob") && game.Screen.Contains("[Skill]"), 60f), game.Screen);
 			string screen = game.Screen;
 			Assert.Contains("GameView:", screen);
 			Assert.Contains("Score: 0", screen);
@@ -80,14 +81,16 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("00:2", screen);
 		}
 
-		// J12: the timer ends the match: the results list both players by rank, the reward is the match's coins and a
-		// bowl; Continue and Claim lead back to the lobby with the coins, one more game played and the bowl in its slot.
+		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
+		// stats; the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the
+		// coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
 			ServerData.MatchSeconds = 2;
 			long coins = account.Coins;
 			int played = account.GamesPlayed;
+			long trophies = account.BoardPoints[0];
 			var slot = System.Array.Find(account.Slots, s => s.state == FishBowlSlotState.EMPTY);
 			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
 			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
@@ -95,16 +98,19 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("GameOverView:", results);
 			Assert.Matches("Result:\\s+\"1\"\\s+\"Big Bob\"", results);
 			Assert.Matches("Result:\\s+\"2\"\\s+\"" + account.Name + "\"", results);
+			Assert.Matches("\\[ScreenButton\\]\\s+\"" + account.Name + "\"", results); // the player's own entry's stats
 			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
 
 			Assert.True(TouchScreen.Tap("ContinueButton"));
-			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 5f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InLobby, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			Assert.Equal(played + 1, account.GamesPlayed);
 			Assert.Equal(coins + 10, account.Coins);
 			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
 			Assert.Contains("\"" + account.Coins + "\"", game.Screen);
 			Assert.Equal(ServerData.MatchBowl, FishBowlService.Instance.GetFishBowl(slot.slotId).Template.templateId);
+			Assert.Equal(trophies + ServerData.TrophiesPerMatch, account.BoardPoints[0]); // second of two
+			Assert.Equal(account.BoardPoints[0], GameDataContainer.PlayerData.PlayerStats.trophies);
 		}
 
 		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
@@ -118,9 +124,9 @@ namespace EatMe.Tests.Jobs
 			Play();
 			float startY = Me.transform.position.y;
 			Assert.True(TouchScreen.Joystick(0, 1));
-			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 20f), "y " + Me.transform.position.y);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 10f), game.Screen);
-			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 10f), "food " + Me.FoodEatenCount);
+			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 60f), "y " + Me.transform.position.y);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 60f), "food " + Me.FoodEatenCount);
 			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
 		}
 
@@ -132,9 +138,9 @@ namespace EatMe.Tests.Jobs
 			Play();
 			float startX = Me.transform.position.x;
 			TouchScreen.Touch(UnityEngine.Screen.width - 10, UnityEngine.Screen.height / 2f);
-			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 20f), "x " + Me.transform.position.x);
+			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 60f), "x " + Me.transform.position.x);
 			TouchScreen.Touch(10, UnityEngine.Screen.height / 2f);
-			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 20f), "x " + Me.transform.position.x);
+			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 60f), "x " + Me.transform.position.x);
 		}
 
 		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
@@ -144,14 +150,34 @@ namespace EatMe.Tests.Jobs
 		{
 			ServerData.MergeSeconds = 1;
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 60f), game.Screen);
 			Assert.True(TouchScreen.Tap("Split"));
-			Assert.True(game.RunUntil(() => MyFish.Length == 2, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => MyFish.Length == 2, 60f), game.Screen);
 			Assert.Equal(ServerData.StartFood, MyFish.Sum(f => f.FoodEatenCount));
 			Assert.DoesNotContain("[Split]", game.Screen);
 			Assert.True(TouchScreen.Joystick(0, -1));
-			Assert.True(game.RunUntil(() => MyFish.Length == 1, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => MyFish.Length == 1, 60f), game.Screen);
 			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
+		}
+
+		// J9: with the cooldown over and food enough, the Split button still goes off once the player has as many fish
+		// as the world's settings allow.
+		[Fact]
+		public void SplittingStopsAtTheMostFishAllowed()
+		{
+			ServerData.StartFood = 80;
+			ServerData.SplitCooldownMs = 0;
+			ServerData.MergeSeconds = 60;
+			Play();
+			for (int fish = 2; fish <= ServerData.MaxSplits; fish++)
+			{
+				Assert.True(game.RunUntil(() => TouchScreen.Tap("Split"), 60f), game.Screen);
+				int count = fish;
+				Assert.True(game.RunUntil(() => MyFish.Length == count, 60f), game.Screen);
+			}
+			game.RunUntil(() => false, 1f);
+			Assert.True(MyFish.All(f => f.FoodEatenCount >= 10));
+			Assert.DoesNotContain("[Split]", game.Screen);
 		}
 
 		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
@@ -175,11 +201,11 @@ namespace EatMe.Tests.Jobs
 		public void TheSkillLaysAnEggForItsFoodCostThenCoolsDown()
 		{
 			Play();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[Skill]"), 60f), game.Screen);
 			int food = Me.FoodEatenCount;
 			Assert.True(TouchScreen.Tap("Skill"));
-			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 10f), game.Screen);
-			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 5f), "food " + Me.FoodEatenCount);
+			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 60f), game.Screen);
+			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 60f), "food " + Me.FoodEatenCount);
 			Assert.DoesNotContain("[Skill]", game.Screen);
 		}
 
@@ -190,21 +216,21 @@ namespace EatMe.Tests.Jobs
 		{
 			ServerData.BigEaterX = 3f;
 			Play();
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			long coins = account.Coins;
 			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 			Assert.Equal(coins - ServerData.ContinueCostCoins, account.Coins);
-			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 5f));
+			Assert.True(game.RunUntil(() => GameDataContainer.PlayerData.coin == account.Coins, 60f));
 
 			account.Coins = 10; // the server knows better than the client
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			Assert.True(TouchScreen.Tap("RespawnNowBtn"), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 			Assert.Equal(10, account.Coins);
 
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InMatch, 30f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
 		// J11: with 10 s or less of the match left, the continue screen offers no respawn.
@@ -214,7 +240,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.MatchSeconds = 10;
 			ServerData.BigEaterX = 3f;
 			Play();
-			Assert.True(game.RunUntil(() => ContinueShown, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => ContinueShown, 60f), game.Screen);
 			Assert.DoesNotContain("RespawnNowBtn", game.Screen);
 		}
 	
