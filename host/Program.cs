@@ -53,13 +53,18 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
 			}
+			else if (command.StartsWith("type "))
+			{
+				string[] words = command.Substring(5).Trim().Split(' ', 2);
+				if (!TouchScreen.Type(words[0], words.Length > 1 ? words[1] : string.Empty)) Console.WriteLine("no input field shown named " + words[0]);
+			}
 			else if (command == "quit")
 			{
 				Application.Quit();
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | quit");
+				Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | quit");
 			}
 		}
 	}

@@ -8,7 +8,8 @@ using UnityEngine.UI;
 namespace EatMe.Host
 {
 	// The touch screen as text: what is shown (buttons by name with their labels, the texts) and a tap on a button.
-	// Hidden: inactive objects, disabled components, and whatever sits under a CanvasGroup faded to 0.
+	// Hidden: inactive objects, disabled components, whatever sits under a CanvasGroup faded to 0, and a panel slid
+	// wholly out of a RectMask2D parent's rect (off the screen, as the top bar's invite notification waits).
 	public static class TouchScreen
 	{
 		public static string Describe()
@@ -34,8 +35,26 @@ namespace EatMe.Host
 		static bool Visible(Transform t)
 		{
 			if (!t.gameObject.activeInHierarchy) return false;
+			if (t is RectTransform r && t.parent is RectTransform p && p.GetComponent<RectMask2D>() != null && Outside(r, p)) return false;
 			var group = t.GetComponent<CanvasGroup>();
 			return group == null || !group.enabled || group.alpha > 0f;
+		}
+
+		static bool Outside(RectTransform r, RectTransform parent)
+		{
+			Rect own = r.rect, room = parent.rect;
+			float x = r.localPosition.x + own.x, y = r.localPosition.y + own.y;
+			return x >= room.x + room.width || x + own.width <= room.x || y >= room.y + room.height || y + own.height <= room.y;
+		}
+
+		// Types the text into the shown input field of that object name, as a player ends an edit; false if none.
+		public static bool Type(string name, string text)
+		{
+			var field = Roots().SelectMany(Shown).Where(t => t.name == name).Select(t => t.GetComponent<InputField>()).LastOrDefault(f => f != null && f.isActiveAndEnabled);
+			if (field == null) return false;
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+			return true;
 		}
 
 		static IEnumerable<Transform> Shown(Transform t)

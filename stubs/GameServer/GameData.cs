@@ -68,8 +68,8 @@ namespace LocalServer
 				evolutions[e] = new SM_FISH_EVOLUTION_INFO
 				{
 					evolution = (sbyte)e, data = Fish(e), fishState = starterEvolutions[e],
-					unlockCosts = e == 0 ? new SM_ITEM_INFO[0]
-						: new[] { new SM_ITEM_INFO { itemId = (short)((StarterFishId * 10 + e) * 10 + (int)(e == 1 ? Rarity.COMMON : Rarity.UNCOMMON)), amount = (short)(e * 3) } }
+					unlockCosts = WithGiftItem(e, e == 0 ? new SM_ITEM_INFO[0]
+						: new[] { new SM_ITEM_INFO { itemId = (short)((StarterFishId * 10 + e) * 10 + (int)(e == 1 ? Rarity.COMMON : Rarity.UNCOMMON)), amount = (short)(e * 3) } })
 				};
 			}
 			FishLevelTemplate[] levels = new FishLevelTemplate[5];

@@ -18,7 +18,7 @@ using Calleza.Packets;
 
 namespace LocalServer
 {
-	public class GameServer
+	public partial class GameServer
 	{
 		private readonly object sync = new object();
 		private readonly Dictionary<long, Account> accounts = new Dictionary<long, Account>();
@@ -87,7 +87,7 @@ namespace LocalServer
 			lock (sync)
 			{
 				Account account;
-				return accounts.TryGetValue(accountId, out account) ? account : null;
+				return accounts.TryGetValue(accountId, out account) ? account : FindOtherPlayer(accountId);
 			}
 		}
 

@@ -70,6 +70,7 @@ namespace LocalServer
 			finally
 			{
 				Close();
+				RunHooks("Logout");
 				server.Log(name, "disconnected" + (account != null ? ", account " + account.Id : string.Empty));
 			}
 		}

@@ -30,4 +30,7 @@ namespace UnityEngine.UI
 	}
 
 	public class Shadow : UIBehaviour { }
+
+	// Clips its children to its rect: one slid wholly out of it is not seen (host's TouchScreen honours it).
+	public class RectMask2D : UIBehaviour { }
 }

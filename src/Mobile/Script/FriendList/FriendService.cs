@@ -121,6 +121,7 @@ namespace EatMe.FriendList
 		{
 			if (newState == GameState.LOBBY)
 			{
+				TryShowGameRequest();
 			}
 		}
 

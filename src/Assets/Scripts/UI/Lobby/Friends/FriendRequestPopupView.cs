@@ -24,7 +24,7 @@ namespace EatMe.FriendList
 
         void Awake()
         {
-            
+            CloseButton.onClick.AddListener(CloseButtonClicked);
         }
 
         void CloseButtonClicked()
