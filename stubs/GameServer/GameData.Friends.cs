@@ -24,8 +24,8 @@ namespace LocalServer
 			return evolution < 2 ? costs : costs.Concat(new[] { new SM_ITEM_INFO { itemId = GiftItemId, amount = GiftRequestCount } }).ToArray();
 		}
 
-		// Leo is offline and asks every new player to be friends; Mia is in the lobby, asks for the resource, takes a
-		// request at once and then invites her new friend to a game; Zoe is in a match and a friend of every new player.
+		// Leo is offline and asks every new player to be friends; Mia is in the lobby, asks for the resource and invites
+		// a new friend to a game; Zoe is in a match. Mia and Zoe take a friend request at once.
 		public static Account[] OtherPlayers(DateTime now)
 		{
 			return new[]

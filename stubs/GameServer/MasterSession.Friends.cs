@@ -21,17 +21,7 @@ namespace LocalServer
 			if (!account.FriendsStarted)
 			{
 				account.FriendsStarted = true;
-				foreach (Account other in server.OtherPlayers)
-				{
-					if (other.InMatch)
-					{
-						MakeFriends(account, other);
-					}
-					else if (other.AsksNewPlayers)
-					{
-						account.FriendRequests.Add(other.Id);
-					}
-				}
+				account.FriendRequests.AddRange(server.OtherPlayers.Where(other => other.AsksNewPlayers).Select(other => other.Id));
 			}
 			Send(new SM_FRIEND_INFO { friendsList = account.Friends.Select(server.FindAccount).Where(f => f != null).Select(f => f.Friend()).ToArray(), firstPacket = true });
 			Send(new SM_FRIEND_PENDING_REQUESTS { pendingRequests = account.FriendRequests.Select(server.FindAccount).Where(f => f != null).Select(f => f.FriendBase()).ToArray() });

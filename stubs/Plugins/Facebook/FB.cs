@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity: FB. Init succeeds at once; LogInWithReadPermissions signs in one local user
 // (AccessToken.CurrentAccessToken); the local user has no friends. Graph API calls answer at once: a GET of "me..."
-// gives the local user's id and name with an empty friend list, any other call an empty result. App requests send nothing.
+// gives the local user's id and name with an empty friend list, any other call an empty result. App requests
+// go to nobody unless a test picks recipients (AppRequestRecipients).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -48,8 +49,17 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
-			callback?.Invoke(new Result());
+			Result result = new Result();
+			if (AppRequestRecipients.Length > 0)
+			{
+				result.ResultDictionary["request"] = "1";
+				result.ResultDictionary["to"] = string.Join(",", AppRequestRecipients);
+			}
+			callback?.Invoke(result);
 		}
+
+		// The people the player picks in the app request dialog: nobody (no friends), unless a test picks some.
+		public static string[] AppRequestRecipients = new string[0];
 
 		class Result : ILoginResult, IGraphResult, IAppRequestResult
 		{

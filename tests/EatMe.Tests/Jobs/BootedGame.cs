@@ -36,6 +36,7 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
 			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_FRIEND", "0"); // the Friends page open before its match count
 			Server.Start(0, 0);
 			serverUp = true;
 			FirstScene.Build();

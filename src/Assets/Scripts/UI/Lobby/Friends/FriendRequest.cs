@@ -82,6 +82,7 @@ namespace EatMe.FriendList
             playerId = data.id;
             Activity.text = data.Activity.ToString();
             IsUsed = true;
+            gameObject.SetActive(IsUsed);
         }
 
         public void Clear()

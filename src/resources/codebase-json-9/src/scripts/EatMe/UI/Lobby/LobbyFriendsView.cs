@@ -279,14 +279,14 @@ namespace EatMe.UI.Lobby
         {
             friendsList = friendsList.OrderBy(x => x.Name).ToList();
             hasFriends = friendsList.Count > 0;
-            friendGridView.UpdateFriendList(friendsList.ToArray());
-            giftRequestCount = friendsList.Count(f => f.HasRequestGift);
-            GiftRequestCount.text = giftRequestCount.ToString();
-            GiftRequestCountBG.gameObject.SetActive(giftRequestCount > 0);
             if (hasFriends && currentView == ViewType.Benefit)
             {
                 ToggleListViews(ViewType.FriendList);
             }
+            friendGridView.UpdateFriendList(friendsList.ToArray());
+            giftRequestCount = friendsList.Count(f => f.HasRequestGift);
+            GiftRequestCount.text = giftRequestCount.ToString();
+            GiftRequestCountBG.gameObject.SetActive(giftRequestCount > 0);
             Debug.Log("PWF : UpdateFriendsList " + friendsList.Count + " active self? : " + gameObject.activeSelf);
         }
 

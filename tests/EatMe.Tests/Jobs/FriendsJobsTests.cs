@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.Linq;
+using BranoVex.Util;
+using EatMe.FriendList;
+using EatMe.Host;
+using EatMe.Profile;
+using LocalServer;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
+using NetServer = BranoVex.Network.Server;
+using Players = LocalServer.GameData;
+
+namespace EatMe.Tests.Jobs
+{
+	// The jobs build on each other as a new player's day does (a request accepted, a player found, items asked and
+	// given), so they run in the order of their names.
+	public class ByName : ITestCaseOrderer
+	{
+		public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> testCases) where TTestCase : ITestCase
+		{
+			return testCases.OrderBy(t => t.TestMethod.Method.Name);
+		}
+	}
+
+	[Collection("Game")]
+	[TestCaseOrderer("EatMe.Tests.Jobs.ByName", "EatMe.Tests")]
+	public class FriendsJobsTests
+	{
+		static readonly List<string> serverLog = new List<string>();
+		readonly BootedGame game;
+
+		public FriendsJobsTests(BootedGame game)
+		{
+			this.game = game;
+			game.StartServer();
+			game.Server.Output = line => { lock (serverLog) serverLog.Add(line); };
+			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		static bool Logged(string text)
+		{
+			lock (serverLog) return serverLog.Any(line => line.Contains(text));
+		}
+
+		Account Me => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+
+		void Tap(string name)
+		{
+			Assert.True(TouchScreen.Tap(name), "no " + name + " on\n" + game.Screen);
+		}
+
+		void TapUntil(string name, System.Func<bool> shown)
+		{
+			Tap(name);
+			Assert.True(game.RunUntil(shown, 10f), game.Screen);
+		}
+
+		static FriendDataView Row(string friend) => Object.FindObjectsOfType<FriendDataView>().FirstOrDefault(v => v.isActiveAndEnabled && v.name.text == friend);
+
+		void OpenFriendsPage()
+		{
+			Tap("Battle");
+			TapUntil("Friends", () => game.Screen.Contains("FriendsPage") || PopupController<FriendRequestPopupController>.Instance.isVisible);
+		}
+
+		// J28: before any friend the page shows its benefits; the Facebook invite goes to the people picked, and the
+		// server pays the invite reward.
+		[Fact]
+		public void S1_J28_AFacebookInviteFromThePageEarnsItsReward()
+		{
+			long coins = Me.Coins;
+			OpenFriendsPage();
+			TapUntil("CloseButton", () => !PopupController<FriendRequestPopupController>.Instance.isVisible);
+			Assert.Contains("friendBenefitPanel", game.Screen);
+			Facebook.Unity.FB.AppRequestRecipients = new[] { "fb-1", "fb-2" };
+			try
+			{
+				TapUntil("InviteUiButton", () => game.Screen.Contains((coins + 40).ToString()));
+			}
+			finally
+			{
+				Facebook.Unity.FB.AppRequestRecipients = new string[0];
+			}
+			Assert.Equal(coins + 40, Me.Coins);
+		}
+
+		// J26: Leo's request waits when the page opens; accepted, he shows in the list, offline.
+		[Fact]
+		public void S2_J26_APendingRequestAcceptedPutsTheFriendInTheList()
+		{
+			OpenFriendsPage();
+			Assert.True(PopupController<FriendRequestPopupController>.Instance.isVisible, game.Screen);
+			Assert.Contains("[ProfileRequestButton] \"Leo\"", game.Screen);
+
+			TapUntil("AcceptButton", () => Row("Leo") != null);
+			Assert.False(PopupController<FriendRequestPopupController>.Instance.isVisible);
+			Assert.Contains(Players.LeoId, Me.Friends);
+			Assert.Equal("Friends_offline", Row("Leo").status.text);
+			Assert.True(Row("Leo").notifyButton.isActiveAndEnabled);
+		}
+
+		void Search(string id, System.Func<bool> answered)
+		{
+			TapUntil("searchButton", () => PopupController<SearchByIdPopupController>.Instance.isVisible);
+			Assert.True(TouchScreen.Type("IdInput", id), game.Screen);
+			TapUntil("SearchButton", answered);
+		}
+
+		// J26: an unknown id gives the not-found message; Mia's id her profile; invited, she takes the request.
+		[Fact]
+		public void S3_J26_ASearchedPlayerTakesTheFriendRequest()
+		{
+			OpenFriendsPage();
+			Search("999999", () => game.Screen.Contains("SearchById_InvalidIdHeader"));
+			Assert.Contains("SearchById_InvalidIdFooter", game.Screen);
+			TapUntil("CloseButton", () => !PopupController<SearchByIdPopupController>.Instance.isVisible);
+
+			Search(Players.MiaId.ToString(), () => game.Screen.Contains("Invite Mia?"));
+			TapUntil("InviteButton", () => Row("Mia") != null);
+			Assert.False(PopupController<SearchByIdPopupController>.Instance.isVisible);
+			Assert.Contains(Players.MiaId, Me.Friends);
+			Assert.Equal("Friends_online", Row("Mia").status.text);
+			Assert.Equal("1", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().FriendCountText.text); // online friends
+		}
+
+		// J13: Mia, a new friend, invites the player: the notification slides in at the top; accepted, the game asks to
+		// join her and the notification slides out.
+		[Fact]
+		public void S4_J13_AGameInvitationAcceptedJoinsTheFriend()
+		{
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Mia invites you to play"), 5f), game.Screen);
+			TapUntil("AcceptButton", () => Logged("joins Mia"));
+			Assert.True(game.RunUntil(() => !game.Screen.Contains("InviteNotificationView"), 2f), game.Screen);
+		}
+
+		// J13: Zoe, found and befriended, is in a match: her row offers to join it while it has time left.
+		[Fact]
+		public void S5_J13_JoiningAFriendInAMatchAsksToPlayWithHer()
+		{
+			OpenFriendsPage();
+			Search(Players.ZoeId.ToString(), () => game.Screen.Contains("Invite Zoe?"));
+			TapUntil("InviteButton", () => Row("Zoe") != null);
+			Assert.Equal("Friends_ingame", Row("Zoe").status.text);
+			Assert.StartsWith("Join in ", Row("Zoe").joinText.text);
+			TapUntil("joinButton", () => Logged("joins Zoe"));
+		}
+
+		// J27: the top-bar name opens the player's own profile, a friend's row that friend's.
+		[Fact]
+		public void S6_J27_TheTopBarNameAndAFriendsRowShowTheirProfiles()
+		{
+			TapUntil("playerNameBtn", () => PopupController<ProfilePopupController>.Instance.isVisible);
+			Assert.Contains("\"" + Me.Name + "\"", game.Screen);
+			Assert.Contains("Player ID: " + Me.Id, game.Screen);
+			TapUntil("CloseBtn", () => !PopupController<ProfilePopupController>.Instance.isVisible);
+
+			OpenFriendsPage();
+			TapUntil("Zoe", () => PopupController<ProfilePopupController>.Instance.isVisible);
+			Assert.Contains("Player ID: " + Players.ZoeId, game.Screen);
+			TapUntil("CloseBtn", () => !PopupController<ProfilePopupController>.Instance.isVisible);
+		}
+
+		// J28: an offline friend is notified once: his row says so, and "invite all" leaves him out the same day; an
+		// online friend queued for the next match is invited when it starts.
+		[Fact]
+		public void S7_J28_AnOfflineFriendIsNotifiedOnceAndAnOnlineOneInvitedAtPlay()
+		{
+			OpenFriendsPage();
+			TapUntil("notifyButton", () => Logged("Leo notified"));
+			Assert.False(Row("Leo").notifyButton.isActiveAndEnabled);
+			Assert.Equal("Friends_notificationSent", Row("Leo").actionTaken.text);
+
+			Tap("invitAllButton");
+			Assert.True(game.RunUntil(() => Logged("no notification to " + Players.MiaId), 5f));
+			Assert.False(Logged("no notification to " + Players.LeoId));
+
+			Row("Mia").inviteButton.Press();
+			Assert.True(game.RunUntil(() => Row("Mia").actionTaken.isActiveAndEnabled, 2f), game.Screen);
+			Singleton<FriendService>.Instance.FireQueuedFriendInvitations(); // as Play does before CM_PLAY
+			Assert.True(game.RunUntil(() => Logged("Mia invited to the next match"), 5f));
+		}
+
+		// J29: the player asks for an item, friends give it, the player collects it; then gives one to Mia.
+		[Fact]
+		public void S8_J29_AnAskedItemIsGivenCollectedAndGivenOn()
+		{
+			var items = Singleton<EatMe.GameData.PlayerGameDataService>.Instance;
+			OpenFriendsPage();
+			TapUntil("RequestGiftButton", () => PopupController<EatMe.Gifting.RequestItemPopupController>.Instance.isVisible);
+			TapUntil("RequestButton", () => game.Screen.Contains("0/3") || game.Screen.Contains("1/3"));
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[CollectGiftButton]"), 10f), game.Screen);
+			TapUntil("CollectGiftButton", () => items.GetItemCount(Players.GiftItemId) == Players.GiftRequestCount);
+			Assert.True(PopupController<GiftCollectPopupController>.Instance.isVisible);
+			Assert.Contains("ItemName_1001", game.Screen);
+			TapUntil("CloseButton", () => !PopupController<GiftCollectPopupController>.Instance.isVisible);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[RequestGiftButton]"), 2f), game.Screen); // the request is gone
+
+			Tap("showGiftRequestsButton");
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[GiftButton] \"Gift\""), 2f), game.Screen);
+			TapUntil("GiftButton", () => items.GetItemCount(Players.GiftItemId) == Players.GiftRequestCount - 1);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Gift_karmaIncreased"), 2f), game.Screen);
+			Assert.Equal(2, game.Server.FindAccount(Players.MiaId).NeededItemCurCount);
+		}
+	}
+}
