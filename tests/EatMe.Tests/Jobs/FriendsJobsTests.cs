@@ -203,5 +203,120 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Gift_karmaIncreased"), 2f), game.Screen);
 			Assert.Equal(2, game.Server.FindAccount(Players.MiaId).NeededItemCurCount);
 		}
+
+		static int RowsOf(string friend) => Object.FindObjectsOfType<FriendDataView>().Count(v => v.isActiveAndEnabled && v.name.text == friend);
+
+		static string OnlineCount => Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().FriendCountText.text;
+
+		static int Count(string text)
+		{
+			lock (serverLog) return serverLog.Count(line => line.Contains(text));
+		}
+
+		// J25: presence and friend data merge into the list by player id: a friend's row changes in place, an id that is
+		// no friend changes nothing, and the bottom bar counts the friends online.
+		[Fact]
+		public void S9_J25_PresenceAndFriendUpdatesMergeIntoTheList()
+		{
+			OpenFriendsPage();
+			Account leo = game.Server.FindAccount(Players.LeoId), zoe = game.Server.FindAccount(Players.ZoeId);
+			Assert.Equal("2", OnlineCount);
+			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_IN { friendId = leo.Id });
+			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Friends_online", 2f), game.Screen);
+			Assert.Equal("3", OnlineCount);
+			Assert.True(Row("Leo").inviteButton.isActiveAndEnabled);
+
+			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_OUT { friendId = leo.Id });
+			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_IN { friendId = 4242 });
+			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Friends_offline", 2f), game.Screen);
+			Assert.Equal("2", OnlineCount);
+
+			zoe.InMatch = false; // her match over, she is back in the lobby
+			Me.Session.Send(new Calleza.Packets.SM_FRIEND_INFO { friendsList = new[] { zoe.Friend() } });
+			Me.Session.Send(new Calleza.Packets.SM_NEW_FRIEND_DATA { friendData = game.Server.FindAccount(Players.MiaId).Friend() });
+			Assert.True(game.RunUntil(() => Row("Zoe").status.text == "Friends_online", 2f), game.Screen);
+			zoe.InMatch = true;
+			Assert.Equal(1, RowsOf("Zoe"));
+			Assert.Equal(1, RowsOf("Mia"));
+			Assert.Equal(3, Object.FindObjectsOfType<FriendDataView>().Count(v => v.isActiveAndEnabled));
+		}
+
+		// J29: the request's progress shows until it is full; full, the collect button and the bottom bar's badge show;
+		// collected (no request), the ask button is back.
+		[Fact]
+		public void S9_J29_TheGiftRequestShowsItsProgressThenTheCollectBadge()
+		{
+			OpenFriendsPage();
+			var view = Object.FindObjectOfType<EatMe.UI.Lobby.LobbyFriendsView>();
+			Me.Session.Send(new Calleza.Packets.SM_SELF_NEEDED_ITEM_INFO { neededItemId = Players.GiftItemId, neededItemCurCount = 1, neededItemReqCount = 3 });
+			Assert.True(game.RunUntil(() => view.GiftProgressCount.text == "1/3", 2f), game.Screen);
+			Assert.True(view.GiftRequestProgress.isActiveAndEnabled);
+			Assert.False(view.CollectGiftButton.isActiveAndEnabled || view.RequestGiftButton.isActiveAndEnabled);
+
+			Me.Session.Send(new Calleza.Packets.SM_SELF_NEEDED_ITEM_INFO { neededItemId = Players.GiftItemId, neededItemCurCount = 3, neededItemReqCount = 3 });
+			Assert.True(game.RunUntil(() => view.CollectGiftButton.isActiveAndEnabled, 2f), game.Screen);
+			Assert.False(view.GiftRequestProgress.isActiveAndEnabled);
+			Assert.Equal("Collect_Gift", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().SocialNotificationText.text);
+
+			Me.Session.Send(Me.NeededItem()); // the server's own state: no request
+			Assert.True(game.RunUntil(() => view.RequestGiftButton.isActiveAndEnabled, 2f), game.Screen);
+			Assert.False(view.CollectGiftButton.isActiveAndEnabled);
+		}
+
+		// J28: a notification goes to a friend once a day: the client leaves a notified friend out of "invite all", the
+		// server refuses another one within 24 h and takes it after.
+		[Fact]
+		public void S9_J28_AFriendIsNotifiedOnceADay()
+		{
+			var friends = Singleton<FriendService>.Instance;
+			int sent = Count("Leo notified");
+			friends.SendAllFriendsNotifications();
+			friends.SendFriendNotification(Players.LeoId);
+			Assert.True(game.RunUntil(() => Logged("no notification to " + Players.LeoId), 5f));
+			Assert.Equal(sent, Count("Leo notified"));
+
+			lock (Me) Me.Notified[Players.LeoId] = GameServer.Now.AddHours(-25);
+			friends.SendFriendNotification(Players.LeoId);
+			Assert.True(game.RunUntil(() => Count("Leo notified") == sent + 1, 5f));
+		}
+
+		// J25: social friends' ids go to the server once: it finds the players among them, the others leave the list,
+		// and a refresh sends nothing again.
+		[Fact]
+		public void S9_J25_SocialFriendsIdsAreSentOnce()
+		{
+			var friends = Singleton<FriendService>.Instance;
+			int sent = Count("in  CM_PLAYERS_STATUS_EX");
+			friends.OnSocialFriendDataReceived(new List<FriendData>
+			{
+				new FriendData { SocialNetworkId = "g-zoe", Type = FriendData.FriendType.PlayService, Name = "Zoe" },
+				new FriendData { SocialNetworkId = "g-nobody", Type = FriendData.FriendType.PlayService, Name = "Nobody" }
+			});
+			Assert.True(game.RunUntil(() => friends.GetFriends().Any(f => f.SocialNetworkId == "g-zoe"), 5f));
+			Assert.Equal(Players.ZoeId, friends.GetFriends().First(f => f.SocialNetworkId == "g-zoe").PlayerId);
+			Assert.DoesNotContain(friends.GetFriends(), f => f.SocialNetworkId == "g-nobody");
+
+			friends.RefreshFriendsStatus();
+			friends.RefreshFriendsStatus();
+			PlayerLoop.Run(30);
+			Assert.Equal(sent + 1, Count("in  CM_PLAYERS_STATUS_EX"));
+			friends.OnSocialFriendDataReceived(new List<FriendData>()); // signed out of the social network
+		}
+
+		// J26, J29: what the server refuses is answered: a gift nobody asked for brings the error popup; a request to an
+		// id nobody has, or to a friend already, is not taken.
+		[Fact]
+		public void S9_J26_J29_RefusedGiftsAndRequestsAreAnswered()
+		{
+			Singleton<EatMe.Gifting.GiftService>.Instance.SendGift(Players.LeoId, Players.GiftItemId);
+			Assert.True(game.RunUntil(() => PopupController<GenericPopupController>.Instance.isVisible, 5f), game.Screen);
+			Assert.Contains("Gift_karmaErrorHeading", game.Screen);
+			PopupController<GenericPopupController>.Instance.Hide();
+
+			Singleton<FriendService>.Instance.SendFriendInvitation(999999);
+			Singleton<FriendService>.Instance.SendFriendInvitation(Players.MiaId);
+			Assert.True(game.RunUntil(() => Logged("friend request to " + Players.MiaId + " not taken"), 5f));
+			Assert.True(Logged("friend request to 999999 not taken"));
+		}
 	}
 }
