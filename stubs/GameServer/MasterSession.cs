@@ -2,7 +2,8 @@
 // the game's own packet classes (EatMePacketFactory, DefaultProtocol) and written by NestedLengthCodec. It answers
 // the login, pings and profile requests; every packet in and out is logged. Each job's packets are answered in a
 // partial file of its own (MasterSession.<Job>.cs): a method On(CM_X) answers CM_X, every Login*() method adds its
-// packets to the login sequence before the lobby state, and every AfterMatch*(MatchSummary) runs when a match ends.
+// packets to the login sequence before the lobby state, every AfterMatch*(MatchSummary) runs when a match ends, and
+// every Logout*() when the connection ends.
 using System;
 using System.IO;
 using System.Linq;
