@@ -1,5 +1,6 @@
 // Stand-in for the game's auth and master server: friends (J25-J29, J13). The friends list and presence, friend
-// requests both ways, profiles of other players, notifying and inviting friends, playing with a friend, and gifts.
+// requests both ways, profiles of other players, notifying and inviting friends, and gifts (CM_PLAY_WITH_FRIEND
+// starts a match in the match's file).
 // Another player of GameData answers at once: it takes a request, gives an asked item every GameData.GiftEveryMs.
 using System;
 using System.Linq;
@@ -123,19 +124,6 @@ namespace LocalServer
 				server.Log(name, "    " + friend.Name + " invited to the next match");
 				friend.Session?.Send(new SM_INVITE_ONLINE { playerId = account.Id, sameServer = true });
 			}
-		}
-
-		// Joins a friend online: the match of the match's job, with the friend in it.
-		private void On(CM_PLAY_WITH_FRIEND packet)
-		{
-			Account friend = server.FindAccount(packet.friendToJoinId);
-			if (friend == null || !account.Friends.Contains(friend.Id) || !friend.Online)
-			{
-				server.Log(name, "    " + packet.friendToJoinId + " is no friend online to join");
-				return;
-			}
-			server.Log(name, "    joins " + friend.Name);
-			StartMatch(false);
 		}
 
 		// Invites sent through Facebook: coins for each, as the game settings say.

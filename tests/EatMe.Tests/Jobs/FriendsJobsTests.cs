@@ -131,7 +131,7 @@ namespace EatMe.Tests.Jobs
 		public void S4_J13_AGameInvitationAcceptedJoinsTheFriend()
 		{
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Mia invites you to play"), 5f), game.Screen);
-			TapUntil("AcceptButton", () => Logged("joins Mia"));
+			TapUntil("AcceptButton", () => Logged("in  CM_PLAY_WITH_FRIEND friendToJoinId=" + Players.MiaId));
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("InviteNotificationView"), 2f), game.Screen);
 		}
 
@@ -144,7 +144,7 @@ namespace EatMe.Tests.Jobs
 			TapUntil("InviteButton", () => Row("Zoe") != null);
 			Assert.Equal("Friends_ingame", Row("Zoe").status.text);
 			Assert.StartsWith("Join in ", Row("Zoe").joinText.text);
-			TapUntil("joinButton", () => Logged("joins Zoe"));
+			TapUntil("joinButton", () => Logged("in  CM_PLAY_WITH_FRIEND friendToJoinId=" + Players.ZoeId));
 		}
 
 		// J27: the top-bar name opens the player's own profile, a friend's row that friend's.
@@ -304,7 +304,7 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J26, J29: what the server refuses is answered: a gift nobody asked for brings the error popup; a request to an
-		// id nobody has, or to a friend already, is not taken.
+		// id nobody has (here from the post-battle suggestion), or to a friend already, is not taken.
 		[Fact]
 		public void S9_J26_J29_RefusedGiftsAndRequestsAreAnswered()
 		{
@@ -313,7 +313,10 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("Gift_karmaErrorHeading", game.Screen);
 			PopupController<GenericPopupController>.Instance.Hide();
 
-			Singleton<FriendService>.Instance.SendFriendInvitation(999999);
+			PopupController<PostBattleInvitePopupController>.Instance.Show(new Calleza.Packets.FriendDataBasePD { id = 999999, displayName = "Kim" });
+			Assert.Contains("\"Kim\"", game.Screen);
+			Tap("InviteButton");
+			Assert.False(PopupController<PostBattleInvitePopupController>.Instance.isVisible);
 			Singleton<FriendService>.Instance.SendFriendInvitation(Players.MiaId);
 			Assert.True(game.RunUntil(() => Logged("friend request to " + Players.MiaId + " not taken"), 5f));
 			Assert.True(Logged("friend request to 999999 not taken"));
