@@ -280,21 +280,26 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Count("Leo notified") == sent + 1, 5f));
 		}
 
-		// J25: social friends' ids go to the server once: it finds the players among them, the others leave the list,
-		// and a refresh sends nothing again.
+		// J25, J28: social friends' ids go to the server once: it finds the players among them, the others leave the
+		// list, and a refresh sends nothing again. A found friend notified on this device less than 24 h ago stays so.
 		[Fact]
 		public void S9_J25_SocialFriendsIdsAreSentOnce()
 		{
 			var friends = Singleton<FriendService>.Instance;
 			int sent = Count("in  CM_PLAYERS_STATUS_EX");
+			PlayerPrefs.SetString("InviteFriendTime_" + Players.ZoeId, System.DateTime.Now.AddHours(-23).Ticks.ToString());
+			PlayerPrefs.SetString("InviteFriendTime_" + Players.LeoId, System.DateTime.Now.AddHours(-25).Ticks.ToString());
 			friends.OnSocialFriendDataReceived(new List<FriendData>
 			{
 				new FriendData { SocialNetworkId = "g-zoe", Type = FriendData.FriendType.PlayService, Name = "Zoe" },
+				new FriendData { SocialNetworkId = "g-leo", Type = FriendData.FriendType.PlayService, Name = "Leo" },
 				new FriendData { SocialNetworkId = "g-nobody", Type = FriendData.FriendType.PlayService, Name = "Nobody" }
 			});
 			Assert.True(game.RunUntil(() => friends.GetFriends().Any(f => f.SocialNetworkId == "g-zoe"), 5f));
 			Assert.Equal(Players.ZoeId, friends.GetFriends().First(f => f.SocialNetworkId == "g-zoe").PlayerId);
 			Assert.DoesNotContain(friends.GetFriends(), f => f.SocialNetworkId == "g-nobody");
+			Assert.True(friends.GetFriends().First(f => f.SocialNetworkId == "g-zoe").HasNotifiedInLast24h);
+			Assert.False(friends.GetFriends().First(f => f.SocialNetworkId == "g-leo").HasNotifiedInLast24h);
 
 			friends.RefreshFriendsStatus();
 			friends.RefreshFriendsStatus();
