@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using EatMe.Popup;
 using UnityEngine;
 
@@ -34,10 +35,20 @@ namespace BranoVex.Util
 			get { return isPopupShown; }
 		}
 
+		// A popup's objects wake and start as the prefab loads, so its views are ready by the first Show; one not shown by
+		// then hides once they all have started.
 		protected virtual void Awake()
 		{
 			instance = (T)this;
-			gameObject.SetActive(false);
+		}
+
+		protected virtual IEnumerator Start()
+		{
+			yield return null;
+			if (!isPopupShown)
+			{
+				gameObject.SetActive(false);
+			}
 		}
 
 		public virtual void Show()
