@@ -25,7 +25,7 @@ namespace LocalServer
 		}
 
 		// Leo is offline and asks every new player to be friends; Mia is in the lobby, asks for the resource and invites
-		// a new friend to a game; Zoe is in a match. Mia and Zoe take a friend request at once.
+		// a new friend to a game; Zoe is in a match. Each takes a friend request at once.
 		public static Account[] OtherPlayers(DateTime now)
 		{
 			return new[]
