@@ -1,6 +1,6 @@
 // Stand-in for the game's auth and master server: friends (J25-J29, J13). The friends list and presence, friend
-// requests both ways, profiles of other players, notifying and inviting friends, and gifts (CM_PLAY_WITH_FRIEND
-// starts a match in the match's file).
+// requests both ways, profiles of other players, notifying and inviting friends, the friend a player joins in a match
+// (CM_PLAY_WITH_FRIEND starts it in the match's file), and gifts.
 // Another player of GameData answers at once: it takes a request, gives an asked item every GameData.GiftEveryMs.
 using System;
 using System.Linq;
@@ -126,7 +126,20 @@ namespace LocalServer
 			}
 		}
 
-		// Invites sent through Facebook: coins for each, as the game settings say.
+		// The friend online a CM_PLAY_WITH_FRIEND names, who then plays in the match (MasterSession.Match.cs); null if none.
+		private Account FriendToJoin(long id)
+		{
+			Account friend = server.FindAccount(id);
+			if (friend == null || !account.Friends.Contains(id) || !friend.Online)
+			{
+				server.Log(name, "    " + id + " is no friend online to join");
+				return null;
+			}
+			server.Log(name, "    joins " + friend.Name);
+			return friend;
+		}
+
+				// Invites sent through Facebook: coins for each, as the game settings say.
 		private void On(CM_FB_INVITES_REQUEST packet)
 		{
 			int reward = packet.invitedFbFriendIds.Length * GameData.Settings().fbFriendInviteChipReward;

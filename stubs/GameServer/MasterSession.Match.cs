@@ -21,10 +21,11 @@ namespace LocalServer
 	{
 		private Match match;
 
-		private void StartMatch(bool tournament)
+		// friend: the friend the player joins, who plays in the match too (MasterSession.Friends.cs).
+		private void StartMatch(bool tournament, Account friend = null)
 		{
 			StopMatch();
-			match = new Match(this, tournament);
+			match = new Match(this, tournament) { Friend = friend };
 			match.Begin();
 		}
 
@@ -35,7 +36,10 @@ namespace LocalServer
 
 		private void On(CM_PLAY packet) => StartMatch(false);
 
-		private void On(CM_PLAY_WITH_FRIEND packet) => StartMatch(false);
+		private void On(CM_PLAY_WITH_FRIEND packet)
+		{
+			StartMatch(false, FriendToJoin(packet.friendToJoinId));
+		}
 
 		private void On(CM_MOVE_TOWARD_POINT packet) => match?.MoveToward(packet.x, packet.y);
 
@@ -116,6 +120,7 @@ namespace LocalServer
 			long startMs;
 			int frame, endFrame, lastSplitFrame = -1000, lastEggFrame = -1000;
 			short nextEaterId = BigEaterId + 1, nextEggId = 1;
+			public Account Friend; // an eater of theirs waits by the big eater and stands in the standings
 			bool hasTarget, hasDirection, over;
 			float targetX, targetY, directionX, directionY;
 			int score, foodEaten, kills, bestRank = int.MaxValue;
@@ -140,6 +145,10 @@ namespace LocalServer
 				startMs = GameServer.NowMs;
 				endFrame = GameData.MatchSeconds * 1000 / FrameMs;
 				eaters.Add(new Eater { Id = BigEaterId, Owner = -1, Name = "Big Bob", X = GameData.BigEaterX, Y = GameData.BigEaterY, Food = GameData.BigEaterFood });
+				if (Friend != null)
+				{
+					eaters.Add(new Eater { Id = nextEaterId++, Owner = Friend.Id, Name = Friend.Name, X = -GameData.BigEaterX, Y = GameData.BigEaterY, Food = GameData.StartFood });
+				}
 				for (short id = 1; id <= GameData.FoodCount; id++)
 				{
 					food[id] = RandomPoint();
@@ -418,6 +427,10 @@ namespace LocalServer
 					new WorldLeaderboardEntry { displayName = account.Name, points = (short)score, ownerId = account.Id },
 					new WorldLeaderboardEntry { displayName = "Big Bob", points = (short)eaters.First(e => e.Id == BigEaterId).Food, ownerId = -1 }
 				};
+				if (Friend != null)
+				{
+					entries.Add(new WorldLeaderboardEntry { displayName = Friend.Name, points = (short)GameData.StartFood, ownerId = Friend.Id });
+				}
 				return entries.OrderByDescending(e => e.points).ToList();
 			}
 

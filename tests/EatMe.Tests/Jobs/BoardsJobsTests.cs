@@ -91,7 +91,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("RewardTitle_DAILY", game.Screen);
 			Tap("switchPrizeBtn", Row(1, 40, "Barracuda"));
 
-			Tap("friendBtn", Row(1, 0, account.Name));
+			Tap("friendBtn", "\"0\" \"" + account.Name + "\""); // beside the friends other jobs made
 			Assert.DoesNotContain("Barracuda", game.Screen);
 			Assert.Equal(0, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=3 "));
 

@@ -125,26 +125,57 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal("1", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().FriendCountText.text); // online friends
 		}
 
-		// J13: Mia, a new friend, invites the player: the notification slides in at the top; accepted, the game asks to
-		// join her and the notification slides out.
-		[Fact]
-		public void S4_J13_AGameInvitationAcceptedJoinsTheFriend()
+		// A match of two seconds, its results (what they show), and back to the lobby.
+		string PlayTheMatch(System.Action start)
 		{
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Mia invites you to play"), 5f), game.Screen);
-			TapUntil("AcceptButton", () => Logged("in  CM_PLAY_WITH_FRIEND friendToJoinId=" + Players.MiaId));
-			Assert.True(game.RunUntil(() => !game.Screen.Contains("InviteNotificationView"), 2f), game.Screen);
+			Players.MatchSeconds = 2;
+			string results = null;
+			try
+			{
+				start();
+				Assert.True(game.RunUntil(() => game.ResultsShown && (results = game.Screen).Contains("[ContinueButton]") && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
+				Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f), game.Screen);
+				Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
+				game.RunUntil(() => false, 2f); // the lobby's own profile request answered
+			}
+			finally
+			{
+				Players.MatchSeconds = 90;
+			}
+			return results;
 		}
 
-		// J13: Zoe, found and befriended, is in a match: her row offers to join it while it has time left.
+		// J13: Mia, a new friend, invites the player: the notification slides in at the top; accepted, it slides out and
+		// a match starts with Mia in it.
 		[Fact]
-		public void S5_J13_JoiningAFriendInAMatchAsksToPlayWithHer()
+		public void S4_J13_AGameInvitationAcceptedStartsAMatchWithTheFriend()
+		{
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Mia invites you to play"), 5f), game.Screen);
+			string results = PlayTheMatch(() =>
+			{
+				TapUntil("AcceptButton", () => game.InMatch);
+				Assert.True(Logged("joins Mia"));
+				Assert.DoesNotContain("InviteNotificationView", game.Screen);
+			});
+			Assert.Matches("Result:\\s+\"\\d\"\\s+\"Mia\"", results);
+		}
+
+		// J13: Zoe, found and befriended, is in a match: her row offers to join it while it has time left; joined, the
+		// match starts with Zoe in it.
+		[Fact]
+		public void S5_J13_JoiningAFriendInAMatchPlaysWithHer()
 		{
 			OpenFriendsPage();
 			Search(Players.ZoeId.ToString(), () => game.Screen.Contains("Invite Zoe?"));
 			TapUntil("InviteButton", () => Row("Zoe") != null);
 			Assert.Equal("Friends_ingame", Row("Zoe").status.text);
 			Assert.StartsWith("Join in ", Row("Zoe").joinText.text);
-			TapUntil("joinButton", () => Logged("in  CM_PLAY_WITH_FRIEND friendToJoinId=" + Players.ZoeId));
+			string results = PlayTheMatch(() =>
+			{
+				TapUntil("joinButton", () => game.InMatch);
+				Assert.True(Logged("joins Zoe"));
+			});
+			Assert.Matches("Result:\\s+\"\\d\"\\s+\"Zoe\"", results);
 		}
 
 		// J27: the top-bar name opens the player's own profile, a friend's row that friend's.
@@ -163,7 +194,7 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J28: an offline friend is notified once: his row says so, and "invite all" leaves him out the same day; an
-		// online friend queued for the next match is invited when it starts.
+		// online friend queued for the next match is invited when Play starts it.
 		[Fact]
 		public void S7_J28_AnOfflineFriendIsNotifiedOnceAndAnOnlineOneInvitedAtPlay()
 		{
@@ -178,8 +209,10 @@ namespace EatMe.Tests.Jobs
 
 			Row("Mia").inviteButton.Press();
 			Assert.True(game.RunUntil(() => Row("Mia").actionTaken.isActiveAndEnabled, 2f), game.Screen);
-			Singleton<FriendService>.Instance.FireQueuedFriendInvitations(); // as Play does before CM_PLAY
-			Assert.True(game.RunUntil(() => Logged("Mia invited to the next match"), 5f));
+			Tap("Battle");
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[playButton]"), 2f), game.Screen);
+			PlayTheMatch(() => TapUntil("playButton", () => game.InMatch));
+			Assert.True(Logged("Mia invited to the next match"));
 		}
 
 		// J29: the player asks for an item, friends give it, the player collects it; then gives one to Mia.
