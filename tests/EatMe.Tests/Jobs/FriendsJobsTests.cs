@@ -26,17 +26,30 @@ namespace EatMe.Tests.Jobs
 
 	[Collection("Game")]
 	[TestCaseOrderer("EatMe.Tests.Jobs.ByName", "EatMe.Tests")]
-	public class FriendsJobsTests
+	public class FriendsJobsTests : System.IDisposable
 	{
 		static readonly List<string> serverLog = new List<string>();
+		static bool newPlayer;
 		readonly BootedGame game;
 
+		// The class's first test starts as a new player; the others go on with what it did.
 		public FriendsJobsTests(BootedGame game)
 		{
 			this.game = game;
+			if (!newPlayer)
+			{
+				game.NewPlayer();
+				newPlayer = true;
+			}
 			game.StartServer();
 			game.Server.Output = line => { lock (serverLog) serverLog.Add(line); };
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		// Each test leaves the lobby on its Battle page, as the other classes sharing the game expect it.
+		public void Dispose()
+		{
+			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
 
 		static bool Logged(string text)
