@@ -146,7 +146,7 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				start();
-				Assert.True(game.RunUntil(() => game.ResultsShown && (results = game.Screen).Contains("[ContinueButton]") && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
+				Assert.True(game.RunUntil(() => game.ResultsShown && (results = game.Screen).Contains("[ContinueButton]") && results.Contains("\"" + Me.Name + "\"") && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
 				Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f), game.Screen);
 				Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 				game.RunUntil(() => false, 2f); // the lobby's own profile request answered
