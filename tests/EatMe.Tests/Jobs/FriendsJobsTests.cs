@@ -25,7 +25,7 @@ namespace EatMe.Tests.Jobs
 	}
 
 	[Collection("Game")]
-	[TestCaseOrderer("EatMe.Tests.Jobs.ByName", "EatMe.Tests")]
+	[TestCaseOrderer("EatMe.Tests.Jobs.ByName", "Friends.Tests")]
 	public class FriendsJobsTests : System.IDisposable
 	{
 		static readonly List<string> serverLog = new List<string>();
