@@ -55,6 +55,11 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
 			}
+			else if (command.StartsWith("type "))
+			{
+				string[] words = command.Substring(5).Trim().Split(' ', 2);
+				if (!TouchScreen.Type(words[0], words.Length > 1 ? words[1] : string.Empty)) Console.WriteLine("no input field shown named " + words[0]);
+			}
 			else if (command.StartsWith("touch ") && Numbers(command, out float[] at))
 			{
 				TouchScreen.Touch(at[0], at[1]);
@@ -85,7 +90,7 @@ namespace EatMe.Host
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | set SLIDER VALUE | touch X Y | release | joystick DX DY | doubletap X Y | pause | resume | quit");
+				Console.WriteLine("commands: screen | tap NAME | type NAME TEXT | set SLIDER VALUE | touch X Y | release | joystick DX DY | doubletap X Y | pause | resume | quit");
 			}
 		}
 

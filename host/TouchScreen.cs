@@ -9,8 +9,9 @@ using UnityEngine.UI;
 namespace EatMe.Host
 {
 	// The touch screen as text: what is shown (buttons, toggles with on/off and sliders with their value, by name with
-	// their labels; the texts), a tap on a button or toggle, and a slider dragged to a value.
-	// Hidden: inactive objects, disabled components, and whatever sits under a CanvasGroup faded to 0.
+	// their labels; the texts), a tap on a button or toggle, a slider dragged to a value, and text typed in a field.
+	// Hidden: inactive objects, disabled components, whatever sits under a CanvasGroup faded to 0, and a panel slid
+	// wholly out of a RectMask2D parent's rect (off the screen, as the top bar's invite notification waits).
 	// A finger on the play field (Touch, Release, DoubleTap) drives Input's touches and mouse button and the pointer
 	// events of the topmost shown control that takes them (tap-to-move, the joystick mode's taps), as Unity's event
 	// system would; Joystick pushes the shown on-screen joystick.
@@ -123,8 +124,26 @@ namespace EatMe.Host
 		static bool Visible(Transform t)
 		{
 			if (!t.gameObject.activeInHierarchy) return false;
+			if (t is RectTransform r && t.parent is RectTransform p && p.GetComponent<RectMask2D>() != null && Outside(r, p)) return false;
 			var group = t.GetComponent<CanvasGroup>();
 			return group == null || !group.enabled || group.alpha > 0f;
+		}
+
+		static bool Outside(RectTransform r, RectTransform parent)
+		{
+			Rect own = r.rect, room = parent.rect;
+			float x = r.localPosition.x + own.x, y = r.localPosition.y + own.y;
+			return x >= room.x + room.width || x + own.width <= room.x || y >= room.y + room.height || y + own.height <= room.y;
+		}
+
+		// Types the text into the shown input field of that object name, as a player ends an edit; false if none.
+		public static bool Type(string name, string text)
+		{
+			var field = Roots().SelectMany(Shown).Where(t => t.name == name).Select(t => t.GetComponent<InputField>()).LastOrDefault(f => f != null && f.isActiveAndEnabled);
+			if (field == null) return false;
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+			return true;
 		}
 
 		static IEnumerable<Transform> Shown(Transform t)

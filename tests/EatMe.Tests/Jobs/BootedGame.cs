@@ -51,6 +51,7 @@ namespace EatMe.Tests.Jobs
 				PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
 				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_TASK", "0"); // the task and quest buttons open without matches played
 				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_QUEST", "0");
+				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_FRIEND", "0"); // the Friends page open before its match count
 			}
 			NewProcess();
 			BeforeStart();
