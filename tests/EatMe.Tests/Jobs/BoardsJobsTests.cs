@@ -66,6 +66,16 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => !view.LoadingPanel.activeSelf, 5f), game.Screen);
 		}
 
+		// Taps a fish panel's battle button; the tournament match runs to its results, then Continue (and the won bowl's
+		// Claim or Discard) goes back to the lobby.
+		void PlayTournamentMatch(string battleButton)
+		{
+			Assert.True(TouchScreen.Tap(battleButton), game.Screen);
+			Assert.True(game.RunUntil(() => game.ResultsShown && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
+		}
+
 		static string Row(int rank, long points, string name) => "[LobbyLeaderboardRankItemView(Clone)] \"" + rank + "\" \"" + points + "\" \"" + name + "\"";
 
 		// J23: the global board lists the players by points with the player's own rank; weekly and daily are each asked
@@ -155,21 +165,27 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"1/3\"", game.Screen); // one ticket of at most three
 			Assert.Equal(2, GameDataContainer.PlayerData.StarCount);
 
-			Tap("battleBtn", "LoadingView");
-			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False ") == 1, 3f));
-			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
-			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
-			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
-			LoadingController.Instance.LoadCompleted(); // until a match runs: its end brings the lobby back
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+			int matchSeconds = ServerData.MatchSeconds;
+			ServerData.MatchSeconds = 2;
+			try
+			{
+				PlayTournamentMatch("battleBtn");
+				Assert.Equal(1, Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False "));
+				Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
+				Assert.True(account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now));
+				Assert.True(FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0);
 
-			Tap("Tournament", "[battleNowBtn]");
-			Assert.DoesNotContain("[battleBtn]", game.Screen);
-			Tap("battleNowBtn", "LoadingView");
-			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
-			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
-			LoadingController.Instance.LoadCompleted();
-			Assert.True(game.RunUntil(() => !LoadingController.Instance.isLoading, 3f));
+				Tap("Tournament", "[battleNowBtn]");
+				Assert.DoesNotContain("[battleBtn]", game.Screen);
+				PlayTournamentMatch("battleNowBtn");
+				Assert.Equal(1, Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True "));
+				Assert.Equal(0, account.Tickets);
+				Assert.Equal(0, GameDataContainer.PlayerData.TicketCount);
+			}
+			finally
+			{
+				ServerData.MatchSeconds = matchSeconds;
+			}
 
 			Tap("Tournament", "tournamentFishPanelView:");
 			var panel = Object.FindObjectOfType<TournamentsFishPanelView>();
