@@ -36,6 +36,8 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
 			PlayerPrefs.SetInt("TutorialStateNew", (int)TutorialState.COMPLETED);
+			PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_TASK", "0"); // the task and quest buttons open without matches played
+			PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_QUEST", "0");
 			Server.Start(0, 0);
 			serverUp = true;
 			FirstScene.Build();
