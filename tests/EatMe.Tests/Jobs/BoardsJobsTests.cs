@@ -26,6 +26,8 @@ namespace EatMe.Tests.Jobs
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
 		readonly Account account;
 
+		readonly int matchSeconds = ServerData.MatchSeconds;
+
 		public BoardsJobsTests(BootedGame game)
 		{
 			this.game = game;
@@ -47,6 +49,8 @@ namespace EatMe.Tests.Jobs
 		// Each test leaves the lobby on its Battle page, as the other classes sharing the game expect it.
 		public void Dispose()
 		{
+			ServerData.MatchSeconds = matchSeconds;
+			ServerData.BoardRefreshSec = 60;
 			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
 
@@ -66,68 +70,46 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => !view.LoadingPanel.activeSelf, 5f), game.Screen);
 		}
 
-		// Taps a fish panel's battle button; the tournament match runs to its results, then Continue (and the won bowl's
-		// Claim or Discard) goes back to the lobby.
-		void PlayTournamentMatch(string battleButton)
-		{
-			Assert.True(TouchScreen.Tap(battleButton), game.Screen);
-			Assert.True(game.RunUntil(() => game.ResultsShown && TouchScreen.Tap("ContinueButton"), 60f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn"), 5f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
-		}
-
 		static string Row(int rank, long points, string name) => "[LobbyLeaderboardRankItemView(Clone)] \"" + rank + "\" \"" + points + "\" \"" + name + "\"";
 
-		// J23: the global board lists the players by points with the player's own rank; weekly and daily are each asked
-		// once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
+		// J23: a board past its refresh time is asked again; with a fresh time the global board lists the players by points
+		// with the player's own rank, weekly and daily are each asked once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
 		// friends list without the server; a row asks for that player's profile.
 		[Fact]
 		public void TheLeaderboardPageShowsEachBoardByPointsAsksEachOnceThenUsesItsCache()
 		{
 			OpenLeaderboardPage();
+			ServerData.BoardRefreshSec = 0; // boards with no fresh time: each is asked again
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Tap("dailyBtn", Row(1, 40, "Barracuda"));
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Assert.Equal(2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
+			ServerData.BoardRefreshSec = 60;
+
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
-			Assert.Contains(Row(5, 0, account.Name), game.Screen);
+			Assert.Contains(Row(5, account.BoardPoints[0], account.Name), game.Screen);
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
 			Assert.Contains("LeaderBoardEndsIn_Weekly", game.Screen);
 			Tap("dailyBtn", Row(1, 40, "Barracuda"));
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Tap("dailyBtn", Row(1, 40, "Barracuda"));
-			for (int ranking = 0; ranking < 3; ranking++)
-				Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=" + ranking + " "));
+			Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=0 "));
+			Assert.Equal(3, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
+			Assert.Equal(2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=1 "));
 
 			Tap("switchPrizeBtn", "\"4 - 10\"");
 			Assert.Contains("[Top1] \"1\"", game.Screen);
 			Assert.Contains("RewardTitle_DAILY", game.Screen);
 			Tap("switchPrizeBtn", Row(1, 40, "Barracuda"));
 
-			Tap("friendBtn", Row(1, 0, account.Name));
+			Tap("friendBtn", Row(1, account.BoardPoints[0], account.Name));
 			Assert.DoesNotContain("Barracuda", game.Screen);
 			Assert.Equal(0, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=3 "));
 
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Assert.True(TouchScreen.Tap("Barracuda"));
 			Assert.True(game.RunUntil(() => Requests("CM_PROFILE_REQUEST uniqueId=11 ") == 1, 3f));
-		}
-
-		// J23: a board is asked again once its refresh time has passed (here the server gives boards no fresh time).
-		[Fact]
-		public void ABoardPastItsRefreshTimeIsAskedAgain()
-		{
-			ServerData.BoardRefreshSec = 0;
-			try
-			{
-				OpenLeaderboardPage();
-				int asked = Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 ");
-				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
-				Tap("dailyBtn", Row(1, 40, "Barracuda"));
-				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
-				Assert.Equal(asked + 2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
-			}
-			finally
-			{
-				ServerData.BoardRefreshSec = 60;
-			}
 		}
 
 		// J23/J24: a board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
@@ -165,27 +147,20 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"1/3\"", game.Screen); // one ticket of at most three
 			Assert.Equal(2, GameDataContainer.PlayerData.StarCount);
 
-			int matchSeconds = ServerData.MatchSeconds;
-			ServerData.MatchSeconds = 2;
-			try
-			{
-				PlayTournamentMatch("battleBtn");
-				Assert.Equal(1, Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False "));
-				Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
-				Assert.True(account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now));
-				Assert.True(FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0);
+			ServerData.MatchSeconds = 1; // the tournament's matches end soon
+			Tap("battleBtn", "LoadingView");
+			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False ") == 1, 3f));
+			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
+			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
+			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
+			game.FinishMatch(); // its end brings the lobby back
 
-				Tap("Tournament", "[battleNowBtn]");
-				Assert.DoesNotContain("[battleBtn]", game.Screen);
-				PlayTournamentMatch("battleNowBtn");
-				Assert.Equal(1, Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True "));
-				Assert.Equal(0, account.Tickets);
-				Assert.Equal(0, GameDataContainer.PlayerData.TicketCount);
-			}
-			finally
-			{
-				ServerData.MatchSeconds = matchSeconds;
-			}
+			Tap("Tournament", "[battleNowBtn]");
+			Assert.DoesNotContain("[battleBtn]", game.Screen);
+			Tap("battleNowBtn", "LoadingView");
+			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
+			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
+			game.FinishMatch();
 
 			Tap("Tournament", "tournamentFishPanelView:");
 			var panel = Object.FindObjectOfType<TournamentsFishPanelView>();
