@@ -1,0 +1,207 @@
+using System.Collections.Generic;
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Packets;
+using Calleza.Enums;
+using EatMe.FishBowl;
+using EatMe.GameState;
+using EatMe.Food;
+using EatMe.Host;
+using EatMe.Tutorial;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// A fresh device: no PlayerPrefs, so the game starts in the first-run tutorial.
+	public class FreshGame : BootedGame
+	{
+		public readonly List<TutorialState> Steps = new List<TutorialState>();
+		public readonly Dictionary<TutorialState, string> Screens = new Dictionary<TutorialState, string>();
+		bool played;
+
+		public FreshGame() : base(false)
+		{
+		}
+
+		public static TutorialStateService Tutorial => Singleton<TutorialStateService>.Instance;
+
+		public bool InTutorial => MonoSingleton<TutorialUI>.Instance != null && MonoSingleton<TutorialWorldService>.Instance != null
+			&& MonoSingleton<TutorialWorldService>.Instance.IsPlayerAlive;
+
+		// Plays the tutorial through as a player would, once: swims toward the food in sight, taps Split and the skill
+		// while their step asks, and claims the reward; notes each step and the screen it opens with.
+		public void PlayTutorial()
+		{
+			if (played) return;
+			played = true;
+			Assert.True(RunUntil(() => InTutorial && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY, 20f), Screen);
+			while (Tutorial.currentState != TutorialState.COMPLETED && Time.unscaledTime < 300f)
+			{
+				TutorialState state = Tutorial.currentState;
+				if (Steps.Count == 0 || Steps[Steps.Count - 1] != state)
+				{
+					Steps.Add(state);
+					Screens[state] = Screen;
+				}
+				var world = MonoSingleton<TutorialWorldService>.Instance;
+				if (world.IsPlayerAlive && world.ComputerFish != null) Touch(world.PlayerParentFish.transform.position - world.ComputerFish.transform.position);
+				else if (world.IsPlayerAlive) TouchTowardFood();
+				if (state == TutorialState.SPLIT) TouchScreen.Tap("Split");
+				if (state == TutorialState.POO) TouchScreen.Tap("Skill");
+				if (state == TutorialState.REWARD) TouchScreen.Tap("CliamBtn");
+				PlayerLoop.RealTime = state == TutorialState.POO; // the skill button's cooldown runs on the clock of the day
+				RunUntil(() => false, 0.5f);
+			}
+			PlayerLoop.RealTime = false;
+			Assert.True(RunUntil(() => InLobby, 20f), Screen);
+		}
+
+		// A finger held on the tap-to-move area, toward the food nearest the player's fish (as the event system hands it on).
+		public static void TouchTowardFood()
+		{
+			TutorialFishController player = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish;
+			Vector3 fish = player.transform.position;
+			// food close by to one side would take a turn tighter than the fish's: that waits until it is ahead
+			Transform nearest = MonoSingleton<TutorialFoodSpawner>.Instance.GetComponentsInChildren<FoodController>()
+				.Select(food => food.transform).OrderBy(food => (food.position - fish).sqrMagnitude)
+				.FirstOrDefault(food => (food.position - fish).magnitude > 4f || Vector3.Dot((food.position - fish).normalized, player.faceDirection) > 0.8f);
+			Touch(nearest != null ? nearest.position - fish : Vector3.right);
+		}
+
+		// A finger held on the tap-to-move area in that direction from the player's fish.
+		public static void Touch(Vector3 direction)
+		{
+			Vector3 target = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.transform.position + direction.normalized * 8f;
+			MonoSingleton<TutorialGameUI>.Instance.tapControl.OnPointerDown(new PointerEventData { position = Tutorial.GetMainCamera().WorldToScreenPoint(target) });
+		}
+	}
+
+	public class TapToMoveGame : FreshGame
+	{
+		protected override void BeforeStart()
+		{
+			PlayerPrefs.SetString("DEFAULT_CONTROLS", "TAP");
+		}
+	}
+
+	[Collection("Engine")]
+	public class TutorialJobsTests : IClassFixture<TapToMoveGame>
+	{
+		readonly TapToMoveGame game;
+
+		public TutorialJobsTests(TapToMoveGame game)
+		{
+			this.game = game;
+			game.PlayTutorial();
+		}
+
+		// J5: a fresh device starts in the tutorial; each step shows its instruction and moves on as the player does it;
+		// the reward's claim ends in the lobby with the tutorial's bowl in a slot.
+		[Fact]
+		public void TheTutorialRunsItsStepsInOrderAndEndsInTheLobbyWithTheTutorialBowl()
+		{
+			Assert.Equal(new[] { TutorialState.EAT_FOOD, TutorialState.SPLIT, TutorialState.REGROUP, TutorialState.POO, TutorialState.TIMER,
+				TutorialState.LEADERBOARD, TutorialState.FAKE_GAME, TutorialState.REWARD }, game.Steps);
+			Assert.DoesNotContain("LobbyView", game.FirstScreen);
+			Assert.Contains("TutorialEatFoodHeader", game.Screens[TutorialState.EAT_FOOD]);
+			Assert.Contains("[Split]", game.Screens[TutorialState.SPLIT]);
+			Assert.Contains("[Skill]", game.Screens[TutorialState.POO]);
+			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
+			Assert.Contains("TutorialTimerHeader", game.Screens[TutorialState.TIMER]);
+			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
+			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
+
+			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			Assert.Contains(account.Slots, s => s.item.rarity == FishBowlRarity.TUTORIAL);
+			Assert.Contains("LobbyView", game.Screen);
+			Assert.DoesNotContain("TutorialPanel", game.Screen);
+			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+		}
+
+		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
+		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
+		// where the callouts point at Start unlock and then, once it is tapped, at Open now.
+		[Fact]
+		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
+		{
+			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FISH_BOWL_SLOT"), 10f), game.Screen);
+			string callout = game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:"));
+			Assert.Contains("FishBowlSlot", callout);
+			Assert.Contains("[slotButton]", callout);
+			Assert.Contains("5s", callout); // the tutorial bowl's unlock time
+
+			Assert.True(TouchScreen.Tap("slotButton"), game.Screen);
+			Assert.True(game.RunUntil(() => PopupController<FishBowlPopupController>.Instance.isPopupShown, 5f), game.Screen);
+			Assert.Contains("FishBowlRarity_TUTORIAL", game.Screen);
+			Assert.DoesNotContain("Tutorial_TAP_FISH_BOWL_SLOT", game.Screen);
+
+			// in the bowl's popup the callouts go on: Start unlock, then Open now
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_START_UNLOCK"), 5f), game.Screen);
+			Assert.Contains("[StartUnlockButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+			Assert.True(TouchScreen.Tap("StartUnlockButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FORCE_OPEN"), 5f), game.Screen);
+			Assert.Contains("[OpenNowButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+		}
+
+		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
+		// the server gives the tutorial bowl once: a later CM_TUTORIAL_REWARD is answered with slot -1 and no bowl.
+		[Fact]
+		public void TheCompletedTutorialIsSavedAndItsRewardIsGivenOnce()
+		{
+			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
+			Assert.True(FreshGame.Tutorial.IsTutorialCompleted);
+			Assert.False(FreshGame.Tutorial.IsPlayingTutorial);
+
+			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			int bowls = account.Slots.Count(s => s.state != FishBowlSlotState.EMPTY);
+			string answer = null;
+			game.Server.Output = line => { if (line.Contains("out SM_TUTORIAL_REWARD")) answer = line; };
+			NetServer.INSTANCE.SendPacket(new CM_TUTORIAL_REWARD());
+			Assert.True(game.RunUntil(() => answer != null, 5f));
+			game.Server.Output = line => { };
+			Assert.EndsWith("slotId=-1", answer);
+			Assert.Equal(bowls, account.Slots.Count(s => s.state != FishBowlSlotState.EMPTY));
+		}
+	}
+
+	[Collection("Engine")]
+	public class TutorialSkipJobsTests : IClassFixture<TapToMoveGame>
+	{
+		readonly TapToMoveGame game;
+
+		public TutorialSkipJobsTests(TapToMoveGame game)
+		{
+			this.game = game;
+		}
+
+		// J5: Skip shows from the split step on; its popup's Yes ends the tutorial in the same lobby, with the tutorial bowl.
+		[Fact]
+		public void SkipAndYesEndTheTutorialInTheLobbyWithTheTutorialBowl()
+		{
+			Assert.True(game.RunUntil(() => game.InTutorial && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY, 20f), game.Screen);
+			Assert.DoesNotContain("[Skip]", game.Screen);
+			Assert.True(game.RunUntil(() =>
+			{
+				FreshGame.TouchTowardFood();
+				return FreshGame.Tutorial.currentState == TutorialState.SPLIT;
+			}, 60f), game.Screen);
+
+			Assert.True(TouchScreen.Tap("Skip"), game.Screen);
+			PlayerLoop.Run(2);
+			Assert.Contains("[Yes]", game.Screen);
+			Assert.True(TouchScreen.Tap("Yes"), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby, 20f), game.Screen);
+
+			Assert.DoesNotContain("TutorialPanel", game.Screen);
+			Assert.Contains("[playButton]", game.Screen);
+			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
+			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+		}
+	}
+}
