@@ -154,6 +154,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
 			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
 			game.FinishMatch(); // its end brings the lobby back
+			Assert.True(account.TournamentPoints > 0); // the match's trophies, on the tournament board
 
 			Tap("Tournament", "[battleNowBtn]");
 			Assert.DoesNotContain("[battleBtn]", game.Screen);
