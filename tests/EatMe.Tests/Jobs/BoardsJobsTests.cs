@@ -50,6 +50,7 @@ namespace EatMe.Tests.Jobs
 		public void Dispose()
 		{
 			ServerData.MatchSeconds = matchSeconds;
+			ServerData.BoardRefreshSec = 60;
 			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
 
@@ -71,13 +72,20 @@ namespace EatMe.Tests.Jobs
 
 		static string Row(int rank, long points, string name) => "[LobbyLeaderboardRankItemView(Clone)] \"" + rank + "\" \"" + points + "\" \"" + name + "\"";
 
-		// J23: the global board lists the players by points with the player's own rank; weekly and daily are each asked
-		// once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
+		// J23: a board past its refresh time is asked again; with a fresh time the global board lists the players by points
+		// with the player's own rank, weekly and daily are each asked once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
 		// friends list without the server; a row asks for that player's profile.
 		[Fact]
 		public void TheLeaderboardPageShowsEachBoardByPointsAsksEachOnceThenUsesItsCache()
 		{
 			OpenLeaderboardPage();
+			ServerData.BoardRefreshSec = 0; // boards with no fresh time: each is asked again
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Tap("dailyBtn", Row(1, 40, "Barracuda"));
+			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
+			Assert.Equal(2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
+			ServerData.BoardRefreshSec = 60;
+
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Assert.Contains(Row(5, account.BoardPoints[0], account.Name), game.Screen);
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
@@ -86,8 +94,9 @@ namespace EatMe.Tests.Jobs
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Tap("dailyBtn", Row(1, 40, "Barracuda"));
-			for (int ranking = 0; ranking < 3; ranking++)
-				Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=" + ranking + " "));
+			Assert.Equal(1, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=0 "));
+			Assert.Equal(3, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
+			Assert.Equal(2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=1 "));
 
 			Tap("switchPrizeBtn", "\"4 - 10\"");
 			Assert.Contains("[Top1] \"1\"", game.Screen);
@@ -101,26 +110,6 @@ namespace EatMe.Tests.Jobs
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Assert.True(TouchScreen.Tap("Barracuda"));
 			Assert.True(game.RunUntil(() => Requests("CM_PROFILE_REQUEST uniqueId=11 ") == 1, 3f));
-		}
-
-		// J23: a board is asked again once its refresh time has passed (here the server gives boards no fresh time).
-		[Fact]
-		public void ABoardPastItsRefreshTimeIsAskedAgain()
-		{
-			ServerData.BoardRefreshSec = 0;
-			try
-			{
-				OpenLeaderboardPage();
-				int asked = Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 ");
-				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
-				Tap("dailyBtn", Row(1, 40, "Barracuda"));
-				Tap("weeklyBtn", Row(1, 260, "Barracuda"));
-				Assert.Equal(asked + 2, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=2 "));
-			}
-			finally
-			{
-				ServerData.BoardRefreshSec = 60;
-			}
 		}
 
 		// J23/J24: a board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
@@ -165,6 +154,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
 			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
 			game.FinishMatch(); // its end brings the lobby back
+			Assert.True(account.TournamentPoints > 0); // the match's trophies, on the tournament board
 
 			Tap("Tournament", "[battleNowBtn]");
 			Assert.DoesNotContain("[battleBtn]", game.Screen);
