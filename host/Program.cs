@@ -51,7 +51,9 @@ namespace EatMe.Host
 			else if (command.StartsWith("tap "))
 			{
 				string name = command.Substring(4).Trim();
-				if (!TouchScreen.Tap(name)) Console.WriteLine("no button shown named " + name);
+				int space = name.LastIndexOf(' '), n = 0;
+				if (space > 0 && int.TryParse(name.Substring(space + 1), out n)) name = name.Substring(0, space); // tap NAME N
+				if (!TouchScreen.Tap(name, n)) Console.WriteLine("no button shown named " + name);
 			}
 			else if (command == "quit")
 			{
@@ -59,7 +61,7 @@ namespace EatMe.Host
 			}
 			else if (command.Length > 0)
 			{
-				Console.WriteLine("commands: screen | tap NAME | quit");
+				Console.WriteLine("commands: screen | tap NAME [N] | quit");
 			}
 		}
 	}

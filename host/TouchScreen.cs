@@ -19,11 +19,13 @@ namespace EatMe.Host
 		}
 
 		// Taps the topmost shown button whose object name, or else whose label, is the name given; false if none.
-		public static bool Tap(string name)
+		// With a number n, the n-th such button in the order `screen` lists them (for a row of like buttons).
+		public static bool Tap(string name, int n = 0)
 		{
 			var shown = Buttons().ToList();
-			var button = shown.LastOrDefault(b => b.name == name)
-				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
+			var named = shown.Where(b => b.name == name).ToList();
+			if (named.Count == 0) named = shown.Where(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase))).ToList();
+			var button = n > 0 ? named.ElementAtOrDefault(n - 1) : named.LastOrDefault();
 			return button != null && button.Press();
 		}
 
@@ -38,9 +40,25 @@ namespace EatMe.Host
 			return group == null || !group.enabled || group.alpha > 0f;
 		}
 
+		// Below an object faded by its CanvasGroup, the objects whose own group ignores the groups above it.
+		static IEnumerable<Transform> Reopened(Transform t)
+		{
+			foreach (Transform child in t)
+			{
+				var group = child.GetComponent<CanvasGroup>();
+				if (!child.gameObject.activeInHierarchy) continue;
+				if (group != null && group.enabled && group.ignoreParentGroups) yield return child;
+				else foreach (var r in Reopened(child)) yield return r;
+			}
+		}
+
 		static IEnumerable<Transform> Shown(Transform t)
 		{
-			if (!Visible(t)) yield break;
+			if (!Visible(t))
+			{
+				if (t.gameObject.activeInHierarchy) foreach (var r in Reopened(t)) foreach (var shown in Shown(r)) yield return shown;
+				yield break;
+			}
 			yield return t;
 			foreach (Transform child in t)
 				foreach (var shown in Shown(child)) yield return shown;
@@ -67,7 +85,11 @@ namespace EatMe.Host
 		static List<string> Lines(Transform t)
 		{
 			var lines = new List<string>();
-			if (!Visible(t)) return lines;
+			if (!Visible(t))
+			{
+				if (t.gameObject.activeInHierarchy) foreach (var r in Reopened(t)) lines.AddRange(Lines(r));
+				return lines;
+			}
 			var button = t.GetComponent<Button>();
 			if (Usable(button))
 			{

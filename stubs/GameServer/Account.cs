@@ -54,7 +54,7 @@ namespace LocalServer
 		{
 			return new SM_PROFILE_RESPONSE
 			{
-				publicInfo = new EMPublicPlayerInfoPD { uniqueId = Id, displayName = Name, chips = Coins, collectedFishes = new sbyte[] { GameData.StarterFishId } },
+				publicInfo = new EMPublicPlayerInfoPD { uniqueId = Id, displayName = Name, chips = Coins, collectedFishes = System.Array.ConvertAll(System.Array.FindAll(Fishes, f => OwnsFish(f.fishId)), f => f.fishId) },
 				stats = Stats()
 			};
 		}

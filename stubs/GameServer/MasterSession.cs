@@ -159,9 +159,9 @@ namespace LocalServer
 			{
 				Send(slot);
 			}
-			Send(new SM_FISH_COLLECTION { fishes = new[] { GameData.StarterFish() } });
-			Send(new SM_SELECTED_FISH { fishId = GameData.StarterFishId });
-			Send(new SM_BOUGHT_SKINS { skins = new SM_BOUGHT_SKIN[0] });
+			Send(new SM_FISH_COLLECTION { fishes = account.Fishes });
+			Send(new SM_SELECTED_FISH { fishId = account.SelectedFish });
+			Send(new SM_BOUGHT_SKINS { skins = account.Skins.ToArray() });
 			// after the fish: its coin update reaches LobbyStartPlayPageController, which reads fish 0
 			Send(account.PlayerInfo());
 			Send(new SM_ITEM_INFO { itemId = GameData.TicketItemId, amount = account.Tickets });

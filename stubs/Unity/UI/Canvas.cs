@@ -12,5 +12,6 @@ namespace UnityEngine
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
 		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; } // the groups above it neither fade nor block it
 	}
 }

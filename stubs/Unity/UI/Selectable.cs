@@ -24,6 +24,7 @@ namespace UnityEngine.UI
 			{
 				CanvasGroup g = t.GetComponent<CanvasGroup>();
 				if (g != null && g.enabled && !g.interactable) return false;
+				if (g != null && g.enabled && g.ignoreParentGroups) break;
 			}
 			return true;
 		}

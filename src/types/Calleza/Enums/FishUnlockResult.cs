@@ -2,6 +2,9 @@ namespace Calleza.Enums
 {
 	public enum FishUnlockResult
 	{
-		SUCCESS
+		SUCCESS,
+		NOT_ENOUGH_ITEMS,
+		NOT_ENOUGH_CURRENCY,
+		WRONG_STATE
 	}
 }

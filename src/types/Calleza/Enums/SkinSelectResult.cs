@@ -2,5 +2,7 @@ namespace Calleza.Enums
 {
 	public enum SkinSelectResult
 	{
+		SUCCESS,
+		NOT_OWNED
 	}
 }

@@ -1,0 +1,44 @@
+// Stand-in for the game's auth and master server: the player's fish collection (evolution states and hatch timers in
+// the fish packets themselves), the selected fish, the parts held, and the skins owned.
+using System.Collections.Generic;
+using Calleza.Enums;
+using Calleza.Packets;
+
+namespace LocalServer
+{
+	public partial class Account
+	{
+		public readonly SM_FISH_INFO[] Fishes = GameData.FishCollection();
+		public readonly Dictionary<short, short> Items = GameData.StartItems();
+		public readonly List<SM_BOUGHT_SKIN> Skins = new List<SM_BOUGHT_SKIN> { new SM_BOUGHT_SKIN { fishId = GameData.StarterFishId, skinId = GameData.StarterSkinId } };
+		public sbyte SelectedFish = GameData.StarterFishId;
+
+		public SM_FISH_INFO Fish(sbyte fishId)
+		{
+			return System.Array.Find(Fishes, f => f.fishId == fishId);
+		}
+
+		public SM_FISH_EVOLUTION_INFO Evolution(sbyte fishId, sbyte evolution)
+		{
+			SM_FISH_INFO fish = Fish(fishId);
+			return fish != null && evolution >= 0 && evolution < fish.evolutions.Length ? fish.evolutions[evolution] : null;
+		}
+
+		public bool OwnsFish(sbyte fishId)
+		{
+			SM_FISH_EVOLUTION_INFO first = Evolution(fishId, 0);
+			return first != null && first.fishState == FishEvolutionState.UNLOCKED;
+		}
+
+		// Skin 0 is every fish's own look.
+		public bool OwnsSkin(sbyte fishId, sbyte skinId)
+		{
+			return skinId == 0 || Skins.Exists(s => s.fishId == fishId && s.skinId == skinId);
+		}
+
+		public short ItemCount(short itemId)
+		{
+			return Items.TryGetValue(itemId, out short amount) ? amount : (short)0;
+		}
+	}
+}
