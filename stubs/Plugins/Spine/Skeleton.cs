@@ -1,4 +1,4 @@
-// Stand-in for the Spine runtime: Skeleton, holding the tint set on it (skins and poses are not drawn here).
+// Stand-in for the Spine runtime: Skeleton, holding the tint and the skin set on it (skins and poses are not drawn here).
 using UnityEngine;
 
 namespace Spine
@@ -7,10 +7,18 @@ namespace Spine
 	{
 		Color color = Color.white;
 
-		public void SetSkin(string skinName) { }
+		public Skin Skin { get; private set; }
+
+		public void SetSkin(string skinName) { Skin = new Skin(skinName); }
 		public void SetToSetupPose() { }
 		public void UpdateWorldTransform() { }
 		public Color GetColor() => color;
 		public void SetColor(Color value) { color = value; }
+	}
+
+	public class Skin
+	{
+		public Skin(string name) { Name = name; }
+		public string Name { get; }
 	}
 }

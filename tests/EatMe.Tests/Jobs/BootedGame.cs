@@ -12,10 +12,11 @@ using UnityEngine;
 namespace EatMe.Tests.Jobs
 {
 	// The game as host/ starts it, on a device whose tutorial is done, against the server stand-in on free loopback
-	// ports; the player loop is stepped in fake time (the network is real). One start per test class: the game's
-	// singletons live for the process, as they do for an app's run.
+	// ports; the player loop is stepped in fake time (the network is real). One start per test run, shared by the test
+	// classes: the game's singletons live for the process, as they do for an app's run.
 	public sealed class BootedGame : IDisposable
 	{
+		static BootedGame started;
 		public readonly GameServer Server = new GameServer { Output = line => { } };
 		public readonly string FirstScreen; // what the screen shows three frames after the start
 		bool serverUp;
@@ -23,6 +24,13 @@ namespace EatMe.Tests.Jobs
 
 		public BootedGame()
 		{
+			if (started != null)
+			{
+				(Server, FirstScreen, prefs) = (started.Server, started.FirstScreen, started.prefs);
+				return;
+			}
+			started = this;
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => Shutdown();
 			Environment.SetEnvironmentVariable("EATME_PLAYERPREFS", prefs);
 			PlayerLoop.Reset();
 			PlayerLoop.RealTime = false;
@@ -56,17 +64,22 @@ namespace EatMe.Tests.Jobs
 
 		public void StopServer()
 		{
-			Server.Stop();
-			serverUp = false;
+			started.Server.Stop();
+			started.serverUp = false;
 		}
 
 		public void StartServer()
 		{
-			if (!serverUp) Server.Start(Server.AuthPort, Server.MasterPort);
-			serverUp = true;
+			if (!started.serverUp) Server.Start(Server.AuthPort, Server.MasterPort);
+			started.serverUp = true;
 		}
 
 		public void Dispose()
+		{
+			// the game runs on for the next test class; it stops when the test run ends
+		}
+
+		void Shutdown()
 		{
 			var connection = BranoVex.Network.Server.INSTANCE.GetMasterServerConnection();
 			connection.SetReconnectionBlocked(true);

@@ -53,8 +53,18 @@ namespace EatMe.FishCollection
             Server.INSTANCE.RegisterPacketListeners(this);
 
             PlayerGameDataService.Instance.OnPlayerCoinUpdated += UpdateUpgradableFishes;
+            MonoSingleton<ServiceIAP>.Instance.OnProductsUpdated += OnProductsUpdated;
 
             new GameObject("_ForgotToUnlockFishEvoHelper", typeof(ForgotToUnlockFishEvoHelper));
+        }
+
+        // The skins sold in the store: their prices make them show in the skin panel (FishSet.AvailableSkins).
+        private void OnProductsUpdated()
+        {
+            foreach (AppProduct product in MonoSingleton<ServiceIAP>.Instance.Products.Where(p => p.ProductType == ProductType.SKIN))
+            {
+                UpdateFishSkinInfo((sbyte)product.ExtraVal1, product.ExtraVal2, (long)product.Cost);
+            }
         }
 
         private string GetNotificationAlias(sbyte fishId, sbyte evoId)

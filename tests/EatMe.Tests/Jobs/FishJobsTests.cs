@@ -1,0 +1,166 @@
+using System;
+using System.Linq;
+using BranoVex.Util;
+using Calleza.Enums;
+using Calleza.Packets;
+using EatMe.FishCollection;
+using ServerData = LocalServer.GameData;
+using EatMe.Host;
+using LocalServer;
+using UnityEngine;
+using Xunit;
+using NetServer = BranoVex.Network.Server;
+
+namespace EatMe.Tests.Jobs
+{
+	// J15-J17: the fish collection, its evolutions and skins, from the Battle page's fish button against the server
+	// stand-in. Each test starts from a new account's collection (the server's is reset, then the game logs in again).
+	[Collection("Engine")]
+	public class FishJobsTests : IClassFixture<BootedGame>
+	{
+		readonly BootedGame game;
+
+		public FishJobsTests(BootedGame game)
+		{
+			this.game = game;
+			game.StartServer();
+			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		Account Player => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+
+		static FishCollectionService Fishes => FishCollectionService.Instance;
+
+		// The new account's collection on the server (changed as given), logged in again, on the Battle page.
+		void NewCollection(Action<Account> change = null)
+		{
+			Account account = Player;
+			lock (account)
+			{
+				Array.Copy(ServerData.FishCollection(), account.Fishes, ServerData.FishCount);
+				account.Items.Clear();
+				foreach (var item in ServerData.StartItems()) account.Items[item.Key] = item.Value;
+				account.Skins.RemoveAll(s => s.fishId != ServerData.StarterFishId || s.skinId != ServerData.StarterSkinId);
+				account.SelectedFish = ServerData.StarterFishId;
+				account.Shells = 20;
+				change?.Invoke(account);
+			}
+			game.StopServer();
+			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
+			game.StartServer();
+			Assert.True(game.RunUntil(() => game.InLobby && Fishes.GetCollectedFish(1).GetEvolutionInfo(0).fishState == account.Fishes[1].evolutions[0].fishState, 15f), game.Screen);
+			if (TouchScreen.Tap("backButton")) PlayerLoop.Run(60);
+			if (TouchScreen.Tap("CloseBtn")) PlayerLoop.Run(10);
+			EatMe.UI.Lobby_2_0.LobbyController.Instance.ChangePageFromOutside(PageType.BATTLE);
+			PlayerLoop.Run(10);
+		}
+
+		void Tap(string name, int n = 0)
+		{
+			Assert.True(TouchScreen.Tap(name, n), name + " is not shown:\n" + game.Screen);
+			PlayerLoop.Run(30); // half a second: the scrollview's tween, the panel switch
+		}
+
+		// Opens the collection and the card of the fish named (a tap brings a card to the centre, a tap on the centre one opens it).
+		void OpenFishSet(string fishName)
+		{
+			if (TouchScreen.Tap("fishParentButton")) PlayerLoop.Run(30);
+			Tap(fishName);
+			if (!TouchScreen.Describe().Contains("fishSetInfoView:")) Tap(fishName);
+			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSetInfoView:"), 2f), game.Screen);
+		}
+
+		static SM_FISH_EVOLUTION_INFO Evolution(int fishId, int evolution) => Fishes.GetCollectedFish(fishId).GetEvolutionInfo(evolution);
+
+		// J15: the cards list the fish, owned and locked; choosing another owned fish and leaving the page sends it to the
+		// server, and the Battle page shows that fish with its level.
+		[Fact]
+		public void ChoosingAnOwnedFishAndLeavingShowsItOnTheBattlePage()
+		{
+			NewCollection(a => a.Fishes[ServerData.SharkFishId].evolutions[0].fishState = FishEvolutionState.UNLOCKED);
+			Tap("fishParentButton");
+			string cards = game.Screen;
+			foreach (string fish in new[] { "Piranha", "Shark", "PufferFish", "Octopus", "BlueWhale", "Seahorse", "Turtle" })
+				Assert.Contains("[fishSetButton] \"FishSetName_" + fish + "\"", cards);
+			Assert.Contains("\"2 / 21\"", cards); // owned evolutions of all
+			Assert.Contains("SELECTED", cards);
+
+			Tap("FishSetName_Shark");
+			Tap("selectBtn");
+			Assert.True(game.RunUntil(() => Fishes.SelectedFishSet.FishId == ServerData.SharkFishId && Player.SelectedFish == ServerData.SharkFishId, 5f), game.Screen);
+			var battlePage = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>();
+			Assert.Equal((int)ServerData.SharkFishId, battlePage.fishIcon.FishId);
+			Assert.Equal(Fishes.SelectedFishSet.Level.ToString(), battlePage.fishLevelText.text);
+			Assert.Contains("[playButton]", game.Screen);
+		}
+
+		// J16: Hatch spends the parts and shows the timer (and schedules the local notification); Speed up spends the
+		// shells the time left costs and the evolution is owned; an egg left to hatch is collected, with its popup; an
+		// evolution whose parts are missing cannot be hatched.
+		[Fact]
+		public void HatchingThenSpeedingUpOrCollectingMakesTheEvolutionOwned()
+		{
+			NewCollection();
+			OpenFishSet("FishSetName_Shark");
+			Tap("fishButton", 2); // the second evolution
+			Assert.Contains("FishEvolutionName_1_1", game.Screen);
+			Tap("HatchBtn");
+			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("[SpeedUpBtn]"), 5f), game.Screen);
+			Assert.Contains("\"9m 5", game.Screen);
+			Assert.Contains("\"2<sprite=1>\"", game.Screen);
+			Assert.Equal(0, Player.ItemCount(110));
+			Assert.Contains("UNLOCK_EVO_1_1_NOTIFICATION", PlayerPrefs.GetString("LOCAL_NOTIFICATIONS"));
+
+			Tap("SpeedUpBtn");
+			Assert.True(game.RunUntil(() => EatMe.Scripts.GameData.GameDataContainer.PlayerData.PremiumCurrency == 18, 5f), game.Screen);
+			Assert.Equal(18, Player.Shells);
+			Assert.Equal(FishEvolutionState.UNLOCKED, Evolution(1, 1).fishState);
+			Assert.Contains("UnlockedView:", game.Screen);
+			Assert.DoesNotContain("[HatchBtn]", game.Screen);
+
+			ServerData.EggHatchSec = 1;
+			try
+			{
+				Tap("fishButton", 1); // the egg
+				Tap("HatchBtn");
+				Assert.True(game.RunUntil(() => Evolution(1, 0).fishFinishedBreedingTimeMs > 0, 5f), game.Screen); // the server's timer
+				Tap("fishButton", 1); // the panel looks for a hatched egg from when it is shown
+				Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("[CollectBtn]"), 60f), game.Screen);
+				Tap("CollectBtn");
+				Assert.True(game.RunUntil(() => Player.Fishes[1].evolutions[0].fishState == FishEvolutionState.UNLOCKED, 5f));
+				Assert.Contains("\"FishEvolutionName_1_0 evolved!\"", game.Screen);
+				Assert.DoesNotContain("UNLOCK_EVO_1_0", PlayerPrefs.GetString("LOCAL_NOTIFICATIONS"));
+				Assert.True(Fishes.GetCollectedFish(1).OwnsFish);
+				Tap("closeBtn");
+			}
+			finally
+			{
+				ServerData.EggHatchSec = 20;
+			}
+
+			Tap("CloseBtn");
+			OpenFishSet("FishSetName_PufferFish");
+			Assert.Contains("\"0 / 2\"", game.Screen);
+			Assert.Contains("\"Button_Hatch\"", game.Screen); // shown, but it does not take a tap
+			Assert.DoesNotContain("[HatchBtn]", game.Screen);
+			Assert.False(TouchScreen.Tap("HatchBtn"));
+		}
+
+		// J17: an owned skin is equipped from the skin panel; the server keeps it and the lobby fish wears it.
+		[Fact]
+		public void EquippingAnOwnedSkinDressesTheLobbyFish()
+		{
+			NewCollection();
+			OpenFishSet("FishSetName_Piranha");
+			Tap("GreenButton"); // Customize
+			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
+			Tap("button", 2); // the owned skin after the fish's own look
+			Assert.Contains("\"FishSkinName_0_1\"", game.Screen);
+			Tap("equipBtn");
+			Assert.True(game.RunUntil(() => Player.Fishes[0].skinId == ServerData.StarterSkinId && Fishes.GetCollectedFish(0).ActiveSkinId == ServerData.StarterSkinId, 5f), game.Screen);
+			var battleFish = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>().fishIcon.Fish.GetComponent<EatMe.Character.UICharacterController>();
+			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
+			Assert.DoesNotContain("[equipBtn]", game.Screen);
+		}
+	}
+}
