@@ -162,5 +162,108 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
 			Assert.DoesNotContain("[equipBtn]", game.Screen);
 		}
+			// The card shows the first evolution's state from the collection data: locked (grey fish, locked title), hatching
+		// (the egg and its clock), ready (the egg and Collect), owned (the fish, Select when it is the centre card).
+		[Theory]
+		[InlineData(FishEvolutionState.LOCKED, 0, "locked")]
+		[InlineData(FishEvolutionState.BREEDING, 90, "hatching")]
+		[InlineData(FishEvolutionState.BREEDING, -1, "ready")]
+		[InlineData(FishEvolutionState.UNLOCKED, 0, "owned")]
+		public void TheCardShowsItsFishLockedHatchingReadyOrOwned(FishEvolutionState state, int secondsLeft, string shown)
+		{
+			var fishSet = new FishSet(2, Rarity.UNCOMMON);
+			fishSet.GetEvolutionInfo(0).fishState = state;
+			fishSet.GetEvolutionInfo(0).fishFinishedBreedingTimeMs = secondsLeft == 0 ? 0 : BranoVex.Util.DateUtil.CurrentEpocTimeMillis() + secondsLeft * 1000L;
+			var card = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Views/FishSetView")).GetComponent<FishSetView>();
+			try
+			{
+				card.UpdateFishSetController(fishSet);
+				card.UpdateSelectButtonVisible(true);
+				Assert.Equal(shown == "owned", card.UnlockedTitleView.activeSelf);
+				Assert.Equal(shown != "owned", card.LockedTitleView.activeSelf);
+				Assert.Equal(shown == "locked" || shown == "owned", card.fishIconView.activeSelf);
+				Assert.Equal(shown == "hatching" || shown == "ready", card.hatchEggView.activeSelf);
+				Assert.Equal(shown == "hatching", card.hatchClockView.gameObject.activeInHierarchy);
+				Assert.Equal(shown == "ready", card.collectBtn.gameObject.activeInHierarchy);
+				Assert.Equal(shown == "owned", card.selectBtn.gameObject.activeSelf);
+				if (shown == "hatching") Assert.StartsWith("1m ", card.hatchClockView.clockText.text);
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(card.gameObject);
+			}
+		}
+
+		// Speeding up costs a quarter shell a minute left, whole shells rounded down; the button takes a tap only while the
+		// shells cover it.
+		[Theory]
+		[InlineData(0, 0)]
+		[InlineData(3 * 60 + 59, 0)]
+		[InlineData(4 * 60, 1)]
+		[InlineData(10 * 60, 2)]
+		[InlineData(4 * 60 * 60, 60)]
+		public void SpeedingUpCostsAQuarterShellPerMinuteLeft(int secondsLeft, int shells)
+		{
+			Assert.Equal(shells, Fishes.GetCostToSpeedupBreeding(secondsLeft * 1000L));
+
+			var info = UnityEngine.Object.FindObjectOfType<FishCollectionView>().fishSetInfoView;
+			var evolution = new FishSet(3, Rarity.UNCOMMON).GetEvolutionInfo(1);
+			evolution.fishState = FishEvolutionState.BREEDING;
+			evolution.fishFinishedBreedingTimeMs = BranoVex.Util.DateUtil.CurrentEpocTimeMillis() + secondsLeft * 1000L + 500;
+			info.LockedView.UpdateView(evolution);
+			Assert.Equal(shells + "<sprite=1>", info.LockedView.SpeedUpBtnCostText.text);
+			Assert.Equal(shells <= EatMe.Scripts.GameData.GameDataContainer.PlayerData.PremiumCurrency, info.LockedView.SpeedUpBtn.interactable);
+		}
+
+		// The panel shows a hatch, a collect or a speed-up at once; when the server refuses it (parts missing, not ready,
+		// too few shells) the evolution goes back to the state the code reverts it to.
+		[Fact]
+		public void ARefusedHatchCollectOrSpeedUpRevertsTheEvolution()
+		{
+			NewCollection();
+			Fishes.StartBreeding(2, 0); // the PufferFish's egg: no parts
+			Assert.Equal(FishEvolutionState.BREEDING, Evolution(2, 0).fishState);
+			Assert.True(game.RunUntil(() => Evolution(2, 0).fishState == FishEvolutionState.LOCKED, 5f));
+
+			Fishes.ClaimEvolution(0, 1); // the Piranha's second evolution: not hatched
+			Assert.Equal(FishEvolutionState.UNLOCKED, Evolution(0, 1).fishState);
+			Assert.True(game.RunUntil(() => Evolution(0, 1).fishState == FishEvolutionState.BREEDING, 5f));
+			Assert.Equal(FishEvolutionState.LOCKED, Player.Fishes[0].evolutions[1].fishState);
+
+			Fishes.StartBreeding(1, 1);
+			Assert.True(game.RunUntil(() => Evolution(1, 1).fishFinishedBreedingTimeMs > 0, 5f));
+			lock (Player) Player.Shells = 1; // spent elsewhere: the speed-up's 2 shells are not there
+			Fishes.SpeedupBreeding(1, 1, Evolution(1, 1).TimeRemainingMs);
+			Assert.Equal(FishEvolutionState.UNLOCKED, Evolution(1, 1).fishState);
+			Assert.True(game.RunUntil(() => Evolution(1, 1).fishState == FishEvolutionState.BREEDING, 5f));
+			Assert.Equal(1, Player.Shells);
+		}
+
+		// A skin from the store: for a fish not owned, or a skin owned already, a toast says so and nothing is bought;
+		// otherwise the buy popup shows the fish, the skin and its price.
+		[Fact]
+		public void BuyingASkinOfAFishNotOwnedOrASkinOwnedShowsAToast()
+		{
+			NewCollection();
+			var popup = PopupController<BuySkinPopupController>.Instance;
+			ShopItem Skin(int fishId, int skinId) => new ShopItem { ItemId = fishId * 4 + skinId, itemType = ProductType.SKIN, ItemName = "Skin " + fishId + "_" + skinId, ItemPrice = 10, PriceCurrency = CurrencyType.SHELLS };
+
+			popup.ShowBuySkinPopup(Skin(2, 1), true);
+			PlayerLoop.Run(5);
+			Assert.Contains("You don't own FishSetName_PufferFish yet.", game.Screen);
+			Assert.False(popup.isPopupShown);
+
+			popup.ShowBuySkinPopup(Skin(0, 1), true);
+			PlayerLoop.Run(5);
+			Assert.Contains("You already own Skin 0_1.", game.Screen);
+			Assert.False(popup.isPopupShown);
+
+			popup.ShowBuySkinPopup(Skin(0, 2), true);
+			PlayerLoop.Run(5);
+			Assert.True(popup.isPopupShown);
+			Assert.Contains("\"Skin 0_2\"", game.Screen);
+			Assert.Contains("\"10<sprite=1>\"", game.Screen);
+			popup.Hide();
+		}
 	}
 }
