@@ -15,8 +15,8 @@ namespace EatMe.Tests.Jobs
 {
 	// J15-J17: the fish collection, its evolutions and skins, from the Battle page's fish button against the server
 	// stand-in. Each test starts from a new account's collection (the server's is reset, then the game logs in again).
-	[Collection("Engine")]
-	public class FishJobsTests : IClassFixture<BootedGame>
+	[Collection("Game")]
+	public class FishJobsTests
 	{
 		readonly BootedGame game;
 
