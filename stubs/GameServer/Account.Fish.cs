@@ -10,7 +10,7 @@ namespace LocalServer
 	{
 		public readonly SM_FISH_INFO[] Fishes = GameData.FishCollection();
 		public readonly Dictionary<short, short> Items = GameData.StartItems();
-		public readonly List<SM_BOUGHT_SKIN> Skins = new List<SM_BOUGHT_SKIN> { new SM_BOUGHT_SKIN { fishId = GameData.StarterFishId, skinId = GameData.StarterSkinId } };
+		public readonly List<SM_BOUGHT_SKIN> Skins = new List<SM_BOUGHT_SKIN>();
 		public sbyte SelectedFish = GameData.StarterFishId;
 
 		public SM_FISH_INFO Fish(sbyte fishId)

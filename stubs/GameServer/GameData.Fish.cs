@@ -1,7 +1,7 @@
 // Stand-in for the game's auth and master server: the fish collection's definitions. Seven fish (FishType 0-6), three
 // evolutions each; an evolution is hatched with parts (item id = (fish id * 10 + evolution) * 10 + rarity), breeds for
-// a while, then is collected. A new account owns the Piranha, holds the parts for the Shark's first two evolutions and
-// owns one Piranha skin; skins 1 and 2 of every fish are sold for shells in the premium-currency store.
+// a while, then is collected. A new account owns the Piranha and holds the parts for the Shark's first two evolutions;
+// skins 1 and 2 of every fish are sold for shells in the premium-currency store.
 using System.Collections.Generic;
 using Calleza.Enums;
 using Calleza.Packets;
@@ -11,7 +11,7 @@ namespace LocalServer
 	public static partial class GameData
 	{
 		public const int FishCount = 7, EvolutionCount = 3, SkinPrice = 10;
-		public const sbyte SharkFishId = 1, StarterSkinId = 1;
+		public const sbyte SharkFishId = 1;
 		// Hatch timers (seconds): a first egg is ready soon, a later evolution takes long enough that a speed-up costs shells.
 		public static int EggHatchSec = 20, EvolutionHatchSec = 10 * 60;
 		static readonly Rarity[] fishRarities = { Rarity.COMMON, Rarity.COMMON, Rarity.UNCOMMON, Rarity.UNCOMMON, Rarity.RARE, Rarity.RARE, Rarity.EPIC };

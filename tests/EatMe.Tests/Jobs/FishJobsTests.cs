@@ -40,7 +40,7 @@ namespace EatMe.Tests.Jobs
 				Array.Copy(ServerData.FishCollection(), account.Fishes, ServerData.FishCount);
 				account.Items.Clear();
 				foreach (var item in ServerData.StartItems()) account.Items[item.Key] = item.Value;
-				account.Skins.RemoveAll(s => s.fishId != ServerData.StarterFishId || s.skinId != ServerData.StarterSkinId);
+				account.Skins.Clear();
 				account.SelectedFish = ServerData.StarterFishId;
 				account.Shells = 20;
 				change?.Invoke(account);
@@ -150,14 +150,14 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void EquippingAnOwnedSkinDressesTheLobbyFish()
 		{
-			NewCollection();
+			NewCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
 			OpenFishSet("FishSetName_Piranha");
 			Tap("GreenButton"); // Customize
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
 			Tap("button", 2); // the owned skin after the fish's own look
 			Assert.Contains("\"FishSkinName_0_1\"", game.Screen);
 			Tap("equipBtn");
-			Assert.True(game.RunUntil(() => Player.Fishes[0].skinId == ServerData.StarterSkinId && Fishes.GetCollectedFish(0).ActiveSkinId == ServerData.StarterSkinId, 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Player.Fishes[0].skinId == 1 && Fishes.GetCollectedFish(0).ActiveSkinId == 1, 5f), game.Screen);
 			var battleFish = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>().fishIcon.Fish.GetComponent<EatMe.Character.UICharacterController>();
 			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
 			Assert.DoesNotContain("[equipBtn]", game.Screen);
@@ -237,6 +237,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishEvolutionState.UNLOCKED, Evolution(1, 1).fishState);
 			Assert.True(game.RunUntil(() => Evolution(1, 1).fishState == FishEvolutionState.BREEDING, 5f));
 			Assert.Equal(1, Player.Shells);
+			NewCollection(); // the client and the server agree again
 		}
 
 		// A skin from the store: for a fish not owned, or a skin owned already, a toast says so and nothing is bought;
@@ -244,7 +245,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void BuyingASkinOfAFishNotOwnedOrASkinOwnedShowsAToast()
 		{
-			NewCollection();
+			NewCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
 			var popup = PopupController<BuySkinPopupController>.Instance;
 			ShopItem Skin(int fishId, int skinId) => new ShopItem { ItemId = fishId * 4 + skinId, itemType = ProductType.SKIN, ItemName = "Skin " + fishId + "_" + skinId, ItemPrice = 10, PriceCurrency = CurrencyType.SHELLS };
 
@@ -253,7 +254,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("You don't own FishSetName_PufferFish yet.", game.Screen);
 			Assert.False(popup.isPopupShown);
 
-			popup.ShowBuySkinPopup(Skin(0, 1), true);
+			popup.ShowBuySkinPopup(Skin(0, 1), true); // bought before
 			PlayerLoop.Run(5);
 			Assert.Contains("You already own Skin 0_1.", game.Screen);
 			Assert.False(popup.isPopupShown);
