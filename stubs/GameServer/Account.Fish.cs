@@ -9,7 +9,9 @@ namespace LocalServer
 	public partial class Account
 	{
 		public readonly SM_FISH_INFO[] Fishes = GameData.FishCollection();
-		public readonly Dictionary<short, short> Items = GameData.StartItems();
+		// Fish parts and resources by item id (a new account's parts come with its first login).
+		public readonly Dictionary<short, short> Items = new Dictionary<short, short>();
+		public bool StartPartsGiven;
 		public readonly List<SM_BOUGHT_SKIN> Skins = new List<SM_BOUGHT_SKIN>();
 		public sbyte SelectedFish = GameData.StarterFishId;
 
@@ -36,9 +38,10 @@ namespace LocalServer
 			return skinId == 0 || Skins.Exists(s => s.fishId == fishId && s.skinId == skinId);
 		}
 
-		public short ItemCount(short itemId)
+		public short ItemCount(int itemId)
 		{
-			return Items.TryGetValue(itemId, out short amount) ? amount : (short)0;
+			short count;
+			return Items.TryGetValue((short)itemId, out count) ? count : (short)0;
 		}
 	}
 }

@@ -7,9 +7,18 @@ namespace LocalServer
 {
 	public partial class MasterSession
 	{
-		// The parts held (the collection, the selected fish and the bought skins go out earlier in the login sequence).
+		// A new account's parts, then the parts held (the collection, the selected fish and the bought skins go out earlier
+		// in the login sequence).
 		private void LoginFish()
 		{
+			if (!account.StartPartsGiven)
+			{
+				account.StartPartsGiven = true;
+				foreach (var part in GameData.StartItems())
+				{
+					account.Items[part.Key] = (short)(account.ItemCount(part.Key) + part.Value);
+				}
+			}
 			foreach (var item in account.Items)
 			{
 				Send(new SM_ITEM_INFO { itemId = item.Key, amount = item.Value });
