@@ -16,7 +16,7 @@ namespace EatMe.Tests.Jobs
 	// J15-J17: the fish collection, its evolutions and skins, from the Battle page's fish button against the server
 	// stand-in. Each test starts from a new account's collection (the server's is reset, then the game logs in again).
 	[Collection("Game")]
-	public class FishJobsTests
+	public class FishJobsTests : IDisposable
 	{
 		readonly BootedGame game;
 
@@ -25,6 +25,12 @@ namespace EatMe.Tests.Jobs
 			this.game = game;
 			game.StartServer();
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
+		}
+
+		// The next test class finds the new account's collection, selection and shells again.
+		public void Dispose()
+		{
+			NewCollection();
 		}
 
 		Account Player => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
@@ -237,7 +243,6 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishEvolutionState.UNLOCKED, Evolution(1, 1).fishState);
 			Assert.True(game.RunUntil(() => Evolution(1, 1).fishState == FishEvolutionState.BREEDING, 5f));
 			Assert.Equal(1, Player.Shells);
-			NewCollection(); // the client and the server agree again
 		}
 
 		// A skin from the store: for a fish not owned, or a skin owned already, a toast says so and nothing is bought;
