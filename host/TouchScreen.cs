@@ -83,8 +83,9 @@ namespace EatMe.Host
 		}
 
 		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none.
-		// A toggle in a group turns on; one alone flips. With a number n, the n-th such control in the order `screen`
-		// lists them (for a row of like buttons).
+		// A toggle in a group turns on; one alone flips. PARENT/NAME names the control NAME under an object PARENT
+		// (e.g. Slot1/slotButton). With a number n, the n-th such control in the order `screen` lists them (for a row
+		// of like buttons).
 		public static bool Tap(string name, int n = 0)
 		{
 			var control = Find(name, n);
@@ -103,9 +104,18 @@ namespace EatMe.Host
 		static Selectable Find(string name, int n = 0)
 		{
 			var shown = Controls().ToList();
-			var named = shown.Where(b => b.name == name).ToList();
+			var named = shown.Where(b => Named(b.transform, name.Split('/'))).ToList();
 			if (named.Count == 0) named = shown.Where(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase))).ToList();
 			return n > 0 ? named.ElementAtOrDefault(n - 1) : named.LastOrDefault();
+		}
+
+		static bool Named(Transform t, string[] path)
+		{
+			int i = path.Length - 1;
+			if (t.name != path[i--]) return false;
+			for (var p = t.parent; p != null && i >= 0; p = p.parent)
+				if (p.name == path[i]) i--;
+			return i < 0;
 		}
 
 		static IEnumerable<Selectable> Controls() => Roots().SelectMany(Shown).Select(t => t.GetComponent<Selectable>()).Where(Usable);

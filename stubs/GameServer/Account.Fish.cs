@@ -9,8 +9,7 @@ namespace LocalServer
 	public partial class Account
 	{
 		public readonly SM_FISH_INFO[] Fishes = GameData.FishCollection();
-		// Fish parts and resources by item id (a new account's parts come with its first login).
-		public readonly Dictionary<short, short> Items = new Dictionary<short, short>();
+		// The parts a new account is given come with its first login (into Items).
 		public bool StartPartsGiven;
 		public readonly List<SM_BOUGHT_SKIN> Skins = new List<SM_BOUGHT_SKIN>();
 		public sbyte SelectedFish = GameData.StarterFishId;
@@ -36,12 +35,6 @@ namespace LocalServer
 		public bool OwnsSkin(sbyte fishId, sbyte skinId)
 		{
 			return skinId == 0 || Skins.Exists(s => s.fishId == fishId && s.skinId == skinId);
-		}
-
-		public short ItemCount(int itemId)
-		{
-			short count;
-			return Items.TryGetValue((short)itemId, out count) ? count : (short)0;
 		}
 	}
 }

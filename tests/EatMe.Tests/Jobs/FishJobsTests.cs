@@ -14,51 +14,42 @@ using NetServer = BranoVex.Network.Server;
 namespace EatMe.Tests.Jobs
 {
 	// J15-J17: the fish collection, its evolutions and skins, from the Battle page's fish button against the server
-	// stand-in. Each test starts from a new account's collection (the server's is reset, then the game logs in again).
+	// stand-in. Each test starts as a new player on the Battle page.
 	[Collection("Game")]
-	public class FishJobsTests : IDisposable
+	public class FishJobsTests
 	{
 		readonly BootedGame game;
 
 		public FishJobsTests(BootedGame game)
 		{
 			this.game = game;
-			game.StartServer();
-			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
-		}
-
-		// The next test class finds the new account's collection, selection and shells again.
-		public void Dispose()
-		{
-			NewCollection();
+			game.NewPlayer();
+			ToTheBattlePage();
 		}
 
 		Account Player => game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
 
 		static FishCollectionService Fishes => FishCollectionService.Instance;
 
-		// The new account's collection on the server (changed as given), logged in again, on the Battle page.
-		void NewCollection(Action<Account> change = null)
+		// The lobby's Battle page, whatever panel of the collection a test left open.
+		void ToTheBattlePage()
 		{
-			Account account = Player;
-			lock (account)
-			{
-				Array.Copy(ServerData.FishCollection(), account.Fishes, ServerData.FishCount);
-				account.Items.Clear();
-				foreach (var item in ServerData.StartItems()) account.Items[item.Key] = item.Value;
-				account.Skins.Clear();
-				account.SelectedFish = ServerData.StarterFishId;
-				account.Shells = 20;
-				change?.Invoke(account);
-			}
-			game.StopServer();
-			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
-			game.StartServer();
-			Assert.True(game.RunUntil(() => game.InLobby && Fishes.GetCollectedFish(1).GetEvolutionInfo(0).fishState == account.Fishes[1].evolutions[0].fishState, 15f), game.Screen);
 			if (TouchScreen.Tap("backButton")) PlayerLoop.Run(60);
 			if (TouchScreen.Tap("CloseBtn")) PlayerLoop.Run(10);
 			EatMe.UI.Lobby_2_0.LobbyController.Instance.ChangePageFromOutside(PageType.BATTLE);
 			PlayerLoop.Run(10);
+		}
+
+		// The new player's collection changed on the server as given, then logged in again.
+		void ChangeCollection(Action<Account> change)
+		{
+			Account account = Player;
+			lock (account) change(account);
+			game.StopServer();
+			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
+			game.StartServer();
+			Assert.True(game.RunUntil(() => game.InLobby && Fishes.GetCollectedFish(1).GetEvolutionInfo(0).fishState == account.Fishes[1].evolutions[0].fishState, 15f), game.Screen);
+			ToTheBattlePage();
 		}
 
 		void Tap(string name, int n = 0)
@@ -83,7 +74,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void ChoosingAnOwnedFishAndLeavingShowsItOnTheBattlePage()
 		{
-			NewCollection(a => a.Fishes[ServerData.SharkFishId].evolutions[0].fishState = FishEvolutionState.UNLOCKED);
+			ChangeCollection(a => a.Fishes[ServerData.SharkFishId].evolutions[0].fishState = FishEvolutionState.UNLOCKED);
 			Tap("fishParentButton");
 			string cards = game.Screen;
 			foreach (string fish in new[] { "Piranha", "Shark", "PufferFish", "Octopus", "BlueWhale", "Seahorse", "Turtle" })
@@ -106,7 +97,6 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void HatchingThenSpeedingUpOrCollectingMakesTheEvolutionOwned()
 		{
-			NewCollection();
 			OpenFishSet("FishSetName_Shark");
 			Tap("fishButton", 2); // the second evolution
 			Assert.Contains("FishEvolutionName_1_1", game.Screen);
@@ -156,7 +146,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void EquippingAnOwnedSkinDressesTheLobbyFish()
 		{
-			NewCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
+			ChangeCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
 			OpenFishSet("FishSetName_Piranha");
 			Tap("GreenButton"); // Customize
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
@@ -226,7 +216,6 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void ARefusedHatchCollectOrSpeedUpRevertsTheEvolution()
 		{
-			NewCollection();
 			Fishes.StartBreeding(2, 0); // the PufferFish's egg: no parts
 			Assert.Equal(FishEvolutionState.BREEDING, Evolution(2, 0).fishState);
 			Assert.True(game.RunUntil(() => Evolution(2, 0).fishState == FishEvolutionState.LOCKED, 5f));
@@ -250,7 +239,7 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void BuyingASkinOfAFishNotOwnedOrASkinOwnedShowsAToast()
 		{
-			NewCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
+			ChangeCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
 			var popup = PopupController<BuySkinPopupController>.Instance;
 			ShopItem Skin(int fishId, int skinId) => new ShopItem { ItemId = fishId * 4 + skinId, itemType = ProductType.SKIN, ItemName = "Skin " + fishId + "_" + skinId, ItemPrice = 10, PriceCurrency = CurrencyType.SHELLS };
 
