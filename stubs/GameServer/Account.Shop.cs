@@ -12,7 +12,6 @@ namespace LocalServer
 		public int VideosWatched;
 		public DateTime VideosDay;
 		public readonly HashSet<string> StoreOrders = new HashSet<string>();
-		public readonly Dictionary<short, short> ItemCounts = new Dictionary<short, short>();
 		public int Purchases;
 
 		// The daily items bought on the sales day given (none on a new day).
@@ -28,8 +27,7 @@ namespace LocalServer
 
 		public short AddItem(short itemId, int amount)
 		{
-			ItemCounts.TryGetValue(itemId, out short held);
-			return ItemCounts[itemId] = (short)(held + amount);
+			return Items[itemId] = (short)(ItemCount(itemId) + amount); // the parts the bowls and the fish collection count too
 		}
 	}
 }

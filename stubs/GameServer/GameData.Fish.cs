@@ -1,7 +1,7 @@
 // Stand-in for the game's auth and master server: the fish collection's definitions. Seven fish (FishType 0-6), three
 // evolutions each; an evolution is hatched with parts (item id = (fish id * 10 + evolution) * 10 + rarity), breeds for
 // a while, then is collected. A new account owns the Piranha and holds the parts for the Shark's first two evolutions;
-// skins 1 and 2 of every fish are sold for shells in the premium-currency store.
+// the skins sold for shells are the store catalogue's (GameData.Shop).
 using System.Collections.Generic;
 using Calleza.Enums;
 using Calleza.Packets;
@@ -10,7 +10,7 @@ namespace LocalServer
 {
 	public static partial class GameData
 	{
-		public const int FishCount = 7, EvolutionCount = 3, SkinPrice = 10;
+		public const int FishCount = 7, EvolutionCount = 3;
 		public const sbyte SharkFishId = 1;
 		// Hatch timers (seconds): a first egg is ready soon, a later evolution takes long enough that a speed-up costs shells.
 		public static int EggHatchSec = 20, EvolutionHatchSec = 10 * 60;
@@ -52,27 +52,11 @@ namespace LocalServer
 			return timeLeftMs <= 0 ? 0 : (int)(Settings().ClaimFishPerMinuteCost * (timeLeftMs / 1000f / 60f));
 		}
 
-		public static PurchaseConfigPacketData[] SkinProducts()
-		{
-			List<PurchaseConfigPacketData> products = new List<PurchaseConfigPacketData>();
-			for (short f = 0; f < FishCount; f++)
-			{
-				for (short s = 1; s <= 2; s++)
-				{
-					products.Add(new PurchaseConfigPacketData
-					{
-						productId = "skin_" + f + "_" + s, count = 1, productType = ProductType.SKIN, productExtraVal = f, productExtraVal2 = s,
-						name = "FishSkinName_" + f + "_" + s, displayOrder = (sbyte)(20 + f * 2 + s), countMod = 1f,
-						priceToDisplay = SkinPrice.ToString(), priceValue = SkinPrice, currency = "SHELLS", marketType = MarketType.PREMIUM_CURRENCY_STORE
-					});
-				}
-			}
-			return products.ToArray();
-		}
-
+		// A skin of the store's catalogue (GameData.Shop): productExtraVal the fish, productExtraVal2 the skin; null if none.
 		public static PurchaseConfigPacketData SkinProduct(string productId)
 		{
-			return System.Array.Find(SkinProducts(), p => p.productId == productId);
+			PurchaseConfigPacketData product = Product(productId);
+			return product != null && product.productType == ProductType.SKIN ? product : null;
 		}
 
 		static SM_FISH_INFO FishInfo(sbyte fishId, params FishEvolutionState[] states)

@@ -158,7 +158,33 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
 			Assert.DoesNotContain("[equipBtn]", game.Screen);
 		}
-			// The card shows the first evolution's state from the collection data: locked (grey fish, locked title), hatching
+			// J17: a skin not owned is bought with shells from the skin panel (the store's CM_PREMIUM_PURCHASE); the server
+		// sends it bought, the game equips it and the lobby fish wears it. With too few shells the not-enough popup shows.
+		[Fact]
+		public void BuyingASkinSpendsShellsAndDressesTheFish()
+		{
+			OpenFishSet("FishSetName_Piranha");
+			Tap("GreenButton"); // Customize
+			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
+			Tap("button", 2); // skin 1, sold for 15 shells
+			Assert.Contains("\"15<sprite=1>\"", game.Screen);
+			Tap("buyBtn");
+			Assert.True(game.RunUntil(() => Fishes.GetCollectedFish(0).ActiveSkinId == 1 && Player.Fishes[0].skinId == 1, 5f), game.Screen);
+			Assert.Equal(5, Player.Shells);
+			Assert.True(game.RunUntil(() => EatMe.Scripts.GameData.GameDataContainer.PlayerData.PremiumCurrency == 5, 2f));
+			Assert.True(Fishes.GetCollectedFish(0).IsOwnedSkin(1));
+			var battleFish = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>().fishIcon.Fish.GetComponent<EatMe.Character.UICharacterController>();
+			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
+
+			Tap("button", 3); // skin 2, 40 shells
+			Tap("buyBtn");
+			Assert.True(PopupController<GenericPopupController>.Instance.isVisible, game.Screen);
+			Assert.Contains("Not enough", game.Screen);
+			Assert.False(Fishes.GetCollectedFish(0).IsOwnedSkin(2));
+			PopupController<GenericPopupController>.Instance.Hide();
+		}
+
+		// The card shows the first evolution's state from the collection data: locked (grey fish, locked title), hatching
 		// (the egg and its clock), ready (the egg and Collect), owned (the fish, Select when it is the centre card).
 		[Theory]
 		[InlineData(FishEvolutionState.LOCKED, 0, "locked")]

@@ -151,7 +151,7 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("[LobbyShopItemView(Clone)] \"ItemName_21\"", game.Screen); // no longer a button
 			Tap("backgroundTap", () => !game.Screen.Contains("Tutorial_DAILY_SHOP_TOOLTIP"), "the daily deals tip gone"); // shown once
 			Shown(700, 20);
-			Assert.Equal(2, account.ItemCounts[21]);
+			Assert.Equal(2, account.ItemCount(21));
 			Assert.Equal(2, EatMe.GameData.PlayerGameDataService.Instance.GetItemCount(21));
 			Assert.Contains("\"ItemName_10\" \"100<sprite=0>\"", game.Screen);
 
@@ -165,7 +165,7 @@ namespace EatMe.Tests.Jobs
 			NetServer.INSTANCE.SendPacket(new Calleza.Packets.CM_DAILY_PURCHASE { productId = "daily_parts_evo2" });
 			Assert.True(game.RunUntil(() => serverLog.Any(l => l.Contains("daily_parts_evo2 refused")), 5f));
 			Assert.Equal(700, account.Coins);
-			Assert.Equal(2, account.ItemCounts[21]);
+			Assert.Equal(2, account.ItemCount(21));
 		}
 
 		// J19: the daily items count down to 23:23:59 server time, when the day's sales change.
