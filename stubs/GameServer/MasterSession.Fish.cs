@@ -97,22 +97,6 @@ namespace LocalServer
 			Send(new SM_FISH_EVOLUTION_UPDATE { fishId = fishId, evolution = evolution.evolution, fishState = evolution.fishState, fishFinishedBreedingTimeMs = evolution.fishFinishedBreedingTimeMs });
 		}
 
-		// A match played with the selected fish: its statistics, and its exp (the food eaten) toward its next level.
-		private void AfterMatchFish(MatchSummary m)
-		{
-			SM_FISH_INFO fish = account.Fish(account.SelectedFish);
-			fish.totalBattles++;
-			fish.fishEaten += m.FoodEaten;
-			fish.topOnePlacings += m.Rank == 1 ? 1 : 0;
-			fish.topThreePlacings += m.Rank >= 1 && m.Rank <= 3 ? 1 : 0;
-			fish.trophies += m.Trophies;
-			for (fish.exp += m.FoodEaten; fish.fishLvl < fish.lvlInfos.Length && fish.exp >= fish.lvlInfos[fish.fishLvl].expCost; fish.fishLvl++)
-			{
-				fish.exp -= fish.lvlInfos[fish.fishLvl].expCost;
-			}
-			Send(fish);
-		}
-
 		// Equip: an owned skin of a known fish; otherwise the answer names the skin the fish still wears.
 		private void On(CM_SELECT_SKIN p)
 		{
