@@ -85,10 +85,11 @@ namespace EatMe.Host
 
 		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none.
 		// A toggle in a group turns on; one alone flips. PARENT/NAME names the control NAME under an object PARENT
-		// (e.g. Slot1/slotButton).
-		public static bool Tap(string name)
+		// (e.g. Slot1/slotButton). With a number n, the n-th such control in the order `screen` lists them (for a row
+		// of like buttons).
+		public static bool Tap(string name, int n = 0)
 		{
-			var control = Find(name);
+			var control = Find(name, n);
 			if (control is Toggle toggle) toggle.isOn = toggle.group != null || !toggle.isOn;
 			return control is Button button ? button.Press() : control != null;
 		}
@@ -101,11 +102,12 @@ namespace EatMe.Host
 			return true;
 		}
 
-		static Selectable Find(string name)
+		static Selectable Find(string name, int n = 0)
 		{
 			var shown = Controls().ToList();
-			return shown.LastOrDefault(b => Named(b.transform, name.Split('/')))
-				?? shown.LastOrDefault(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase)));
+			var named = shown.Where(b => Named(b.transform, name.Split('/'))).ToList();
+			if (named.Count == 0) named = shown.Where(b => Texts(b.transform).Any(t => string.Equals(t, name, System.StringComparison.OrdinalIgnoreCase))).ToList();
+			return n > 0 ? named.ElementAtOrDefault(n - 1) : named.LastOrDefault();
 		}
 
 		static bool Named(Transform t, string[] path)
@@ -146,9 +148,25 @@ namespace EatMe.Host
 			return true;
 		}
 
+		// Below an object faded by its CanvasGroup, the objects whose own group ignores the groups above it.
+		static IEnumerable<Transform> Reopened(Transform t)
+		{
+			foreach (Transform child in t)
+			{
+				var group = child.GetComponent<CanvasGroup>();
+				if (!child.gameObject.activeInHierarchy) continue;
+				if (group != null && group.enabled && group.ignoreParentGroups) yield return child;
+				else foreach (var r in Reopened(child)) yield return r;
+			}
+		}
+
 		static IEnumerable<Transform> Shown(Transform t)
 		{
-			if (!Visible(t)) yield break;
+			if (!Visible(t))
+			{
+				if (t.gameObject.activeInHierarchy) foreach (var r in Reopened(t)) foreach (var shown in Shown(r)) yield return shown;
+				yield break;
+			}
 			yield return t;
 			foreach (Transform child in t)
 				foreach (var shown in Shown(child)) yield return shown;
@@ -175,7 +193,11 @@ namespace EatMe.Host
 		static List<string> Lines(Transform t)
 		{
 			var lines = new List<string>();
-			if (!Visible(t)) return lines;
+			if (!Visible(t))
+			{
+				if (t.gameObject.activeInHierarchy) foreach (var r in Reopened(t)) lines.AddRange(Lines(r));
+				return lines;
+			}
 			var control = t.GetComponent<Selectable>();
 			if (Usable(control))
 			{
