@@ -64,31 +64,5 @@ namespace Prime31
 				completionHandler?.Invoke(false, error);
 			});
 		}
-
-		// Runs posted actions at the next frame's Update.
-		class NextFrame : MonoBehaviour
-		{
-			static NextFrame runner;
-			readonly List<Action> pending = new List<Action>();
-
-			public static void Post(Action action)
-			{
-				if (runner == null)
-				{
-					var host = new GameObject("Prime31 billing");
-					DontDestroyOnLoad(host);
-					runner = host.AddComponent<NextFrame>();
-				}
-				runner.pending.Add(action);
-			}
-
-			void Update()
-			{
-				Action[] due = pending.ToArray();
-				pending.Clear();
-				foreach (Action action in due)
-					action();
-			}
-		}
 	}
 }

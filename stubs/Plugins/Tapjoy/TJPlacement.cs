@@ -31,7 +31,7 @@ namespace TapjoyUnity
 		public void RequestContent()
 		{
 			Debug.Log("Tapjoy: content requested for " + name);
-			TapjoyFrames.Post(() =>
+			NextFrame.Post(() =>
 			{
 				contentAvailable = true;
 				OnRequestSuccess?.Invoke(this);
@@ -48,7 +48,7 @@ namespace TapjoyUnity
 			}
 			contentAvailable = false;
 			Debug.Log("Tapjoy: " + name + " opened (no offers)");
-			TapjoyFrames.Post(() =>
+			NextFrame.Post(() =>
 			{
 				Debug.Log("Tapjoy: " + name + " closed, nothing earned");
 				OnContentDismiss?.Invoke(this);

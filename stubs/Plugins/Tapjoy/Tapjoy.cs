@@ -17,7 +17,7 @@ namespace TapjoyUnity
 				connectSuccess += value;
 				if (connecting) return;
 				connecting = true;
-				TapjoyFrames.Post(() =>
+				NextFrame.Post(() =>
 				{
 					Debug.Log("Tapjoy: connected");
 					connectSuccess?.Invoke();
@@ -32,32 +32,6 @@ namespace TapjoyUnity
 		public static void SetUserID(string userId)
 		{
 			Debug.Log("Tapjoy: user id " + userId);
-		}
-	}
-
-	// Runs posted actions at the next frame's Update, as the SDK's answers come later.
-	internal class TapjoyFrames : MonoBehaviour
-	{
-		static TapjoyFrames runner;
-		readonly System.Collections.Generic.List<Action> pending = new System.Collections.Generic.List<Action>();
-
-		public static void Post(Action action)
-		{
-			if (runner == null)
-			{
-				var host = new GameObject("Tapjoy");
-				DontDestroyOnLoad(host);
-				runner = host.AddComponent<TapjoyFrames>();
-			}
-			runner.pending.Add(action);
-		}
-
-		void Update()
-		{
-			Action[] due = pending.ToArray();
-			pending.Clear();
-			foreach (Action action in due)
-				action();
 		}
 	}
 }
