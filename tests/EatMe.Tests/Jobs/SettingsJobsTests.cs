@@ -60,10 +60,11 @@ namespace EatMe.Tests.Jobs
 			return log.ToString();
 		}
 
-		// As the start and the can't-connect popup's Retry do: log in again with the last login type.
+		// As the app's next start does: log in again with the last login type, with no session to resume.
 		void LogInAgain()
 		{
 			int logins = serverLog.Count(line => line.Contains("out SM_GAME_STATE gameState=LOBBY"));
+			NetServer.INSTANCE.AuthServer.ClearData();
 			MonoSingleton<LoginService>.Instance.Login();
 			Assert.True(game.RunUntil(() => serverLog.Count(line => line.Contains("out SM_GAME_STATE gameState=LOBBY")) > logins, 20f), game.Screen);
 			Assert.True(game.RunUntil(() => game.InLobby, 20f), game.Screen);
