@@ -59,6 +59,7 @@ namespace LocalServer
 			FishBowlTemplate template = Slots[slotId].item;
 			Slots[slotId].state = FishBowlSlotState.EMPTY;
 			Slots[slotId].stateChangeTimeLeftSec = 0;
+			Slots[slotId].item = GameData.BowlTemplate(GameData.SlotBowl);
 			FishBowlOpenReward[] rewards = Array.ConvertAll(template.rewards, r => new FishBowlOpenReward { type = r.type, value = (short)random.Next(r.min, r.max + 1) });
 			foreach (FishBowlOpenReward reward in rewards)
 			{

@@ -37,7 +37,7 @@ namespace LocalServer
 				Bowl(5, FishBowlRarity.GIANT_TANK, 4 * 60 * 60, Reward(FishBowlRewardType.GOLD, 300, 500), Reward(FishBowlRewardType.RARE_FISH_PART, 2, 4)),
 				Bowl(6, FishBowlRarity.MAGICAL_TANK, 6 * 60 * 60, Reward(FishBowlRewardType.PREMIUM_CURRENCY, 5, 10), Reward(FishBowlRewardType.EPIC_FISH_PART, 1, 3)),
 				Bowl(7, FishBowlRarity.SUPER_MAGICAL_TANK, 8 * 60 * 60, Reward(FishBowlRewardType.PREMIUM_CURRENCY, 10, 20), Reward(FishBowlRewardType.EPIC_FISH_PART, 2, 4)),
-				Bowl(8, FishBowlRarity.TUTORIAL, 5, Reward(FishBowlRewardType.TUTORIAL_FISH_1, 1, 1)),
+				Bowl(8, FishBowlRarity.TUTORIAL, 5, Reward(FishBowlRewardType.COMMON_FISH_PART, 1, 1)),
 				Bowl(DailyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 50, 50)),
 				Bowl(WeeklyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 200, 200), Reward(FishBowlRewardType.PREMIUM_CURRENCY, 5, 5))
 			};

@@ -57,7 +57,13 @@ namespace EatMe.Tests.Jobs
 			}
 			PlayerLoop.RealTime = false;
 			Assert.True(RunUntil(() => InLobby, 20f), Screen);
+			// the J6 test goes on to open this bowl
+			BowlGiven = Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId).Slots.Select(s => s.item.rarity).ToArray();
+			BowlInSlot0 = FishBowlService.Instance.GetBowlRarityForSlot(0);
 		}
+
+		public FishBowlRarity[] BowlGiven;
+		public FishBowlRarity BowlInSlot0;
 
 		// A finger held on the tap-to-move area, toward the food nearest the player's fish (as the event system hands it on).
 		public static void TouchTowardFood()
@@ -114,16 +120,15 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
 			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
 
-			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
-			Assert.Contains(account.Slots, s => s.item.rarity == FishBowlRarity.TUTORIAL);
+			Assert.Contains(FishBowlRarity.TUTORIAL, game.BowlGiven);
 			Assert.Contains("LobbyView", game.Screen);
 			Assert.DoesNotContain("TutorialPanel", game.Screen);
-			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+			Assert.Equal(FishBowlRarity.TUTORIAL, game.BowlInSlot0);
 		}
 
 		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
 		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
-		// where the callouts point at Start unlock and then, once it is tapped, at Open now.
+		// where the callouts point at Start unlock and then, once it is tapped, at Open now; the bowl's reward follows.
 		[Fact]
 		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
@@ -147,6 +152,29 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("StartUnlockButton"), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FORCE_OPEN"), 5f), game.Screen);
 			Assert.Contains("[OpenNowButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+
+			// Open now opens the bowl: its reward popup shows the first of the three parts of the Piranha's next evolution,
+			// with a callout on it; its Ok (as the bubbles in front are tapped away) brings the evolution's own tutorial
+			// popup, whose pages run to its OkBtn; then the reward popup's CloseButton goes back to the lobby.
+			Assert.True(TouchScreen.Tap("OpenNowButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_FIRST_PART_FOUND"), 10f), game.Screen);
+			Assert.Contains("1 / 3", game.Screen.Substring(game.Screen.IndexOf("FishBowlRewardPopupController:")));
+			Assert.True(game.RunUntil(() =>
+			{
+				if (game.Screen.Contains("Tutorial_FIRST_PART_FOUND")) TouchScreen.Tap("Ok");
+				return game.Screen.Contains("EvolutionTutorial_1");
+			}, 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[OkBtn]"), 60f), game.Screen);
+			Assert.Contains("EvolutionTutorial_4", game.Screen);
+			Assert.True(TouchScreen.Tap("OkBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => !game.Screen.Contains("EvolutionTutorialPopupController"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("CloseButton"), game.Screen);
+			Assert.True(game.RunUntil(() => !game.Screen.Contains("FishBowlRewardPopupController"), 5f), game.Screen);
+
+			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
+			Assert.Equal(1, account.ItemCount(10)); // the Piranha evolution 1's common part
+			Assert.False(FishBowlService.Instance.HasTutorialFishBowl);
+			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
