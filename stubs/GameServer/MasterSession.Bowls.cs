@@ -115,6 +115,7 @@ namespace LocalServer
 			}
 			Send(new SM_OPEN_FISHBOWL_SLOT { slotId = slotId, fishbowlTemplateId = templateId, result = FishBowlOpenResult.OPERATION_SUCCESSFUL, rewards = rewards });
 			Send(account.Slot(slotId));
+			if (templateId == GameData.TutorialBowl) OpenedTutorialBowl();
 		}
 
 		// Today's bowl goes to a free slot; with every slot full, or already claimed today, nothing is given.

@@ -29,5 +29,13 @@ namespace LocalServer
 			}
 			Send(new SM_TUTORIAL_REWARD { slotId = -1 });
 		}
+
+		// The tutorial bowl opened: the first quest comes (the lobby's callouts go on to it).
+		private void OpenedTutorialBowl()
+		{
+			SM_DAILY_TASK_INFO quest = GameData.ProvingGrounds();
+			account.Tasks.Add(quest);
+			Send(quest);
+		}
 	}
 }

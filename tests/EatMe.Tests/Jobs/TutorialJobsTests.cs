@@ -175,6 +175,13 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(1, account.ItemCount(10)); // the Piranha evolution 1's common part
 			Assert.False(FishBowlService.Instance.HasTutorialFishBowl);
 			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+
+			// the opened tutorial bowl brings the first quest ("Proving Grounds"): the welcome, tapped once more, gives way
+			// to the quest's callout, which waits for the quest button (locked until the first battle)
+			Assert.Contains(account.Tasks, t => t.taskId == 501 && t.progress == 0);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.False(game.RunUntil(() => game.Screen.Contains("LobbyTutorialActionView"), 3f), game.Screen);
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
