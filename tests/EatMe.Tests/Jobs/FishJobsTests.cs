@@ -124,8 +124,8 @@ namespace EatMe.Tests.Jobs
 				Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("[CollectBtn]"), 60f), game.Screen);
 				Tap("CollectBtn");
 				Assert.True(game.RunUntil(() => Player.Fishes[1].evolutions[0].fishState == FishEvolutionState.UNLOCKED, 5f));
+				Assert.True(game.RunUntil(() => !PlayerPrefs.GetString("LOCAL_NOTIFICATIONS").Contains("UNLOCK_EVO_1_0"), 5f)); // the claim's answer cancels it
 				Assert.Contains("\"FishEvolutionName_1_0 evolved!\"", game.Screen);
-				Assert.DoesNotContain("UNLOCK_EVO_1_0", PlayerPrefs.GetString("LOCAL_NOTIFICATIONS"));
 				Assert.True(Fishes.GetCollectedFish(1).OwnsFish);
 				Tap("closeBtn");
 			}
