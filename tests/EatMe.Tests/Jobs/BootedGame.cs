@@ -144,8 +144,7 @@ namespace EatMe.Tests.Jobs
 		// new guest (starting coins, empty slots, the starter fish); the popups its lobby queues close too.
 		public void NewPlayer()
 		{
-			if (ResultsShown && TouchScreen.Tap("ContinueButton"))
-				RunUntil(() => !ResultsShown && (InLobby || TouchScreen.Tap("CliamBtn") || TouchScreen.Tap("DiscardBtn")), 10f);
+			if (ResultsShown) FinishMatch(10f);
 			ClosePopups();
 			StartServer();
 			long old = BranoVex.Network.Server.INSTANCE.AuthServer.AccountId;
@@ -166,6 +165,15 @@ namespace EatMe.Tests.Jobs
 		{
 			foreach (var popup in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 				if (popup is IPopupController shown && shown.isPopupShown) shown.Hide();
+		}
+
+		// The server goes away and comes back: the game reconnects and the login sequence runs again.
+		public void Reconnect()
+		{
+			StopServer();
+			if (!RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f)) throw new TimeoutException("no disconnect popup");
+			StartServer();
+			if (!RunUntil(() => InLobby, 15f)) throw new TimeoutException("not back in the lobby:\n" + Screen);
 		}
 
 		public void StopServer()

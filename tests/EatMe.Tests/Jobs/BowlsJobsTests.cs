@@ -63,10 +63,7 @@ namespace EatMe.Tests.Jobs
 
 		void Relogin()
 		{
-			game.StopServer();
-			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
-			game.StartServer();
-			Assert.True(game.RunUntil(() => game.InLobby, 15f), game.Screen);
+			game.Reconnect();
 			game.RunUntil(() => false, 1.5f); // the loading screen's fade, then the popups it lets show
 		}
 

@@ -56,15 +56,6 @@ namespace EatMe.Tests.Jobs
 			MissionService.Instance.OnQuestStatesUpdated -= counted;
 		}
 
-		// The server goes away and comes back: the game reconnects and the login sequence runs again.
-		void LogInAgain()
-		{
-			game.StopServer();
-			Assert.True(game.RunUntil(() => PopupController<DisconnectPopupController>.Instance.isVisible, 5f));
-			game.StartServer();
-			Assert.True(game.RunUntil(() => game.InLobby, 15f), game.Screen);
-		}
-
 		// J18: matches move the daily task on; the task popup shows the daily and weekly task with their progress; Claim
 		// brings the reward bowl and the task shows done.
 		[Fact]
@@ -219,7 +210,7 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				ServerData.UpdateReward = 100;
-				LogInAgain();
+				game.Reconnect();
 				Assert.True(game.RunUntil(() => PopupController<ControllerPopupUpdate>.Instance.isVisible, 3f));
 				Assert.Contains("update and get 100 coins", game.Screen);
 				Assert.True(TouchScreen.Tap("laterButton"));
@@ -230,7 +221,7 @@ namespace EatMe.Tests.Jobs
 				{
 					ServerData.UpdateDoneReward = 30;
 					long coins = Account.Coins;
-					LogInAgain();
+					game.Reconnect();
 					Assert.True(game.RunUntil(() => PopupController<ControllerPopupUpdate>.Instance.isVisible, 3f));
 					Assert.Contains("You got 30 coins", game.Screen);
 					Assert.Equal(coins + 30, EatMe.Scripts.GameData.GameDataContainer.PlayerData.coin);
@@ -238,7 +229,7 @@ namespace EatMe.Tests.Jobs
 					Assert.False(PopupController<ControllerPopupUpdate>.Instance.isVisible);
 					Assert.Equal(coins + 30, Account.Coins);
 				}
-				LogInAgain();
+				game.Reconnect();
 				game.RunUntil(() => false, 0.5f);
 				Assert.False(PopupController<ControllerPopupUpdate>.Instance.isVisible);
 			}
@@ -255,14 +246,14 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				ServerData.DoubleCoinDay = true;
-				LogInAgain();
+				game.Reconnect();
 				Assert.True(game.RunUntil(() => game.Screen.Contains("[playButton] \"Play\" \"Double coins!\""), 3f), game.Screen);
 			}
 			finally
 			{
 				ServerData.DoubleCoinDay = false;
 			}
-			LogInAgain();
+			game.Reconnect();
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("Double coins!"), 3f));
 
 			ServiceAnnouncements.Instance.ShowAnnouncement(AnnouncementType.SKIN_ALREADY_OWNED, "You already own Piranha.");
