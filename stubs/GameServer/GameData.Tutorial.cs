@@ -8,14 +8,14 @@ namespace LocalServer
 	{
 		// The bowl template of rarity TUTORIAL (BowlTemplates) that the finished tutorial gives.
 		public const short TutorialBowl = 8;
+		// The first quest's reward: opens at once, with the two parts the Piranha's next evolution still needs.
+		public const short ProvingGroundsBowl = 9;
 
-		// The first quest, "Proving Grounds" (the client knows it by its id, 501): one battle, for a common bowl. The
-		// lobby's callouts lead to it once the tutorial bowl is done.
+		// The first quest, "Proving Grounds" (the client knows it by its id, 501): two battles, so that the lobby's callouts
+		// introduce it after the first (the quest button opens after one) and point at its reward after the second.
 		public static SM_DAILY_TASK_INFO ProvingGrounds()
 		{
-			SM_DAILY_TASK_INFO quest = Task(501, DailyTaskPeriod.NONE, 1, SlotBowl);
-			quest.type = DailyTaskType.PLAY_BATTLES;
-			return quest;
+			return Task(501, DailyTaskPeriod.NONE, DailyTaskType.PLAY_BATTLES, 2, ProvingGroundsBowl);
 		}
 	}
 }

@@ -38,6 +38,7 @@ namespace LocalServer
 				Bowl(6, FishBowlRarity.MAGICAL_TANK, 6 * 60 * 60, Reward(FishBowlRewardType.PREMIUM_CURRENCY, 5, 10), Reward(FishBowlRewardType.EPIC_FISH_PART, 1, 3)),
 				Bowl(7, FishBowlRarity.SUPER_MAGICAL_TANK, 8 * 60 * 60, Reward(FishBowlRewardType.PREMIUM_CURRENCY, 10, 20), Reward(FishBowlRewardType.EPIC_FISH_PART, 2, 4)),
 				Bowl(8, FishBowlRarity.TUTORIAL, 5, Reward(FishBowlRewardType.COMMON_FISH_PART, 1, 1)),
+				Bowl(ProvingGroundsBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.COMMON_FISH_PART, 2, 2)),
 				Bowl(DailyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 50, 50)),
 				Bowl(WeeklyTaskBowl, FishBowlRarity.DAILY_TASK, 0, Reward(FishBowlRewardType.GOLD, 200, 200), Reward(FishBowlRewardType.PREMIUM_CURRENCY, 5, 5))
 			};

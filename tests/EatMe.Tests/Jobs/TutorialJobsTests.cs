@@ -126,9 +126,21 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishBowlRarity.TUTORIAL, game.BowlInSlot0);
 		}
 
+		// What the lobby tutorial's callout or bubble shows, the button it points at included; empty when none shows.
+		static string Callout(BootedGame game)
+		{
+			string[] lines = game.Screen.Split('\n');
+			int at = System.Array.FindIndex(lines, line => line.TrimStart() == "LobbyTutorialActionView:");
+			if (at < 0) return "";
+			int indent = lines[at].Length - lines[at].TrimStart().Length;
+			return string.Join("\n", lines.Skip(at).TakeWhile((line, i) => i == 0 || line.Length - line.TrimStart().Length > indent));
+		}
+
 		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
 		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
 		// where the callouts point at Start unlock and then, once it is tapped, at Open now; the bowl's reward follows.
+		// Then the first quest: its button after the first battle, its introduction in the quest popup, its claim after
+		// the second; the claimed bowl's reward completes the Piranha's parts, and the last callout points at the fish.
 		[Fact]
 		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
@@ -136,7 +148,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FISH_BOWL_SLOT"), 10f), game.Screen);
-			string callout = game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:"));
+			string callout = Callout(game);
 			Assert.Contains("FishBowlSlot", callout);
 			Assert.Contains("[slotButton]", callout);
 			Assert.Contains("5s", callout); // the tutorial bowl's unlock time
@@ -148,10 +160,10 @@ namespace EatMe.Tests.Jobs
 
 			// in the bowl's popup the callouts go on: Start unlock, then Open now
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_START_UNLOCK"), 5f), game.Screen);
-			Assert.Contains("[StartUnlockButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+			Assert.Contains("[StartUnlockButton]", Callout(game));
 			Assert.True(TouchScreen.Tap("StartUnlockButton"), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FORCE_OPEN"), 5f), game.Screen);
-			Assert.Contains("[OpenNowButton]", game.Screen.Substring(game.Screen.IndexOf("LobbyTutorialActionView:")));
+			Assert.Contains("[OpenNowButton]", Callout(game));
 
 			// Open now opens the bowl: its reward popup shows the first of the three parts of the Piranha's next evolution,
 			// with a callout on it; its Ok (as the bubbles in front are tapped away) brings the evolution's own tutorial
@@ -182,6 +194,45 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.False(game.RunUntil(() => game.Screen.Contains("LobbyTutorialActionView"), 3f), game.Screen);
+
+			// the first battle opens the quest button: the callout points at it, and the quest popup introduces the quest
+			LocalServer.GameData.MatchSeconds = 2;
+			game.PlayMatch();
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_QUEST_TO_LEARN"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("questButton"), game.Screen);
+			foreach (string step in new[] { "Tutorial_INTRO_QUEST\"", "Tutorial_INTRO_QUEST_2" })
+			{
+				Assert.True(game.RunUntil(() => game.Screen.Contains(step), 5f), game.Screen);
+				Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			}
+			Assert.True(game.RunUntil(() => Callout(game).Contains("[closeButton]"), 5f), game.Screen); // the popup's, brought to the front
+			Assert.True(TouchScreen.Tap("closeButton"), game.Screen);
+			Assert.True(game.RunUntil(() => !PopupController<EatMe.Mission.QuestPopupController>.Instance.isPopupShown, 5f), game.Screen);
+			Assert.Equal(LobbyTutorialState.COMPLETED_QUEST_INTRO_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+
+			// the second battle completes it: the callouts point at the quest button, then at the quest's claim
+			game.PlayMatch();
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_QUEST_TO_COLLECT"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("[questButton]") && TouchScreen.Tap("questButton"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("[claimQuest]") && TouchScreen.Tap("claimQuest"), 5f), game.Screen);
+			Assert.Equal(LobbyTutorialState.TAP_QUEST_CLIAM_REWARD, FreshGame.Tutorial.currentLobbyTutorialState);
+			int slot = System.Array.FindIndex(account.Slots, s => s.item.templateId == LocalServer.GameData.ProvingGroundsBowl) + 1;
+			Assert.True(game.RunUntil(() => slot > 0 && TouchScreen.Tap("closeButton"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => FishBowlService.Instance.GetBowlRarityForSlot((sbyte)(slot - 1)) == FishBowlRarity.DAILY_TASK, 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("slotButton", slot), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("StartUnlockButton"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => FishBowlService.Instance.GetFishBowl(slot - 1).Unlocked && TouchScreen.Tap("OpenNowButton"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_FIND_TWO_MORE_PARTS"), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.True(game.RunUntil(() => !PopupController<FishBowlRewardPopupController>.Instance.isPopupShown || TouchScreen.Tap("CloseButton") && false, 5f), game.Screen);
+			Assert.Equal(LobbyTutorialState.COMPLETED_QUEST_CLIAM_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+
+			// the Piranha's next evolution has all its parts: the callouts point at the fish
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[fishParentButton] \"Tutorial_TAP_FISH_COLLECTION\""), 10f), game.Screen);
+			Assert.True(TouchScreen.Tap("fishParentButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("FishCollectionView:"), 5f), game.Screen);
+			Assert.Equal(LobbyTutorialState.TAP_FISH_COLLECTION, FreshGame.Tutorial.currentLobbyTutorialState);
+			Assert.True(FreshGame.Tutorial.IsLobbyTutorialCompleted);
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and

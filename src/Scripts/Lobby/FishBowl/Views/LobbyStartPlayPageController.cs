@@ -172,6 +172,7 @@ public class LobbyStartPlayPageController : LobbyPage, ILobbyPageController
                     break;
 
                 case LobbyTutorialState.START_BATTLE:
+                case LobbyTutorialState.TAP_QUEST_TO_COLLECT:
                 case LobbyTutorialState.ONE_MORE_GAME:
                 case LobbyTutorialState.HAPPY_HUNTING:
                     tutorialAction = view.GetLobbyTutorialAction(lobbyTutorialState);

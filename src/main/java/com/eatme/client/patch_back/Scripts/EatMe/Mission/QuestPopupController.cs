@@ -61,7 +61,8 @@ namespace EatMe.Mission
 			if (missions.GetQuestMisions().Length == 0)
 				return;
 
-			if (state >= LobbyTutorialState.COMPLETED_FIRST_BATTLE && state < LobbyTutorialState.COMPLETED_QUEST_INTRO_TUTORIAL)
+			// the quest button opens after the first battle, while the lobby's callout on it keeps no state of its own
+			if (state < LobbyTutorialState.COMPLETED_QUEST_INTRO_TUTORIAL && provingGrounds != null && !provingGrounds.Completed)
 			{
 				ShowLobbyTutorial(LobbyTutorialState.INTRO_QUEST);
 			}
