@@ -140,7 +140,8 @@ namespace EatMe.Tests.Jobs
 		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
 		// where the callouts point at Start unlock and then, once it is tapped, at Open now; the bowl's reward follows.
 		// Then the first quest: its button after the first battle, its introduction in the quest popup, its claim after
-		// the second; the claimed bowl's reward completes the Piranha's parts, and the last callout points at the fish.
+		// the second; the claimed bowl's reward completes the Piranha's parts, and the callout points at the fish; once
+		// the player hatches that evolution, the collection's callouts run the hatch tutorial.
 		[Fact]
 		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
@@ -233,6 +234,24 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.Screen.Contains("FishCollectionView:"), 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.TAP_FISH_COLLECTION, FreshGame.Tutorial.currentLobbyTutorialState);
 			Assert.True(FreshGame.Tutorial.IsLobbyTutorialCompleted);
+
+
+			// the player hatches that evolution; back in the collection, the callouts point at the Piranha's select button,
+			// then at its hatching evolution, and a last bubble ends the hatch tutorial
+			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("FishSetName_Piranha") && false, 3f), game.Screen);
+			Assert.True(TouchScreen.Tap("fishButton", 2), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("HatchBtn"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[SpeedUpBtn]"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("CloseBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("backBtn"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("fishParentButton"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_SELECT_FISH") && Callout(game).Contains("[selectBtn]"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("selectBtn"), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_FISH_SET") && Callout(game).Contains("[fishButton]"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("fishButton"), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_SKIP_SPEEDUP_HATCH"), 5f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.Equal(LobbyTutorialState.COMPLETED_HATCH_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
