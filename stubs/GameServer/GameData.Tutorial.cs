@@ -17,5 +17,12 @@ namespace LocalServer
 		{
 			return Task(501, DailyTaskPeriod.NONE, DailyTaskType.PLAY_BATTLES, 2, ProvingGroundsBowl);
 		}
+
+		// The quest that follows it (id 320 to the client): buy a skin; the lobby's callouts introduce it once the
+		// player's first evolution hatches, and lead to the skins.
+		public static SM_DAILY_TASK_INFO BuySkinQuest()
+		{
+			return Task(320, DailyTaskPeriod.NONE, DailyTaskType.BUY_SKIN, 1, SlotBowl);
+		}
 	}
 }

@@ -114,7 +114,8 @@ namespace LocalServer
 		}
 
 		// A skin bought in the premium-currency store (the shop's CM_PREMIUM_PURCHASE hands skins here): refused when it is
-		// owned already or the shells are too few; otherwise the shells go down and the skin is the player's.
+		// owned already or the shells are too few; otherwise the shells go down, the skin is the player's and a
+		// buy-a-skin quest moves on.
 		private void BuySkinFish(CM_PREMIUM_PURCHASE p)
 		{
 			PurchaseConfigPacketData product = GameData.SkinProduct(p.productId);
@@ -134,6 +135,7 @@ namespace LocalServer
 			Send(new SM_PREMIUM_CURRENCY_UPDATED { premiumCurrency = account.Shells });
 			Send(new SM_PURCHASE_RESULT { productId = p.productId, transactionId = "skin-" + account.Id + "-" + account.Skins.Count, result = PurchaseResult.OK });
 			Send(skin);
+			MoveTasksOn(type => type == DailyTaskType.BUY_SKIN ? 1 : 0);
 		}
 	}
 }

@@ -55,6 +55,10 @@ namespace LocalServer
 			{
 				Send(slot);
 			}
+			if (slot != null && task.taskId == GameData.ProvingGrounds().taskId)
+			{
+				ClaimedProvingGrounds();
+			}
 		}
 
 		private void On(CM_ACHIEVEMENT_DONE done)
@@ -80,18 +84,21 @@ namespace LocalServer
 		{
 			lock (account)
 			{
-				foreach (SM_DAILY_TASK_INFO task in account.Tasks)
+				MoveTasksOn(type => type == DailyTaskType.PLAY_BATTLES ? 1 : type == DailyTaskType.EAT_FOOD ? match.FoodEaten
+					: type == DailyTaskType.EAT_FISH ? match.Kills : 0);
+			}
+		}
+
+		// Moves each unclaimed, unfinished task on by what was done of its type.
+		private void MoveTasksOn(Func<DailyTaskType, int> doneOfType)
+		{
+			foreach (SM_DAILY_TASK_INFO task in account.Tasks)
+			{
+				int done = doneOfType(task.type);
+				if (task.progress >= 0 && task.progress < task.maxProgress && done > 0)
 				{
-					if (task.progress < 0 || task.progress >= task.maxProgress)
-					{
-						continue;
-					}
-					int done = task.type == DailyTaskType.PLAY_BATTLES ? 1 : task.type == DailyTaskType.EAT_FOOD ? match.FoodEaten : match.Kills;
-					if (done > 0)
-					{
-						task.progress = Math.Min(task.maxProgress, task.progress + done);
-						Send(task);
-					}
+					task.progress = Math.Min(task.maxProgress, task.progress + done);
+					Send(task);
 				}
 			}
 		}

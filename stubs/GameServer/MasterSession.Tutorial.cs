@@ -33,7 +33,17 @@ namespace LocalServer
 		// The tutorial bowl opened: the first quest comes (the lobby's callouts go on to it).
 		private void OpenedTutorialBowl()
 		{
-			SM_DAILY_TASK_INFO quest = GameData.ProvingGrounds();
+			GiveQuest(GameData.ProvingGrounds());
+		}
+
+		// The first quest claimed: the buy-a-skin quest comes.
+		private void ClaimedProvingGrounds()
+		{
+			GiveQuest(GameData.BuySkinQuest());
+		}
+
+		private void GiveQuest(SM_DAILY_TASK_INFO quest)
+		{
 			account.Tasks.Add(quest);
 			Send(quest);
 		}

@@ -159,10 +159,13 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("[equipBtn]", game.Screen);
 		}
 			// J17: a skin not owned is bought with shells from the skin panel (the store's CM_PREMIUM_PURCHASE); the server
-		// sends it bought, the game equips it and the lobby fish wears it. With too few shells the not-enough popup shows.
+		// sends it bought, the game equips it and the lobby fish wears it; a buy-a-skin quest held moves on. With too few
+		// shells the not-enough popup shows.
 		[Fact]
 		public void BuyingASkinSpendsShellsAndDressesTheFish()
 		{
+			SM_DAILY_TASK_INFO quest = ServerData.BuySkinQuest();
+			lock (Player) Player.Tasks.Add(quest);
 			OpenFishSet("FishSetName_Piranha");
 			Tap("GreenButton"); // Customize
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
@@ -173,6 +176,8 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(5, Player.Shells);
 			Assert.True(game.RunUntil(() => EatMe.Scripts.GameData.GameDataContainer.PlayerData.PremiumCurrency == 5, 2f));
 			Assert.True(Fishes.GetCollectedFish(0).IsOwnedSkin(1));
+			Assert.True(game.RunUntil(() => EatMe.Mission.MissionService.Instance.GetTutorialQuest(TutorialQuestType.BUY_SKIN)?.Completed == true, 2f));
+			Assert.Equal(1, quest.progress);
 			var battleFish = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>().fishIcon.Fish.GetComponent<EatMe.Character.UICharacterController>();
 			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
 

@@ -141,7 +141,8 @@ namespace EatMe.Tests.Jobs
 		// where the callouts point at Start unlock and then, once it is tapped, at Open now; the bowl's reward follows.
 		// Then the first quest: its button after the first battle, its introduction in the quest popup, its claim after
 		// the second; the claimed bowl's reward completes the Piranha's parts, and the callout points at the fish; once
-		// the player hatches that evolution, the collection's callouts run the hatch tutorial.
+		// the player hatches that evolution, the collection's callouts run the hatch tutorial; then the buy-a-skin quest's
+		// introduction and the skin panel's callouts.
 		[Fact]
 		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
@@ -252,6 +253,25 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_SKIP_SPEEDUP_HATCH"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.Equal(LobbyTutorialState.COMPLETED_HATCH_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
+
+			// the buy-a-skin quest (given when the first was claimed): the quest popup (open by itself on the new quest)
+			// introduces it, and the Piranha's panel points at its customizing, then at its skins
+			Assert.True(game.RunUntil(() => !PopupController<EatMe.Mission.QuestPopupController>.Instance.isPopupShown || TouchScreen.Tap("closeButton") && false, 3f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("questButton"), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_INTRO_BUY_SKIN_QUEST"), 3f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.Equal(LobbyTutorialState.COMPLETED_INTRO_BUY_SKIN_QUEST, FreshGame.Tutorial.currentLobbyTutorialState);
+			Assert.True(game.RunUntil(() => !PopupController<EatMe.Mission.QuestPopupController>.Instance.isPopupShown || TouchScreen.Tap("closeButton") && false, 3f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("fishParentButton"), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("CloseBtn"), 3f), game.Screen); // the Piranha's panel, left open
+			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("FishSetName_Piranha") && false, 3f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[FishIconButton] \"Tutorial_TAP_CUSTOMIZE\""), 3f), game.Screen);
+			Assert.True(TouchScreen.Tap("FishIconButton"), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_INTRO_FISH_SKIN") && game.Screen.Contains("fishSkinPanelView:"), 3f), game.Screen);
+			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_SKIN_ICON"), 3f), game.Screen);
+			Assert.True(TouchScreen.Tap("backgroundTap"), game.Screen); // a tip: a tap anywhere closes it
+			Assert.Equal(LobbyTutorialState.COMPLETED_CUSTOMIZE_SKIN, FreshGame.Tutorial.currentLobbyTutorialState);
 		}
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and

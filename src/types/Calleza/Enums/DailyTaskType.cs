@@ -4,6 +4,7 @@ namespace Calleza.Enums
 	{
 		PLAY_BATTLES,
 		EAT_FOOD,
-		EAT_FISH
+		EAT_FISH,
+		BUY_SKIN
 	}
 }

@@ -196,6 +196,7 @@ namespace EatMe.FishBowl
 			{
 				case LobbyTutorialState.COMPLETED_INTRO_BUY_SKIN_QUEST:
 				case LobbyTutorialState.TAP_CUSTOMIZE:
+					lobbyTutorialState = LobbyTutorialState.TAP_CUSTOMIZE;
 					ShowLobbyTutorial(View.GetLobbyTutorialAction(LobbyTutorialState.TAP_CUSTOMIZE));
 					break;
 
