@@ -26,7 +26,7 @@ namespace LocalServer
 		private void On(CM_PLAY_TOURNAMENT request)
 		{
 			DateTime now = GameServer.Now;
-			sbyte fishId = GameData.StarterFishId;
+			sbyte fishId = account.SelectedFish;
 			if (!account.TournamentRegistered || account.OnTournamentCooldown(fishId, now) && (!request.payWithTicket || account.Tickets < GameData.TicketsPerBattleNow))
 			{
 				Send(new SM_PLAY_TOURNAMENT_FAILED()); // the client has no listener for it (shared/notes/jobs.md J22)

@@ -201,13 +201,16 @@ namespace LocalServer
 
 			static V Point(float x, float y) => new V { X = x, Y = y };
 
+			// The player's eaters are the fish the player chose; the others' the starter fish.
+			sbyte FishOf(long ownerId) => ownerId == account.Id ? account.SelectedFish : GameData.StarterFishId;
+
 			V RandomPoint() => Point((float)(random.NextDouble() * 2 - 1) * (Half - 1), (float)(random.NextDouble() * 2 - 1) * (Half - 1));
 
 			EaterData Data(Eater e)
 			{
 				return new EaterData
 				{
-					EaterId = e.Id, FoodCount = (short)e.Food, OwnerId = e.Owner, Name = e.Name, FishId = GameData.StarterFishId, GodModeTillFrame = e.GodTill,
+					EaterId = e.Id, FoodCount = (short)e.Food, OwnerId = e.Owner, Name = e.Name, FishId = FishOf(e.Owner), GodModeTillFrame = e.GodTill,
 					state = new AbnormalStateType[0], evolution = e.Evolution,
 					StartPosition = Point(e.X, e.Y), EndPosition = Point(e.X, e.Y), Velocity = Point(e.Vx, e.Vy)
 				};
@@ -476,7 +479,7 @@ namespace LocalServer
 					result = standings.Select(e => new DeathMatchEndEntry
 					{
 						displayName = e.displayName, points = e.points, ownerId = e.ownerId, isBot = e.ownerId != account.Id,
-						fishType = GameData.StarterFishId, foodCount = e.ownerId == account.Id ? foodEaten : e.points,
+						fishType = FishOf(e.ownerId), foodCount = e.ownerId == account.Id ? foodEaten : e.points,
 						hightestEvolution = e.ownerId == account.Id ? Mine.Select(m => m.Evolution).DefaultIfEmpty().Max() : (sbyte)0,
 						trophiesGain = (short)(e.ownerId == account.Id ? trophies : 0), trophies = e.ownerId == account.Id ? (int)(trophiesBefore + trophies) : 0
 					}).ToArray()

@@ -70,9 +70,9 @@ namespace EatMe.Tests.Jobs
 		static SM_FISH_EVOLUTION_INFO Evolution(int fishId, int evolution) => Fishes.GetCollectedFish(fishId).GetEvolutionInfo(evolution);
 
 		// J15: the cards list the fish, owned and locked; choosing another owned fish and leaving the page sends it to the
-		// server, and the Battle page shows that fish with its level.
+		// server, and the Battle page shows that fish with its level; the next match plays it.
 		[Fact]
-		public void ChoosingAnOwnedFishAndLeavingShowsItOnTheBattlePage()
+		public void ChoosingAnOwnedFishAndLeavingShowsItOnTheBattlePageAndInTheMatch()
 		{
 			ChangeCollection(a => a.Fishes[ServerData.SharkFishId].evolutions[0].fishState = FishEvolutionState.UNLOCKED);
 			Tap("fishParentButton");
@@ -88,7 +88,18 @@ namespace EatMe.Tests.Jobs
 			var battlePage = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>();
 			Assert.Equal((int)ServerData.SharkFishId, battlePage.fishIcon.FishId);
 			Assert.Equal(Fishes.SelectedFishSet.Level.ToString(), battlePage.fishLevelText.text);
-			Assert.Contains("[playButton]", game.Screen);
+
+			// the next match plays that fish
+			int seconds = ServerData.MatchSeconds;
+			ServerData.MatchSeconds = 2;
+			try
+			{
+				Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+				Assert.True(game.RunUntil(() => game.InMatch && EatMe.Character.CharacterManager.Instance.MyCharacterController != null, 10f), game.Screen);
+				Assert.Equal(ServerData.SharkFishId, EatMe.Character.CharacterManager.Instance.MyCharacterController.FishId);
+				game.FinishMatch();
+			}
+			finally { ServerData.MatchSeconds = seconds; }
 		}
 
 		// J16: Hatch spends the parts and shows the timer (and schedules the local notification); Speed up spends the
