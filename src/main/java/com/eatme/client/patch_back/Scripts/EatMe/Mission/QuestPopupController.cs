@@ -61,7 +61,7 @@ namespace EatMe.Mission
 			if (missions.GetQuestMisions().Length == 0)
 				return;
 
-			// the quest button opens after the first battle, while the lobby's callout on it keeps no state of its own
+			// the first quest's introduction, until it is completed: the Battle page's callout that leads here saves no state
 			if (state < LobbyTutorialState.COMPLETED_QUEST_INTRO_TUTORIAL && provingGrounds != null && !provingGrounds.Completed)
 			{
 				ShowLobbyTutorial(LobbyTutorialState.INTRO_QUEST);
