@@ -103,16 +103,17 @@ namespace EatMe.Tests.Jobs
 		public bool InLobby => GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading
 			&& !PopupController<DisconnectPopupController>.Instance.isVisible;
 
-		// Steps frames until the condition holds or the loop's clock has run the seconds given; each frame also lets a
-		// millisecond of real time pass for the sockets (about ten times faster than real time).
+		// Steps frames until the condition holds or the loop's clock has run the seconds given; that clock runs at most ten
+		// times faster than real time (the sockets' and the server's), however fast the machine.
 		public bool RunUntil(Func<bool> condition, float seconds = 60f)
 		{
-			float end = Time.unscaledTime + seconds;
+			float start = Time.unscaledTime, end = start + seconds;
+			var real = System.Diagnostics.Stopwatch.StartNew();
 			while (!condition())
 			{
 				if (Time.unscaledTime >= end) return false;
 				PlayerLoop.Step();
-				Thread.Sleep(1);
+				Thread.Sleep(Math.Max(0, (int)((Time.unscaledTime - start) * 100 - real.ElapsedMilliseconds)));
 			}
 			return true;
 		}

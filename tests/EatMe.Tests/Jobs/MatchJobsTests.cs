@@ -149,6 +149,7 @@ namespace EatMe.Tests.Jobs
 		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldownAndTheyJoinAgain()
 		{
 			ServerData.MergeSeconds = 1;
+			ServerData.FoodCount = 0; // the two fish hold just what was split
 			Play();
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[Split]"), 60f), game.Screen);
 			Assert.True(TouchScreen.Tap("Split"));

@@ -190,12 +190,11 @@ namespace EatMe.Tests.Jobs
 			Assert.False(FishBowlService.Instance.HasTutorialFishBowl);
 			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 
-			// the opened tutorial bowl brings the first quest ("Proving Grounds"): the welcome, tapped once more, gives way
-			// to the quest's callout, which waits for the quest button (locked until the first battle)
+			// the opened tutorial bowl brings the first quest ("Proving Grounds"): its callout waits for the quest button
+			// (locked until the first battle); a welcome shown again before the quest arrives is tapped away
 			Assert.Contains(account.Tasks, t => t.taskId == 501 && t.progress == 0);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 5f), game.Screen);
-			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
-			Assert.False(game.RunUntil(() => game.Screen.Contains("LobbyTutorialActionView"), 3f), game.Screen);
+			Assert.False(game.RunUntil(() => game.Screen.Contains("LobbyTutorialActionView")
+				&& !(Callout(game).Contains("Tutorial_LOBBY_WELCOME") && TouchScreen.Tap("Ok")), 3f), game.Screen);
 
 			// the first battle opens the quest button: the callout points at it, and the quest popup introduces the quest
 			LocalServer.GameData.MatchSeconds = 2;
@@ -218,8 +217,9 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Callout(game).Contains("[questButton]") && TouchScreen.Tap("questButton"), 5f), game.Screen);
 			Assert.True(game.RunUntil(() => Callout(game).Contains("[claimQuest]") && TouchScreen.Tap("claimQuest"), 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.TAP_QUEST_CLIAM_REWARD, FreshGame.Tutorial.currentLobbyTutorialState);
-			int slot = System.Array.FindIndex(account.Slots, s => s.item.templateId == LocalServer.GameData.ProvingGroundsBowl) + 1;
-			Assert.True(game.RunUntil(() => slot > 0 && TouchScreen.Tap("closeButton"), 5f), game.Screen);
+			int slot = 0; // the claimed bowl's, once the server has put it
+			Assert.True(game.RunUntil(() => (slot = System.Array.FindIndex(account.Slots, s => s.item.templateId == LocalServer.GameData.ProvingGroundsBowl) + 1) > 0
+				&& TouchScreen.Tap("closeButton"), 5f), game.Screen);
 			Assert.True(game.RunUntil(() => FishBowlService.Instance.GetBowlRarityForSlot((sbyte)(slot - 1)) == FishBowlRarity.DAILY_TASK, 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("slotButton", slot), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("StartUnlockButton"), 5f), game.Screen);
