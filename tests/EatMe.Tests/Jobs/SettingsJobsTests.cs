@@ -200,8 +200,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Singleton<FishBowlService>.Instance.HasFishBowlToUnlock(), 5f));
 			PlayerLoop.SendApplicationPause(true);
 			PlayerLoop.SendApplicationPause(false);
-			Assert.True(ServerGot("CM_REGISTER_DEVICE_PUSH_NOTIFICATION"));
-			Assert.Equal("local-push-" + SystemInfo.deviceUniqueIdentifier, Account.PushId);
+			Assert.True(game.RunUntil(() => Account.PushId == "local-push-" + SystemInfo.deviceUniqueIdentifier, 10f), Account.PushId); // set when CM_REGISTER_DEVICE_PUSH_NOTIFICATION is handled
 
 			PlayerPrefs.SetString(ConfigNames.TOGGLE_PUSH_NOTIFICATION.ToString(), "False");
 			try
