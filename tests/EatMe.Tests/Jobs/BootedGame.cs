@@ -54,6 +54,7 @@ namespace EatMe.Tests.Jobs
 				PlayerPrefs.SetString("BATTLE_COUNT_TO_UNLOCK_FRIEND", "0"); // the Friends page open before its match count
 			}
 			NewProcess();
+			NetServer.INSTANCE.RegisterPacketListeners(this);
 			BeforeStart();
 			Server.Start(0, 0);
 			serverUp = true;
@@ -100,8 +101,18 @@ namespace EatMe.Tests.Jobs
 
 		public string Screen => TouchScreen.Describe();
 
-		public bool InLobby => GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading
+		// In the lobby once the login sequence of the last connection has come to its game state (a reconnection keeps the
+		// last state, and hides the disconnect popup before that sequence).
+		public bool InLobby => loggedIn && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading
 			&& !PopupController<DisconnectPopupController>.Instance.isVisible;
+
+		bool loggedIn; // the listeners are protected: the network finds no private methods of a subclass's base
+
+		[BranoVex.Network.Packets.PacketListener]
+		protected void OnConnected(Calleza.Packets.SM_MASTER_SERVER_INIT packet) => loggedIn = false;
+
+		[BranoVex.Network.Packets.PacketListener]
+		protected void OnGameState(Calleza.Packets.SM_GAME_STATE packet) => loggedIn = true;
 
 		// Steps frames until the condition holds or the loop's clock has run the seconds given; that clock runs at most ten
 		// times faster than real time (the sockets' and the server's), however fast the machine.

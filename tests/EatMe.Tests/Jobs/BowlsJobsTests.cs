@@ -131,7 +131,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => PopupController<FishBowlRewardPopupController>.Instance.isVisible, 5f), game.Screen);
 			Assert.True(Account.Coins > coins);
 			Assert.Equal(Account.Coins, GameDataContainer.PlayerData.coin);
-			Assert.Equal(FishBowlSlotState.EMPTY, Slot(0).State);
+			Assert.True(game.RunUntil(() => Slot(0).State == FishBowlSlotState.EMPTY, 2f)); // the slot's update follows the rewards
 			int part = ServerData.PartItemId(FishBowlRewardType.COMMON_FISH_PART);
 			Assert.True(Account.ItemCount(part) > 0);
 			Assert.Equal(Account.ItemCount(part), Singleton<EatMe.GameData.PlayerGameDataService>.Instance.GetItemCount((short)part));
@@ -159,7 +159,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => PopupController<FishBowlRewardPopupController>.Instance.isVisible, 5f), game.Screen);
 			Assert.Equal(19, Account.Shells);
 			Assert.Equal(19, GameDataContainer.PlayerData.PremiumCurrency);
-			Assert.Equal(FishBowlSlotState.EMPTY, Slot(1).State);
+			Assert.True(game.RunUntil(() => Slot(1).State == FishBowlSlotState.EMPTY, 2f));
 			CloseRewards();
 		}
 
@@ -217,7 +217,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => PopupController<FishBowlRewardPopupController>.Instance.isVisible, 5f), game.Screen);
 			Assert.Equal(0, Account.Shells);
 			Assert.Equal(0, GameDataContainer.PlayerData.PremiumCurrency);
-			Assert.Equal(FishBowlSlotState.EMPTY, Slot(1).State);
+			Assert.True(game.RunUntil(() => Slot(1).State == FishBowlSlotState.EMPTY, 2f));
 			CloseRewards();
 		}
 

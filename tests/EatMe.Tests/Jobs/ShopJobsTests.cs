@@ -74,7 +74,9 @@ namespace EatMe.Tests.Jobs
 		{
 			account.Coins = coins;
 			account.Shells = shells;
+			int sent = Requests("CM_PREMIUM_PURCHASE");
 			NetServer.INSTANCE.SendPacket(new Calleza.Packets.CM_PREMIUM_PURCHASE { productId = "none" });
+			Assert.True(game.RunUntil(() => Requests("CM_PREMIUM_PURCHASE") > sent, 5f)); // not counted with the test's own requests
 			Shown(coins, shells);
 		}
 
