@@ -114,8 +114,9 @@ namespace EatMe.Tests.Jobs
 		[BranoVex.Network.Packets.PacketListener]
 		protected void OnGameState(Calleza.Packets.SM_GAME_STATE packet) => loggedIn = true;
 
-		// Steps frames until the condition holds or the loop's clock has run the seconds given; that clock runs at most ten
-		// times faster than real time (the sockets' and the server's), however fast the machine.
+		// Steps frames until the condition holds or the loop's clock has run the seconds given; that clock runs at most three
+		// times faster than real time (the sockets' and the server's), however fast the machine: the network's timeouts run
+		// on it (3 s to connect, 10 s to reconnect), and a busy machine must still answer within them.
 		public bool RunUntil(Func<bool> condition, float seconds = 60f)
 		{
 			float start = Time.unscaledTime, end = start + seconds;
@@ -124,7 +125,7 @@ namespace EatMe.Tests.Jobs
 			{
 				if (Time.unscaledTime >= end) return false;
 				PlayerLoop.Step();
-				Thread.Sleep(Math.Max(0, (int)((Time.unscaledTime - start) * 100 - real.ElapsedMilliseconds)));
+				Thread.Sleep(Math.Max(0, (int)((Time.unscaledTime - start) * 1000 / 3 - real.ElapsedMilliseconds)));
 			}
 			return true;
 		}
