@@ -101,8 +101,8 @@ namespace EatMe.Tests.Jobs
 
 		public string Screen => TouchScreen.Describe();
 
-		// In the lobby once the login sequence of the last connection has come to its game state (a reconnection keeps the
-		// last state, and hides the disconnect popup before that sequence).
+		// In the lobby once the last connection's login sequence has ended with its game state: the disconnect popup hides as
+		// soon as a connection is made, and a state an earlier connection left can still stand before that sequence.
 		public bool InLobby => loggedIn && GameStateService.Instance.CurrentState == Calleza.Enums.GameState.LOBBY && !LoadingController.Instance.isLoading
 			&& !PopupController<DisconnectPopupController>.Instance.isVisible;
 
