@@ -113,7 +113,7 @@ namespace EatMe.Tournament
             if ( isCoolingDown )
             {
                 clockView.UpdateClockTimer(coolDownRemainInSec);
-                countDownTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateCooldownTime);
+                countDownTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateCooldownTime, 1000);
             }
         }
 

@@ -57,7 +57,7 @@ namespace EatMe.Tournament
 
             timeRemainInSec = remainTimeInSec;
             clockView.UpdateClockTimer(timeRemainInSec);
-            updateTimerTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateTimer);
+            updateTimerTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateTimer, 1000);
             UpdateGrid(rewards);
         }
 

@@ -84,7 +84,7 @@ namespace EatMe.Tournament
                 countdownTask = null;
             }
 
-            countdownTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateRemainTimeInEverySec);
+            countdownTask = MonoSingleton<BranoVex.Util.TaskManager.UnityTaskManager>.Instance.AddRepetableTask(UpdateRemainTimeInEverySec, 1000);
         }
 
         bool UpdateRemainTimeInEverySec()
