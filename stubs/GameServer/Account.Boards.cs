@@ -9,6 +9,7 @@ namespace LocalServer
 	{
 		// Points on the total, daily and weekly boards (rankings 0-2), taken from the matches' trophies.
 		public readonly long[] BoardPoints = new long[3];
+		public int BestTrophies; // the most points the total board has had
 		public bool TournamentRegistered;
 		public long TournamentPoints;
 		public sbyte TournamentStars;

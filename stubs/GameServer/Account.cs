@@ -42,7 +42,7 @@ namespace LocalServer
 
 		private EatMePlayerStatsPD Stats()
 		{
-			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins, gamesPlayed = GamesPlayed, trophies = (int)BoardPoints[0] };
+			return new EatMePlayerStatsPD { registrationDate = GameServer.Epoch(Registered), highestChipsLevel = Coins, gamesPlayed = GamesPlayed, trophies = (int)BoardPoints[0], bestTrophies = BestTrophies };
 		}
 
 		public SM_PLAYER_INFO PlayerInfo()

@@ -18,6 +18,14 @@ namespace LocalServer
 			public long[] Points;
 			public long TournamentPoints;
 			public sbyte Stars;
+
+			// The server knows it as another player (GameData.Friends.cs): its profile, and a friend request it takes at once.
+			public Account Player(DateTime now)
+			{
+				Account player = new Account(Id, now) { Name = Name, BestTrophies = (int)Points[0] };
+				Points.CopyTo(player.BoardPoints, 0);
+				return player;
+			}
 		}
 
 		public static readonly Rival[] Rivals =

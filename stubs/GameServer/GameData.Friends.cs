@@ -25,7 +25,7 @@ namespace LocalServer
 		}
 
 		// Leo is offline and asks every new player to be friends; Mia is in the lobby, asks for the resource and invites
-		// a new friend to a game; Zoe is in a match. Each takes a friend request at once.
+		// a new friend to a game; Zoe is in a match; then the boards' players. Each takes a friend request at once.
 		public static Account[] OtherPlayers(DateTime now)
 		{
 			return new[]
@@ -33,7 +33,7 @@ namespace LocalServer
 				Other(LeoId, "Leo", now, false, -1, 0, "g-leo", account => account.AsksNewPlayers = true),
 				Other(MiaId, "Mia", now, true, GiftItemId, 1, "g-mia", account => account.InvitesNewFriends = true),
 				Other(ZoeId, "Zoe", now, true, -1, 0, "g-zoe", account => account.InMatch = true)
-			};
+			}.Concat(Array.ConvertAll(Rivals, rival => rival.Player(now))).ToArray();
 		}
 
 		static Account Other(long id, string name, DateTime now, bool online, short neededItem, sbyte given, string googlePlayId, Action<Account> role)

@@ -70,6 +70,7 @@ namespace LocalServer
 				{
 					account.BoardPoints[ranking] = Math.Max(0, account.BoardPoints[ranking] + match.Trophies);
 				}
+				account.BestTrophies = (int)Math.Max(account.BestTrophies, account.BoardPoints[0]);
 			}
 		}
 
