@@ -44,14 +44,15 @@ namespace LocalServer
 			};
 		}
 
-		// Daily (ranking 1) and weekly (ranking 2) trophy boards and the tournament (group 1): places 1, 2-3, 4-10.
+		// Daily (ranking 1) and weekly (ranking 2) trophy boards and the tournament (group 1) for each tier (a bowl better
+		// each tier up): places 1, 2-3, 4-10.
 		public static LeaderboardRewardInfo[] LeaderboardRewards()
 		{
 			var rewards = new System.Collections.Generic.List<LeaderboardRewardInfo>();
 			int[][] places = { new[] { 1, 1 }, new[] { 2, 3 }, new[] { 4, 10 } };
-			foreach (sbyte[] board in new[] { new sbyte[] { 0, 1 }, new sbyte[] { 0, 2 }, new sbyte[] { 1, 0 } })
+			foreach (sbyte[] board in new[] { new sbyte[] { 0, 1, 0 }, new sbyte[] { 0, 2, 0 }, new sbyte[] { 1, 0, 1 }, new sbyte[] { 1, 0, 2 }, new sbyte[] { 1, 0, 3 } })
 				for (int i = 0; i < places.Length; i++)
-					rewards.Add(new LeaderboardRewardInfo { groupId = board[0], rankingType = board[1], posStart = places[i][0], posEnd = places[i][1], reward = BowlTemplate((short)(4 - i)), awards = board[0] == 1 ? (sbyte)(3 - i) : (sbyte)0 });
+					rewards.Add(new LeaderboardRewardInfo { groupId = board[0], rankingType = board[1], tier = board[2], posStart = places[i][0], posEnd = places[i][1], reward = BowlTemplate((short)(4 - i + System.Math.Max(0, board[2] - 1))), awards = board[0] == 1 ? (sbyte)(3 - i) : (sbyte)0 });
 			return rewards.ToArray();
 		}
 
