@@ -16,10 +16,11 @@ namespace LocalServer
 		// Each fish's end of tournament cooldown (UTC).
 		public readonly Dictionary<sbyte, DateTime> TournamentCooldowns = new Dictionary<sbyte, DateTime>();
 
+		// The client shows whole seconds left, rounded down (FishSet): in the last second the fish shows ready, and is.
 		public bool OnTournamentCooldown(sbyte fishId, DateTime now)
 		{
 			DateTime end;
-			return TournamentCooldowns.TryGetValue(fishId, out end) && end > now;
+			return TournamentCooldowns.TryGetValue(fishId, out end) && end >= now.AddSeconds(1);
 		}
 
 		public SM_TOURNAMENT_INFO TournamentInfo(DateTime now)

@@ -8,7 +8,7 @@ namespace LocalServer
 	{
 		public const sbyte TournamentBoard = 1, DailyRanking = 1, WeeklyRanking = 2; // group 1; rankings of group 0 (0: total)
 		public const int TicketsPerBattleNow = 1;
-		public static int BoardRefreshSec = 60, TournamentCooldownSec = 30;  // fields, so a test or a run can make them shorter
+		public static int BoardRefreshSec = 60, TournamentCooldownSec = 180;  // fields, so a test or a run can make them shorter; a cooldown outlasts its match (MatchSeconds)
 
 		// Another player on the boards: points on the total, daily and weekly boards (rankings 0-2), in the tournament, and stars.
 		public class Rival
