@@ -10,6 +10,8 @@ using EatMe.Tournament;
 using EatMe.Host;
 using EatMe.Leaderboard;
 using EatMe.OfflineReward;
+using EatMe.Profile;
+using EatMe.Util;
 using LocalServer;
 using UnityEngine;
 using Xunit;
@@ -74,10 +76,13 @@ namespace EatMe.Tests.Jobs
 
 		// J23: a board past its refresh time is asked again; with a fresh time the global board lists the players by points
 		// with the player's own rank, weekly and daily are each asked once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
-		// friends list without the server; a row asks for that player's profile.
+		// friends list without the server; a row opens that player's profile, a board player's too, with the most trophies
+		// it has had (the player's after a match's trophies).
 		[Fact]
 		public void TheLeaderboardPageShowsEachBoardByPointsAsksEachOnceThenUsesItsCache()
 		{
+			ServerData.MatchSeconds = 1;
+			game.PlayMatch();
 			OpenLeaderboardPage();
 			ServerData.BoardRefreshSec = 0; // boards with no fresh time: each is asked again
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
@@ -108,8 +113,14 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(0, Requests("CM_REQUEST_LEADERBOARD groupId=0 rankingId=3 "));
 
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
-			Assert.True(TouchScreen.Tap("Barracuda"));
-			Assert.True(game.RunUntil(() => Requests("CM_PROFILE_REQUEST uniqueId=11 ") == 1, 3f));
+			Tap("Barracuda", "\"Player ID: 11\"");
+			Assert.Equal("900", Object.FindObjectOfType<ProfilePopupView>().HighestTrophyValue.ValueText.text);
+			Tap("CloseBtn", Row(1, 900, "Barracuda"));
+			Tap(account.Name, "\"Player ID: " + account.Id + "\"");
+			Assert.True(account.BoardPoints[0] > 0);
+			Assert.Equal(account.BoardPoints[0].ToString(), Object.FindObjectOfType<ProfilePopupView>().HighestTrophyValue.ValueText.text);
+			Assert.True(TouchScreen.Tap("CloseBtn"));
+			Assert.True(game.RunUntil(() => !PopupController<ProfilePopupController>.Instance.isVisible, 3f));
 		}
 
 		// J23/J24: a board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
@@ -132,15 +143,20 @@ namespace EatMe.Tests.Jobs
 			popup.Hide();
 		}
 
-		// J22: the Tournament page offers to join; Join registers (the board, the top bar and the fish panel with the tier
-		// from the stars show); Battle selects the fish and plays it in the tournament, which puts it on cooldown. A fish
-		// on cooldown battles only with a ticket (item 30000), which the server takes; without one its Battle-now is blocked.
+		// J22: the Tournament page offers to join, with the prizes of the player's tier; Join registers (the board, the top bar,
+		// the fish panel with the tier from the stars and that tier's prize list show); Battle selects the fish and plays it in
+		// the tournament, which puts it on cooldown, counted down one a second. A fish on cooldown battles only with a ticket
+		// (item 30000), which the server takes; without one its Battle-now is blocked.
 		[Fact]
 		public void TheTournamentPageJoinsThenBattlesAFishThenOnlyWithATicketWhileItCoolsDown()
 		{
 			Tap("Tournament", "[joinButton]");
 			Assert.Contains("tournamentTopbarView:", game.Screen);
+			Assert.Equal(3, Object.FindObjectOfType<TournamentJoinPanelView>().GetComponentsInChildren<RewardImageView>().Length);
 			Tap("joinButton", "tournament_tier_2");
+			Tap("switchPrizeBtn", "RewardTitle_TOURAMENT");
+			Assert.Contains("\"4 - 10\"", game.Screen);
+			Tap("switchPrizeBtn", Row(1, 120, "Barracuda"));
 			Assert.True(account.TournamentRegistered);
 			Assert.Contains(Row(1, 120, "Barracuda"), game.Screen);
 			Assert.Contains(Row(5, 0, account.Name), game.Screen);
@@ -158,6 +174,10 @@ namespace EatMe.Tests.Jobs
 
 			Tap("Tournament", "[battleNowBtn]");
 			Assert.DoesNotContain("[battleBtn]", game.Screen);
+			var clock = Object.FindObjectsOfType<TournamentFishItemView>().First(item => item.fishId == 0).clockView.clockText;
+			var left = System.TimeSpan.ParseExact(clock.text, @"%m\m\ ss\s", null);
+			game.RunUntil(() => false, 2f);
+			Assert.InRange((left - System.TimeSpan.ParseExact(clock.text, @"%m\m\ ss\s", null)).TotalSeconds, 1, 3);
 			Tap("battleNowBtn", "LoadingView");
 			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=True ") == 1, 3f));
 			Assert.True(game.RunUntil(() => account.Tickets == 0 && GameDataContainer.PlayerData.TicketCount == 0, 3f));
