@@ -13,6 +13,7 @@ namespace LocalServer
 		// The starter fish's evolutions: the first owned, the second locked, the third not known yet.
 		static readonly FishEvolutionState[] starterEvolutions = { FishEvolutionState.UNLOCKED, FishEvolutionState.LOCKED, FishEvolutionState.UNKNOWN };
 
+		// friendsPopupChance and noFriendsPopupChance: the post-battle friend suggestion's chance in percent, from the tenth match.
 		public static SM_GAME_SETTINGS Settings()
 		{
 			return new SM_GAME_SETTINGS
@@ -22,7 +23,7 @@ namespace LocalServer
 				FBConnectBonus = 100, OpenFishBowlPerMinuteCost = 0.25f, referralLimit = 5, continueCountdownSec = 10,
 				fbFriendsLimit = 50, fbFriendInviteChipReward = 20, coinsForWatchingVideo = 20, shellsForWatchingVideo = 2,
 				fbFriendInvitePremiumReward = 1, pooTutorialOn = true, ClaimFishPerMinuteCost = 0.25f,
-				maxTournamentTickets = 3, watchingVideoDailyLimit = 5
+				maxTournamentTickets = 3, watchingVideoDailyLimit = 5, friendsPopupChance = 100, noFriendsPopupChance = 100
 			};
 		}
 

@@ -605,7 +605,7 @@ namespace EatMe.FriendList
 				int roll = UnityEngine.Random.Range(0, 1000);
 				if (lastGameRandomFriendToInvite != null)
 				{
-					if (roll < MonoSingleton<ConfigService>.Instance.GetConfigInt(friendsList.Count > 0 ? ConfigNames.INVITE_FRIEND_PLAY_AGAIN_CHANCE_USE_YOBOOKI : ConfigNames.INVITE_FRIEND_PLAY_AGAIN_CHANCE_NO_YOBOOKI) * 1000 / 100)
+					if (roll < MonoSingleton<ConfigService>.Instance.GetConfigInt(friendsList.Count > 0 ? ConfigNames.INVITE_FRIEND_POPUP_CHANCE : ConfigNames.INVITE_FRIEND_WITH_NO_FRIENDS_CHANCE) * 1000 / 100)
 					{
 						PopupController<PostBattleInvitePopupController>.Instance.Show(lastGameRandomFriendToInvite);
 					}
