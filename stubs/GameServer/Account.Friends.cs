@@ -40,7 +40,7 @@ namespace LocalServer
 
 		public FriendDataBasePD FriendBase()
 		{
-			return new FriendDataBasePD { id = Id, facebookId = string.Empty, displayName = Name, online = Online };
+			return new FriendDataBasePD { id = Id, facebookId = FacebookId ?? string.Empty, displayName = Name, online = Online };
 		}
 
 		public FriendPD Friend()
@@ -51,14 +51,14 @@ namespace LocalServer
 			profile.publicInfo.neededItemCount = NeededItemCount;
 			return new FriendPD
 			{
-				id = Id, facebookId = string.Empty, displayName = Name, online = Online, publicInfo = profile.publicInfo, stats = profile.stats,
+				id = Id, facebookId = FacebookId ?? string.Empty, displayName = Name, online = Online, publicInfo = profile.publicInfo, stats = profile.stats,
 				gameEndSecLeft = (short)(Online && InMatch ? GameData.FriendMatchSecLeft : -1)
 			};
 		}
 
-		public PlayerStatusPD Status(string googlePlayId)
+		public PlayerStatusPD Status(string googlePlayId, string facebookId)
 		{
-			return new PlayerStatusPD { facebookId = string.Empty, googlePlayId = googlePlayId, gameCenterId = string.Empty, playerId = Id, online = Online, stats = Profile().stats };
+			return new PlayerStatusPD { facebookId = facebookId, googlePlayId = googlePlayId, gameCenterId = string.Empty, playerId = Id, online = Online, stats = Profile().stats };
 		}
 	}
 }

@@ -24,13 +24,13 @@ namespace LocalServer
 			return evolution < 2 ? costs : costs.Concat(new[] { new SM_ITEM_INFO { itemId = GiftItemId, amount = GiftRequestCount } }).ToArray();
 		}
 
-		// Leo is offline and asks every new player to be friends; Mia is in the lobby, asks for the resource and invites
-		// a new friend to a game; Zoe is in a match. Each takes a friend request at once.
+		// Leo is offline, asks every new player to be friends and is the Facebook stand-in's friend who plays; Mia is in the
+		// lobby, asks for the resource and invites a new friend to a game; Zoe is in a match. Each takes a friend request at once.
 		public static Account[] OtherPlayers(DateTime now)
 		{
 			return new[]
 			{
-				Other(LeoId, "Leo", now, false, -1, 0, "g-leo", account => account.AsksNewPlayers = true),
+				Other(LeoId, "Leo", now, false, -1, 0, "g-leo", account => { account.AsksNewPlayers = true; account.FacebookId = "fb-leo"; }),
 				Other(MiaId, "Mia", now, true, GiftItemId, 1, "g-mia", account => account.InvitesNewFriends = true),
 				Other(ZoeId, "Zoe", now, true, -1, 0, "g-zoe", account => account.InMatch = true)
 			};

@@ -54,11 +54,12 @@ namespace LocalServer
 			TellFriends(new SM_FRIEND_LOGGED_OUT { friendId = account.Id });
 		}
 
-		// The friends found among the social ids sent (here the other players' Google Play ids), with their presence.
+		// The friends found among the social ids sent (the other players' Google Play and Facebook ids), with their presence.
 		private void On(CM_PLAYERS_STATUS_EX packet)
 		{
-			string[] ids = packet.googlePlayUserIds ?? new string[0];
-			Send(new SM_PLAYERS_STATUS { statuses = server.OtherPlayers.Where(p => ids.Contains(p.GooglePlayId)).Select(p => p.Status(p.GooglePlayId)).ToArray() });
+			string[] ids = packet.googlePlayUserIds ?? new string[0], fbIds = packet.facebookUserIds ?? new string[0];
+			Send(new SM_PLAYERS_STATUS { statuses = server.OtherPlayers.Where(p => ids.Contains(p.GooglePlayId)).Select(p => p.Status(p.GooglePlayId, string.Empty))
+				.Concat(server.OtherPlayers.Where(p => p.FacebookId != null && fbIds.Contains(p.FacebookId)).Select(p => p.Status(string.Empty, p.FacebookId))).ToArray() });
 		}
 
 		private void On(CM_SEND_FRIEND_INVITATION packet)

@@ -1,8 +1,11 @@
-// Stand-in for the Facebook SDK for Unity: FB. Init succeeds at once; LogInWithReadPermissions signs in one local user
-// (AccessToken.CurrentAccessToken); the local user has no friends. Graph API calls answer at once: a GET of "me..."
-// gives the local user's id and name with an empty friend list, any other call an empty result. App requests
-// go to nobody unless a test picks recipients (AppRequestRecipients).
+// Stand-in for the Facebook SDK for Unity: FB. Init succeeds at once and, as the SDK does, takes back the token of the
+// last sign-in (kept in PlayerPrefs); LogInWithReadPermissions signs in one local user (AccessToken.CurrentAccessToken),
+// LogOut forgets it. The local user has two Facebook friends: Leo, who plays (the server stand-in knows his Facebook id),
+// and Ann, who doesn't. Graph API calls answer at once: a GET of "me..." gives the local user's id and name and the
+// friends who play (as the Graph API's friends edge does), any other call an empty result. An app request (Facebook's
+// own dialog, whether the game is signed in or not) goes to the local user's friends its filter lets through.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -11,6 +14,8 @@ namespace Facebook.Unity
 	{
 		const string LocalUserId = "local-facebook-user";
 		const string LocalUserName = "Local Player";
+		const string TokenKey = "com.facebook.AccessTokenManager.CachedAccessToken";
+		public const string PlayingFriendId = "fb-leo", OtherFriendId = "fb-ann";
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -18,12 +23,17 @@ namespace Facebook.Unity
 		public static void Init(InitDelegate onInitComplete = null)
 		{
 			IsInitialized = true;
+			if (PlayerPrefs.HasKey(TokenKey))
+			{
+				AccessToken.CurrentAccessToken = new AccessToken(PlayerPrefs.GetString(TokenKey));
+			}
 			onInitComplete?.Invoke();
 		}
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			AccessToken.CurrentAccessToken = new AccessToken(LocalUserId);
+			PlayerPrefs.SetString(TokenKey, LocalUserId);
 			Debug.Log("Facebook: signed in the local user " + LocalUserId);
 			callback?.Invoke(new Result());
 		}
@@ -31,6 +41,7 @@ namespace Facebook.Unity
 		public static void LogOut()
 		{
 			AccessToken.CurrentAccessToken = null;
+			PlayerPrefs.DeleteKey(TokenKey);
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
@@ -40,8 +51,8 @@ namespace Facebook.Unity
 			{
 				result.ResultDictionary["id"] = AccessToken.CurrentAccessToken.UserId;
 				result.ResultDictionary["name"] = LocalUserName;
-				result.ResultDictionary["friends"] = new Dictionary<string, object> { { "data", new List<object>() } };
-				result.RawResult = "{\"id\":\"" + LocalUserId + "\",\"name\":\"" + LocalUserName + "\",\"friends\":{\"data\":[]}}";
+				result.ResultDictionary["friends"] = new Dictionary<string, object> { { "data", new List<object> { new Dictionary<string, object> { { "id", PlayingFriendId }, { "first_name", "Leo" } } } } };
+				result.RawResult = "{\"id\":\"" + LocalUserId + "\",\"name\":\"" + LocalUserName + "\",\"friends\":{\"data\":[{\"id\":\"" + PlayingFriendId + "\",\"first_name\":\"Leo\"}]}}";
 			}
 			callback?.Invoke(result);
 		}
@@ -50,16 +61,17 @@ namespace Facebook.Unity
 			int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			Result result = new Result();
-			if (AppRequestRecipients.Length > 0)
+			IEnumerable<object> filter = filters ?? new object[0];
+			List<string> recipients = new List<string>();
+			if (!filter.Contains("app_non_users")) recipients.Add(PlayingFriendId);
+			if (!filter.Contains("app_users")) recipients.Add(OtherFriendId);
+			if (recipients.Count > 0)
 			{
 				result.ResultDictionary["request"] = "1";
-				result.ResultDictionary["to"] = string.Join(",", AppRequestRecipients);
+				result.ResultDictionary["to"] = string.Join(",", recipients);
 			}
 			callback?.Invoke(result);
 		}
-
-		// The people the player picks in the app request dialog: nobody (no friends), unless a test picks some.
-		public static string[] AppRequestRecipients = new string[0];
 
 		class Result : ILoginResult, IGraphResult, IAppRequestResult
 		{

@@ -78,8 +78,8 @@ namespace EatMe.Tests.Jobs
 			TapUntil("Friends", () => game.Screen.Contains("FriendsPage") || PopupController<FriendRequestPopupController>.Instance.isVisible);
 		}
 
-		// J28: before any friend the page shows its benefits; the Facebook invite goes to the people picked, and the
-		// server pays the invite reward.
+		// J28: before any friend the page shows its benefits; the Facebook invite goes to the friends who don't play (of
+		// the stand-in's two, Ann), and the server pays the invite reward for each.
 		[Fact]
 		public void S1_J28_AFacebookInviteFromThePageEarnsItsReward()
 		{
@@ -87,16 +87,8 @@ namespace EatMe.Tests.Jobs
 			OpenFriendsPage();
 			TapUntil("CloseButton", () => !PopupController<FriendRequestPopupController>.Instance.isVisible);
 			Assert.Contains("friendBenefitPanel", game.Screen);
-			Facebook.Unity.FB.AppRequestRecipients = new[] { "fb-1", "fb-2" };
-			try
-			{
-				TapUntil("InviteUiButton", () => game.Screen.Contains((coins + 40).ToString()));
-			}
-			finally
-			{
-				Facebook.Unity.FB.AppRequestRecipients = new string[0];
-			}
-			Assert.Equal(coins + 40, Me.Coins);
+			TapUntil("InviteUiButton", () => game.Screen.Contains((coins + 20).ToString()));
+			Assert.Equal(coins + 20, Me.Coins);
 		}
 
 		// J26: Leo's request waits when the page opens; accepted, he shows in the list, offline.

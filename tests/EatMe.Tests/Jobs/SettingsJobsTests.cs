@@ -217,4 +217,41 @@ namespace EatMe.Tests.Jobs
 			}
 		}
 	}
+
+	// A start after a run that connected Facebook: the SDK starts again, signed out in memory, with the token it kept.
+	public class FacebookKeptGame : BootedGame
+	{
+		protected override void BeforeStart()
+		{
+			Facebook.Unity.FB.LogInWithReadPermissions();
+			typeof(Facebook.Unity.AccessToken).GetProperty("CurrentAccessToken").SetValue(null, null);
+			typeof(Facebook.Unity.FB).GetProperty("IsInitialized").SetValue(null, false);
+		}
+	}
+
+	[Collection("Engine")]
+	public class FacebookKeptTests : IClassFixture<FacebookKeptGame>, IDisposable
+	{
+		readonly FacebookKeptGame game;
+
+		public FacebookKeptTests(FacebookKeptGame game)
+		{
+			this.game = game;
+		}
+
+		public void Dispose()
+		{
+			Facebook.Unity.FB.LogOut(); // signed out, as the other starts of this process expect
+		}
+
+		// J4: a Facebook connected in an earlier run stays connected: the game sends its id at the start, the Battle page
+		// shows no Facebook chest, and the friend who plays is found among its Facebook friends.
+		[Fact]
+		public void AFacebookConnectedInAnEarlierRunStaysConnected()
+		{
+			Assert.True(game.RunUntil(() => game.InLobby && game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId)?.FacebookId != null, 20f), game.Screen);
+			Assert.True(game.RunUntil(() => Singleton<EatMe.FriendList.FriendService>.Instance.GetFriends().Any(f => f.SocialNetworkId == Facebook.Unity.FB.PlayingFriendId), 5f));
+			Assert.DoesNotContain("FacebookButton", game.Screen);
+		}
+	}
 }
