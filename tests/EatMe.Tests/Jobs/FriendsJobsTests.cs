@@ -104,6 +104,16 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains(Players.LeoId, Me.Friends);
 			Assert.Equal("Friends_offline", Row("Leo").status.text);
 			Assert.True(Row("Leo").notifyButton.isActiveAndEnabled);
+
+			// a second request shows in the answered request's row, with its buttons
+			lock (Me) Me.FriendRequests.Add(Players.ZoeId);
+			Me.Session.Send(new Calleza.Packets.SM_FRIEND_INVITATION { inviterData = game.Server.FindAccount(Players.ZoeId).FriendBase() });
+			Assert.True(game.RunUntil(() => Singleton<FriendService>.Instance.FriendRequests.Length == 1, 5f));
+			TapUntil("Battle", () => game.Screen.Contains("[playButton]"));
+			TapUntil("Friends", () => PopupController<FriendRequestPopupController>.Instance.isVisible);
+			Assert.Contains("[ProfileRequestButton] \"Zoe\"", game.Screen);
+			TapUntil("RejectButton", () => !Me.FriendRequests.Contains(Players.ZoeId));
+			Assert.DoesNotContain(Players.ZoeId, Me.Friends);
 		}
 
 		void Search(string id, System.Func<bool> answered)

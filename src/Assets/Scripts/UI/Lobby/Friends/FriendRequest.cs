@@ -77,6 +77,8 @@ namespace EatMe.FriendList
         public void SetData(FriendDataBasePD data)
         {
             ActionSelected.gameObject.SetActive(false);
+            AcceptButton.gameObject.SetActive(true);
+            RejectButton.gameObject.SetActive(true);
             backGround.color = transform.GetSiblingIndex() % 2 == 0 ? evenColor : oddColor;
             Name.text = data.displayName;
             playerId = data.id;
