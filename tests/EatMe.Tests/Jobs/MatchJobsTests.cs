@@ -82,8 +82,8 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
-		// stats; the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the
-		// coins, one more game played and the bowl in its slot.
+		// stats; Continue shows the reward (the match's coins, trophies and a bowl), and Claim leads back to the lobby with
+		// the coins, one more game played and the bowl in its slot.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
@@ -101,8 +101,11 @@ namespace EatMe.Tests.Jobs
 			Assert.Matches("\\[ScreenButton\\]\\s+\"" + account.Name + "\"", results); // the player's own entry's stats
 			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
 
+			Assert.DoesNotContain("RewardPopupView", results); // the reward shows after Continue
 			Assert.True(TouchScreen.Tap("ContinueButton"));
-			Assert.True(game.RunUntil(() => TouchScreen.Tap("CliamBtn"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[CliamBtn]"), 60f), game.Screen);
+			Assert.DoesNotContain("GameOver_Discard", game.Screen); // a hidden button's labels hide with it
+			Assert.True(TouchScreen.Tap("CliamBtn"));
 			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			Assert.Equal(played + 1, account.GamesPlayed);
 			Assert.Equal(coins + 10, account.Coins);

@@ -51,7 +51,7 @@ namespace EatMe.Tests.Jobs
 				else if (world.IsPlayerAlive) TouchTowardFood();
 				if (state == TutorialState.SPLIT) TouchScreen.Tap("Split");
 				if (state == TutorialState.POO) TouchScreen.Tap("Skill");
-				if (state == TutorialState.REWARD) TouchScreen.Tap("CliamBtn");
+				if (state == TutorialState.REWARD && !TouchScreen.Tap("CliamBtn")) TouchScreen.Tap("ContinueButton");
 				PlayerLoop.RealTime = state == TutorialState.POO; // the skill button's cooldown runs on the clock of the day
 				RunUntil(() => false, 0.5f);
 			}
@@ -118,7 +118,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
 			Assert.Contains("TutorialTimerHeader", game.Screens[TutorialState.TIMER]);
 			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
-			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
+			Assert.Contains("[ContinueButton]", game.Screens[TutorialState.REWARD]);
 
 			Assert.Contains(FishBowlRarity.TUTORIAL, game.BowlGiven);
 			Assert.Contains("LobbyView", game.Screen);
