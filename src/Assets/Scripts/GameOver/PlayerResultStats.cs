@@ -4,12 +4,17 @@ using EatMe.Scripts.Util;
 
 namespace EatMe
 {
-    // One line of the match result: the server's entry plus, for the own fish, the exp gained.
+    // One line of the match result: the server's entry plus, for the own fish, the exp gained and, after a tournament
+    // match, the tournament points and the rank change.
     public class PlayerResultStats
     {
         public readonly DeathMatchEndEntry result;
         private readonly sbyte levelBeforeMatch;
         private float[] expData = new float[0];
+
+        public bool HasRankUpInfo { get; private set; }
+        public int TournamentPoints { get; private set; }
+        public int RankDiff { get; private set; }
 
         public PlayerResultStats(int position, DeathMatchEndEntry result, sbyte levelBeforeMatch, int expBeforeMatch)
         {
@@ -44,6 +49,9 @@ namespace EatMe
 
         public void UpdateRankUpInfo(int points, int rankDiff)
         {
+            HasRankUpInfo = true;
+            TournamentPoints = points;
+            RankDiff = rankDiff;
         }
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 
 namespace EatMe.GameOver
 {
-    // The panel under the results that shows the own fish's gains: level, exp bar and the bonus button.
+    // The panel under the results that shows the own fish's gains: level, exp bar and the bonus button; after a
+    // tournament match, the tournament points and the places gained.
     public class PlayerStatsRewardView : MonoBehaviour
     {
         public event Action OnLeveledUpAnimationEvent;
@@ -13,6 +14,8 @@ namespace EatMe.GameOver
 
         public Text levelText;
         public Text expText;
+        public Text pointsText;
+        public Text rankDiffText;
         public Image expBar;
         public Button bonusButton;
         public Transform hiddenPosition;
@@ -52,6 +55,9 @@ namespace EatMe.GameOver
 
         public void PlaySlideInAnimation()
         {
+            var rankUp = stats != null && stats.HasRankUpInfo;
+            pointsText.text = rankUp ? stats.TournamentPoints.ToString() : string.Empty;
+            rankDiffText.text = rankUp ? string.Format("{0:+0;-0;+0}", -stats.RankDiff) : string.Empty;
             iTween.MoveTo(gameObject, iTween.Hash("position", shownPosition.localPosition, "islocal", true, "time", 0.5f,
                 "oncomplete", new Action(OnSlideInCompleted)));
         }
