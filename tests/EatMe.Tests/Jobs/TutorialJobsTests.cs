@@ -9,7 +9,6 @@ using EatMe.Food;
 using EatMe.Host;
 using EatMe.Tutorial;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using NetServer = BranoVex.Network.Server;
 
@@ -77,11 +76,12 @@ namespace EatMe.Tests.Jobs
 			Touch(nearest != null ? nearest.position - fish : Vector3.right);
 		}
 
-		// A finger held on the tap-to-move area in that direction from the player's fish.
+		// A finger held on the screen in that direction from the player's fish, as a player touches it.
 		public static void Touch(Vector3 direction)
 		{
 			Vector3 target = MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.transform.position + direction.normalized * 8f;
-			MonoSingleton<TutorialGameUI>.Instance.tapControl.OnPointerDown(new PointerEventData { position = Tutorial.GetMainCamera().WorldToScreenPoint(target) });
+			Vector3 at = Tutorial.GetMainCamera().WorldToScreenPoint(target);
+			TouchScreen.Touch(at.x, at.y);
 		}
 	}
 
@@ -327,6 +327,16 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("[playButton]", game.Screen);
 			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
 			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
+
+			// replayed from Settings (the match's controls loaded by now), it moves by touch as it did on the fresh device
+			Assert.True(TouchScreen.Tap("setting"), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("TutorialButton"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InTutorial, 20f), game.Screen);
+			Assert.True(game.RunUntil(() =>
+			{
+				FreshGame.TouchTowardFood();
+				return FreshGame.Tutorial.currentState == TutorialState.SPLIT;
+			}, 60f), game.Screen);
 		}
 	}
 }
