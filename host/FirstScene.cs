@@ -38,9 +38,10 @@ namespace EatMe.Host
 				Add<GameLoader>();
 
 				var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas)) { tag = "Canvas" };
+				((RectTransform)canvas.transform).sizeDelta = new Vector2(Screen.width, Screen.height); // a root canvas spans the screen
 				Panel("DefaultInterface", canvas).tag = "DefaultInterface";
-				Panel("Popup", canvas).tag = "Popup";
 				Panel("PopupManager", canvas).AddComponent<PopupManager>();
+				Panel("Popup", canvas).tag = "Popup"; // the lobby tutorial's callouts, over the popups whose buttons they bring to the front
 				Panel("LoadingView", canvas).AddComponent<LoadingView>();
 
 				Add<EatMeGameLauncher>(); // last: its Awake starts the services, once the other objects have had theirs
@@ -60,10 +61,15 @@ namespace EatMe.Host
 
 		static T Add<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
 
+		// A panel spread over the whole canvas.
 		static GameObject Panel(string name, GameObject parent)
 		{
 			var go = new GameObject(name, typeof(RectTransform));
 			go.transform.SetParent(parent.transform, false);
+			var rect = (RectTransform)go.transform;
+			rect.anchorMin = Vector2.zero;
+			rect.anchorMax = Vector2.one;
+			rect.sizeDelta = Vector2.zero;
 			return go;
 		}
 	}

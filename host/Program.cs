@@ -55,7 +55,9 @@ namespace EatMe.Host
 				string name = command.Substring(4).Trim();
 				int space = name.LastIndexOf(' '), n = 0;
 				if (space > 0 && int.TryParse(name.Substring(space + 1), out n)) name = name.Substring(0, space); // tap NAME N
-				if (!TouchScreen.Tap(name, n)) Console.WriteLine("no button shown named " + name);
+				if (TouchScreen.Tap(name, n)) return;
+				string cover = TouchScreen.Cover(name, n);
+				Console.WriteLine(cover != null ? name + " is covered by " + cover + ": the touch stops there" : "no button shown named " + name);
 			}
 			else if (command.StartsWith("type "))
 			{

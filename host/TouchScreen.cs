@@ -1,6 +1,10 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using BranoVex.Util;
+using EatMe.CameraSystem;
+using EatMe.Character;
+using EatMe.Tutorial;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -80,18 +84,74 @@ namespace EatMe.Host
 		{
 			var lines = new List<string>();
 			foreach (var root in Roots()) lines.AddRange(Lines(root));
+			lines.AddRange(World());
 			return string.Join("\n", lines);
 		}
 
-		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none.
-		// A toggle in a group turns on; one alone flips. PARENT/NAME names the control NAME under an object PARENT
-		// (e.g. Slot1/slotButton). With a number n, the n-th such control in the order `screen` lists them (for a row
-		// of like buttons).
+		// In a match or the tutorial, what the camera shows of the world: the player's fish with its size, and of each of
+		// the world's spawners and managers (food, fish, eggs, coins, sea weed) the nearest few objects in view, each at its
+		// screen point in pixels (a finger there, or the joystick pushed that way from the fish, steers the fish to it).
+		static IEnumerable<string> World()
+		{
+			var tutorial = MonoSingleton<TutorialWorldService>.Instance;
+			bool inTutorial = Singleton<TutorialStateService>.Instance.IsPlayingTutorial && tutorial != null && tutorial.IsPlayerAlive;
+			bool inMatch = EatMe.GameState.GameStateService.Instance.CurrentState == Calleza.Enums.GameState.TABLE && WorldService.Instance != null && WorldService.Instance.IsPlayerAlive;
+			if (!inTutorial && !inMatch) yield break;
+			Transform fish = inTutorial ? tutorial.PlayerParentFish.transform : MonoSingleton<CharacterManager>.Instance.MyCharacterController.transform;
+			Camera camera = inTutorial ? tutorial.mainCamera : MonoSingleton<ControllerCamera>.Instance.GameCamera;
+			float size = Mathf.Abs(inTutorial ? fish.lossyScale.x : MonoSingleton<CharacterManager>.Instance.MyCharacterController.fishScaler.lossyScale.x);
+			yield return "World:";
+			yield return "  " + Named(fish) + " (you) size " + size.ToString("0.00", CultureInfo.InvariantCulture) + " at " + Point(camera, fish);
+			foreach (Transform spawner in fish.parent.parent)
+			{
+				var near = spawner.Cast<Transform>().Where(t => t != fish && camera.WorldToScreenPoint(t.position) is Vector3 p && p.x >= 0 && p.x <= Screen.width
+						&& p.y >= 0 && p.y <= Screen.height && t.GetComponentsInChildren<Renderer>().Any(r => r.enabled))
+					.OrderBy(t => (t.position - fish.position).sqrMagnitude).Take(3).Select(t => Named(t) + " at " + Point(camera, t)).ToList();
+				if (near.Count > 0) yield return "  " + spawner.name + ": " + string.Join(", ", near);
+			}
+		}
+
+		// A world object by the name shown over it (a fish's), or else by its object name.
+		static string Named(Transform t)
+		{
+			string shown = t.GetComponentsInChildren<TextMesh>().Select(m => m.text).FirstOrDefault(m => !string.IsNullOrEmpty(m));
+			return shown != null ? Quote(shown) : t.name.Replace("(Clone)", "");
+		}
+
+		static string Point(Camera camera, Transform t)
+		{
+			Vector3 p = camera.WorldToScreenPoint(t.position);
+			return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
+		}
+
+		// Taps the topmost shown button or toggle whose object name, or else whose label, is the name given; false if none,
+		// or if another raycast target covers it (Cover). A toggle in a group turns on; one alone flips. PARENT/NAME names
+		// the control NAME under an object PARENT (e.g. Slot1/slotButton). With a number n, the n-th such control in the
+		// order `screen` lists them (for a row of like buttons).
 		public static bool Tap(string name, int n = 0)
 		{
 			var control = Find(name, n);
+			if (control == null || Over(control) != null) return false;
 			if (control is Toggle toggle) toggle.isOn = toggle.group != null || !toggle.isOn;
-			return control is Button button ? button.Press() : control != null;
+			return control is Button button ? button.Press() : true;
+		}
+
+		// What a touch at the point of the shown control of that name reaches instead of it (PARENT/NAME of the raycast
+		// target over it); null if it reaches the control, or no such control is shown.
+		public static string Cover(string name, int n = 0)
+		{
+			var control = Find(name, n);
+			var over = control != null ? Over(control) : null;
+			return over != null ? (over.transform.parent.name + "/" + over.name).Replace("(Clone)", "") : null;
+		}
+
+		// The topmost shown raycast target drawn over the control (after it, not inside it) at its point. The prefabs
+		// place nothing, so only a target spread over the whole screen (a blocking panel) is known to be at that point.
+		static Graphic Over(Selectable control)
+		{
+			var shown = Roots().SelectMany(Shown).ToList();
+			return shown.Skip(shown.IndexOf(control.transform) + 1).Where(t => !t.IsChildOf(control.transform)).Select(t => t.GetComponent<Graphic>())
+				.LastOrDefault(g => g != null && g.isActiveAndEnabled && g.raycastTarget && g.rectTransform.rect.width >= Screen.width && g.rectTransform.rect.height >= Screen.height);
 		}
 
 		// Drags the shown slider of that name to the value given; false if none.

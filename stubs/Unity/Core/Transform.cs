@@ -61,6 +61,13 @@ namespace UnityEngine
 			destroyed = true;
 		}
 
+		public bool IsChildOf(Transform p)
+		{
+			for (var t = this; t != null; t = t.m_parent)
+				if (t == (object)p) return true;
+			return false;
+		}
+
 		public int GetSiblingIndex() => m_parent != null ? m_parent.children.IndexOf(this) : 0;
 		public void SetSiblingIndex(int index)
 		{

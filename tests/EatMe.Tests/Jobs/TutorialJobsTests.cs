@@ -113,6 +113,7 @@ namespace EatMe.Tests.Jobs
 				TutorialState.LEADERBOARD, TutorialState.FAKE_GAME, TutorialState.REWARD }, game.Steps);
 			Assert.DoesNotContain("LobbyView", game.FirstScreen);
 			Assert.Contains("TutorialEatFoodHeader", game.Screens[TutorialState.EAT_FOOD]);
+			Assert.Matches(@"World:\n  .* \(you\) size [\d.]+ at \d+ \d+\n  FoodSpawner: Food_", game.Screens[TutorialState.EAT_FOOD]); // the fish and the food in view
 			Assert.Contains("[Split]", game.Screens[TutorialState.SPLIT]);
 			Assert.Contains("[Skill]", game.Screens[TutorialState.POO]);
 			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
@@ -180,9 +181,9 @@ namespace EatMe.Tests.Jobs
 			}, 10f), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[OkBtn]"), 60f), game.Screen);
 			Assert.Contains("EvolutionTutorial_4", game.Screen);
-			Assert.True(TouchScreen.Tap("OkBtn"), game.Screen);
+			Assert.True(TapPastWelcome("OkBtn"), game.Screen);
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("EvolutionTutorialPopupController"), 5f), game.Screen);
-			Assert.True(TouchScreen.Tap("CloseButton"), game.Screen);
+			Assert.True(TapPastWelcome("CloseButton"), game.Screen);
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("FishBowlRewardPopupController"), 5f), game.Screen);
 
 			var account = game.Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId);
@@ -272,7 +273,22 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_SKIN_ICON"), 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("backgroundTap"), game.Screen); // a tip: a tap anywhere closes it
 			Assert.Equal(LobbyTutorialState.COMPLETED_CUSTOMIZE_SKIN, FreshGame.Tutorial.currentLobbyTutorialState);
+
+			// replayed from Settings (the match's controls loaded by now), the tutorial moves by touch again; Skip ends it
+			Assert.True(TouchScreen.Tap("setting"), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("TutorialButton"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InTutorial && FreshGame.Tutorial.IsPlayingTutorial, 20f), game.Screen);
+			Assert.True(game.RunUntil(() =>
+			{
+				FreshGame.TouchTowardFood();
+				return FreshGame.Tutorial.currentState == TutorialState.SPLIT;
+			}, 60f), game.Screen);
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("Skip"), 2f) && game.RunUntil(() => TouchScreen.Tap("Yes"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby && !FreshGame.Tutorial.IsPlayingTutorial, 20f), game.Screen);
 		}
+
+		// Taps the button, as a player does once the lobby's welcome bubble, shown again over it, is tapped away.
+		bool TapPastWelcome(string name) => game.RunUntil(() => TouchScreen.Tap(name) || Callout(game).Contains("Tutorial_LOBBY_WELCOME") && TouchScreen.Tap("Ok") && false, 5f);
 
 		// What the next start reads: the tutorial saved as completed (so GameLoader loads the game, not the tutorial), and
 		// the server gives the tutorial bowl once: a later CM_TUTORIAL_REWARD is answered with slot -1 and no bowl.
@@ -327,16 +343,6 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("[playButton]", game.Screen);
 			Assert.Equal((int)TutorialState.COMPLETED, PlayerPrefs.GetInt("TutorialStateNew"));
 			Assert.Equal(FishBowlRarity.TUTORIAL, FishBowlService.Instance.GetBowlRarityForSlot(0));
-
-			// replayed from Settings (the match's controls loaded by now), it moves by touch as it did on the fresh device
-			Assert.True(TouchScreen.Tap("setting"), game.Screen);
-			Assert.True(game.RunUntil(() => TouchScreen.Tap("TutorialButton"), 2f), game.Screen);
-			Assert.True(game.RunUntil(() => game.InTutorial, 20f), game.Screen);
-			Assert.True(game.RunUntil(() =>
-			{
-				FreshGame.TouchTowardFood();
-				return FreshGame.Tutorial.currentState == TutorialState.SPLIT;
-			}, 60f), game.Screen);
 		}
 	}
 }
