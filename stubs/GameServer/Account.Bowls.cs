@@ -57,9 +57,7 @@ namespace LocalServer
 		public FishBowlOpenReward[] OpenBowl(int slotId)
 		{
 			FishBowlTemplate template = Slots[slotId].item;
-			Slots[slotId].state = FishBowlSlotState.EMPTY;
-			Slots[slotId].stateChangeTimeLeftSec = 0;
-			Slots[slotId].item = GameData.BowlTemplate(GameData.SlotBowl);
+			EmptySlot(slotId);
 			FishBowlOpenReward[] rewards = Array.ConvertAll(template.rewards, r => new FishBowlOpenReward { type = r.type, value = (short)random.Next(r.min, r.max + 1) });
 			foreach (FishBowlOpenReward reward in rewards)
 			{
@@ -82,6 +80,13 @@ namespace LocalServer
 				}
 			}
 			return rewards;
+		}
+
+		public void EmptySlot(int slotId)
+		{
+			Slots[slotId].state = FishBowlSlotState.EMPTY;
+			Slots[slotId].stateChangeTimeLeftSec = 0;
+			Slots[slotId].item = GameData.BowlTemplate(GameData.SlotBowl);
 		}
 
 		public short ItemCount(int itemId)

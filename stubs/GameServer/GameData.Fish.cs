@@ -71,7 +71,7 @@ namespace LocalServer
 			{
 				levels[i] = new FishLevelTemplate { expCost = 100 << i, bonus = i == 2 ? BonusType.SOUND_FX_UPGRADE : BonusType.NONE, bonusMod = i == 2 ? 1f : 0f };
 			}
-			return new SM_FISH_INFO { fishId = fishId, rarity = fishRarities[fishId], lvlInfos = levels, evolutions = evolutions };
+			return new SM_FISH_INFO { fishId = fishId, rarity = fishRarities[fishId], lvlInfos = levels, evolutions = evolutions, fishLvl = 1 };
 		}
 
 		// An egg needs two parts of the fish's rarity; a later evolution three (common) or six (uncommon) of its own.

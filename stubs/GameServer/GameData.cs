@@ -10,8 +10,6 @@ namespace LocalServer
 		public const int SlotCount = 5;
 		public const sbyte StarterFishId = 0;
 		public const short SlotBowl = 1, DailyTaskBowl = 20, WeeklyTaskBowl = 21, TicketItemId = 30000;
-		// The starter fish's evolutions: the first owned, the second locked, the third not known yet.
-		static readonly FishEvolutionState[] starterEvolutions = { FishEvolutionState.UNLOCKED, FishEvolutionState.LOCKED, FishEvolutionState.UNKNOWN };
 
 		public static SM_GAME_SETTINGS Settings()
 		{
@@ -58,27 +56,6 @@ namespace LocalServer
 		public static FishBowlTemplate BowlTemplate(short templateId)
 		{
 			return System.Array.Find(BowlTemplates(), t => t.templateId == templateId);
-		}
-
-		// The starter fish (Piranha); a later evolution needs parts of its own (item id = (fish id * 10 + evolution) * 10 + rarity).
-		public static SM_FISH_INFO StarterFish()
-		{
-			SM_FISH_EVOLUTION_INFO[] evolutions = new SM_FISH_EVOLUTION_INFO[starterEvolutions.Length];
-			for (int e = 0; e < evolutions.Length; e++)
-			{
-				evolutions[e] = new SM_FISH_EVOLUTION_INFO
-				{
-					evolution = (sbyte)e, data = Fish(e), fishState = starterEvolutions[e],
-					unlockCosts = WithGiftItem(e, e == 0 ? new SM_ITEM_INFO[0]
-						: new[] { new SM_ITEM_INFO { itemId = (short)((StarterFishId * 10 + e) * 10 + (int)(e == 1 ? Rarity.COMMON : Rarity.UNCOMMON)), amount = (short)(e * 3) } })
-				};
-			}
-			FishLevelTemplate[] levels = new FishLevelTemplate[5];
-			for (int i = 0; i < levels.Length; i++)
-			{
-				levels[i] = new FishLevelTemplate { expCost = 100 << i, bonus = i == 2 ? BonusType.SOUND_FX_UPGRADE : BonusType.NONE, bonusMod = i == 2 ? 1f : 0f };
-			}
-			return new SM_FISH_INFO { fishId = StarterFishId, rarity = Rarity.COMMON, lvlInfos = levels, evolutions = evolutions };
 		}
 
 		public static SM_DAILY_TASK_INFO Task(int id, DailyTaskPeriod period, int maxProgress, short rewardTemplateId)

@@ -97,6 +97,20 @@ namespace LocalServer
 			Send(new SM_FISH_EVOLUTION_UPDATE { fishId = fishId, evolution = evolution.evolution, fishState = evolution.fishState, fishFinishedBreedingTimeMs = evolution.fishFinishedBreedingTimeMs });
 		}
 
+		// The fish's new level and experience after a match (the update whose level the client compares with its own
+		// first), then its statistics; the tournament cooldown as the account keeps it.
+		private void SendFish(SM_FISH_INFO f)
+		{
+			long cooldown = account.TournamentCooldowns.TryGetValue(f.fishId, out System.DateTime end) ? GameServer.Epoch(end) : 0;
+			Send(new SM_FISH_INFO_UPDATE { fishId = f.fishId, skinId = f.skinId, exp = f.exp, fishLvl = f.fishLvl, tournamentCooldownTimestamp = cooldown });
+			Send(new SM_FISH_INFO_STATS_UPDATE
+			{
+				fishId = f.fishId, skinId = f.skinId, exp = f.exp, fishLvl = f.fishLvl, tournamentCooldownTimestamp = cooldown,
+				totalBattles = f.totalBattles, deaths = f.deaths, topOnePlacings = f.topOnePlacings, topThreePlacings = f.topThreePlacings, fishEaten = f.fishEaten,
+				largestSize = f.largestSize, highestEvo = f.highestEvo, highestKillStreak = f.highestKillStreak, trophies = f.trophies
+			});
+		}
+
 		// Equip: an owned skin of a known fish; otherwise the answer names the skin the fish still wears.
 		private void On(CM_SELECT_SKIN p)
 		{

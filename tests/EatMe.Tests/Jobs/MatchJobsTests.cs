@@ -4,6 +4,10 @@ using Calleza.Enums;
 using EatMe.Character;
 using EatMe.Config;
 using EatMe.FishBowl;
+using EatMe.FishCollection;
+using EatMe.SeaWeed;
+using Calleza.Packets;
+using EatMe.UI.Game;
 using EatMe.FishEggs;
 using EatMe.Movement;
 using EatMe.Scripts.GameData;
@@ -41,7 +45,8 @@ namespace EatMe.Tests.Jobs
 			ServerData.FoodCount = 60;
 			ServerData.MergeSeconds = 8;
 			ServerData.SplitCooldownMs = 2000;
-			StarterEvolutions[1] = FishEvolutionState.LOCKED;
+			ServerData.SmallEaterX = ServerData.SmallEaterY = -6f;
+			ServerData.SeaWeedPlaces[0] = (-10f, 10f);
 			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.JOYSTICK);
 			// a match still running ends with the connection: the game logs in again to the lobby
 			if (!game.InLobby)
@@ -52,13 +57,12 @@ namespace EatMe.Tests.Jobs
 			}
 		}
 
-		// The starter fish's evolution states as the server stand-in holds them.
-		static FishEvolutionState[] StarterEvolutions => (FishEvolutionState[])typeof(ServerData)
-			.GetField("starterEvolutions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-
 		CharacterController[] MyFish => MonoSingleton<CharacterManager>.Instance.GetAllSplitCharactersForOwner(WorldService.Instance.PlayerId).ToArray();
 
 		bool ContinueShown => game.Screen.Contains("GameContinueView:");
+
+		// The match's banner of that kind shows.
+		static bool Showing<T>() => GameController.Instance.GetAnnouncmentControllers().OfType<T>().Single() is AnnouncmentController banner && banner.isShowing;
 
 		CharacterController Me => MonoSingleton<CharacterManager>.Instance.MyCharacterController;
 
@@ -81,23 +85,30 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("00:2", screen);
 		}
 
-		// J12: the timer ends the match: the results list both players by rank and pick the player's own entry for its
-		// stats; the reward is the match's coins, trophies and a bowl; Continue and Claim lead back to the lobby with the
-		// coins, one more game played and the bowl in its slot.
+		// J8, J12, J16: the fish eats Sardine, which waits by the start (a kill, its banner); the timer ends the match: the
+		// results list the players by kills and pick the player's own entry for its stats; the reward is the match's
+		// coins, trophies, a bowl and the fish's experience, which brings its next level; Continue and Claim lead back to
+		// the lobby with the coins, one more game played, the bowl in its slot and the fish's new level and statistics.
 		[Fact]
 		public void TheMatchEndsWithResultsAndContinueReturnsToTheLobbyWithCoinsAndTheBowl()
 		{
 			ServerData.MatchSeconds = 2;
+			ServerData.SmallEaterX = 1f; // Sardine by the start
+			ServerData.SmallEaterY = 0f;
+			SM_FISH_INFO fish = account.Fish(ServerData.StarterFishId);
+			fish.exp = fish.lvlInfos[fish.fishLvl].expCost - 1;
 			long coins = account.Coins;
 			int played = account.GamesPlayed;
 			long trophies = account.BoardPoints[0];
 			var slot = System.Array.Find(account.Slots, s => s.state == FishBowlSlotState.EMPTY);
 			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+			Assert.True(game.RunUntil(() => Showing<KillAnnouncmentController>(), 60f), game.Screen);
 			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
 			string results = game.Screen;
 			Assert.Contains("GameOverView:", results);
-			Assert.Matches("Result:\\s+\"1\"\\s+\"Big Bob\"", results);
-			Assert.Matches("Result:\\s+\"2\"\\s+\"" + account.Name + "\"", results);
+			Assert.Matches("Result:\\s+\"1\"\\s+\"" + account.Name + "\"\\s+\"1\"", results); // one kill
+			Assert.Matches("Result:\\s+\"2\"\\s+\"Big Bob\"", results);
+			Assert.Matches("Result:\\s+\"3\"\\s+\"Sardine\"", results);
 			Assert.Matches("\\[ScreenButton\\]\\s+\"" + account.Name + "\"", results); // the player's own entry's stats
 			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(slot.slotId).State);
 
@@ -109,23 +120,54 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(played + 1, GameDataContainer.PlayerData.PlayerStats.gamesPlayed);
 			Assert.Contains("\"" + account.Coins + "\"", game.Screen);
 			Assert.Equal(ServerData.MatchBowl, FishBowlService.Instance.GetFishBowl(slot.slotId).Template.templateId);
-			Assert.Equal(trophies + ServerData.TrophiesPerMatch, account.BoardPoints[0]); // second of two
+			Assert.Equal(trophies + ServerData.TrophiesPerMatch + 2 * ServerData.TrophiesPerPlayerBeaten, account.BoardPoints[0]); // first of three
 			Assert.Equal(account.BoardPoints[0], GameDataContainer.PlayerData.PlayerStats.trophies);
+			FishSet piranha = FishCollectionService.Instance.SelectedFishSet;
+			Assert.Equal(2, piranha.Level);
+			Assert.Equal((2, 1, 1), (fish.fishLvl, piranha.FishStats.TotalBattles, piranha.FishStats.FishEaten));
 		}
 
-		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, and the
-		// food an unlocked evolution costs evolves it.
+		// J12: with the other slots full the match's bowl goes to slot 4; left unopened there by Discard, it is lost on the
+		// way back to the lobby.
+		[Fact]
+		public void DiscardLosesTheMatchsBowl()
+		{
+			ServerData.MatchSeconds = 2;
+			while (account.Slots.Count(s => s.state == FishBowlSlotState.EMPTY) > 1)
+			{
+				account.PutBowl(ServerData.SlotBowl);
+			}
+			Assert.True(TouchScreen.Tap("playButton"), game.Screen);
+			Assert.True(game.RunUntil(() => game.ResultsShown && game.Screen.Contains("[ContinueButton]"), 60f), game.Screen);
+			Assert.Equal(FishBowlSlotState.LOCKED, FishBowlService.Instance.GetFishBowl(4).State);
+			Assert.True(TouchScreen.Tap("ContinueButton"));
+			Assert.True(game.RunUntil(() => TouchScreen.Tap("DiscardBtn"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => game.InLobby && FishBowlService.Instance.GetFishBowl(4).State == FishBowlSlotState.EMPTY, 60f), game.Screen);
+			Assert.Equal(FishBowlSlotState.EMPTY, account.Slots[4].state);
+		}
+
+		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, it eats the
+		// coin above the start, a sea weed on its way holds it for a while, and the food the owned next evolution costs
+		// evolves it.
 		[Fact]
 		public void TheJoystickMovesTheFishWhichEatsFoodScoresAndEvolves()
 		{
 			ServerData.FoodCount = 1500;
 			ServerData.StartFood = 38;
-			StarterEvolutions[1] = FishEvolutionState.UNLOCKED;
+			ServerData.SeaWeedPlaces[0] = (0f, 12f);
+			account.Evolution(ServerData.StarterFishId, 1).fishState = FishEvolutionState.UNLOCKED;
 			Play();
 			float startY = Me.transform.position.y;
+			Assert.True(game.RunUntil(() => CoinsSpawner.GetInstance().GetCoin(1) != null, 60f));
 			Assert.True(TouchScreen.Joystick(0, 1));
 			Assert.True(game.RunUntil(() => Me.transform.position.y > startY + 3f, 60f), "y " + Me.transform.position.y);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("Score: ") && !game.Screen.Contains("Score: 0"), 60f), game.Screen);
+			Assert.True(game.RunUntil(() => CoinsSpawner.GetInstance().GetCoin(1) == null && Showing<CoinAnnouncmentController>(), 60f));
+			SeaWeedController weed = SeaWeedSpawner.Instance.GetAllSeaWeed()[1];
+			Assert.True(game.RunUntil(() => weed.ElectricEffect.gameObject.activeSelf, 60f), "y " + Me.transform.position.y);
+			Assert.True(game.RunUntil(() => !SeaWeedSpawner.Instance.GetAllSeaWeed().ContainsKey(1), 60f)); // let go: the sea weed goes
+			Assert.True(Me.transform.position.y < 17f, "y " + Me.transform.position.y); // held: 2 s would swim 16
+			Assert.True(game.RunUntil(() => Me.transform.position.y > 20f, 60f), "y " + Me.transform.position.y);
 			Assert.True(game.RunUntil(() => Me.EvolutionId == 1, 60f), "food " + Me.FoodEatenCount);
 			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
 		}
@@ -206,6 +248,7 @@ namespace EatMe.Tests.Jobs
 			int food = Me.FoodEatenCount;
 			Assert.True(TouchScreen.Tap("Skill"));
 			Assert.True(game.RunUntil(() => FishEggSpawner.GetInstance().GetFishEgg(1) != null, 60f), game.Screen);
+			Assert.Equal(Me.EaterId, FishEggSpawner.GetInstance().GetFishEgg(1).FishEggData.EaterId);
 			Assert.True(game.RunUntil(() => Me.FoodEatenCount == food - 2, 60f), "food " + Me.FoodEatenCount);
 			Assert.DoesNotContain("[Skill]", game.Screen);
 		}
