@@ -9,7 +9,7 @@ namespace LocalServer
 		public static int MatchSeconds = 90;         // from the start to SM_DEATH_MATCH_END
 		public static int FrameMs = 100;             // one world frame
 		public static int WorldSize = 60;            // the world spans -30..30 in x and y
-		public static int FoodCount = 60;            // food pieces in the world at any time
+		public static int FoodCount = 200;           // food pieces in the world at any time
 		public static int StartFood = 10;            // a new eater's food
 		public static float Speed = 8f;              // world units a second
 		public static int BigEaterFood = 300;        // the larger eater that waits at BigEaterX, BigEaterY

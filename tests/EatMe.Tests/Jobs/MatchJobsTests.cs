@@ -42,7 +42,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.MatchSeconds = 90;
 			ServerData.BigEaterX = 18f;
 			ServerData.StartFood = 10;
-			ServerData.FoodCount = 60;
+			ServerData.FoodCount = 200;
 			ServerData.MergeSeconds = 8;
 			ServerData.SplitCooldownMs = 2000;
 			ServerData.SmallEaterX = ServerData.SmallEaterY = -6f;
@@ -95,6 +95,7 @@ namespace EatMe.Tests.Jobs
 			ServerData.MatchSeconds = 2;
 			ServerData.SmallEaterX = 1f; // Sardine by the start
 			ServerData.SmallEaterY = 0f;
+			ServerData.FoodCount = 0; // the fish eats Sardine alone
 			SM_FISH_INFO fish = account.Fish(ServerData.StarterFishId);
 			fish.exp = fish.lvlInfos[fish.fishLvl].expCost - 1;
 			long coins = account.Coins;
