@@ -1,5 +1,6 @@
 // Stand-in for the game's auth and master server: the settings of its plain match (world, timing, the big and the
-// smaller eater, coins and sea weeds, prices, rewards and the fish's experience). MatchSeconds and the others are fields so a test or a run can make a match shorter.
+// smaller eater, coins and sea weeds, prices, rewards and the fish's experience). MatchSeconds and the others are fields
+// so a test or a run can make a match shorter.
 using Calleza.Packets;
 
 namespace LocalServer
@@ -17,18 +18,18 @@ namespace LocalServer
 		public static long SmallEaterOwner = 14;     // the smaller eater: the boards' other player of this id (Sardine)
 		public static int SmallEaterFood = 5;        // eaten on touch by a fish RequiredSizeDifferenceToEatEater its size
 		public static float SmallEaterX = -6f, SmallEaterY = -6f;
-		public static (float X, float Y)[] CoinPlaces = { (0f, 6f), (0f, 9f), (6f, 6f) }; // eaten on touch, CoinValue each
-		public static int CoinValue = 5;
+		public static (float X, float Y)[] CoinPlaces = { (0f, 6f), (0f, 9f), (6f, 6f) }; // eaten on touch
+		public static int CoinValue = 5;             // coins each into the match's coins
 		public static float CoinRadius = 0.5f;
-		public static (float X, float Y)[] SeaWeedPlaces = { (-10f, 10f), (10f, -10f) }; // a touch traps the eater, then the sea weed goes
-		public static int SeaWeedTrapMs = 2000;
+		public static (float X, float Y)[] SeaWeedPlaces = { (-10f, 10f), (10f, -10f) }; // a touch traps the eater, then it goes
+		public static int SeaWeedTrapMs = 2000;      // how long a sea weed holds the eater
 		public static int ContinueCostCoins = 50;    // respawn now
 		public static int MergeSeconds = 8;          // split eaters join again after this
 		public static int SplitCooldownMs = 2000, MaxSplits = 4;
 		public static int LeaderboardEveryFrames = 10;
 		public static short MatchBowl = 2;           // the reward bowl's template (uncommon)
 		public static int TrophiesPerMatch = 5, TrophiesPerPlayerBeaten = 10;
-		public static int ExpPerEvolution = 20, ExpPerFood = 2, ExpPerKill = 50; // the played fish's experience (evolutions reached)
+		public static int ExpPerEvolution = 20, ExpPerFood = 2, ExpPerKill = 50; // the played fish's experience
 
 		public static WorldData World()
 		{

@@ -1,5 +1,5 @@
 // Stand-in for the game's auth and master server: the server-side game definitions (settings, fish bowl templates,
-// the starter fish and its skill, the daily and weekly task) that the login sequence carries to the client.
+// the fish's evolution data and skill, the daily and weekly task) that the login sequence carries to the client.
 using Calleza.Enums;
 using Calleza.Packets;
 
