@@ -38,7 +38,7 @@ namespace LocalServer
 				Send(new SM_ITEM_INFO { itemId = GameData.TicketItemId, amount = account.Tickets });
 			}
 			account.TournamentCooldowns[fishId] = now.AddSeconds(GameData.TournamentCooldownSec);
-			Send(TournamentCooldown(fishId));
+			SendFish(account.Fish(fishId));
 			StartMatch(true);
 		}
 
@@ -51,7 +51,7 @@ namespace LocalServer
 			}
 			foreach (sbyte fishId in account.TournamentCooldowns.Keys)
 			{
-				Send(TournamentCooldown(fishId));
+				SendFish(account.Fish(fishId));
 			}
 		}
 
@@ -72,11 +72,6 @@ namespace LocalServer
 				}
 				account.BestTrophies = (int)Math.Max(account.BestTrophies, account.BoardPoints[0]);
 			}
-		}
-
-		private SM_FISH_INFO_STATS_UPDATE TournamentCooldown(sbyte fishId)
-		{
-			return new SM_FISH_INFO_STATS_UPDATE { fishId = fishId, tournamentCooldownTimestamp = GameServer.Epoch(account.TournamentCooldowns[fishId]) };
 		}
 
 		// The board asked for, most points first. A period other than -1 is one that has ended (its reset time is past).

@@ -98,7 +98,7 @@ namespace LocalServer
 		}
 
 		// The fish's new level and experience after a match (the update whose level the client compares with its own
-		// first), then its statistics; the tournament cooldown as the account keeps it.
+		// first), then its statistics; the tournament cooldown as the account keeps it (sent whole as a cooldown starts too).
 		private void SendFish(SM_FISH_INFO f)
 		{
 			long cooldown = account.TournamentCooldowns.TryGetValue(f.fishId, out System.DateTime end) ? GameServer.Epoch(end) : 0;
