@@ -8,6 +8,7 @@ namespace LocalServer
 	public static partial class GameData
 	{
 		public static int MatchSeconds = 90;         // from the start to SM_DEATH_MATCH_END
+		public static int TournamentMatchSeconds = 150; // outlasts the client's two-minute tournament board, so its results ask anew (the rank change)
 		public static int FrameMs = 100;             // one world frame
 		public static int WorldSize = 60;            // the world spans -30..30 in x and y
 		public static int FoodCount = 200;           // food pieces in the world at any time

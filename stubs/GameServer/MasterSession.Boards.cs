@@ -55,14 +55,13 @@ namespace LocalServer
 			}
 		}
 
-		// A match's trophies go to the tournament board, or else to the total, daily and weekly boards; the tournament
-		// board's new standing follows.
+		// A match's trophies go to the tournament board, or else to the total, daily and weekly boards. The tournament
+		// board's new standing is sent when the client asks (its results do, to show the rank change).
 		private void AfterMatchBoards(MatchSummary match)
 		{
 			if (match.Tournament)
 			{
 				account.TournamentPoints = Math.Max(0, account.TournamentPoints + match.Trophies);
-				Send(Board(GameData.TournamentBoard, 0, -1, GameServer.Now));
 			}
 			else
 			{

@@ -6,10 +6,10 @@
 // and eats the player on touch (SM_GAME_OVER with the continue cost; CM_RESUME_WITH_COINS / CM_RESUME respawn); one
 // smaller one, a board's other player, is eaten (a kill) by a fish that much larger; coins are eaten on touch, and a sea
 // weed traps the eater touching it for a while. The standings rank by kills, then size. After GameData.MatchSeconds
-// the match ends with SM_DEATH_MATCH_END, coins, the fish's experience and a reward bowl (the first empty slot; slot 4,
-// the extra one the results screen offers to open now or discard, when the others are full: lost if left unopened on
-// CM_BACK_TO_LOBBY); the AfterMatch* hooks get its MatchSummary. State changes run under lock (account), as the
-// packet handlers do.
+// (TournamentMatchSeconds in the tournament) the match ends with SM_DEATH_MATCH_END, coins, the fish's experience and
+// a reward bowl (the first empty slot; slot 4, the extra one the results screen offers to open now or discard, when the
+// others are full: lost if left unopened on CM_BACK_TO_LOBBY); the AfterMatch* hooks get its MatchSummary. State
+// changes run under lock (account), as the packet handlers do.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -162,7 +162,7 @@ namespace LocalServer
 			public void Begin()
 			{
 				startMs = GameServer.NowMs;
-				endFrame = GameData.MatchSeconds * 1000 / FrameMs;
+				endFrame = (tournament ? GameData.TournamentMatchSeconds : GameData.MatchSeconds) * 1000 / FrameMs;
 				eaters.Add(new Eater { Id = BigEaterId, Owner = -1, Name = "Big Bob", X = GameData.BigEaterX, Y = GameData.BigEaterY, Food = GameData.BigEaterFood });
 				eaters.Add(new Eater { Id = SmallEaterId, Owner = small.Id, Name = small.Name, X = GameData.SmallEaterX, Y = GameData.SmallEaterY, Food = GameData.SmallEaterFood });
 				if (Friend != null)

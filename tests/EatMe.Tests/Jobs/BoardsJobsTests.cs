@@ -28,7 +28,7 @@ namespace EatMe.Tests.Jobs
 		readonly ConcurrentQueue<string> serverLog = new ConcurrentQueue<string>();
 		readonly Account account;
 
-		readonly int matchSeconds = ServerData.MatchSeconds;
+		readonly int matchSeconds = ServerData.MatchSeconds, tournamentMatchSeconds = ServerData.TournamentMatchSeconds;
 
 		public BoardsJobsTests(BootedGame game)
 		{
@@ -52,6 +52,7 @@ namespace EatMe.Tests.Jobs
 		public void Dispose()
 		{
 			ServerData.MatchSeconds = matchSeconds;
+			ServerData.TournamentMatchSeconds = tournamentMatchSeconds;
 			ServerData.BoardRefreshSec = 60;
 			if (TouchScreen.Tap("Battle")) game.RunUntil(() => game.Screen.Contains("[playButton]"), 3f);
 		}
@@ -163,12 +164,19 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"1/3\"", game.Screen); // one ticket of at most three
 			Assert.Equal(2, GameDataContainer.PlayerData.StarCount);
 
-			ServerData.MatchSeconds = 1; // the tournament's matches end soon
+			ServerData.TournamentMatchSeconds = 1; // the tournament's matches end soon
 			Tap("battleBtn", "LoadingView");
 			Assert.True(game.RunUntil(() => Requests("CM_PLAY_TOURNAMENT isJoystick=True alwaysMove=True payWithTicket=False ") == 1, 3f));
 			Assert.Equal(1, Requests("CM_SELECT_FISH fishId=0 "));
 			Assert.True(game.RunUntil(() => account.OnTournamentCooldown(ServerData.StarterFishId, GameServer.Now), 3f));
 			Assert.True(game.RunUntil(() => FishCollectionService.Instance.GetCollectedFish(0).coolDownRemainTimeInSec > 0, 3f));
+			// A whole tournament match outlasts the client's two-minute board, so its results ask for the board anew and
+			// show the points and the places gained.
+			typeof(LeaderboardService).GetField("tournamentLeaderboardReceivedTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.SetValue(Singleton<LeaderboardService>.Instance, System.DateTime.Now.AddMinutes(-2));
+			Assert.True(game.RunUntil(() => Object.FindObjectOfType<EatMe.GameOver.PlayerStatsRewardView>()?.pointsText.text.Length > 0, 60f), game.Screen);
+			var stats = Object.FindObjectOfType<EatMe.GameOver.PlayerStatsRewardView>();
+			Assert.Equal((account.TournamentPoints.ToString(), "+1"), (stats.pointsText.text, stats.rankDiffText.text));
 			game.FinishMatch(); // its end brings the lobby back
 			Assert.True(account.TournamentPoints > 0); // the match's trophies, on the tournament board
 
