@@ -89,7 +89,7 @@ namespace EatMe.Tests.Jobs
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
 			Assert.Contains(Row(5, account.BoardPoints[0], account.Name), game.Screen);
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
-			Assert.Contains("LeaderBoardEndsIn_Weekly", game.Screen);
+			Assert.Contains("Weekly board ends in", game.Screen);
 			Tap("dailyBtn", Row(1, 40, "Barracuda"));
 			Tap("weeklyBtn", Row(1, 260, "Barracuda"));
 			Tap("globalBtn", Row(1, 900, "Barracuda"));
@@ -100,7 +100,7 @@ namespace EatMe.Tests.Jobs
 
 			Tap("switchPrizeBtn", "\"4 - 10\"");
 			Assert.Contains("[Top1] \"1\"", game.Screen);
-			Assert.Contains("RewardTitle_DAILY", game.Screen);
+			Assert.Contains("Daily rewards", game.Screen);
 			Tap("switchPrizeBtn", Row(1, 40, "Barracuda"));
 
 			Tap("friendBtn", Row(1, account.BoardPoints[0], account.Name));

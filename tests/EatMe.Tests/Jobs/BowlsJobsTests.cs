@@ -293,7 +293,7 @@ namespace EatMe.Tests.Jobs
 			Relogin();
 			var popup = PopupController<OfflineRewardPopupController>.Instance;
 			Assert.True(game.RunUntil(() => popup.isVisible, 5f), game.Screen);
-			Assert.Contains("OfflineReward_WELCOME_BONUS", game.Screen);
+			Assert.Contains("Welcome back! Here is a bowl for you.", game.Screen);
 
 			Tap("claimBtn");
 			Assert.False(popup.isVisible);

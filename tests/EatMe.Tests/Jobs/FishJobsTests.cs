@@ -77,12 +77,12 @@ namespace EatMe.Tests.Jobs
 			ChangeCollection(a => a.Fishes[ServerData.SharkFishId].evolutions[0].fishState = FishEvolutionState.UNLOCKED);
 			Tap("fishParentButton");
 			string cards = game.Screen;
-			foreach (string fish in new[] { "Piranha", "Shark", "PufferFish", "Octopus", "BlueWhale", "Seahorse", "Turtle" })
-				Assert.Contains("[fishSetButton] \"FishSetName_" + fish + "\"", cards);
+			foreach (string fish in new[] { "Piranha", "Shark", "Puffer Fish", "Octopus", "Blue Whale", "Seahorse", "Turtle" })
+				Assert.Contains("[fishSetButton] \"" + fish + "\"", cards);
 			Assert.Contains("\"2 / 21\"", cards); // owned evolutions of all
 			Assert.Contains("SELECTED", cards);
 
-			Tap("FishSetName_Shark");
+			Tap("Shark");
 			Tap("selectBtn");
 			Assert.True(game.RunUntil(() => Fishes.SelectedFishSet.FishId == ServerData.SharkFishId && Player.SelectedFish == ServerData.SharkFishId, 5f), game.Screen);
 			var battlePage = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>();
@@ -108,9 +108,9 @@ namespace EatMe.Tests.Jobs
 		[Fact]
 		public void HatchingThenSpeedingUpOrCollectingMakesTheEvolutionOwned()
 		{
-			OpenFishSet("FishSetName_Shark");
+			OpenFishSet("Shark");
 			Tap("fishButton", 2); // the second evolution
-			Assert.Contains("FishEvolutionName_1_1", game.Screen);
+			Assert.Contains("Reef Shark", game.Screen);
 			Tap("HatchBtn");
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("[SpeedUpBtn]"), 5f), game.Screen);
 			Assert.Contains("\"9m 5", game.Screen);
@@ -136,7 +136,7 @@ namespace EatMe.Tests.Jobs
 				Tap("CollectBtn");
 				Assert.True(game.RunUntil(() => Player.Fishes[1].evolutions[0].fishState == FishEvolutionState.UNLOCKED, 5f));
 				Assert.True(game.RunUntil(() => !PlayerPrefs.GetString("LOCAL_NOTIFICATIONS").Contains("UNLOCK_EVO_1_0"), 5f)); // the claim's answer cancels it
-				Assert.Contains("\"FishEvolutionName_1_0 evolved!\"", game.Screen);
+				Assert.Contains("\"Shark Pup evolved!\"", game.Screen);
 				Assert.True(Fishes.GetCollectedFish(1).OwnsFish);
 				Tap("closeBtn");
 			}
@@ -146,9 +146,9 @@ namespace EatMe.Tests.Jobs
 			}
 
 			Tap("CloseBtn");
-			OpenFishSet("FishSetName_PufferFish");
+			OpenFishSet("Puffer Fish");
 			Assert.Contains("\"0 / 2\"", game.Screen);
-			Assert.Contains("\"Button_Hatch\"", game.Screen); // shown, but it does not take a tap
+			Assert.Contains("\"Hatch\"", game.Screen); // shown, but it does not take a tap
 			Assert.DoesNotContain("[HatchBtn]", game.Screen);
 			Assert.False(TouchScreen.Tap("HatchBtn"));
 		}
@@ -158,11 +158,11 @@ namespace EatMe.Tests.Jobs
 		public void EquippingAnOwnedSkinDressesTheLobbyFish()
 		{
 			ChangeCollection(a => a.Skins.Add(new SM_BOUGHT_SKIN { fishId = 0, skinId = 1 }));
-			OpenFishSet("FishSetName_Piranha");
+			OpenFishSet("Piranha");
 			Tap("GreenButton"); // Customize
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
 			Tap("button", 2); // the owned skin after the fish's own look
-			Assert.Contains("\"FishSkinName_0_1\"", game.Screen);
+			Assert.Contains("\"Golden\"", game.Screen);
 			Tap("equipBtn");
 			Assert.True(game.RunUntil(() => Player.Fishes[0].skinId == 1 && Fishes.GetCollectedFish(0).ActiveSkinId == 1, 5f), game.Screen);
 			var battleFish = UnityEngine.Object.FindObjectOfType<LobbyStartPlayPageView>().fishIcon.Fish.GetComponent<EatMe.Character.UICharacterController>();
@@ -177,7 +177,7 @@ namespace EatMe.Tests.Jobs
 		{
 			SM_DAILY_TASK_INFO quest = ServerData.BuySkinQuest();
 			lock (Player) Player.Tasks.Add(quest);
-			OpenFishSet("FishSetName_Piranha");
+			OpenFishSet("Piranha");
 			Tap("GreenButton"); // Customize
 			Assert.True(game.RunUntil(() => TouchScreen.Describe().Contains("fishSkinPanelView:"), 2f), game.Screen);
 			Tap("button", 2); // skin 1, sold for 15 shells
@@ -287,7 +287,7 @@ namespace EatMe.Tests.Jobs
 
 			popup.ShowBuySkinPopup(Skin(2, 1), true);
 			PlayerLoop.Run(5);
-			Assert.Contains("You don't own FishSetName_PufferFish yet.", game.Screen);
+			Assert.Contains("You don't own Puffer Fish yet.", game.Screen);
 			Assert.False(popup.isPopupShown);
 
 			popup.ShowBuySkinPopup(Skin(0, 1), true); // bought before

@@ -110,7 +110,7 @@ namespace EatMe.Tests.Jobs
 			TapUntil("AcceptButton", () => Row("Leo") != null);
 			Assert.False(PopupController<FriendRequestPopupController>.Instance.isVisible);
 			Assert.Contains(Players.LeoId, Me.Friends);
-			Assert.Equal("Friends_offline", Row("Leo").status.text);
+			Assert.Equal("Offline", Row("Leo").status.text);
 			Assert.True(Row("Leo").notifyButton.isActiveAndEnabled);
 		}
 
@@ -126,15 +126,15 @@ namespace EatMe.Tests.Jobs
 		public void S3_J26_ASearchedPlayerTakesTheFriendRequest()
 		{
 			OpenFriendsPage();
-			Search("999999", () => game.Screen.Contains("SearchById_InvalidIdHeader"));
-			Assert.Contains("SearchById_InvalidIdFooter", game.Screen);
+			Search("999999", () => game.Screen.Contains("Player not found"));
+			Assert.Contains("Check the ID and try again", game.Screen);
 			TapUntil("CloseButton", () => !PopupController<SearchByIdPopupController>.Instance.isVisible);
 
 			Search(Players.MiaId.ToString(), () => game.Screen.Contains("Invite Mia?"));
 			TapUntil("InviteButton", () => Row("Mia") != null);
 			Assert.False(PopupController<SearchByIdPopupController>.Instance.isVisible);
 			Assert.Contains(Players.MiaId, Me.Friends);
-			Assert.Equal("Friends_online", Row("Mia").status.text);
+			Assert.Equal("Online", Row("Mia").status.text);
 			Assert.Equal("1", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().FriendCountText.text); // online friends
 		}
 
@@ -181,7 +181,7 @@ namespace EatMe.Tests.Jobs
 			OpenFriendsPage();
 			Search(Players.ZoeId.ToString(), () => game.Screen.Contains("Invite Zoe?"));
 			TapUntil("InviteButton", () => Row("Zoe") != null);
-			Assert.Equal("Friends_ingame", Row("Zoe").status.text);
+			Assert.Equal("In a match", Row("Zoe").status.text);
 			Assert.StartsWith("Join in ", Row("Zoe").joinText.text);
 			string results = PlayTheMatch(() =>
 			{
@@ -214,7 +214,7 @@ namespace EatMe.Tests.Jobs
 			OpenFriendsPage();
 			TapUntil("notifyButton", () => Logged("Leo notified"));
 			Assert.False(Row("Leo").notifyButton.isActiveAndEnabled);
-			Assert.Equal("Friends_notificationSent", Row("Leo").actionTaken.text);
+			Assert.Equal("Notified", Row("Leo").actionTaken.text);
 
 			Tap("invitAllButton");
 			Assert.True(game.RunUntil(() => Logged("no notification to " + Players.MiaId), 5f));
@@ -239,14 +239,14 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[CollectGiftButton]"), 10f), game.Screen);
 			TapUntil("CollectGiftButton", () => items.GetItemCount(Players.GiftItemId) == Players.GiftRequestCount);
 			Assert.True(PopupController<GiftCollectPopupController>.Instance.isVisible);
-			Assert.Contains("ItemName_1001", game.Screen);
+			Assert.Contains("Sea pearl", game.Screen);
 			TapUntil("CloseButton", () => !PopupController<GiftCollectPopupController>.Instance.isVisible);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[RequestGiftButton]"), 2f), game.Screen); // the request is gone
 
 			Tap("showGiftRequestsButton");
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[GiftButton] \"Gift\""), 2f), game.Screen);
 			TapUntil("GiftButton", () => items.GetItemCount(Players.GiftItemId) == Players.GiftRequestCount - 1);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Gift_karmaIncreased"), 2f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Thanks for your gift!"), 2f), game.Screen);
 			Assert.Equal(2, game.Server.FindAccount(Players.MiaId).NeededItemCurCount);
 		}
 
@@ -268,19 +268,19 @@ namespace EatMe.Tests.Jobs
 			Account leo = game.Server.FindAccount(Players.LeoId), zoe = game.Server.FindAccount(Players.ZoeId);
 			Assert.Equal("2", OnlineCount);
 			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_IN { friendId = leo.Id });
-			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Friends_online", 2f), game.Screen);
+			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Online", 2f), game.Screen);
 			Assert.Equal("3", OnlineCount);
 			Assert.True(Row("Leo").inviteButton.isActiveAndEnabled);
 
 			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_OUT { friendId = leo.Id });
 			Me.Session.Send(new Calleza.Packets.SM_FRIEND_LOGGED_IN { friendId = 4242 });
-			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Friends_offline", 2f), game.Screen);
+			Assert.True(game.RunUntil(() => Row("Leo").status.text == "Offline", 2f), game.Screen);
 			Assert.Equal("2", OnlineCount);
 
 			zoe.InMatch = false; // her match over, she is back in the lobby
 			Me.Session.Send(new Calleza.Packets.SM_FRIEND_INFO { friendsList = new[] { zoe.Friend() } });
 			Me.Session.Send(new Calleza.Packets.SM_NEW_FRIEND_DATA { friendData = game.Server.FindAccount(Players.MiaId).Friend() });
-			Assert.True(game.RunUntil(() => Row("Zoe").status.text == "Friends_online", 2f), game.Screen);
+			Assert.True(game.RunUntil(() => Row("Zoe").status.text == "Online", 2f), game.Screen);
 			zoe.InMatch = true;
 			Assert.Equal(1, RowsOf("Zoe"));
 			Assert.Equal(1, RowsOf("Mia"));
@@ -302,7 +302,7 @@ namespace EatMe.Tests.Jobs
 			Me.Session.Send(new Calleza.Packets.SM_SELF_NEEDED_ITEM_INFO { neededItemId = Players.GiftItemId, neededItemCurCount = 3, neededItemReqCount = 3 });
 			Assert.True(game.RunUntil(() => view.CollectGiftButton.isActiveAndEnabled, 2f), game.Screen);
 			Assert.False(view.GiftRequestProgress.isActiveAndEnabled);
-			Assert.Equal("Collect_Gift", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().SocialNotificationText.text);
+			Assert.Equal("Gift to collect", Object.FindObjectOfType<EatMe.UI.Lobby_2_0.LobbyBottomBarNotificationView>().SocialNotificationText.text);
 
 			Me.Session.Send(Me.NeededItem()); // the server's own state: no request
 			Assert.True(game.RunUntil(() => view.RequestGiftButton.isActiveAndEnabled, 2f), game.Screen);
@@ -361,7 +361,7 @@ namespace EatMe.Tests.Jobs
 		{
 			Singleton<EatMe.Gifting.GiftService>.Instance.SendGift(Players.LeoId, Players.GiftItemId);
 			Assert.True(game.RunUntil(() => PopupController<GenericPopupController>.Instance.isVisible, 5f), game.Screen);
-			Assert.Contains("Gift_karmaErrorHeading", game.Screen);
+			Assert.Contains("Can't send the gift", game.Screen);
 			PopupController<GenericPopupController>.Instance.Hide();
 
 			PopupController<PostBattleInvitePopupController>.Instance.Show(new Calleza.Packets.FriendDataBasePD { id = 999999, displayName = "Kim" });

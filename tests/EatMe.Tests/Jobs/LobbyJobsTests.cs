@@ -62,7 +62,7 @@ namespace EatMe.Tests.Jobs
 			Assert.InRange(Time.unscaledTime - lost, 9f, 13f);
 
 			game.StartServer();
-			Assert.True(TouchScreen.Tap("Button_Retry"), game.Screen);
+			Assert.True(TouchScreen.Tap("Retry"), game.Screen);
 			Assert.True(game.RunUntil(() => game.InLobby && !PopupController<GenericPopupController>.Instance.isVisible, 30f), game.Screen);
 			Assert.Equal(accountId, NetServer.INSTANCE.AuthServer.AccountId);
 		}

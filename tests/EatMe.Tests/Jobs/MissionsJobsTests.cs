@@ -107,7 +107,7 @@ namespace EatMe.Tests.Jobs
 			if (!completedBefore)
 			{
 				Assert.True(PopupController<QuestCompletePopupController>.Instance.isVisible);
-				Assert.Contains("MissionName_101", game.Screen);
+				Assert.Contains("Fish hunter", game.Screen);
 				PopupController<QuestCompletePopupController>.Instance.Hide();
 			}
 

@@ -84,7 +84,7 @@ namespace EatMe.Tests.Jobs
 		static bool Bought(string productId)
 		{
 			var view = Object.FindObjectsOfType<LobbyShopItemView>().Single(v => v.Item != null && v.Item.ProductId == productId && v.gameObject.activeInHierarchy && v.Item is DailyShopItem);
-			return view.priceText.text == "ALREADY_BOUGHT" && !view.button.interactable;
+			return view.priceText.text == "Bought" && !view.button.interactable;
 		}
 
 		void Shown(long coins, int shells)
@@ -110,7 +110,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"Bag of Shells\" \"$4.99\" \"360\"", screen);
 
 			Tap("Uncommon Bowl", () => PopupController<BuyShopItemPopupController>.Instance.isPopupShown, "the bowl popup");
-			Assert.Contains("FishBowlRarity_UNCOMMON", game.Screen);
+			Assert.Contains("Uncommon Bowl", game.Screen);
 			Tap("OpenNowButton", () => account.Slots.Any(s => s.state == FishBowlSlotState.LOCKED && s.item.templateId == 2), "the bowl in a slot");
 			Shown(coins, 30);
 
@@ -146,16 +146,16 @@ namespace EatMe.Tests.Jobs
 		{
 			Balance(1000, 20);
 			OpenShop();
-			Assert.DoesNotContain("ALREADY_BOUGHT", game.Screen);
+			Assert.DoesNotContain("Bought", game.Screen);
 
 			Tap("300<sprite=0>", () => Bought("daily_parts_evo2"), "the item bought");
-			Assert.Contains("\"ALREADY_BOUGHT\"", game.Screen);
-			Assert.DoesNotContain("[LobbyShopItemView(Clone)] \"ItemName_21\"", game.Screen); // no longer a button
-			Tap("backgroundTap", () => !game.Screen.Contains("Tutorial_DAILY_SHOP_TOOLTIP"), "the daily deals tip gone"); // shown once
+			Assert.Contains("\"Bought\"", game.Screen);
+			Assert.DoesNotContain("[LobbyShopItemView(Clone)] \"Piranha King part\"", game.Screen); // no longer a button
+			Tap("backgroundTap", () => !game.Screen.Contains("New deals every day!"), "the daily deals tip gone"); // shown once
 			Shown(700, 20);
 			Assert.Equal(2, account.ItemCount(21));
 			Assert.Equal(2, EatMe.GameData.PlayerGameDataService.Instance.GetItemCount(21));
-			Assert.Contains("\"ItemName_10\" \"100<sprite=0>\"", game.Screen);
+			Assert.Contains("\"Red Piranha part\" \"100<sprite=0>\"", game.Screen);
 
 			int logins = serverLog.Count(line => line.Contains("out SM_GAME_STATE gameState=LOBBY"));
 			MonoSingleton<BranoVex.Auth.LoginService>.Instance.Login(); // logging in again, as the start and Retry do

@@ -112,11 +112,11 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(new[] { TutorialState.EAT_FOOD, TutorialState.SPLIT, TutorialState.REGROUP, TutorialState.POO, TutorialState.TIMER,
 				TutorialState.LEADERBOARD, TutorialState.FAKE_GAME, TutorialState.REWARD }, game.Steps);
 			Assert.DoesNotContain("LobbyView", game.FirstScreen);
-			Assert.Contains("TutorialEatFoodHeader", game.Screens[TutorialState.EAT_FOOD]);
+			Assert.Contains("Eat to grow", game.Screens[TutorialState.EAT_FOOD]);
 			Assert.Contains("[Split]", game.Screens[TutorialState.SPLIT]);
 			Assert.Contains("[Skill]", game.Screens[TutorialState.POO]);
 			Assert.Contains("[Skip]", game.Screens[TutorialState.POO]);
-			Assert.Contains("TutorialTimerHeader", game.Screens[TutorialState.TIMER]);
+			Assert.Contains("Beat the clock", game.Screens[TutorialState.TIMER]);
 			Assert.Contains("Bob", game.Screens[TutorialState.LEADERBOARD]);
 			Assert.Contains("[CliamBtn]", game.Screens[TutorialState.REWARD]);
 
@@ -147,9 +147,9 @@ namespace EatMe.Tests.Jobs
 		public void TheLobbyCalloutsWelcomeThenPointAtTheTutorialBowlAndItsPopupsButtonsAsEachIsTapped()
 		{
 			Assert.Equal(LobbyTutorialState.COMPLETED_FISHBOWL_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_LOBBY_WELCOME"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Welcome to the lobby!"), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FISH_BOWL_SLOT"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("You won a fish bowl! Tap it."), 10f), game.Screen);
 			string callout = Callout(game);
 			Assert.Contains("FishBowlSlot", callout);
 			Assert.Contains("[slotButton]", callout);
@@ -157,29 +157,29 @@ namespace EatMe.Tests.Jobs
 
 			Assert.True(TouchScreen.Tap("slotButton"), game.Screen);
 			Assert.True(game.RunUntil(() => PopupController<FishBowlPopupController>.Instance.isPopupShown, 5f), game.Screen);
-			Assert.Contains("FishBowlRarity_TUTORIAL", game.Screen);
-			Assert.DoesNotContain("Tutorial_TAP_FISH_BOWL_SLOT", game.Screen);
+			Assert.Contains("Starter Bowl", game.Screen);
+			Assert.DoesNotContain("You won a fish bowl! Tap it.", game.Screen);
 
 			// in the bowl's popup the callouts go on: Start unlock, then Open now
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_START_UNLOCK"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Start unlocking the bowl."), 5f), game.Screen);
 			Assert.Contains("[StartUnlockButton]", Callout(game));
 			Assert.True(TouchScreen.Tap("StartUnlockButton"), game.Screen);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_FORCE_OPEN"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("Open it now!"), 5f), game.Screen);
 			Assert.Contains("[OpenNowButton]", Callout(game));
 
 			// Open now opens the bowl: its reward popup shows the first of the three parts of the Piranha's next evolution,
 			// with a callout on it; its Ok (as the bubbles in front are tapped away) brings the evolution's own tutorial
 			// popup, whose pages run to its OkBtn; then the reward popup's CloseButton goes back to the lobby.
 			Assert.True(TouchScreen.Tap("OpenNowButton"), game.Screen);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_FIRST_PART_FOUND"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("You found a fish part!"), 10f), game.Screen);
 			Assert.Contains("1 / 3", game.Screen.Substring(game.Screen.IndexOf("FishBowlRewardPopupController:")));
 			Assert.True(game.RunUntil(() =>
 			{
-				if (game.Screen.Contains("Tutorial_FIRST_PART_FOUND")) TouchScreen.Tap("Ok");
-				return game.Screen.Contains("EvolutionTutorial_1");
+				if (game.Screen.Contains("You found a fish part!")) TouchScreen.Tap("Ok");
+				return game.Screen.Contains("Collect parts to hatch a new evolution");
 			}, 10f), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[OkBtn]"), 60f), game.Screen);
-			Assert.Contains("EvolutionTutorial_4", game.Screen);
+			Assert.Contains("Your fish evolves!", game.Screen);
 			Assert.True(TouchScreen.Tap("OkBtn"), game.Screen);
 			Assert.True(game.RunUntil(() => !game.Screen.Contains("EvolutionTutorialPopupController"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("CloseButton"), game.Screen);
@@ -194,14 +194,14 @@ namespace EatMe.Tests.Jobs
 			// (locked until the first battle); a welcome shown again before the quest arrives is tapped away
 			Assert.Contains(account.Tasks, t => t.taskId == 501 && t.progress == 0);
 			Assert.False(game.RunUntil(() => game.Screen.Contains("LobbyTutorialActionView")
-				&& !(Callout(game).Contains("Tutorial_LOBBY_WELCOME") && TouchScreen.Tap("Ok")), 3f), game.Screen);
+				&& !(Callout(game).Contains("Welcome to the lobby!") && TouchScreen.Tap("Ok")), 3f), game.Screen);
 
 			// the first battle opens the quest button: the callout points at it, and the quest popup introduces the quest
 			LocalServer.GameData.MatchSeconds = 2;
 			game.PlayMatch();
-			Assert.True(game.RunUntil(() => game.Screen.Contains("Tutorial_TAP_QUEST_TO_LEARN"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("You have a new quest! Tap to see it."), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("questButton"), game.Screen);
-			foreach (string step in new[] { "Tutorial_INTRO_QUEST\"", "Tutorial_INTRO_QUEST_2" })
+			foreach (string step in new[] { "Complete quests to win rewards.\"", "Play two battles to finish this quest." })
 			{
 				Assert.True(game.RunUntil(() => game.Screen.Contains(step), 5f), game.Screen);
 				Assert.True(TouchScreen.Tap("Ok"), game.Screen);
@@ -213,7 +213,7 @@ namespace EatMe.Tests.Jobs
 
 			// the second battle completes it: the callouts point at the quest button, then at the quest's claim
 			game.PlayMatch();
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_QUEST_TO_COLLECT"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Your quest is done! Tap to see it."), 10f), game.Screen);
 			Assert.True(game.RunUntil(() => Callout(game).Contains("[questButton]") && TouchScreen.Tap("questButton"), 5f), game.Screen);
 			Assert.True(game.RunUntil(() => Callout(game).Contains("[claimQuest]") && TouchScreen.Tap("claimQuest"), 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.TAP_QUEST_CLIAM_REWARD, FreshGame.Tutorial.currentLobbyTutorialState);
@@ -224,13 +224,13 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("slotButton", slot), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("StartUnlockButton"), 5f), game.Screen);
 			Assert.True(game.RunUntil(() => FishBowlService.Instance.GetFishBowl(slot - 1).Unlocked && TouchScreen.Tap("OpenNowButton"), 5f), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_FIND_TWO_MORE_PARTS"), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Find two more parts to evolve your fish."), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.True(game.RunUntil(() => !PopupController<FishBowlRewardPopupController>.Instance.isPopupShown || TouchScreen.Tap("CloseButton") && false, 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.COMPLETED_QUEST_CLIAM_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 
 			// the Piranha's next evolution has all its parts: the callouts point at the fish
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[fishParentButton] \"Tutorial_TAP_FISH_COLLECTION\""), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[fishParentButton] \"Your fish can evolve! Open your collection.\""), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("fishParentButton"), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("FishCollectionView:"), 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.TAP_FISH_COLLECTION, FreshGame.Tutorial.currentLobbyTutorialState);
@@ -239,18 +239,18 @@ namespace EatMe.Tests.Jobs
 
 			// the player hatches that evolution; back in the collection, the callouts point at the Piranha's select button,
 			// then at its hatching evolution, and a last bubble ends the hatch tutorial
-			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("FishSetName_Piranha") && false, 3f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("Piranha") && false, 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("fishButton", 2), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("HatchBtn"), 2f), game.Screen);
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[SpeedUpBtn]"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("CloseBtn"), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("backBtn"), 2f), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("fishParentButton"), 2f), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_SELECT_FISH") && Callout(game).Contains("[selectBtn]"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Select your fish for battle.") && Callout(game).Contains("[selectBtn]"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("selectBtn"), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_FISH_SET") && Callout(game).Contains("[fishButton]"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Tap the new evolution.") && Callout(game).Contains("[fishButton]"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("fishButton"), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_SKIP_SPEEDUP_HATCH"), 5f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("It hatches soon. Meanwhile, play on!"), 5f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.Equal(LobbyTutorialState.COMPLETED_HATCH_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
 
@@ -258,18 +258,18 @@ namespace EatMe.Tests.Jobs
 			// introduces it, and the Piranha's panel points at its customizing, then at its skins
 			Assert.True(game.RunUntil(() => !PopupController<EatMe.Mission.QuestPopupController>.Instance.isPopupShown || TouchScreen.Tap("closeButton") && false, 3f), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("questButton"), 3f), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_INTRO_BUY_SKIN_QUEST"), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("New quest: buy a skin for your fish."), 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.Equal(LobbyTutorialState.COMPLETED_INTRO_BUY_SKIN_QUEST, FreshGame.Tutorial.currentLobbyTutorialState);
 			Assert.True(game.RunUntil(() => !PopupController<EatMe.Mission.QuestPopupController>.Instance.isPopupShown || TouchScreen.Tap("closeButton") && false, 3f), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("fishParentButton"), 3f), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("CloseBtn"), 3f), game.Screen); // the Piranha's panel, left open
-			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("FishSetName_Piranha") && false, 3f), game.Screen);
-			Assert.True(game.RunUntil(() => game.Screen.Contains("[FishIconButton] \"Tutorial_TAP_CUSTOMIZE\""), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("fishSetInfoView:") || TouchScreen.Tap("Piranha") && false, 3f), game.Screen);
+			Assert.True(game.RunUntil(() => game.Screen.Contains("[FishIconButton] \"Tap your fish to change its look.\""), 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("FishIconButton"), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_INTRO_FISH_SKIN") && game.Screen.Contains("fishSkinPanelView:"), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Skins change how your fish looks.") && game.Screen.Contains("fishSkinPanelView:"), 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Tutorial_TAP_SKIN_ICON"), 3f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("Pick a skin."), 3f), game.Screen);
 			Assert.True(TouchScreen.Tap("backgroundTap"), game.Screen); // a tip: a tap anywhere closes it
 			Assert.Equal(LobbyTutorialState.COMPLETED_CUSTOMIZE_SKIN, FreshGame.Tutorial.currentLobbyTutorialState);
 		}
