@@ -110,7 +110,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("\"Bag of Shells\" \"$4.99\" \"360\"", screen);
 
 			Tap("Uncommon Bowl", () => PopupController<BuyShopItemPopupController>.Instance.isPopupShown, "the bowl popup");
-			Assert.Contains("Uncommon Bowl", game.Screen);
+			Assert.Contains("BuyShopItemPopupController:\n    \"Uncommon Bowl\"", game.Screen);
 			Tap("OpenNowButton", () => account.Slots.Any(s => s.state == FishBowlSlotState.LOCKED && s.item.templateId == 2), "the bowl in a slot");
 			Shown(coins, 30);
 

@@ -201,7 +201,7 @@ namespace EatMe.Tests.Jobs
 			game.PlayMatch();
 			Assert.True(game.RunUntil(() => game.Screen.Contains("You have a new quest! Tap to see it."), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("questButton"), game.Screen);
-			foreach (string step in new[] { "Complete quests to win rewards.\"", "Play two battles to finish this quest." })
+			foreach (string step in new[] { "Complete quests to win rewards.\"", "Finish this quest to win its bowl." })
 			{
 				Assert.True(game.RunUntil(() => game.Screen.Contains(step), 5f), game.Screen);
 				Assert.True(TouchScreen.Tap("Ok"), game.Screen);
@@ -224,7 +224,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("slotButton", slot), game.Screen);
 			Assert.True(game.RunUntil(() => TouchScreen.Tap("StartUnlockButton"), 5f), game.Screen);
 			Assert.True(game.RunUntil(() => FishBowlService.Instance.GetFishBowl(slot - 1).Unlocked && TouchScreen.Tap("OpenNowButton"), 5f), game.Screen);
-			Assert.True(game.RunUntil(() => Callout(game).Contains("Find two more parts to evolve your fish."), 10f), game.Screen);
+			Assert.True(game.RunUntil(() => Callout(game).Contains("More parts for your fish!"), 10f), game.Screen);
 			Assert.True(TouchScreen.Tap("Ok"), game.Screen);
 			Assert.True(game.RunUntil(() => !PopupController<FishBowlRewardPopupController>.Instance.isPopupShown || TouchScreen.Tap("CloseButton") && false, 5f), game.Screen);
 			Assert.Equal(LobbyTutorialState.COMPLETED_QUEST_CLIAM_TUTORIAL, FreshGame.Tutorial.currentLobbyTutorialState);
