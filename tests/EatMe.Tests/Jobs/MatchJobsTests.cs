@@ -116,7 +116,7 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("RewardPopupView", results); // the reward shows after Continue
 			Assert.True(TouchScreen.Tap("ContinueButton"));
 			Assert.True(game.RunUntil(() => game.Screen.Contains("[CliamBtn]"), 60f), game.Screen);
-			Assert.DoesNotContain("GameOver_Discard", game.Screen); // a hidden button's labels hide with it
+			Assert.DoesNotContain("Lose the bowl", game.Screen); // a hidden button's labels hide with it
 			Assert.True(TouchScreen.Tap("CliamBtn"));
 			Assert.True(game.RunUntil(() => game.InLobby, 60f), game.Screen);
 			Assert.Equal(played + 1, account.GamesPlayed);
