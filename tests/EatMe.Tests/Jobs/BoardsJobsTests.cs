@@ -155,7 +155,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("tournamentTopbarView:", game.Screen);
 			Assert.Equal(3, Object.FindObjectOfType<TournamentJoinPanelView>().GetComponentsInChildren<RewardImageView>().Length);
 			Tap("joinButton", "tournament_tier_2");
-			Tap("switchPrizeBtn", "RewardTitle_TOURAMENT");
+			Tap("switchPrizeBtn", "Season rewards");
 			Assert.Contains("\"4 - 10\"", game.Screen);
 			Tap("switchPrizeBtn", Row(1, 120, "Barracuda"));
 			Assert.True(account.TournamentRegistered);

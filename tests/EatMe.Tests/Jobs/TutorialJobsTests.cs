@@ -55,6 +55,7 @@ namespace EatMe.Tests.Jobs
 				RunUntil(() => false, 0.5f);
 			}
 			PlayerLoop.RealTime = false;
+			Assert.True(Tutorial.currentState == TutorialState.COMPLETED, Screen);
 			Assert.True(RunUntil(() => InLobby, 20f), Screen);
 			// the J6 test goes on to open this bowl
 			BowlGiven = Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId).Slots.Select(s => s.item.rarity).ToArray();
