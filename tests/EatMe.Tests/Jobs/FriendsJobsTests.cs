@@ -356,6 +356,35 @@ namespace EatMe.Tests.Jobs
 			friends.OnSocialFriendDataReceived(new List<FriendData>()); // signed out of the social network
 		}
 
+		// J26: after ten games (the lobby's guided tutorial done) the lobby suggests the match's player who is no bot,
+		// Sardine; the popup's button sends the request, she takes it and shows on the Friends page.
+		[Fact]
+		public void S9_J26_AfterTenGamesAPlayerOfTheMatchIsSuggestedAndTakesTheRequest()
+		{
+			lock (Me)
+			{
+				Me.GamesPlayed = 9; // the login brings the count
+				Me.OfflineRewardClaimed = true; // no popup over Play
+				for (int slot = 0; slot < Me.Slots.Length; slot++) Me.EmptySlot(slot); // the tutorial's bowl opened: none resets the tutorial
+			}
+			PlayerPrefs.SetInt("LobbyTutorialStateNew", 53);
+			game.Reconnect();
+			Players.MatchSeconds = 2;
+			try
+			{
+				game.PlayMatch();
+			}
+			finally
+			{
+				Players.MatchSeconds = 90;
+			}
+			Assert.True(game.RunUntil(() => PopupController<PostBattleInvitePopupController>.Instance.isVisible, 5f), game.Screen);
+			Assert.Contains("\"Sardine\"", game.Screen);
+			TapUntil("InviteButton", () => Me.Friends.Contains(Players.SmallEaterOwner));
+			OpenFriendsPage();
+			Assert.True(game.RunUntil(() => Row("Sardine") != null, 5f), game.Screen);
+		}
+
 		// J26, J29: what the server refuses is answered: a gift nobody asked for brings the error popup; a request to an
 		// id nobody has (here from the post-battle suggestion), or to a friend already, is not taken.
 		[Fact]
