@@ -357,7 +357,7 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// J26: after ten games (the lobby's guided tutorial done) the lobby suggests the match's player who is no bot,
-		// Sardine; the popup's button sends the request, she takes it and shows on the Friends page.
+		// Sardine; the popup's button sends the request, she takes it and shows on the Friends page. A friend is not suggested.
 		[Fact]
 		public void S9_J26_AfterTenGamesAPlayerOfTheMatchIsSuggestedAndTakesTheRequest()
 		{
@@ -373,14 +373,16 @@ namespace EatMe.Tests.Jobs
 			try
 			{
 				game.PlayMatch();
+				Assert.True(game.RunUntil(() => PopupController<PostBattleInvitePopupController>.Instance.isVisible, 5f), game.Screen);
+				Assert.Contains("\"Sardine\"", game.Screen);
+				TapUntil("InviteButton", () => Me.Friends.Contains(Players.SmallEaterOwner));
+				game.PlayMatch(); // a friend now, she is suggested no more
+				Assert.False(PopupController<PostBattleInvitePopupController>.Instance.isVisible, game.Screen);
 			}
 			finally
 			{
 				Players.MatchSeconds = 90;
 			}
-			Assert.True(game.RunUntil(() => PopupController<PostBattleInvitePopupController>.Instance.isVisible, 5f), game.Screen);
-			Assert.Contains("\"Sardine\"", game.Screen);
-			TapUntil("InviteButton", () => Me.Friends.Contains(Players.SmallEaterOwner));
 			OpenFriendsPage();
 			Assert.True(game.RunUntil(() => Row("Sardine") != null, 5f), game.Screen);
 		}

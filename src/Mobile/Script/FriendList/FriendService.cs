@@ -625,6 +625,7 @@ namespace EatMe.FriendList
 			}
 			else
 			{
+				lastGameRandomFriendToInvite = null; // no one of this game: an earlier game's player may be a friend now
 				Debug.Log("failed to assign lastGameRandomFriendToInvite, potentialFriends.Length = 0");
 			}
         }
