@@ -23,12 +23,14 @@ namespace EatMe.Host
 	{
 		static MonoBehaviour pressed; // the control a held finger went down on
 		static UltimateJoystick pushed;
+		static Vector2 touched; // where the held finger went down (touches show it only from the next frame)
 
 		// A finger put down at screen point (x, y) in pixels and held until Release.
 		public static void Touch(float x, float y)
 		{
 			Release();
-			Input.HoldFinger(new Vector2(x, y));
+			touched = new Vector2(x, y);
+			Input.HoldFinger(touched);
 			pressed = PlayField().LastOrDefault();
 			(pressed as IPointerDownHandler)?.OnPointerDown(Pointer(x, y, 0));
 		}
@@ -39,10 +41,9 @@ namespace EatMe.Host
 			if (pushed != null) pushed.OnPointerUp(Pointer(0, 0, 0));
 			pushed = null;
 			if (pressed == null) return;
-			Vector2 at = Input.touches.Select(t => t.position).DefaultIfEmpty(Vector2.zero).First();
 			Input.ReleaseFinger();
-			(pressed as IPointerUpHandler)?.OnPointerUp(Pointer(at.x, at.y, 0));
-			(pressed as IPointerClickHandler)?.OnPointerClick(Pointer(at.x, at.y, 1));
+			(pressed as IPointerUpHandler)?.OnPointerUp(Pointer(touched.x, touched.y, 0));
+			(pressed as IPointerClickHandler)?.OnPointerClick(Pointer(touched.x, touched.y, 1));
 			pressed = null;
 		}
 

@@ -176,7 +176,8 @@ namespace EatMe.Tests.Jobs
 			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
 		}
 
-		// J8: in tap mode a finger held to the right of the fish moves it right; held to the left, it turns back.
+		// J8: in tap mode a finger held to the right of the fish moves it right; held to the left, it turns back; a quick
+		// touch, lifted before the next frame, to the right turns it right again.
 		[Fact]
 		public void InTapModeAHeldTouchMovesTheFishTowardIt()
 		{
@@ -187,6 +188,10 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Me.transform.position.x > startX + 3f, 60f), "x " + Me.transform.position.x);
 			TouchScreen.Touch(10, UnityEngine.Screen.height / 2f);
 			Assert.True(game.RunUntil(() => Me.transform.position.x < startX, 60f), "x " + Me.transform.position.x);
+			TouchScreen.Touch(UnityEngine.Screen.width - 10, UnityEngine.Screen.height / 2f);
+			TouchScreen.Release();
+			float turnX = Me.transform.position.x;
+			Assert.True(game.RunUntil(() => Me.transform.position.x > turnX + 3f, 60f), "x " + Me.transform.position.x);
 		}
 
 		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
