@@ -33,9 +33,15 @@ namespace Calleza.Packets
 
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
+			int sizePos = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int start = buffer.Position;
 			sale.SetPacketId(pf.GetPacketId(sale));
 			sale.WritePacketBody(protocol, buffer, pf);
+			int end = buffer.Position;
+			buffer.position(sizePos);
+			protocol.WriteShort(buffer, (short)(end - start));
+			buffer.position(end);
 		}
 
 		#endregion
