@@ -41,6 +41,8 @@ namespace EatMe.UI{
                 firstEvolutionFoodCost = currentFishSet.GetEvolutionInfo(1).data.evolutionFoodCost;
                 nextEvolutionFoodCost = currentFishSet.GetEvolutionInfo(lastEvolutionIndex).data.evolutionFoodCost;
                 ResetProgressBar();
+                initedOnGameStart = true;
+                InitProgressBars();
                 UpdateFishAndLockIcons(currentEvolutionIndex);
                 OnFishUpdate();
                 UpdateTooltipVisible();
