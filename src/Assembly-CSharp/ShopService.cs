@@ -120,7 +120,7 @@ namespace EatMe.Shop
 				dailyShopItems[shopData.productId] = dailyShopItem;
 			}
 
-			dailyItemTimeLeftInSec = (long)(BranoVex.Network.Server.INSTANCE.ServerTime.Date.AddHours(23).AddMinutes(23).AddSeconds(59) - BranoVex.Network.Server.INSTANCE.ServerTime).TotalSeconds;
+			dailyItemTimeLeftInSec = (long)(BranoVex.Network.Server.INSTANCE.ServerTime.Date.AddHours(23).AddMinutes(59).AddSeconds(59) - BranoVex.Network.Server.INSTANCE.ServerTime).TotalSeconds;
 			OnProductsUpdated();
 		}
 

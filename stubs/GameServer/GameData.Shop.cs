@@ -9,8 +9,8 @@ namespace LocalServer
 {
 	public static partial class GameData
 	{
-		// The client counts the daily items down to 23:23:59 server time (ShopService); the sales change then.
-		public static readonly TimeSpan DailySalesReset = new TimeSpan(23, 23, 59);
+		// The client counts the daily items down to 23:59:59 server time (ShopService); the sales change then.
+		public static readonly TimeSpan DailySalesReset = new TimeSpan(23, 59, 59);
 
 		public static PurchaseConfigPacketData[] Catalogue()
 		{

@@ -170,13 +170,13 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(2, account.ItemCount(21));
 		}
 
-		// J19: the daily items count down to 23:23:59 server time, when the day's sales change.
+		// J19: the daily items count down to 23:59:59 server time, when the day's sales change.
 		[Fact]
-		public void TheDailyItemsCountDownTo232359ServerTime()
+		public void TheDailyItemsCountDownTo235959ServerTime()
 		{
 			OpenShop();
 			DateTime now = NetServer.INSTANCE.ServerTime;
-			double left = (now.Date.AddHours(23).AddMinutes(23).AddSeconds(59) - now).TotalSeconds;
+			double left = (now.Date.AddHours(23).AddMinutes(59).AddSeconds(59) - now).TotalSeconds;
 			var view = Object.FindObjectOfType<LobbyShopView>();
 			if (left < 90)
 			{
