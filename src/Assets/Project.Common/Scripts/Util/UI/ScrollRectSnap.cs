@@ -47,7 +47,7 @@ public class ScrollRectSnap : MonoSingleton<ScrollRectSnap>
 		}
 
 		_scroll_rect.horizontalNormalizedPosition = (float)(StartingScreen - 1) / (float)(Screens - 1);
-		currentPos = StartingScreen;
+		currentPos = StartingScreen - 1;
 		prevPos = 0;
 		OnCurrentPositionChanged.Invoke(currentPos);
 	}
