@@ -158,7 +158,8 @@ namespace EatMe.Character
 
         void OnMyPlayerEaten()
         {
-            RemoveCharacter(MyCharacterController);
+            if (MyCharacterController != null && MyCharacterController.OwnerId == WorldService.Instance.PlayerId)
+                RemoveCharacter(MyCharacterController);
             StartCoroutine(ShowAdsAfterTime(2f));
             Singleton<GameController>.Instance.Disable();
             MyCharacterController = null;
