@@ -50,7 +50,7 @@ namespace EatMe.Character
 
         public void PlayIdleAnimation()
         {
-            activeGraphic.AnimationState.SetAnimation(9, IDLE_ANIMATION, true);
+            activeGraphic.AnimationState.SetAnimation(0, IDLE_ANIMATION, true);
         }
 
         public void PlayEatAnimation()
