@@ -99,7 +99,7 @@ public class EatMeGameLauncher : MonoSingleton<EatMeGameLauncher>
         if (OnApplicationQuitEvent != null) OnApplicationQuitEvent();
     }
 
-    void OnApplicationPaused(bool isPaused)
+    void OnApplicationPause(bool isPaused)
     {
         if (OnApplicationPausedEvent != null) OnApplicationPausedEvent(isPaused);
     }
