@@ -33,7 +33,7 @@ namespace EatMe.World
 
             if (highestWorldFrameUpdate == null)
             {
-                highestWorldFrameUpdate = frameUpdates.Values.Last();
+                highestWorldFrameUpdate = frameUpdates.Where(e => e.Key <= maxFrame).Select(e => e.Value).LastOrDefault();
             }
 
             return highestWorldFrameUpdate;
