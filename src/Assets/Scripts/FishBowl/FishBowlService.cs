@@ -430,7 +430,7 @@ namespace EatMe.FishBowl
                     return id;
             }
 
-            return id;
+            return (sbyte)-1;
         }
     }
 }
