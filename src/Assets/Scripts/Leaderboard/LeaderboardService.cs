@@ -142,6 +142,7 @@ namespace EatMe.Leaderboard
 			else
 			{
                 PopupController<OfflineRewardPopupController>.Instance.ShowLeaderboard(leaderboardData.topPlayers);
+                loadingLeaderboard = false;
 			}
 		}
 		
