@@ -28,10 +28,20 @@ namespace EatMe.FishCollection
         private void Awake()
         {
             skinOptionView.OnSelectSkinEvent += OnSelectSkin;
-            Singleton<FishCollectionService>.Instance.OnSelectedSkinEvent += (fishId, skinId) => { OnSelectSkin(skinId); };
+            Singleton<FishCollectionService>.Instance.OnSelectedSkinEvent += OnServiceSelectedSkin;
             backButton.onClick.AddListener(OnBackClicked);
             skinDetailsView.OnBuySkinClickedEvent += OnRequestBuySkin;
             skinDetailsView.OnEquipSkinClickedEvent += OnRequestEquipSkin;
+        }
+
+        private void OnDestroy()
+        {
+            Singleton<FishCollectionService>.Instance.OnSelectedSkinEvent -= OnServiceSelectedSkin;
+        }
+
+        private void OnServiceSelectedSkin(sbyte fishId, sbyte skinId)
+        {
+            OnSelectSkin(skinId);
         }
 
         private void OnBackClicked()
