@@ -86,6 +86,7 @@ namespace EatMe.Mission
 		private void OnRequestShowAllQuests()
 		{
 			showFishQuestsOnly = false;
+			isFishTab = false;
 			ShowQuests(missions.Where(quest => !quest.IsFishSpecific).ToArray());
 			UpdateToggleButtons();
 		}
