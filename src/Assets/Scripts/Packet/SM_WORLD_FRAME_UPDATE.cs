@@ -146,58 +146,106 @@ namespace  Calleza.Packets {
 				protocol.WriteShort(buffer, FishEggUpdateData.Length);
 				for (int i = 0; i < FishEggUpdateData.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					FishEggUpdateData[i].SetPacketId(pf.GetPacketId(FishEggUpdateData[i]));
 					FishEggUpdateData[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, EaterMovementUpdateData.Length);
 				for (int i = 0; i < EaterMovementUpdateData.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					EaterMovementUpdateData[i].SetPacketId(pf.GetPacketId(EaterMovementUpdateData[i]));
 					EaterMovementUpdateData[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, EaterFoodUpdateData.Length);
 				for (int i = 0; i < EaterFoodUpdateData.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					EaterFoodUpdateData[i].SetPacketId(pf.GetPacketId(EaterFoodUpdateData[i]));
 					EaterFoodUpdateData[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, foodsEaten.Length);
 				for (int i = 0; i < foodsEaten.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					foodsEaten[i].SetPacketId(pf.GetPacketId(foodsEaten[i]));
 					foodsEaten[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, fishEggsEaten.Length);
 				for (int i = 0; i < fishEggsEaten.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					fishEggsEaten[i].SetPacketId(pf.GetPacketId(fishEggsEaten[i]));
 					fishEggsEaten[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, eatersEaten.Length);
 				for (int i = 0; i < eatersEaten.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					eatersEaten[i].SetPacketId(pf.GetPacketId(eatersEaten[i]));
 					eatersEaten[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, SpawnedSeaWeed.Length);
 				for (int i = 0; i < SpawnedSeaWeed.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					SpawnedSeaWeed[i].SetPacketId(pf.GetPacketId(SpawnedSeaWeed[i]));
 					SpawnedSeaWeed[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, SpawnedFood.Length);
 				for (int i = 0; i < SpawnedFood.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					SpawnedFood[i].SetPacketId(pf.GetPacketId(SpawnedFood[i]));
 					SpawnedFood[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, deletedSeaWeeds.Length);
 				for (int i = 0; i < deletedSeaWeeds.Length; i ++)
@@ -212,16 +260,28 @@ namespace  Calleza.Packets {
 				protocol.WriteShort(buffer, CoinUpdateData.Length);
 				for (int i = 0; i < CoinUpdateData.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					CoinUpdateData[i].SetPacketId(pf.GetPacketId(CoinUpdateData[i]));
 					CoinUpdateData[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, CoinEaten.Length);
 				for (int i = 0; i < CoinEaten.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					CoinEaten[i].SetPacketId(pf.GetPacketId(CoinEaten[i]));
 					CoinEaten[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, deletedCoins.Length);
 				for (int i = 0; i < deletedCoins.Length; i ++)
