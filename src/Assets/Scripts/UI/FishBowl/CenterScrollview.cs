@@ -16,7 +16,7 @@ public class CenterScrollview : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 	private int selectedItemIndex = -1;
 	
 	public int CenterItemIndex { get { return selectedItemIndex;  } }
-	public Transform CenterItem { get { return transform.GetChild (CenterItemIndex); } }
+	public Transform CenterItem { get { return myGrid.transform.GetChild (CenterItemIndex); } }
 
 	int maxIndex { get { return myGrid.transform.childCount - 1; } }
 
@@ -26,13 +26,11 @@ public class CenterScrollview : MonoBehaviour, IPointerDownHandler, IPointerUpHa
     }
 
 	public void SelectPrevItem() {
-		selectedItemIndex = Mathf.Max (selectedItemIndex -= 1, 0);
-		MoveItemToCenter (selectedItemIndex);
+		MoveItemToCenter (Mathf.Max (selectedItemIndex - 1, 0));
 	}
 	
 	public void SelectNextItem() {
-        selectedItemIndex = Mathf.Min (selectedItemIndex += 1, maxIndex);
-		MoveItemToCenter (selectedItemIndex);
+		MoveItemToCenter (Mathf.Min (selectedItemIndex + 1, maxIndex));
 	}
 
     public void UpdateGrid()
@@ -114,8 +112,7 @@ public class CenterScrollview : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 			SelectNextItem ();
 		}
 		else if (Input.GetKeyDown(KeyCode.Return)) {
-            selectedItemIndex = UnityEngine.Random.Range(0, maxIndex);
-            MoveItemToCenter(selectedItemIndex);
+            MoveItemToCenter(UnityEngine.Random.Range(0, maxIndex));
         }
 	}
 }
