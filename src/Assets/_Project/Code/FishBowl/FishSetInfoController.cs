@@ -89,6 +89,8 @@ namespace EatMe.FishBowl
 			this.fishSetSet.OnUpdated += OnFishUpdated;
 
 			// Show popup
+			if (readyToClaimTask != null)
+				readyToClaimTask.Cancel();
 			readyToClaimTask = MonoSingleton<UnityTaskManager>.Instance.AddRepetableTask(CheckClaimEvolutionLoop, 1000);
 			UpdateView(selectedEvolution);
 
