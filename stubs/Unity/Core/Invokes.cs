@@ -12,10 +12,10 @@ namespace UnityEngine
 		internal static void Add(MonoBehaviour owner, string name, float time, float rate) =>
 			entries.Add(new Entry { owner = owner, name = name, next = Time.time + time, rate = rate });
 
-		internal static void Cancel(MonoBehaviour owner)
+		internal static void Cancel(MonoBehaviour owner, string name = null)
 		{
 			foreach (var e in entries)
-				if (e.owner == (object)owner) e.cancelled = true;
+				if (e.owner == (object)owner && (name == null || e.name == name)) e.cancelled = true;
 		}
 
 		internal static void Run()

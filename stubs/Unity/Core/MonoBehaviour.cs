@@ -30,5 +30,6 @@ namespace UnityEngine
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate) => Invokes.Add(this, methodName, time, repeatRate);
 		public void CancelInvoke() => Invokes.Cancel(this);
+		public void CancelInvoke(string methodName) => Invokes.Cancel(this, methodName);
 	}
 }

@@ -1,3 +1,5 @@
+using System.Collections.Concurrent;
+using System.Linq;
 using BranoVex.Util;
 using EatMe.Host;
 using EatMe.Mission;
@@ -65,6 +67,18 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("Retry"), game.Screen);
 			Assert.True(game.RunUntil(() => game.InLobby && !PopupController<GenericPopupController>.Instance.isVisible, 30f), game.Screen);
 			Assert.Equal(accountId, NetServer.INSTANCE.AuthServer.AccountId);
+		}
+
+		// J3: the pings go on once the app has its focus back (a store or sign-in dialog over it), so a server lost later is
+		// still noticed.
+		[Fact]
+		public void PingsGoOnWhenTheAppHasItsFocusBack()
+		{
+			PlayerLoop.SendApplicationFocus(false);
+			PlayerLoop.SendApplicationFocus(true);
+			var serverLog = new ConcurrentQueue<string>();
+			game.Server.Output = serverLog.Enqueue;
+			Assert.True(game.RunUntil(() => serverLog.Count(line => line.Contains("] in  CM_PING")) >= 2, 10f));
 		}
 
 		// PopupManager's queue holds popups while the loading screen shows, then shows them one at a time, in order.

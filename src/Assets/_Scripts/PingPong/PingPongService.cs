@@ -143,6 +143,7 @@ namespace EatMe.PingPong
 
 		private void StartPingPong()
 		{
+			CancelInvoke("Ping");
 			canSendPing = true;
 			Ping();
 			InvokeRepeating("Ping", RepeatIntervalSeconds, RepeatIntervalSeconds);
@@ -154,12 +155,20 @@ namespace EatMe.PingPong
 			{
 				StopPingPong();
 			}
+			else if (GameStateService.Instance.CurrentState != Calleza.Enums.GameState.OFFLINE)
+			{
+				StartPingPong();
+			}
 		}
 		public void OnApplicationFocus(bool focus)
 		{
 			if (!focus)
 			{
 				StopPingPong();
+			}
+			else if (GameStateService.Instance.CurrentState != Calleza.Enums.GameState.OFFLINE)
+			{
+				StartPingPong();
 			}
 		}
         
@@ -196,10 +205,13 @@ namespace EatMe.PingPong
 		private void Pong(SM_PONG packet)
 		{
 			DateTime receivedTime = DateTime.Now;
-			PingMs = (int) (receivedTime - lastSentPingTime).TotalMilliseconds;
-            lastSentPingTime = DateTime.MinValue;
-			AvgPingMs = (AvgPingMs * PingCounter + PingMs) / ++PingCounter;
-			calculateServerTimeOffset(receivedTime.Ticks / TimeSpan.TicksPerMillisecond, PingMs, packet.serverTimeMs);
+			if (!IsLastPingTimeDefaultTime())
+			{
+				PingMs = (int) (receivedTime - lastSentPingTime).TotalMilliseconds;
+				lastSentPingTime = DateTime.MinValue;
+				AvgPingMs = (AvgPingMs * PingCounter + PingMs) / ++PingCounter;
+				calculateServerTimeOffset(receivedTime.Ticks / TimeSpan.TicksPerMillisecond, PingMs, packet.serverTimeMs);
+			}
             canSendPing = true;
 
             HidePopups ();
