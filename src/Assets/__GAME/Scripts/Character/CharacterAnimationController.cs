@@ -60,7 +60,7 @@ namespace EatMe.Character
 				var animationOverrideController = new AnimatorOverrideController { runtimeAnimatorController = SpineAnimationController };
 				foreach ( var animationClip in Animations )
 					animationOverrideController[animationClip.name] = animationClip;
-				animator.runtimeAnimatorController = SpineAnimationController;
+				animator.runtimeAnimatorController = animationOverrideController;
                 resetSkeletonBehaviour = animator.GetBehaviour<ResetSkeletonBehaviour>();
                 resetSkeletonBehaviour.OnStateEnterEvent += OnResetSkeletonStateEnter;
                 initialized = true;
