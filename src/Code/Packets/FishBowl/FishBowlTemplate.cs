@@ -98,9 +98,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, rewards.Length);
 			for (int i = 0; i < rewards.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int dataStartPosition = buffer.Position;
 				rewards[i].SetPacketId(pf.GetPacketId(rewards[i]));
 				rewards[i].WritePacketBody(protocol, buffer, pf);
+				int dataEndPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, dataEndPosition - dataStartPosition);
+				buffer.position(dataEndPosition);
 			}
 		}
 	}
