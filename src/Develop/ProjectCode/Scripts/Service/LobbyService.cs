@@ -59,7 +59,7 @@ public class LobbyService : Singleton<LobbyService>
   private bool IsPoorConncetionShownBefore24Hrs
    {
        get{
-            if(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME) == string.Empty)  return false;     
+            if(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME) == string.Empty)  return true;     
 
             DateTime objDate = DateTime.Parse(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME));
             DateTime dt = DateTime.Now;
