@@ -27,6 +27,7 @@ namespace EatMe.Util
 
 		private bool startRecordImmediate = false;
 		private Texture2D lastScreenshot;
+		private Texture2D ownScreenshot;
 		private bool isRequestingFaceCamPermission;
 		public bool HasVideoRecorded { get; private set; }
 		public bool FaceCamPermissionGranted { get; private set; }
@@ -267,10 +268,16 @@ namespace EatMe.Util
 
 		private void TakeScreenshot()
 		{
+			Texture2D previous = ownScreenshot;
 			Texture2D image = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 			image.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 			image.Apply();
+			ownScreenshot = image;
 			OnThumbnailTextureReady(image, portrait: false);
+			if(previous != null)
+			{
+				UnityEngine.Object.Destroy(previous);
+			}
 		}
 	}
 }
