@@ -43,13 +43,25 @@ namespace Calleza.Packets
 
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
+			int sizeIndex = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int bodyStart = buffer.Position;
             publicInfo.SetPacketId(pf.GetPacketId(publicInfo));
             publicInfo.WritePacketBody(protocol, buffer, pf);
+			int bodyEnd = buffer.Position;
+			buffer.position(sizeIndex);
+			protocol.WriteShort(buffer, (short)(bodyEnd - bodyStart));
+			buffer.position(bodyEnd);
             
+			sizeIndex = buffer.Position;
             protocol.WriteShort(buffer, 0);
+			bodyStart = buffer.Position;
 			stats.SetPacketId(pf.GetPacketId(stats));
 			stats.WritePacketBody(protocol, buffer, pf);
+			bodyEnd = buffer.Position;
+			buffer.position(sizeIndex);
+			protocol.WriteShort(buffer, (short)(bodyEnd - bodyStart));
+			buffer.position(bodyEnd);
 
 			protocol.WriteByte(buffer, (byte)activity);
 
