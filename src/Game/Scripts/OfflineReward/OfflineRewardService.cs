@@ -60,7 +60,10 @@ namespace EatMe.OfflineReward
 			if (state == Calleza.Enums.GameState.LOBBY)
 			{
 				if (Singleton<LoadingController>.Instance.isLoading)
+				{
+					Singleton<LoadingController>.Instance.OnLoadingFinishedEvent -= ShowOfflineReward;
 					Singleton<LoadingController>.Instance.OnLoadingFinishedEvent += ShowOfflineReward;
+				}
 				else
 					ShowOfflineReward();
 			}
