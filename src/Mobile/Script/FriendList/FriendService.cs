@@ -674,7 +674,8 @@ namespace EatMe.FriendList
         private void OnReceiveGameRequest(SM_INVITE_ONLINE invitation)
         {
 			Debug.LogWarningFormat("==== OnReceiveGameRequest | SM_INVITE_ONLINE from {0} ====", invitation.playerId);
-			gameRequests.Enqueue(new GameInvitation(invitation.playerId, friendsList.Find(f => f.PlayerId == invitation.playerId).Name, System.DateTime.Now.AddSeconds(20)));
+			var inviter = friendsList.Find(f => f.PlayerId == invitation.playerId);
+			gameRequests.Enqueue(new GameInvitation(invitation.playerId, inviter != null ? inviter.Name : string.Empty, System.DateTime.Now.AddSeconds(20)));
 			// Show the request right away only when the lobby is shown
 			if (Singleton<GameStateService>.Instance.CurrentState == GameState.LOBBY)
 			{
@@ -732,9 +733,11 @@ namespace EatMe.FriendList
 
 			var friend = friendsList.Find (f => f.PlayerId == friendGiftUpdate.playerId);
 
-			friend.PlayerInfo.neededItemId = friendGiftUpdate.neededItemId;
-			friend.PlayerInfo.neededItemCount = friendGiftUpdate.neededItemReqCount;
-			friend.PlayerInfo.neededItemCurCount = friendGiftUpdate.neededItemCurCount;
+			if (friend != null) {
+				friend.PlayerInfo.neededItemId = friendGiftUpdate.neededItemId;
+				friend.PlayerInfo.neededItemCount = friendGiftUpdate.neededItemReqCount;
+				friend.PlayerInfo.neededItemCurCount = friendGiftUpdate.neededItemCurCount;
+			}
 			RequestShowFriendGiftRequest ();
 		}
 
