@@ -116,7 +116,7 @@ namespace BranoVex.Network.Packets
             var packetType = packet.GetType();
             if (packetListeners.ContainsKey(packetType))
             {                  
-                foreach (PacketListenerMethod packetListener in packetListeners[packetType])
+                foreach (PacketListenerMethod packetListener in packetListeners[packetType].ToArray())
                 {
                     try
                     {
