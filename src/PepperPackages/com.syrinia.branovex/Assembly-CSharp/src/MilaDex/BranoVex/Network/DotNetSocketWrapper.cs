@@ -52,13 +52,13 @@ namespace MilaDex.BranoVex.Network
         public void BeginSend(byte[] byteArray, int startIndex, int endIndex)
         {
             BytesSent += endIndex - startIndex;
-            socket.BeginSend(byteArray, startIndex, endIndex, SocketFlags.None, SendCallback, null);
+            socket.BeginSend(byteArray, startIndex, endIndex - startIndex, SocketFlags.None, SendCallback, null);
         }
 
         public void Send(byte[] byteArray, int startIndex, int endIndex)
         {
             BytesSent += endIndex - startIndex;
-            socket.Send(byteArray, startIndex, endIndex, SocketFlags.None);
+            socket.Send(byteArray, startIndex, endIndex - startIndex, SocketFlags.None);
         }
 
         private void SendCallback(IAsyncResult result)
