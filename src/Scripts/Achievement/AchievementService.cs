@@ -342,13 +342,13 @@ namespace EatMe.Achievement
             }
             
             SetPrefsToVal(achievementDataList);
+            RevealHiddenAchievements();
         }
 
         public void OnReceivingAchievmentData(List<IAchievement> aList)
         {
             iAchievementList = aList;
             StartCoroutine(LoadAchievementDataFromResource());
-            RevealHiddenAchievements();
         }
 
         private IAchievement GetIAchievementForAchievement(string id)
@@ -372,7 +372,7 @@ namespace EatMe.Achievement
             {
                 if (a.iData != null && a.isIncremental)
                 {
-                    var preVal = (int) (a.iData.percentCompleted * a.steps);
+                    var preVal = (int) (a.iData.percentCompleted / 100.0 * a.steps);
                     var curVal = PlayerPrefs.GetInt(a.counterPref.ToString(), 0);
                     if (curVal < preVal) PlayerPrefs.SetInt(a.counterPref.ToString(), preVal);
                 }
