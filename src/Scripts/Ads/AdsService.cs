@@ -50,7 +50,7 @@ namespace EatMe.Ads
             if (RewardableVideoAdReady)
             {
                 OnVideoWatched = callBack;
-                Advertisement.Show(zoneId, videoShowOptions);
+                Advertisement.Show(UNITY_REWARD_VIDEO_AD_ID, videoShowOptions);
             }
             else
             {
