@@ -21,6 +21,7 @@ namespace BranoVex.Auth.SocialAPI
 		{
 			PlayGamesClientConfiguration config =
 					new PlayGamesClientConfiguration.Builder()
+					.RequestServerAuthCode(false)
 					.Build();
 
 			PlayGamesPlatform.InitializeInstance(config);
