@@ -60,6 +60,7 @@ namespace EatMe.Character {
         CircleCollider2D _collider;
 
         private SkillType _fishSkillType = SkillType.NONE;
+        private int _fishSkillEvolutionUniqueId = -1;
         private bool isFoodCountAmendedBySkill = false;
 
         [Serializable]
@@ -172,16 +173,20 @@ namespace EatMe.Character {
 
         public SkillType FishSkillType {
             get {
-                if (_fishSkillType == SkillType.NONE)
+                if (_fishSkillType == SkillType.NONE || _fishSkillEvolutionUniqueId != FishEvolutionUniqueId) {
+                    _fishSkillEvolutionUniqueId = FishEvolutionUniqueId;
                     _fishSkillType = ServiceSkills.Instance.GetFishSkill(FishEvolutionUniqueId);
+                    _fishSkillCooldownInSeconds = 0f;
+                }
                 return _fishSkillType;
             }
         }
 
         public float FishSkillCooldownInSeconds {
             get {
+                var skillType = FishSkillType;
                 if (_fishSkillCooldownInSeconds == 0f)
-                    _fishSkillCooldownInSeconds = ServiceSkills.Instance.GetSkillCooldownInSeconds(FishSkillType);
+                    _fishSkillCooldownInSeconds = ServiceSkills.Instance.GetSkillCooldownInSeconds(skillType);
                 return _fishSkillCooldownInSeconds;
             }
         }
