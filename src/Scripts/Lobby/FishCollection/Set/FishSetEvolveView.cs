@@ -50,7 +50,7 @@ public class FishSetEvolveView : MonoBehaviour, IGetLobbyTutorialAction
 
     private IEnumerator UpdateHatchTimerLoop()
     {
-        while(true)
+        while(this != null)
         {
             if (evolutionInfo != null && evolutionInfo.fishState == FishEvolutionState.BREEDING)
                 UpdateHatchTimer();
