@@ -135,6 +135,7 @@ public class SimpleButton3D : MonoBehaviour
 				{
 					if (touch.fingerId == touchID)
 					{
+						_inputExitMe(touch.fingerId);
 						touchID = -1;
 					}
 				}
@@ -142,7 +143,7 @@ public class SimpleButton3D : MonoBehaviour
 				{
 					for (int i = 0; i < hitInfos.Length; ++i)
 					{
-						if (hitInfos[i].collider.name == name)
+						if (hitInfos[i].collider.gameObject == gameObject)
 						{
 							if (touchID < 0)
 							{
