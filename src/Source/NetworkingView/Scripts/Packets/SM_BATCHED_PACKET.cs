@@ -25,9 +25,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, this.packets.Length);
             for (int i = 0; i < this.packets.Length; i++)
             {
+                int lengthPos = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                int start = buffer.Position;
                 this.packets[i].SetPacketId(pf.GetPacketId(this.packets[i]));
                 this.packets[i].WritePacketBody(protocol, buffer, pf);
+                int end = buffer.Position;
+                buffer.position(lengthPos);
+                protocol.WriteShort(buffer, end - start);
+                buffer.position(end);
             }
         }
     }
