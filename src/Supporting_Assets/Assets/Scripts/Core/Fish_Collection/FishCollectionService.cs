@@ -397,6 +397,7 @@ namespace EatMe.FishCollection
                 {
                     string title = string.Format(LanguageManager.Instance.GetTextValue("NotEnoughTitle"), LanguageManager.Instance.GetTextValue(CurrencyType.DIAMOND.ToString()));
                     string message = string.Format(LanguageManager.Instance.GetTextValue("NotEnoughMsg"), LanguageManager.Instance.GetTextValue(CurrencyType.DIAMOND.ToString()));
+                    MonoSingleton<PopupManager>.Instance.Open<GenericPopupController>();
                     PopupController<GenericPopupController>.Instance.ShowMessage(title, message, LanguageManager.Instance.GetTextValue("Shop"),
                         () =>
                         {
