@@ -18,6 +18,7 @@ public class TopBarInviteNotificationView : MonoBehaviour
     public Transform StartTransform;
     public Transform EndTransform;
     GameInvitation data;
+    Coroutine acceptButtonLoop;
     // Use this for initialization
     void Awake()
     {
@@ -25,20 +26,20 @@ public class TopBarInviteNotificationView : MonoBehaviour
         AcceptString = LanguageManager.Instance.GetTextValue("Topbar_accept");
         AcceptButton.onClick.AddListener(() =>
         {
+            if (acceptButtonLoop != null) StopCoroutine(acceptButtonLoop);
             if (OnAccept != null)
             {
                 OnAccept(data.PlayerId);
             }
-            StopCoroutine(UpdateAcceptButtonLoop());
         });
 
         DeclineButton.onClick.AddListener(() =>
         {
+            if (acceptButtonLoop != null) StopCoroutine(acceptButtonLoop);
             if (OnDecline != null)
             {
                 OnDecline();
             }
-            StopCoroutine(UpdateAcceptButtonLoop());
         });
     }
 
@@ -46,7 +47,8 @@ public class TopBarInviteNotificationView : MonoBehaviour
     {
         this.data = data;
         InviteText.text = string.Format(InviteString, data.DisplayName);
-        StartCoroutine(UpdateAcceptButtonLoop());
+        if (acceptButtonLoop != null) StopCoroutine(acceptButtonLoop);
+        acceptButtonLoop = StartCoroutine(UpdateAcceptButtonLoop());
     }
 
     IEnumerator UpdateAcceptButtonLoop()
