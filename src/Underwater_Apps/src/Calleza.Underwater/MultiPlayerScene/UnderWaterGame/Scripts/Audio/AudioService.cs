@@ -127,11 +127,13 @@ namespace BranoVex.Audio
 
             currentAudioSourceSFX = audioSourceSFXFishEat;
 
-            randomClip = fishEatSoundList[Random.Range(0, fishEatSoundList.Count)].audioClip;
+            var randomClipData = fishEatSoundList[Random.Range(0, fishEatSoundList.Count)];
+
+            randomClip = randomClipData.audioClip;
 
             currentAudioSourceSFX.clip = randomClip;
 
-            currentAudioSourceSFX.outputAudioMixerGroup = GetAudioMixerGroup(audioClipDataFX.mixerType);
+            currentAudioSourceSFX.outputAudioMixerGroup = GetAudioMixerGroup(randomClipData.mixerType);
 
             currentAudioSourceSFX.PlayOneShot(randomClip);
         }
