@@ -94,5 +94,13 @@ namespace EatMe.Tournament
 
             return Seconds > 0;
         }
+
+        void OnDestroy()
+        {
+            if ( countdownTask != null ){
+                countdownTask.Cancel();
+                countdownTask = null;
+            }
+        }
     }
 }
