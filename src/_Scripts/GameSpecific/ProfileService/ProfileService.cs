@@ -35,11 +35,15 @@ namespace EatMe.Profile
 
                 onReceivedProfileInfoEvent = null;
             }
+
+            onRecieveProfileNotExistEvent = null;
         }
 
         [PacketListener]
         void OnReceivedProfileNotExistInfo(SM_PROFILE_NOT_EXIST_RESPONSE response)
         {
+            onReceivedProfileInfoEvent = null;
+
             if (onRecieveProfileNotExistEvent != null)
             {
                 onRecieveProfileNotExistEvent(response.uniqueId);
