@@ -30,9 +30,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, spawnedCoins.Length);
             for (int i = 0; i < spawnedCoins.Length; ++i)
             {
+                var sizePos = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                var start = buffer.Position;
                 spawnedCoins[i].SetPacketId(pf.GetPacketId(spawnedCoins[i]));
                 spawnedCoins[i].WritePacketBody(protocol, buffer, pf);
+                var end = buffer.Position;
+                buffer.position(sizePos);
+                protocol.WriteShort(buffer, end - start);
+                buffer.position(end);
             }
 		}
 	}
