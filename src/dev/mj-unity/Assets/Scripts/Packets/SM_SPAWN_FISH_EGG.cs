@@ -30,9 +30,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, spawnedFishEggs.Length);
 			for (int i = 0; i < spawnedFishEggs.Length; ++i)
 			{
+				var sizePos = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				var startPos = buffer.Position;
 				spawnedFishEggs[i].SetPacketId(pf.GetPacketId(spawnedFishEggs[i]));
 				spawnedFishEggs[i].WritePacketBody(protocol, buffer, pf);
+				var endPos = buffer.Position;
+				buffer.position(sizePos);
+				protocol.WriteShort(buffer, (int)(endPos - startPos));
+				buffer.position(endPos);
 			}
 		}
 	}
