@@ -27,9 +27,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, SpawnedFood.Length);
 			for (int i = 0; i < SpawnedFood.Length; ++i)
 			{
+				var sizePos = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				var start = buffer.Position;
 				SpawnedFood[i].SetPacketId(pf.GetPacketId(SpawnedFood[i]));
 				SpawnedFood[i].WritePacketBody(protocol, buffer, pf);
+				var end = buffer.Position;
+				buffer.position(sizePos);
+				protocol.WriteShort(buffer, (int)(end - start));
+				buffer.position(end);
 			}
 		}
 
