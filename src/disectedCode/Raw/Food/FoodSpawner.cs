@@ -47,7 +47,7 @@ public class FoodSpawner : MonoSingleton<FoodSpawner>
 
         foreach (var food in newFood)
         {
-            var eatenFoodController = GetFoodController (eatenFood.FirstOrDefault ());
+            var eatenFoodController = eatenFood.Any () ? GetFoodController (eatenFood.FirstOrDefault ()) : null;
             if (eatenFoodController != null) 
             {
                 eatenFood.Remove ((short)eatenFoodController.FoodId);
