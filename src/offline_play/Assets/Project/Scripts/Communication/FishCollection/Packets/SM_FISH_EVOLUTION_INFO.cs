@@ -122,19 +122,33 @@ namespace Calleza.Packets
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
 			protocol.WriteSByte(buffer, evolution);
+			int lenPos = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int start = buffer.Position;
 			data.SetPacketId(pf.GetPacketId(data));
 			data.WritePacketBody(protocol, buffer, pf);
+			WriteLengthAt(protocol, buffer, lenPos, start);
 			protocol.WriteShort(buffer, unlockCosts.Length);
 			for (int i = 0; i < unlockCosts.Length; i++)
 			{
+				int itemLenPos = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int itemStart = buffer.Position;
 				unlockCosts[i].SetPacketId(pf.GetPacketId(unlockCosts[i]));
 				unlockCosts[i].WritePacketBody(protocol, buffer, pf);
+				WriteLengthAt(protocol, buffer, itemLenPos, itemStart);
 			}
 
 			protocol.WriteByte(buffer, (byte)fishState);
 			protocol.WriteLong(buffer, fishFinishedBreedingTimeMs);
+		}
+
+		private static void WriteLengthAt(IProtocol protocol, ByteBuffer buffer, int lenPos, int start)
+		{
+			int end = buffer.Position;
+			buffer.position(lenPos);
+			protocol.WriteShort(buffer, end - start);
+			buffer.position(end);
 		}
 	}
 }
