@@ -201,7 +201,8 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// The card shows the first evolution's state from the collection data: locked (grey fish, locked title), hatching
-		// (the egg and its clock), ready (the egg and Collect), owned (the fish, Select when it is the centre card).
+		// (the egg and its clock), ready (the egg and Collect), owned (the fish, Select when it is the centre card); beside
+		// the fish, the bar of parts collected until it is owned.
 		[Theory]
 		[InlineData(FishEvolutionState.LOCKED, 0, "locked")]
 		[InlineData(FishEvolutionState.BREEDING, 90, "hatching")]
@@ -224,6 +225,7 @@ namespace EatMe.Tests.Jobs
 				Assert.Equal(shown == "hatching", card.hatchClockView.gameObject.activeInHierarchy);
 				Assert.Equal(shown == "ready", card.collectBtn.gameObject.activeInHierarchy);
 				Assert.Equal(shown == "owned", card.selectBtn.gameObject.activeSelf);
+				if (card.fishIconView.activeSelf) Assert.Equal(shown == "locked", card.collectProgressBar.activeSelf);
 				if (shown == "hatching") Assert.StartsWith("1m ", card.hatchClockView.clockText.text);
 			}
 			finally

@@ -172,7 +172,7 @@ public class FishSetView : MonoBehaviour, IFishSetView, IGetLobbyTutorialAction,
 	
 		bool hasGoldChest = evolution.HasCollectedAllItems();
 
-		collectProgressBar.SetActive(isFishSetFound && evolution.fishState != FishEvolutionState.UNLOCKED);
+		collectProgressBar.SetActive(evolution.HasFoundAnyParts() && evolution.fishState != FishEvolutionState.UNLOCKED);
 		collectingView.SetActive(!hasGoldChest);
 		collectFinishedView.SetActive(hasGoldChest);
 
