@@ -20,9 +20,15 @@ namespace Calleza.Packets
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
+            int sizePos = buffer.Position;
             protocol.WriteShort(buffer, 0);
+			int beforeFB = buffer.Position;
 			portrait.SetPacketId(pf.GetPacketId(portrait));
 			portrait.WritePacketBody(protocol, buffer, pf);
+			int afterFB = buffer.Position;
+			buffer.position(sizePos);
+			protocol.WriteShort(buffer, afterFB - beforeFB);
+			buffer.position(afterFB);
 			base.WritePacketData(protocol, buffer, pf);
         }
         #endregion
