@@ -26,9 +26,15 @@ namespace Calleza.Packets
 			for (int i = 0; i < dailySales.Length; i++)
 			{
 				int sizePosition = buffer.Position;
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				dailySales[i].SetPacketId(pf.GetPacketId(dailySales[i]));
 				dailySales[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 				int end = buffer.Position;
 				buffer.position(sizePosition);
 				protocol.WriteShort(buffer, end - sizePosition - 2);

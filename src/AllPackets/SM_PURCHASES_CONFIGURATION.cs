@@ -121,9 +121,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, purchaseConfiguration.Length);
 			for (int i = 0; i < purchaseConfiguration.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				purchaseConfiguration[i].SetPacketId(pf.GetPacketId(purchaseConfiguration[i]));
 				purchaseConfiguration[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
 

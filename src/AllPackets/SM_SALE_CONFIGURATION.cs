@@ -125,9 +125,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, sales.Length);
 			for (int i = 0; i < sales.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				sales[i].SetPacketId(pf.GetPacketId(sales[i]));
 				sales[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
 

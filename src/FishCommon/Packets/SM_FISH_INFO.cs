@@ -54,17 +54,29 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, lvlInfos.Length);
 			for (int i = 0; i < lvlInfos.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				lvlInfos[i].SetPacketId(pf.GetPacketId(lvlInfos[i]));
 				lvlInfos[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 
 			protocol.WriteShort(buffer, evolutions.Length);
 			for (int i = 0; i < evolutions.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				evolutions[i].SetPacketId(pf.GetPacketId(evolutions[i]));
 				evolutions[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 
 			base.WritePacketData(protocol, buffer, pf);

@@ -34,9 +34,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, friendsList.Length);
 			for(int i = 0; i < friendsList.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				friendsList[i].SetPacketId(pf.GetPacketId(friendsList[i]));
 				friendsList[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 			protocol.WriteBool(buffer, firstPacket);
 		}

@@ -36,9 +36,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, statuses.Length);
 			for(int i = 0; i < statuses.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				statuses[i].SetPacketId(pf.GetPacketId(statuses[i]));
 				statuses[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
 	}

@@ -27,9 +27,15 @@ namespace Calleza.Packets
 			protocol.WriteInt (buffer, this.frameId);
 			protocol.WriteShort (buffer, this.updates.Length);
 			for (int i = 0; i < this.updates.Length; i++) {
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort (buffer, 0);
+				int bodyStart = buffer.Position;
 				this.updates [i].SetPacketId (pf.GetPacketId (this.updates [i]));
 				this.updates [i].WritePacketBody (protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position (lengthPosition);
+				protocol.WriteShort (buffer, endPosition - bodyStart);
+				buffer.position (endPosition);
 			}
 		}
 	}

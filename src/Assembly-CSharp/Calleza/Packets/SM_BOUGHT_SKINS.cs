@@ -24,9 +24,15 @@ namespace Calleza.Packets
 		{
 			protocol.WriteShort (buffer, this.skins.Length);
 			for (int i = 0; i < this.skins.Length; i++) {
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort (buffer, 0);
+				int bodyStart = buffer.Position;
 				this.skins [i].SetPacketId (pf.GetPacketId (this.skins [i]));
 				this.skins [i].WritePacketBody (protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position (lengthPosition);
+				protocol.WriteShort (buffer, endPosition - bodyStart);
+				buffer.position (endPosition);
 			}
 		}
 	}

@@ -34,9 +34,15 @@ namespace Calleza.Packets
 			protocol.WriteSByte (buffer, this.mayClaimDay);
 			protocol.WriteShort (buffer, this.rewards.Length);
 			for (int i = 0; i < this.rewards.Length; i++) {
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort (buffer, 0);
+				int bodyStart = buffer.Position;
 				this.rewards [i].SetPacketId (pf.GetPacketId (this.rewards [i]));
 				this.rewards [i].WritePacketBody (protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position (lengthPosition);
+				protocol.WriteShort (buffer, endPosition - bodyStart);
+				buffer.position (endPosition);
 			}
 			protocol.WriteString (buffer, this.startDate);
 			protocol.WriteString (buffer, this.endDate);

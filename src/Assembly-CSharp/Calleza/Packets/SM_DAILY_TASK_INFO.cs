@@ -36,9 +36,15 @@ namespace Calleza.Packets
 			protocol.WriteSByte (buffer, this.fishId);
 			protocol.WriteByte (buffer, (byte)this.period);
 			protocol.WriteByte (buffer, (byte)this.type);
+			int lengthPosition = buffer.Position;
 			protocol.WriteShort (buffer, 0);
+			int bodyStart = buffer.Position;
 			this.reward.SetPacketId (pf.GetPacketId (this.reward));
 			this.reward.WritePacketBody (protocol, buffer, pf);
+			int endPosition = buffer.Position;
+			buffer.position (lengthPosition);
+			protocol.WriteShort (buffer, endPosition - bodyStart);
+			buffer.position (endPosition);
 			protocol.WriteInt (buffer, this.progress);
 			protocol.WriteInt (buffer, this.maxProgress);
 		}

@@ -63,9 +63,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, respawnFoodCount);
 			protocol.WriteSByte(buffer, soundFxLvl);
 			protocol.WriteShort(buffer, respawnTime);
+			int lengthPosition = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int bodyStart = buffer.Position;
 			skill.SetPacketId(pf.GetPacketId(skill));
 			skill.WritePacketBody(protocol, buffer, pf);
+			int endPosition = buffer.Position;
+			buffer.position(lengthPosition);
+			protocol.WriteShort(buffer, endPosition - bodyStart);
+			buffer.position(endPosition);
 			
 		}
 	}

@@ -32,9 +32,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, fishes.Length);
 			for (int i = 0; i < fishes.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				fishes[i].SetPacketId(pf.GetPacketId(fishes[i]));
 				fishes[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
 	}

@@ -88,42 +88,78 @@ namespace  Calleza.Packets {
 				)
 			{
 				protocol.WriteInt(buffer, CurrentFrame);
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+				int bodyStart = buffer.Position;
 				WorldData.SetPacketId(pf.GetPacketId(WorldData));
 				WorldData.WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
+				lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+				bodyStart = buffer.Position;
 				SettingsData.SetPacketId(pf.GetPacketId(SettingsData));
 				SettingsData.WritePacketBody(protocol, buffer, pf);
+				endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 				protocol.WriteLong(buffer, PlayerId);
 				protocol.WriteShort(buffer, Eaters.Length);
 				for (int i = 0; i < Eaters.Length; i ++)
 				{
+					lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					bodyStart = buffer.Position;
 					Eaters[i].SetPacketId(pf.GetPacketId(Eaters[i]));
 					Eaters[i].WritePacketBody(protocol, buffer, pf);
+					endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, SeaWeeds.Length);
 				for (int i = 0; i < SeaWeeds.Length; i ++)
 				{
+					lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					bodyStart = buffer.Position;
 					SeaWeeds[i].SetPacketId(pf.GetPacketId(SeaWeeds[i]));
 					SeaWeeds[i].WritePacketBody(protocol, buffer, pf);
+					endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, FishEggs.Length);
 				for (int i = 0; i < FishEggs.Length; i ++)
 				{
+					lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					bodyStart = buffer.Position;
 					FishEggs[i].SetPacketId(pf.GetPacketId(FishEggs[i]));
 					FishEggs[i].WritePacketBody(protocol, buffer, pf);
+					endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteLong(buffer, FrameStartTimeMs);
 				protocol.WriteShort(buffer, targetEaterId);
 				protocol.WriteShort(buffer, Coins.Length);
 				for (int i = 0; i < Coins.Length; i ++)
 				{
+					lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					bodyStart = buffer.Position;
 					Coins[i].SetPacketId(pf.GetPacketId(Coins[i]));
 					Coins[i].WritePacketBody(protocol, buffer, pf);
+					endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteInt(buffer, GameOverFrame);
 				protocol.WriteInt(buffer, ResumeCostCoins);

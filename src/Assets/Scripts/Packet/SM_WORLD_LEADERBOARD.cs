@@ -45,9 +45,15 @@ namespace  Calleza.Packets {
 				protocol.WriteShort(buffer, topPlayers.Length);
 				for (int i = 0; i < topPlayers.Length; i ++)
 				{
+					int lengthPosition = buffer.Position;
 					protocol.WriteShort(buffer, 0); // null packet length, need to overwrite later
+					int bodyStart = buffer.Position;
 					topPlayers[i].SetPacketId(pf.GetPacketId(topPlayers[i]));
 					topPlayers[i].WritePacketBody(protocol, buffer, pf);
+					int endPosition = buffer.Position;
+					buffer.position(lengthPosition);
+					protocol.WriteShort(buffer, endPosition - bodyStart);
+					buffer.position(endPosition);
 				}
 				protocol.WriteShort(buffer, currentPlayerPosition);
 				protocol.WriteShort(buffer, currentPlayerPoints);

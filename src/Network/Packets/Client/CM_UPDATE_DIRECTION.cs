@@ -22,9 +22,15 @@ public class CM_UPDATE_DIRECTION : MSPacket {
 		
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
             protocol.WriteInt( buffer , CurrentFrame); 
-            protocol.WriteShort( buffer , 0); 
+            int lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            int bodyStart = buffer.Position;
             Direction.SetPacketId(pf.GetPacketId(Direction));
             Direction.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             base.WritePacketData(protocol, buffer, pf);
         }
 	}

@@ -36,15 +36,33 @@ public class CoinData : Packet {
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
             protocol.WriteShort( buffer , CoinId); 
             protocol.WriteSByte( buffer , CoinType); 
-            protocol.WriteShort( buffer , 0); 
+            int lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            int bodyStart = buffer.Position;
             StartPosition.SetPacketId(pf.GetPacketId(StartPosition));
             StartPosition.WritePacketBody(protocol, buffer, pf);
-            protocol.WriteShort( buffer , 0); 
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
+            lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            bodyStart = buffer.Position;
             EndPosition.SetPacketId(pf.GetPacketId(EndPosition));
             EndPosition.WritePacketBody(protocol, buffer, pf);
-            protocol.WriteShort( buffer , 0); 
+            endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
+            lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            bodyStart = buffer.Position;
             Velocity.SetPacketId(pf.GetPacketId(Velocity));
             Velocity.WritePacketBody(protocol, buffer, pf);
+            endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             protocol.WriteFloat( buffer , radius); 
         }
 	}

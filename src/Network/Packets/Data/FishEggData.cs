@@ -39,15 +39,33 @@ public class FishEggData : Packet {
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
             protocol.WriteShort( buffer , EaterId); 
             protocol.WriteShort( buffer , FishEggId); 
-            protocol.WriteShort( buffer , 0); 
+            int lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            int bodyStart = buffer.Position;
             StartPosition.SetPacketId(pf.GetPacketId(StartPosition));
             StartPosition.WritePacketBody(protocol, buffer, pf);
-            protocol.WriteShort( buffer , 0); 
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
+            lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            bodyStart = buffer.Position;
             EndPosition.SetPacketId(pf.GetPacketId(EndPosition));
             EndPosition.WritePacketBody(protocol, buffer, pf);
-            protocol.WriteShort( buffer , 0); 
+            endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
+            lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            bodyStart = buffer.Position;
             Velocity.SetPacketId(pf.GetPacketId(Velocity));
             Velocity.WritePacketBody(protocol, buffer, pf);
+            endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             protocol.WriteFloat( buffer , radius); 
             protocol.WriteByte( buffer , (byte) type); 
         }

@@ -23,9 +23,15 @@ public class SeaWeedData : Packet {
 		
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) { 
             protocol.WriteShort( buffer , SeaWeedId); 
-            protocol.WriteShort( buffer , 0); 
+            int lengthPosition = buffer.Position;
+            protocol.WriteShort(buffer, 0); 
+            int bodyStart = buffer.Position;
             Position.SetPacketId(pf.GetPacketId(Position));
             Position.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             protocol.WriteFloat( buffer , radius); 
         }
 	}

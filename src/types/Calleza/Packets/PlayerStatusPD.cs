@@ -37,9 +37,15 @@ namespace Calleza.Packets
 
             protocol.WriteLong(buffer, playerId);
             protocol.WriteBool(buffer, online);
+		    int lengthPosition = buffer.Position;
 		    protocol.WriteShort(buffer, 0);
+		    int bodyStart = buffer.Position;
 		    stats.SetPacketId(pf.GetPacketId(stats));
 		    stats.WritePacketBody(protocol, buffer, pf);
+		    int endPosition = buffer.Position;
+		    buffer.position(lengthPosition);
+		    protocol.WriteShort(buffer, endPosition - bodyStart);
+		    buffer.position(endPosition);
         }      
         #endregion
      }

@@ -36,9 +36,15 @@ namespace Calleza.Packets
 			protocol.WriteSByte(buffer, tier);
 			protocol.WriteInt(buffer, posStart);
 			protocol.WriteInt(buffer, posEnd);
+			int lengthPosition = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int bodyStart = buffer.Position;
 			reward.SetPacketId(pf.GetPacketId(reward));
 			reward.WritePacketBody(protocol, buffer, pf);
+			int endPosition = buffer.Position;
+			buffer.position(lengthPosition);
+			protocol.WriteShort(buffer, endPosition - bodyStart);
+			buffer.position(endPosition);
 			protocol.WriteSByte(buffer, awards);
 		}
 		#endregion
@@ -67,9 +73,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, rewards.Length);
 			for(int i = 0; i < rewards.Length; i++)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				rewards[i].SetPacketId(pf.GetPacketId(rewards[i]));
 				rewards[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
     	#endregion

@@ -36,9 +36,15 @@ namespace Calleza.Packets
 			{
 				protocol.WriteString(buffer, args[i]);
 			}
+			int lengthPosition = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int bodyStart = buffer.Position;
 			reward.SetPacketId(pf.GetPacketId(reward));
 			reward.WritePacketBody(protocol, buffer, pf);
+			int endPosition = buffer.Position;
+			buffer.position(lengthPosition);
+			protocol.WriteShort(buffer, endPosition - bodyStart);
+			buffer.position(endPosition);
         }
         #endregion
     }

@@ -42,9 +42,15 @@ namespace Calleza.Packets
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
+			int lengthPosition = buffer.Position;
 			protocol.WriteShort(buffer, 0);
+			int bodyStart = buffer.Position;
 			playerStats.SetPacketId(pf.GetPacketId(playerStats));
 			playerStats.WritePacketBody(protocol, buffer, pf);
+			int endPosition = buffer.Position;
+			buffer.position(lengthPosition);
+			protocol.WriteShort(buffer, endPosition - bodyStart);
+			buffer.position(endPosition);
             protocol.WriteBool(buffer, displayAds);
             protocol.WriteLong(buffer, playerId);
             protocol.WriteLong(buffer, chips);

@@ -25,13 +25,25 @@ namespace Calleza.Packets
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
         {
+            int lengthPosition = buffer.Position;
             protocol.WriteShort(buffer, 0);
+            int bodyStart = buffer.Position;
 		    publicInfo.SetPacketId(pf.GetPacketId(publicInfo));
 		    publicInfo.WritePacketBody(protocol, buffer, pf);
+		    int endPosition = buffer.Position;
+		    buffer.position(lengthPosition);
+		    protocol.WriteShort(buffer, endPosition - bodyStart);
+		    buffer.position(endPosition);
 		
+		    lengthPosition = buffer.Position;
 		    protocol.WriteShort(buffer, 0);
+		    bodyStart = buffer.Position;
 		    stats.SetPacketId(pf.GetPacketId(stats));
 		    stats.WritePacketBody(protocol, buffer, pf);
+		    endPosition = buffer.Position;
+		    buffer.position(lengthPosition);
+		    protocol.WriteShort(buffer, endPosition - bodyStart);
+		    buffer.position(endPosition);
         }
         #endregion
     }

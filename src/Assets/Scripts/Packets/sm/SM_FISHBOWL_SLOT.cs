@@ -41,9 +41,15 @@ namespace Calleza.Packets
             protocol.WriteSByte(buffer, slotId);
             protocol.WriteByte(buffer, (byte) state);
 
+            int lengthPosition = buffer.Position;
             protocol.WriteShort(buffer, 0);
+            int bodyStart = buffer.Position;
             item.SetPacketId(pf.GetPacketId(item));
             item.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
 
             protocol.WriteInt(buffer, stateChangeTimeLeftSec);
             protocol.WriteBool(buffer, mayOpenByVideo);

@@ -30,9 +30,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, templates.Length);
             for (var i = 0; i < templates.Length; i++)
             {
+                int lengthPosition = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                int bodyStart = buffer.Position;
                 templates[i].SetPacketId(pf.GetPacketId(templates[i]));
                 templates[i].WritePacketBody(protocol, buffer, pf);
+                int endPosition = buffer.Position;
+                buffer.position(lengthPosition);
+                protocol.WriteShort(buffer, endPosition - bodyStart);
+                buffer.position(endPosition);
             }
         }
     }

@@ -50,9 +50,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, this.topPlayers.Length);
             for (int i = 0; i < this.topPlayers.Length; i++)
             {
+                int lengthPosition = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                int bodyStart = buffer.Position;
                 this.topPlayers[i].SetPacketId(pf.GetPacketId(this.topPlayers[i]));
                 this.topPlayers[i].WritePacketBody(protocol, buffer, pf);
+                int endPosition = buffer.Position;
+                buffer.position(lengthPosition);
+                protocol.WriteShort(buffer, endPosition - bodyStart);
+                buffer.position(endPosition);
             }
 
             protocol.WriteInt(buffer, this.currentPlayerPosition);

@@ -17,9 +17,15 @@ namespace Calleza.Packets
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
             int sizePosition = buffer.Position;
+            int lengthPosition = buffer.Position;
             protocol.WriteShort(buffer, 0);
+            int bodyStart = buffer.Position;
             this.inviterData.SetPacketId(pf.GetPacketId(this.inviterData));
             this.inviterData.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             int end = buffer.Position;
             buffer.position(sizePosition);
             protocol.WriteShort(buffer, end - sizePosition - 2);

@@ -22,9 +22,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, this.pendingRequests.Length);
             for (int i = 0; i < this.pendingRequests.Length; i++) {
                 int sizePosition = buffer.Position;
+                int lengthPosition = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                int bodyStart = buffer.Position;
                 this.pendingRequests[i].SetPacketId(pf.GetPacketId(this.pendingRequests[i]));
                 this.pendingRequests[i].WritePacketBody(protocol, buffer, pf);
+                int endPosition = buffer.Position;
+                buffer.position(lengthPosition);
+                protocol.WriteShort(buffer, endPosition - bodyStart);
+                buffer.position(endPosition);
                 int end = buffer.Position;
                 buffer.position(sizePosition);
                 protocol.WriteShort(buffer, end - sizePosition - 2);

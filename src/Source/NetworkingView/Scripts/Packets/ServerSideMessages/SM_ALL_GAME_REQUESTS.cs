@@ -25,9 +25,15 @@ namespace Calleza.Packets
             protocol.WriteShort(buffer, this.invites.Length);
             for (int i = 0; i < this.invites.Length; i++)
             {
+                int lengthPosition = buffer.Position;
                 protocol.WriteShort(buffer, 0);
+                int bodyStart = buffer.Position;
                 this.invites[i].SetPacketId(pf.GetPacketId(this.invites[i]));
                 this.invites[i].WritePacketBody(protocol, buffer, pf);
+                int endPosition = buffer.Position;
+                buffer.position(lengthPosition);
+                protocol.WriteShort(buffer, endPosition - bodyStart);
+                buffer.position(endPosition);
             }
         }
     }

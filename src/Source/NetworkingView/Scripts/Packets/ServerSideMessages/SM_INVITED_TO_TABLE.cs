@@ -18,9 +18,15 @@ namespace Calleza.Packets
         }
 
         protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf) {
+            int lengthPosition = buffer.Position;
             protocol.WriteShort(buffer, 0);
+            int bodyStart = buffer.Position;
             this.invitation.SetPacketId(pf.GetPacketId(this.invitation));
             this.invitation.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
         }
     }
 }

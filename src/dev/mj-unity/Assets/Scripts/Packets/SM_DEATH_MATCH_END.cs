@@ -52,9 +52,15 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, result.Length);
 			for (int i = 0; i < result.Length; ++i)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				result[i].SetPacketId(pf.GetPacketId(result[i]));
 				result[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 			protocol.WriteSByte(buffer, rewardedFishBlowSlot);
 			protocol.WriteShort(buffer, coinReward);

@@ -23,9 +23,15 @@ namespace Calleza.Packets
 
         protected override void WritePacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
         {
+            int lengthPosition = buffer.Position;
             protocol.WriteShort(buffer, 0);
+            int bodyStart = buffer.Position;
             this.EaterData.SetPacketId(pf.GetPacketId(this.EaterData));
             this.EaterData.WritePacketBody(protocol, buffer, pf);
+            int endPosition = buffer.Position;
+            buffer.position(lengthPosition);
+            protocol.WriteShort(buffer, endPosition - bodyStart);
+            buffer.position(endPosition);
             protocol.WriteInt(buffer, FrameNumber);
         }
     }

@@ -39,16 +39,28 @@ namespace Calleza.Packets
 			protocol.WriteShort(buffer, updatedEaters.Length);
 			for (int i = 0; i < updatedEaters.Length; ++i)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				updatedEaters[i].SetPacketId(pf.GetPacketId(updatedEaters[i]));
 				updatedEaters[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 			protocol.WriteShort(buffer, newEaters.Length);
 			for (int i = 0; i < newEaters.Length; ++i)
 			{
+				int lengthPosition = buffer.Position;
 				protocol.WriteShort(buffer, 0);
+				int bodyStart = buffer.Position;
 				newEaters[i].SetPacketId(pf.GetPacketId(newEaters[i]));
 				newEaters[i].WritePacketBody(protocol, buffer, pf);
+				int endPosition = buffer.Position;
+				buffer.position(lengthPosition);
+				protocol.WriteShort(buffer, endPosition - bodyStart);
+				buffer.position(endPosition);
 			}
 		}
 	}
