@@ -58,7 +58,7 @@ namespace EatMe.Tutorial
             foodToBeSpawned.Clear();
             foreach (var foodData in newFood)
             {
-                FoodController controller = GetFoodController(eatenFood.FirstOrDefault());
+                FoodController controller = eatenFood.Any() ? GetFoodController(eatenFood.FirstOrDefault()) : null;
                 if (controller != null)
                 {
                     eatenFood.Remove((short)controller.FoodId);
