@@ -37,6 +37,7 @@ public class ActivityNoticeController : MonoBehaviour
 	private int eatCoinCount;
 
 	private int schoolKillaCount;
+	private Coroutine noticeHidedRoutine;
 
 	// Rank 10 or more
 	private float rankUpTimer;
@@ -225,10 +226,10 @@ public class ActivityNoticeController : MonoBehaviour
 				if (killNotice.isShown && killNotice.group.gameObject.activeSelf)
 				{
 					killNotice.group.gameObject.SetActive(false);
-					StopCoroutine(WaitWhileNoticeHided());
+					if (noticeHidedRoutine != null) StopCoroutine(noticeHidedRoutine);
 				}
 				SchoolKillaText.text = string.Format("x{0}", eatFishCount);
-                StartCoroutine(WaitWhileNoticeHided());
+                noticeHidedRoutine = StartCoroutine(WaitWhileNoticeHided());
 				killNotice.isShown = true;
 				schoolKillaCount = eatFishCount;
 			}
