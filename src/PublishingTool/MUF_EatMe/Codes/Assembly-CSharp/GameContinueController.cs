@@ -33,6 +33,7 @@ public class GameContinueController : SingletonController<GameContinueController
         if (LoadingController.Instance.isLoading)
         {
             isWaitForLoading = true;
+            LoadingController.Instance.OnLoadingFinishedEvent -= ShowGameContinue;
             LoadingController.Instance.OnLoadingFinishedEvent += ShowGameContinue;
         }
         else
