@@ -32,7 +32,7 @@ namespace EatMe.Host
 				Add<ServiceUpdateReward>();
 				Add<TagLineService>();
 				Add<ControllerParticleCamera>();
-				Add<EatMe.Ads.AdsService>(); // Unity Ads: the rewarded videos (J20)
+				Add<EatMe.Ads.AdsService>(); // Unity Ads: the rewarded videos
 				Add<EatMeServiceIAP>();
 				Add<EatMeAuthService>();
 				Add<GameLoader>();

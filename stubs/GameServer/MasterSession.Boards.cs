@@ -1,4 +1,4 @@
-// Stand-in for the game's auth and master server: the leaderboards and the tournament (jobs J22, J23). A board ranks
+// Stand-in for the game's auth and master server: the leaderboards and the tournament. A board ranks
 // the player with GameData's other players by their points; the tournament board (group 1) registers the player on
 // the first request; a tournament match costs the fish a cooldown, or a ticket (item 30000) to skip it.
 using System;
@@ -29,7 +29,7 @@ namespace LocalServer
 			sbyte fishId = account.SelectedFish;
 			if (!account.TournamentRegistered || account.OnTournamentCooldown(fishId, now) && (!request.payWithTicket || account.Tickets < GameData.TicketsPerBattleNow))
 			{
-				Send(new SM_PLAY_TOURNAMENT_FAILED()); // the client has no listener for it (shared/notes/jobs.md J22)
+				Send(new SM_PLAY_TOURNAMENT_FAILED()); // the client has no listener for it
 				return;
 			}
 			if (account.OnTournamentCooldown(fishId, now))

@@ -1,5 +1,5 @@
 // Stand-in for the game's auth and master server: fish bowls (start unlocking, open when ready, open now with shells,
-// swap the match's bowl), the daily reward and the offline reward (shared/notes/jobs.md J14, J21, J24).
+// swap the match's bowl), the daily reward and the offline reward.
 using System;
 using Calleza.Enums;
 using Calleza.Packets;

@@ -1,4 +1,4 @@
-// Stand-in for the game's auth and master server: friends (J25-J29, J13). The friends list and presence, friend
+// Stand-in for the game's auth and master server: friends. The friends list and presence, friend
 // requests both ways, profiles of other players, notifying and inviting friends, the friend a player joins in a match
 // (CM_PLAY_WITH_FRIEND starts it in the match's file), and gifts.
 // Another player of GameData answers at once: it takes a request, gives an asked item every GameData.GiftEveryMs.

@@ -1,4 +1,4 @@
-// Stand-in for the game's auth and master server: the social and device jobs (jobs J4 and J34): the Facebook id a
+// Stand-in for the game's auth and master server: the social and device jobs: the Facebook id a
 // player connects, with its coin reward given once, and the device's push registration id.
 using Calleza.Packets;
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's auth and master server: the shop (J19) and free currency (J20). The catalogue and the day's
+// Stand-in for the game's auth and master server: the shop and free currency. The catalogue and the day's
 // sales go out at login; bowls, coins and skins are bought with shells (CM_PREMIUM_PURCHASE), daily items with coins
 // (CM_DAILY_PURCHASE), each refused when the balance is short; a store receipt (CM_GOOGLE_APP_PURCHASE) is granted once
 // per order; a watched video (CM_WATCHED_VIDEO) gives shells up to the daily limit of the game settings.

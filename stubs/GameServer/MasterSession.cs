@@ -153,7 +153,7 @@ namespace LocalServer
 			}
 		}
 
-		// What the client needs before its lobby (shared/notes/jobs.md (a)).
+		// What the client needs before its lobby.
 		private void SendLoginSequence()
 		{
 			Send(GameData.Settings());

@@ -20,7 +20,7 @@ using ServerData = LocalServer.GameData;
 
 namespace EatMe.Tests.Jobs
 {
-	// J22 (the tournament) and J23 (the leaderboards), from the lobby's bottom bar against the server stand-in.
+	// The tournament and the leaderboards, from the lobby's bottom bar against the server stand-in.
 	[Collection("Game")]
 	public class BoardsJobsTests : System.IDisposable
 	{
@@ -75,7 +75,7 @@ namespace EatMe.Tests.Jobs
 
 		static string Row(int rank, long points, string name) => "[LobbyLeaderboardRankItemView(Clone)] \"" + rank + "\" \"" + points + "\" \"" + name + "\"";
 
-		// J23: a board past its refresh time is asked again; with a fresh time the global board lists the players by points
+		// A board past its refresh time is asked again; with a fresh time the global board lists the players by points
 		// with the player's own rank, weekly and daily are each asked once, then come from the cache; the prize toggle shows a board's rewards; the friends board is built from the
 		// friends list without the server; a row opens that player's profile, a board player's too, with the most trophies
 		// it has had (the player's after a match's trophies).
@@ -124,7 +124,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => !PopupController<ProfilePopupController>.Instance.isVisible, 3f));
 		}
 
-		// J23/J24: a board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
+		// A board whose reset time has passed (a season's standing asked from the offline reward) gives the rank
 		// in the reward popup, and its Leaderboard button the final-standing popup, not the page.
 		[Fact]
 		public void ABoardPastItsResetGoesToTheFinalStandingPopup()
@@ -144,7 +144,7 @@ namespace EatMe.Tests.Jobs
 			popup.Hide();
 		}
 
-		// J22: the Tournament page offers to join, with the prizes of the player's tier; Join registers (the board, the top bar,
+		// The Tournament page offers to join, with the prizes of the player's tier; Join registers (the board, the top bar,
 		// the fish panel with the tier from the stars and that tier's prize list show); Battle selects the fish and plays it in
 		// the tournament, which puts it on cooldown, counted down one a second. A fish on cooldown battles only with a ticket
 		// (item 30000), which the server takes; without one its Battle-now is blocked.

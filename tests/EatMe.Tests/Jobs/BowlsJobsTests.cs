@@ -17,7 +17,7 @@ using NetServer = BranoVex.Network.Server;
 
 namespace EatMe.Tests.Jobs
 {
-	// J14 fish bowls, J21 the daily reward, J24 the offline reward: the lobby against the server stand-in, whose account
+	// Fish bowls, the daily reward, the offline reward: the lobby against the server stand-in, whose account
 	// state each test sets and then sends by a new login (the server goes away and comes back, the game reconnects).
 	[Collection("Game")]
 	public class BowlsJobsTests
@@ -93,7 +93,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => { TouchScreen.Tap("CloseButton"); return !rewards.isVisible; }, 30f), game.Screen);
 		}
 
-		// J14: start unlocking, see the time go down, open it when ready; open another now for shells; too few shells for a third.
+		// Start unlocking, see the time go down, open it when ready; open another now for shells; too few shells for a third.
 		[Fact]
 		public void ABowlUnlocksAndOpensAnotherOpensNowForShellsAndTooFewShellsShowTheNotEnoughPopup()
 		{
@@ -221,7 +221,7 @@ namespace EatMe.Tests.Jobs
 			CloseRewards();
 		}
 
-		// J21: the day's first lobby shows the daily reward; Claim closes it and its bowl arrives in a free slot; it is
+		// The day's first lobby shows the daily reward; Claim closes it and its bowl arrives in a free slot; it is
 		// not given twice that day.
 		[Fact]
 		public void TheDailyRewardShowsOnTheDaysFirstLobbyAndClaimPutsItsBowlInASlot()
@@ -280,7 +280,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(1, Account.DailyRewardDay());
 		}
 
-		// J24: after a match was played, the next login's lobby shows the offline reward; Claim puts its bowl in a slot,
+		// After a match was played, the next login's lobby shows the offline reward; Claim puts its bowl in a slot,
 		// and it is not offered again.
 		[Fact]
 		public void AfterAMatchTheNextLoginShowsTheOfflineRewardAndClaimPutsItsBowlInASlot()

@@ -13,7 +13,7 @@ using NetServer = BranoVex.Network.Server;
 
 namespace EatMe.Tests.Jobs
 {
-	// J15-J17: the fish collection, its evolutions and skins, from the Battle page's fish button against the server
+	// The fish collection, its evolutions and skins, from the Battle page's fish button against the server
 	// stand-in. Each test starts as a new player on the Battle page.
 	[Collection("Game")]
 	public class FishJobsTests
@@ -69,7 +69,7 @@ namespace EatMe.Tests.Jobs
 
 		static SM_FISH_EVOLUTION_INFO Evolution(int fishId, int evolution) => Fishes.GetCollectedFish(fishId).GetEvolutionInfo(evolution);
 
-		// J15: the cards list the fish, owned and locked; choosing another owned fish and leaving the page sends it to the
+		// The cards list the fish, owned and locked; choosing another owned fish and leaving the page sends it to the
 		// server, and the Battle page shows that fish with its level; the next match plays it.
 		[Fact]
 		public void ChoosingAnOwnedFishAndLeavingShowsItOnTheBattlePageAndInTheMatch()
@@ -102,7 +102,7 @@ namespace EatMe.Tests.Jobs
 			finally { ServerData.MatchSeconds = seconds; }
 		}
 
-		// J16: Hatch spends the parts and shows the timer (and schedules the local notification); Speed up spends the
+		// Hatch spends the parts and shows the timer (and schedules the local notification); Speed up spends the
 		// shells the time left costs and the evolution is owned; an egg left to hatch is collected, with its popup; an
 		// evolution whose parts are missing cannot be hatched.
 		[Fact]
@@ -153,7 +153,7 @@ namespace EatMe.Tests.Jobs
 			Assert.False(TouchScreen.Tap("HatchBtn"));
 		}
 
-		// J17: an owned skin is equipped from the skin panel; the server keeps it and the lobby fish wears it.
+		// An owned skin is equipped from the skin panel; the server keeps it and the lobby fish wears it.
 		[Fact]
 		public void EquippingAnOwnedSkinDressesTheLobbyFish()
 		{
@@ -169,7 +169,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal("1", battleFish.SkeletonGraphics[0].Skeleton.Skin.Name);
 			Assert.DoesNotContain("[equipBtn]", game.Screen);
 		}
-			// J17: a skin not owned is bought with shells from the skin panel (the store's CM_PREMIUM_PURCHASE); the server
+			// A skin not owned is bought with shells from the skin panel (the store's CM_PREMIUM_PURCHASE); the server
 		// sends it bought, the game equips it and the lobby fish wears it; a buy-a-skin quest held moves on. With too few
 		// shells the not-enough popup shows.
 		[Fact]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace EatMe.Tests.Jobs
 {
-	// The match's frame-queued packets (shared/notes/jobs.md (b)): each packet joins its frame's update, whatever the
+	// The match's frame-queued packets: each packet joins its frame's update, whatever the
 	// order they come in; the frames run in frame order, and a frame once run is gone.
 	public class FrameQueueTests
 	{

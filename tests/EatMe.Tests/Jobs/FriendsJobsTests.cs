@@ -78,7 +78,7 @@ namespace EatMe.Tests.Jobs
 			TapUntil("Friends", () => game.Screen.Contains("FriendsPage") || PopupController<FriendRequestPopupController>.Instance.isVisible);
 		}
 
-		// J28: before any friend the page shows its benefits; the Facebook invite goes to the friends who don't play (of
+		// Before any friend the page shows its benefits; the Facebook invite goes to the friends who don't play (of
 		// the stand-in's two, Ann), and the server pays the invite reward for each.
 		[Fact]
 		public void S1_J28_AFacebookInviteFromThePageEarnsItsReward()
@@ -91,7 +91,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(coins + 20, Me.Coins);
 		}
 
-		// J26: Leo's request waits when the page opens; accepted, he shows in the list, offline.
+		// Leo's request waits when the page opens; accepted, he shows in the list, offline.
 		[Fact]
 		public void S2_J26_APendingRequestAcceptedPutsTheFriendInTheList()
 		{
@@ -123,7 +123,7 @@ namespace EatMe.Tests.Jobs
 			TapUntil("SearchButton", answered);
 		}
 
-		// J26: an unknown id gives the not-found message; Mia's id her profile; invited, she takes the request.
+		// An unknown id gives the not-found message; Mia's id her profile; invited, she takes the request.
 		[Fact]
 		public void S3_J26_ASearchedPlayerTakesTheFriendRequest()
 		{
@@ -160,7 +160,7 @@ namespace EatMe.Tests.Jobs
 			return results;
 		}
 
-		// J13: Mia, a new friend, invites the player: the notification slides in at the top; accepted, it slides out and
+		// Mia, a new friend, invites the player: the notification slides in at the top; accepted, it slides out and
 		// a match starts with Mia in it.
 		[Fact]
 		public void S4_J13_AGameInvitationAcceptedStartsAMatchWithTheFriend()
@@ -175,7 +175,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Matches("Result:\\s+\"\\d\"\\s+\"Mia\"", results);
 		}
 
-		// J13: Zoe, found and befriended, is in a match: her row offers to join it while it has time left; joined, the
+		// Zoe, found and befriended, is in a match: her row offers to join it while it has time left; joined, the
 		// match starts with Zoe in it.
 		[Fact]
 		public void S5_J13_JoiningAFriendInAMatchPlaysWithHer()
@@ -193,7 +193,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Matches("Result:\\s+\"\\d\"\\s+\"Zoe\"", results);
 		}
 
-		// J27: the top-bar name opens the player's own profile, a friend's row that friend's.
+		// The top-bar name opens the player's own profile, a friend's row that friend's.
 		[Fact]
 		public void S6_J27_TheTopBarNameAndAFriendsRowShowTheirProfiles()
 		{
@@ -208,7 +208,7 @@ namespace EatMe.Tests.Jobs
 			TapUntil("CloseBtn", () => !PopupController<ProfilePopupController>.Instance.isVisible);
 		}
 
-		// J28: an offline friend is notified once: his row says so, and "invite all" leaves him out the same day; an
+		// An offline friend is notified once: his row says so, and "invite all" leaves him out the same day; an
 		// online friend queued for the next match is invited when Play starts it.
 		[Fact]
 		public void S7_J28_AnOfflineFriendIsNotifiedOnceAndAnOnlineOneInvitedAtPlay()
@@ -230,7 +230,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(Logged("Mia invited to the next match"));
 		}
 
-		// J29: the player asks for an item, friends give it, the player collects it; then gives one to Mia.
+		// The player asks for an item, friends give it, the player collects it; then gives one to Mia.
 		[Fact]
 		public void S8_J29_AnAskedItemIsGivenCollectedAndGivenOn()
 		{
@@ -261,7 +261,7 @@ namespace EatMe.Tests.Jobs
 			lock (serverLog) return serverLog.Count(line => line.Contains(text));
 		}
 
-		// J25: presence and friend data merge into the list by player id: a friend's row changes in place, an id that is
+		// Presence and friend data merge into the list by player id: a friend's row changes in place, an id that is
 		// no friend changes nothing, and the bottom bar counts the friends online.
 		[Fact]
 		public void S9_J25_PresenceAndFriendUpdatesMergeIntoTheList()
@@ -289,7 +289,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(3, Object.FindObjectsOfType<FriendDataView>().Count(v => v.isActiveAndEnabled));
 		}
 
-		// J29: the request's progress shows until it is full; full, the collect button and the bottom bar's badge show;
+		// The request's progress shows until it is full; full, the collect button and the bottom bar's badge show;
 		// collected (no request), the ask button is back.
 		[Fact]
 		public void S9_J29_TheGiftRequestShowsItsProgressThenTheCollectBadge()
@@ -311,7 +311,7 @@ namespace EatMe.Tests.Jobs
 			Assert.False(view.CollectGiftButton.isActiveAndEnabled);
 		}
 
-		// J28: a notification goes to a friend once a day: the client leaves a notified friend out of "invite all", the
+		// A notification goes to a friend once a day: the client leaves a notified friend out of "invite all", the
 		// server refuses another one within 24 h and takes it after.
 		[Fact]
 		public void S9_J28_AFriendIsNotifiedOnceADay()
@@ -328,7 +328,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Count("Leo notified") == sent + 1, 5f));
 		}
 
-		// J25, J28: social friends' ids go to the server once: it finds the players among them, the others leave the
+		// Social friends' ids go to the server once: it finds the players among them, the others leave the
 		// list, and a refresh sends nothing again. A found friend notified on this device less than 24 h ago stays so.
 		[Fact]
 		public void S9_J25_SocialFriendsIdsAreSentOnce()
@@ -356,7 +356,7 @@ namespace EatMe.Tests.Jobs
 			friends.OnSocialFriendDataReceived(new List<FriendData>()); // signed out of the social network
 		}
 
-		// J26: after ten games (the lobby's guided tutorial done) the lobby suggests the match's player who is no bot,
+		// After ten games (the lobby's guided tutorial done) the lobby suggests the match's player who is no bot,
 		// Sardine; the popup's button sends the request, she takes it and shows on the Friends page. A friend is not suggested.
 		[Fact]
 		public void S9_J26_AfterTenGamesAPlayerOfTheMatchIsSuggestedAndTakesTheRequest()
@@ -387,7 +387,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Row("Sardine") != null, 5f), game.Screen);
 		}
 
-		// J26, J29: what the server refuses is answered: a gift nobody asked for brings the error popup; a request to an
+		// What the server refuses is answered: a gift nobody asked for brings the error popup; a request to an
 		// id nobody has (here from the post-battle suggestion), or to a friend already, is not taken.
 		[Fact]
 		public void S9_J26_J29_RefusedGiftsAndRequestsAreAnswered()

@@ -21,7 +21,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.InLobby), game.Screen);
 		}
 
-		// J1: the loading screen, a guest login, then the lobby with the account's name, coins and shells.
+		// The loading screen, a guest login, then the lobby with the account's name, coins and shells.
 		[Fact]
 		public void AGuestLogsInAndTheLobbyShowsTheAccountsNameCoinsAndShells()
 		{
@@ -39,7 +39,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains(account.Shells.ToString(), screen);
 		}
 
-		// J3: the server goes away and comes back: the disconnect popup shows, then goes once the game has reconnected.
+		// The server goes away and comes back: the disconnect popup shows, then goes once the game has reconnected.
 		[Fact]
 		public void TheDisconnectPopupShowsWhileTheServerIsGoneAndGoesWhenTheGameReconnects()
 		{
@@ -52,7 +52,7 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("DisconnectPopupController", game.Screen);
 		}
 
-		// J3: the reconnection gives up after its 10 s; the can't-connect popup's Retry logs in again to the same account.
+		// The reconnection gives up after its 10 s; the can't-connect popup's Retry logs in again to the same account.
 		[Fact]
 		public void TheReconnectionGivesUpAfterItsTimeAndRetryLogsInAgain()
 		{
@@ -69,7 +69,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(accountId, NetServer.INSTANCE.AuthServer.AccountId);
 		}
 
-		// J3: the pings go on once the app has its focus back (a store or sign-in dialog over it), so a server lost later is
+		// The pings go on once the app has its focus back (a store or sign-in dialog over it), so a server lost later is
 		// still noticed.
 		[Fact]
 		public void PingsGoOnWhenTheAppHasItsFocusBack()

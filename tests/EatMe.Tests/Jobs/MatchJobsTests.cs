@@ -19,7 +19,7 @@ using NetServer = BranoVex.Network.Server;
 
 namespace EatMe.Tests.Jobs
 {
-	// J7-J12: a match from the lobby's Play button against the server stand-in's plain match, played with the host's
+	// A match from the lobby's Play button against the server stand-in's plain match, played with the host's
 	// touch commands. The server's match runs in real time; its settings (GameData) are made short here.
 	[Collection("Game")]
 	public class MatchJobsTests : System.IDisposable
@@ -72,7 +72,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
-		// J7: Play brings up the match: the HUD with the score, the timer and the top list with the big eater.
+		// Play brings up the match: the HUD with the score, the timer and the top list with the big eater.
 		[Fact]
 		public void PlayStartsAMatchWithTheHudTimerAndTopList()
 		{
@@ -85,7 +85,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("00:2", screen);
 		}
 
-		// J8, J12, J16: the fish eats Sardine, which waits by the start (a kill, its banner); the timer ends the match: the
+		// The fish eats Sardine, which waits by the start (a kill, its banner); the timer ends the match: the
 		// results list the players by kills and pick the player's own entry for its stats; Continue shows the reward, the
 		// match's coins, trophies, a bowl and the fish's experience, which brings its next level; Claim leads back to the
 		// lobby with the coins, one more game played, the bowl in its slot and the fish's new level and statistics.
@@ -131,7 +131,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal((2, 1, 1), (fish.fishLvl, piranha.FishStats.TotalBattles, piranha.FishStats.FishEaten));
 		}
 
-		// J12: with the other slots full the match's bowl goes to slot 4; left unopened there by Discard, it is lost on the
+		// With the other slots full the match's bowl goes to slot 4; left unopened there by Discard, it is lost on the
 		// way back to the lobby.
 		[Fact]
 		public void DiscardLosesTheMatchsBowl()
@@ -150,7 +150,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(FishBowlSlotState.EMPTY, account.Slots[4].state);
 		}
 
-		// J8: the joystick pushed up moves the fish up over the frames; the food it reaches raises the score, it eats the
+		// The joystick pushed up moves the fish up over the frames; the food it reaches raises the score, it eats the
 		// coin above the start, a sea weed on its way holds it for a while, and the food the owned next evolution costs
 		// evolves it.
 		[Fact]
@@ -176,7 +176,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(System.Math.Abs(Me.transform.position.x) < 1f);
 		}
 
-		// J8: in tap mode a finger held to the right of the fish moves it right; held to the left, it turns back; a quick
+		// In tap mode a finger held to the right of the fish moves it right; held to the left, it turns back; a quick
 		// touch, lifted before the next frame, to the right turns it right again.
 		[Fact]
 		public void InTapModeAHeldTouchMovesTheFishTowardIt()
@@ -194,7 +194,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => Me.transform.position.x > turnX + 3f, 60f), "x " + Me.transform.position.x);
 		}
 
-		// J9: Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
+		// Split makes two fish of the player's one; right after, the split's cooldown turns the button off; after
 		// their merge time the two join again.
 		[Fact]
 		public void SplitMakesTwoFishThenTheButtonIsOffDuringTheCooldownAndTheyJoinAgain()
@@ -212,7 +212,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(Me.FoodEatenCount >= ServerData.StartFood);
 		}
 
-		// J9: with the cooldown over and food enough, the Split button still goes off once the player has as many fish
+		// With the cooldown over and food enough, the Split button still goes off once the player has as many fish
 		// as the world's settings allow.
 		[Fact]
 		public void SplittingStopsAtTheMostFishAllowed()
@@ -232,7 +232,7 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("[Split]", game.Screen);
 		}
 
-		// J9, J10: a fish with less food than a split needs gets no Split button, one with no more food than the skill
+		// A fish with less food than a split needs gets no Split button, one with no more food than the skill
 		// costs no Skill button, and a double tap asks for nothing.
 		[Fact]
 		public void AFishWithTooLittleFoodCannotSplitNorUseItsSkill()
@@ -248,7 +248,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(1, Me.FoodEatenCount);
 		}
 
-		// J10: the skill button lays the fish's egg behind it for the skill's food cost; then its cooldown turns it off.
+		// The skill button lays the fish's egg behind it for the skill's food cost; then its cooldown turns it off.
 		[Fact]
 		public void TheSkillLaysAnEggForItsFoodCostThenCoolsDown()
 		{
@@ -262,7 +262,7 @@ namespace EatMe.Tests.Jobs
 			Assert.DoesNotContain("[Skill]", game.Screen);
 		}
 
-		// J11: eaten by the big eater: the continue screen; respawn now costs the coins; with too few coins on the
+		// Eaten by the big eater: the continue screen; respawn now costs the coins; with too few coins on the
 		// server the game falls back to a plain respawn; left alone, the countdown respawns the fish.
 		[Fact]
 		public void EatenTheFishRespawnsForCoinsOrFreeWhenShortOrWhenTheCountdownEnds()
@@ -286,7 +286,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.InMatch, 60f), game.Screen);
 		}
 
-		// J11: with 10 s or less of the match left, the continue screen offers no respawn.
+		// With 10 s or less of the match left, the continue screen offers no respawn.
 		[Fact]
 		public void NoRespawnIsOfferedWithTenSecondsOrLessLeft()
 		{

@@ -18,7 +18,7 @@ using ServerData = LocalServer.GameData;
 
 namespace EatMe.Tests.Jobs
 {
-	// Missions (J18), achievements (J33), the update notice (J35), announcements and badges (J36). The game is shared
+	// Missions, achievements, the update notice, announcements and badges. The game is shared
 	// with the other job tests, so each test starts from whatever state the account has.
 	[Collection("Game")]
 	public class MissionsJobsTests
@@ -56,7 +56,7 @@ namespace EatMe.Tests.Jobs
 			MissionService.Instance.OnQuestStatesUpdated -= counted;
 		}
 
-		// J18: matches move the daily task on; the task popup shows the daily and weekly task with their progress; Claim
+		// Matches move the daily task on; the task popup shows the daily and weekly task with their progress; Claim
 		// brings the reward bowl and the task shows done.
 		[Fact]
 		public void MatchesCompleteTheDailyTaskAndClaimingItBringsItsBowl()
@@ -92,7 +92,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("closeMission"));
 		}
 
-		// J18, J36: fish eaten in a match complete a quest: the quest button shows its badge, the quest popup lists the
+		// Fish eaten in a match complete a quest: the quest button shows its badge, the quest popup lists the
 		// quests, and Claim takes the quest away and brings its bowl.
 		[Fact]
 		public void AQuestCompletedInAMatchIsListedAndClaimedFromTheQuestPopup()
@@ -126,7 +126,7 @@ namespace EatMe.Tests.Jobs
 			Assert.False(PopupController<QuestPopupController>.Instance.isVisible);
 		}
 
-		// J36, J18: in a match, eating another fish shows the kill banner; the match's end moves the tasks on (a battle,
+		// In a match, eating another fish shows the kill banner; the match's end moves the tasks on (a battle,
 		// a fish eaten) and the game shows the new progress.
 		[Fact]
 		public void EatingAFishInAMatchShowsTheKillBannerAndMovesTheTasksOn()
@@ -202,7 +202,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(TouchScreen.Tap("closeMission"));
 		}
 
-		// J35: with the update notice on, the lobby shows the update popup with its coins; its buttons close it. An update
+		// With the update notice on, the lobby shows the update popup with its coins; its buttons close it. An update
 		// done pays its coins once.
 		[Fact]
 		public void TheUpdateNoticeAndTheUpdateRewardShowTheirCoinsAndClose()
@@ -239,7 +239,7 @@ namespace EatMe.Tests.Jobs
 			}
 		}
 
-		// J36: double-coin day switches the play button; a toast shows its text, then goes.
+		// Double-coin day switches the play button; a toast shows its text, then goes.
 		[Fact]
 		public void DoubleCoinDaySwitchesThePlayButtonAndAToastShowsThenGoes()
 		{
@@ -280,7 +280,7 @@ namespace EatMe.Tests.Jobs
 				.Where(a => !a.isCompleted && PlayerPrefs.GetInt(a.counterPref.ToString()) < a.steps).OrderBy(a => a.steps).First();
 		}
 
-		// J33: once the player is signed in to Play Games and its achievement list has loaded, coins collected in
+		// Once the player is signed in to Play Games and its achievement list has loaded, coins collected in
 		// matches reach the next coin achievement's step: the game reports it and the server's reward is counted, once.
 		[Fact]
 		public void AnAchievementReachingItsStepIsReportedAndRewardedOnce()

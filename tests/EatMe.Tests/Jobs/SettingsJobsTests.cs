@@ -70,7 +70,7 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => game.InLobby, 20f), game.Screen);
 		}
 
-		// J31: the first tap opens the settings with the player's id; tap control and a lower music volume are kept,
+		// The first tap opens the settings with the player's id; tap control and a lower music volume are kept,
 		// reported on close, and read back at the next login.
 		[Fact]
 		public void SettingsOpenOnTheFirstTapAndKeepTheControlsAndVolume()
@@ -124,7 +124,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(1f, Config.GetConfigFloat(ConfigNames.DEFAULT_MUSIC_VOLUME));
 		}
 
-		// J2: signing in with Google Play logs the game in again as that account, and the next login signs in the same
+		// Signing in with Google Play logs the game in again as that account, and the next login signs in the same
 		// way; a sign-in the player cancels falls back to the device's own account.
 		[Fact]
 		public void GooglePlaySignInSwitchesAccountsIsRememberedAndFallsBackToTheDevice()
@@ -147,7 +147,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal("DEVICE", PlayerPrefs.GetString("LAST_LOGIN_TYPE"));
 		}
 
-		// J4: connecting Facebook sends its id and brings the connect reward once; disconnecting and connecting again
+		// Connecting Facebook sends its id and brings the connect reward once; disconnecting and connecting again
 		// brings none.
 		[Fact]
 		public void ConnectingFacebookRewardsOnce()
@@ -170,7 +170,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(coins + 100, Account.Coins);
 		}
 
-		// J30: the results screen's share hands the match's last snapshot (taken at an in-match banner) to the phone's
+		// The results screen's share hands the match's last snapshot (taken at an in-match banner) to the phone's
 		// share sheet (recording is not supported here, so the video share stays hidden).
 		[Fact]
 		public void TheResultsScreenSharesTheMatchsSnapshot()
@@ -181,7 +181,7 @@ namespace EatMe.Tests.Jobs
 			game.FinishMatch(); // Continue, the reward, back to the lobby
 		}
 
-		// J32: rate us opens the game's store page.
+		// Rate us opens the game's store page.
 		[Fact]
 		public void RateUsOpensTheStorePage()
 		{
@@ -190,7 +190,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", log);
 		}
 
-		// J34: the app going to the background with a bowl to unlock sets a reminder, which registers the device for push:
+		// The app going to the background with a bowl to unlock sets a reminder, which registers the device for push:
 		// the server keeps its id; with push turned off the device registers an empty id.
 		[Fact]
 		public void PushRegistrationSendsTheDevicesIdOrAnEmptyOneWhenTurnedOff()
@@ -244,7 +244,7 @@ namespace EatMe.Tests.Jobs
 			Facebook.Unity.FB.LogOut(); // signed out, as the other starts of this process expect
 		}
 
-		// J4: a Facebook connected in an earlier run stays connected: the game sends its id at the start, the Battle page
+		// A Facebook connected in an earlier run stays connected: the game sends its id at the start, the Battle page
 		// shows no Facebook chest, and the friend who plays is found among its Facebook friends.
 		[Fact]
 		public void AFacebookConnectedInAnEarlierRunStaysConnected()

@@ -17,7 +17,7 @@ using ServerData = LocalServer.GameData;
 
 namespace EatMe.Tests.Jobs
 {
-	// J19 (the shop) and J20 (free currency), from the lobby, against the server stand-in.
+	// The shop and free currency, from the lobby, against the server stand-in.
 	[Collection("Game")]
 	public class ShopJobsTests : IDisposable
 	{
@@ -93,7 +93,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal((coins, shells), (account.Coins, account.Shells));
 		}
 
-		// J19: the Shop lists the server's catalogue; a bowl and a coin pack bought with shells arrive and the shells go down.
+		// The Shop lists the server's catalogue; a bowl and a coin pack bought with shells arrive and the shells go down.
 		[Fact]
 		public void TheShopListsTheCatalogueAndABowlAndCoinsBoughtWithShellsArrive()
 		{
@@ -119,7 +119,7 @@ namespace EatMe.Tests.Jobs
 			Shown(coins + 600, 10);
 		}
 
-		// J19: a bowl or a coin pack costing more shells than the player has: the not-enough popup, and nothing is sent.
+		// A bowl or a coin pack costing more shells than the player has: the not-enough popup, and nothing is sent.
 		[Fact]
 		public void BuyingWithTooFewShellsShowsTheNotEnoughPopupAndSendsNothing()
 		{
@@ -139,7 +139,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(sent, Requests("CM_PREMIUM_PURCHASE"));
 		}
 
-		// J19: a daily item is bought at once for coins and then shows as bought; it stays bought after logging in again,
+		// A daily item is bought at once for coins and then shows as bought; it stays bought after logging in again,
 		// and the server refuses it a second time.
 		[Fact]
 		public void ADailyItemBoughtShowsAsBoughtForTheRestOfTheDay()
@@ -170,7 +170,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal(2, account.ItemCount(21));
 		}
 
-		// J19: the daily items count down to 23:59:59 server time, when the day's sales change.
+		// The daily items count down to 23:59:59 server time, when the day's sales change.
 		[Fact]
 		public void TheDailyItemsCountDownTo235959ServerTime()
 		{
@@ -212,7 +212,7 @@ namespace EatMe.Tests.Jobs
 			Assert.Equal((0L, 0), (account.Coins, account.Shells));
 		}
 
-		// J19: a real-money item: the billing stand-in answers unpaid, the purchase ends as a failed one and nothing is
+		// A real-money item: the billing stand-in answers unpaid, the purchase ends as a failed one and nothing is
 		// granted. Set paid by the test, the receipt goes on to CM_GOOGLE_APP_PURCHASE and the shells arrive; Restore
 		// purchases in Settings sends the managed product's receipt again, which is not granted twice.
 		[Fact]
@@ -258,7 +258,7 @@ namespace EatMe.Tests.Jobs
 			}
 		}
 
-		// J20: the Battle page's free-shell button: the video plays to the end and the server grants its shells.
+		// The Battle page's free-shell button: the video plays to the end and the server grants its shells.
 		[Fact]
 		public void TheFreeShellVideoGivesShells()
 		{
@@ -271,7 +271,7 @@ namespace EatMe.Tests.Jobs
 			Assert.False(PopupController<GetFreeShellPopupController>.Instance.isPopupShown);
 		}
 
-		// J20: the shop's video button pays the same reward up to the daily limit; past it the shells stay; the Tapjoy
+		// The shop's video button pays the same reward up to the daily limit; past it the shells stay; the Tapjoy
 		// button opens the offer wall, which closes with nothing earned.
 		[Fact]
 		public void VideoRewardsStopAtTheDailyLimitAndTheOfferWallEarnsNothing()

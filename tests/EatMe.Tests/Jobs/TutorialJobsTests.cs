@@ -57,7 +57,7 @@ namespace EatMe.Tests.Jobs
 			PlayerLoop.RealTime = false;
 			Assert.True(Tutorial.currentState == TutorialState.COMPLETED, Screen);
 			Assert.True(RunUntil(() => InLobby, 20f), Screen);
-			// the J6 test goes on to open this bowl
+			// the lobby tutorial's test goes on to open this bowl
 			BowlGiven = Server.FindAccount(NetServer.INSTANCE.AuthServer.AccountId).Slots.Select(s => s.item.rarity).ToArray();
 			BowlInSlot0 = FishBowlService.Instance.GetBowlRarityForSlot(0);
 		}
@@ -105,7 +105,7 @@ namespace EatMe.Tests.Jobs
 			game.PlayTutorial();
 		}
 
-		// J5: a fresh device starts in the tutorial; each step shows its instruction and moves on as the player does it;
+		// A fresh device starts in the tutorial; each step shows its instruction and moves on as the player does it;
 		// the reward's claim ends in the lobby with the tutorial's bowl in a slot.
 		[Fact]
 		public void TheTutorialRunsItsStepsInOrderAndEndsInTheLobbyWithTheTutorialBowl()
@@ -138,7 +138,7 @@ namespace EatMe.Tests.Jobs
 			return string.Join("\n", lines.Skip(at).TakeWhile((line, i) => i == 0 || line.Length - line.TrimStart().Length > indent));
 		}
 
-		// J6: back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
+		// Back in the lobby the guided callouts start (LobbyTutorialStateNew moved on from NOT_STARTED): a welcome
 		// bubble, then, once it is tapped, a callout on the tutorial bowl's slot; tapping the slot opens the bowl's popup,
 		// where the callouts point at Start unlock and then, once it is tapped, at Open now; the bowl's reward follows.
 		// Then the first quest: its button after the first battle, its introduction in the quest popup, its claim after
@@ -322,7 +322,7 @@ namespace EatMe.Tests.Jobs
 			this.game = game;
 		}
 
-		// J5: Skip shows from the split step on; its popup's Yes ends the tutorial in the same lobby, with the tutorial bowl.
+		// Skip shows from the split step on; its popup's Yes ends the tutorial in the same lobby, with the tutorial bowl.
 		[Fact]
 		public void SkipAndYesEndTheTutorialInTheLobbyWithTheTutorialBowl()
 		{
