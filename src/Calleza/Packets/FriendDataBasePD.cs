@@ -17,7 +17,7 @@ namespace Calleza.Packets
 
 		protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
-			this.id = (long)protocol.ReadLong(buffer);
+			this.id = protocol.ReadLong(buffer);
 			this.facebookId = (string)protocol.ReadString(buffer);
 			this.displayName = (string)protocol.ReadString(buffer);
 			this.online = (bool)protocol.ReadBool(buffer);

@@ -50,7 +50,7 @@ namespace Calleza.Packets
             publicInfo.WritePacketBody(protocol, buffer, pf);
 			int bodyEnd = buffer.Position;
 			buffer.position(sizeIndex);
-			protocol.WriteShort(buffer, (short)(bodyEnd - bodyStart));
+			protocol.WriteShort(buffer, bodyEnd - bodyStart);
 			buffer.position(bodyEnd);
             
 			sizeIndex = buffer.Position;
@@ -60,7 +60,7 @@ namespace Calleza.Packets
 			stats.WritePacketBody(protocol, buffer, pf);
 			bodyEnd = buffer.Position;
 			buffer.position(sizeIndex);
-			protocol.WriteShort(buffer, (short)(bodyEnd - bodyStart));
+			protocol.WriteShort(buffer, bodyEnd - bodyStart);
 			buffer.position(bodyEnd);
 
 			protocol.WriteByte(buffer, (byte)activity);

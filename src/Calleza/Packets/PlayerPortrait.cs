@@ -37,27 +37,27 @@ namespace Calleza.Packets
 			this.googleAdId = protocol.ReadString (buffer);
 			this.country = protocol.ReadString (buffer);
 			this.city = protocol.ReadString (buffer);
-			this.lifeStages = new string[(int)buffer.getShort ()];
+			this.lifeStages = new string[buffer.getShort ()];
 			for (int i = 0; i < this.lifeStages.Length; i++) {
 				this.lifeStages [i] = protocol.ReadString (buffer);
 			}
-			this.categories = new string[(int)buffer.getShort ()];
+			this.categories = new string[buffer.getShort ()];
 			for (int i = 0; i < this.categories.Length; i++) {
 				this.categories [i] = protocol.ReadString (buffer);
 			}
-			this.interests = new string[(int)buffer.getShort ()];
+			this.interests = new string[buffer.getShort ()];
 			for (int i = 0; i < this.interests.Length; i++) {
 				this.interests [i] = protocol.ReadString (buffer);
 			}
-			this.brands_strong = new string[(int)buffer.getShort ()];
+			this.brands_strong = new string[buffer.getShort ()];
 			for (int i = 0; i < this.brands_strong.Length; i++) {
 				this.brands_strong [i] = protocol.ReadString (buffer);
 			}
-			this.brands_medium = new string[(int)buffer.getShort ()];
+			this.brands_medium = new string[buffer.getShort ()];
 			for (int i = 0; i < this.brands_medium.Length; i++) {
 				this.brands_medium [i] = protocol.ReadString (buffer);
 			}
-			this.brands_weak = new string[(int)buffer.getShort ()];
+			this.brands_weak = new string[buffer.getShort ()];
 			for (int i = 0; i < this.brands_weak.Length; i++) {
 				this.brands_weak [i] = protocol.ReadString (buffer);
 			}

@@ -16,11 +16,11 @@ namespace Calleza.Packets
 		protected override void ReadPacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
 			this.EaterId = protocol.ReadShort (buffer);
-			this.newStates = new AbnormalStateType[(int)buffer.getShort ()];
+			this.newStates = new AbnormalStateType[buffer.getShort ()];
 			for (int i = 0; i < this.newStates.Length; i++) {
 				this.newStates [i] = (AbnormalStateType)protocol.ReadEnum (buffer, typeof(AbnormalStateType));
 			}
-			this.removedStates = new AbnormalStateType[(int)buffer.getShort ()];
+			this.removedStates = new AbnormalStateType[buffer.getShort ()];
 			for (int i = 0; i < this.removedStates.Length; i++) {
 				this.removedStates [i] = (AbnormalStateType)protocol.ReadEnum (buffer, typeof(AbnormalStateType));
 			}

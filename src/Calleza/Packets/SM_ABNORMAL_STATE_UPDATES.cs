@@ -14,12 +14,12 @@ namespace Calleza.Packets
 		protected override void ReadPacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
 			this.frameId = protocol.ReadInt (buffer);
-			this.updates = new SM_ABNORMAL_STATE_UPDATE[(int)buffer.getShort ()];
+			this.updates = new SM_ABNORMAL_STATE_UPDATE[buffer.getShort ()];
 			for (int i = 0; i < this.updates.Length; i++) {
-				int num = (int)protocol.ReadShort (buffer);
+				int length = protocol.ReadShort (buffer);
 				int position = buffer.Position;
 				this.updates [i] = (SM_ABNORMAL_STATE_UPDATE)pf.CreatePacket (buffer, null);
-				buffer.position (position + num);
+				buffer.position (position + length);
 			}
 		}
 		protected override void WritePacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

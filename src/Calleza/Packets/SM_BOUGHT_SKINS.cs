@@ -12,12 +12,12 @@ namespace Calleza.Packets
 		}
 		protected override void ReadPacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
-			this.skins = new SM_BOUGHT_SKIN[(int)buffer.getShort ()];
+			this.skins = new SM_BOUGHT_SKIN[buffer.getShort ()];
 			for (int i = 0; i < this.skins.Length; i++) {
-				int num = (int)protocol.ReadShort (buffer);
+				int length = protocol.ReadShort (buffer);
 				int position = buffer.Position;
 				this.skins [i] = (SM_BOUGHT_SKIN)pf.CreatePacket (buffer, null);
-				buffer.position (position + num);
+				buffer.position (position + length);
 			}
 		}
 		protected override void WritePacketData (IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

@@ -18,12 +18,12 @@ namespace Calleza.Packets
 		{
 			this.loginDays = protocol.ReadSByte (buffer);
 			this.mayClaimDay = protocol.ReadSByte (buffer);
-			this.rewards = new FishBowlTemplate[(int)buffer.getShort ()];
+			this.rewards = new FishBowlTemplate[buffer.getShort ()];
 			for (int i = 0; i < this.rewards.Length; i++) {
-				int num = (int)protocol.ReadShort (buffer);
+				int length = protocol.ReadShort (buffer);
 				int position = buffer.Position;
 				this.rewards [i] = (FishBowlTemplate)pf.CreatePacket (buffer, null);
-				buffer.position (position + num);
+				buffer.position (position + length);
 			}
 			this.startDate = protocol.ReadString (buffer);
 			this.endDate = protocol.ReadString (buffer);

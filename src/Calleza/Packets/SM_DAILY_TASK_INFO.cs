@@ -23,10 +23,10 @@ namespace Calleza.Packets
 			this.fishId = protocol.ReadSByte (buffer);
 			this.period = (DailyTaskPeriod)protocol.ReadEnum (buffer, typeof(DailyTaskPeriod));
 			this.type = (DailyTaskType)protocol.ReadEnum (buffer, typeof(DailyTaskType));
-			int num = (int)protocol.ReadShort (buffer);
+			int length = protocol.ReadShort (buffer);
 			int position = buffer.Position;
 			this.reward = (FishBowlTemplate)pf.CreatePacket (buffer, null);
-			buffer.position (position + num);
+			buffer.position (position + length);
 			this.progress = protocol.ReadInt (buffer);
 			this.maxProgress = protocol.ReadInt (buffer);
 		}

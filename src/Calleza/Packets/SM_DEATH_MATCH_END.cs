@@ -25,10 +25,10 @@ namespace Calleza.Packets
 		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
 		{
 			frameId = protocol.ReadInt(buffer);
-			result = new DeathMatchEndEntry[(int)buffer.getShort()];
+			result = new DeathMatchEndEntry[buffer.getShort()];
 			for (int i = 0; i < result.Length; ++i)
 			{
-				var size = (int)protocol.ReadShort(buffer);
+				int size = protocol.ReadShort(buffer);
 				var pos = buffer.Position;
 				result[i] = (DeathMatchEndEntry)pf.CreatePacket(buffer, null);
 				buffer.position(pos+size);

@@ -13,7 +13,7 @@ namespace Calleza.Packets
 
         protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
         {
-            var size = (int)protocol.ReadShort(buffer);
+            int size = protocol.ReadShort(buffer);
             int pos = buffer.Position;
             this.EaterData = (EaterData)pf.CreatePacket(buffer, null);
             buffer.position(pos + size);

@@ -15,18 +15,18 @@ namespace Calleza.Packets
 		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
 		{
 			FrameNumber = protocol.ReadInt(buffer);
-			updatedEaters = new EaterData[(int)buffer.getShort()];
+			updatedEaters = new EaterData[buffer.getShort()];
 			for (int i = 0; i < updatedEaters.Length; ++i)
 			{
-				var size = (int)protocol.ReadShort(buffer);
+				int size = protocol.ReadShort(buffer);
 				var pos = buffer.Position;
 				updatedEaters[i] = (EaterData)pf.CreatePacket(buffer, null);
 				buffer.position(pos+size);
 			}
-			newEaters = new EaterData[(int)buffer.getShort()];
+			newEaters = new EaterData[buffer.getShort()];
 			for (int i = 0; i < newEaters.Length; ++i)
 			{
-				var size = (int)protocol.ReadShort(buffer);
+				int size = protocol.ReadShort(buffer);
 				var pos = buffer.Position;
 				newEaters[i] = (EaterData)pf.CreatePacket(buffer, null);
 				buffer.position(pos+size);

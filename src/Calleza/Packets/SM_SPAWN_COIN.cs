@@ -14,10 +14,10 @@ namespace Calleza.Packets
 		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
 		{
             FrameNumber = protocol.ReadInt(buffer);
-            spawnedCoins = new CoinData[(int)buffer.getShort()];
+            spawnedCoins = new CoinData[buffer.getShort()];
             for (int i = 0; i < spawnedCoins.Length; ++i)
             {
-                var size = (int)protocol.ReadShort(buffer);
+                int size = protocol.ReadShort(buffer);
                 var pos = buffer.Position;
                 spawnedCoins[i] = (CoinData)pf.CreatePacket(buffer, null);
                 buffer.position(pos + size);

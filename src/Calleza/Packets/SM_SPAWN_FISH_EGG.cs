@@ -14,10 +14,10 @@ namespace Calleza.Packets
 		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
 		{
 			FrameNumber = protocol.ReadInt(buffer);
-			spawnedFishEggs = new FishEggData[(int)buffer.getShort()];
+			spawnedFishEggs = new FishEggData[buffer.getShort()];
 			for (int i = 0; i < spawnedFishEggs.Length; ++i)
 			{
-				var size = (int)protocol.ReadShort(buffer);
+				int size = protocol.ReadShort(buffer);
 				var pos = buffer.Position;
 				spawnedFishEggs[i] = (FishEggData)pf.CreatePacket(buffer, null);
 				buffer.position(pos+size);
@@ -37,7 +37,7 @@ namespace Calleza.Packets
 				spawnedFishEggs[i].WritePacketBody(protocol, buffer, pf);
 				var endPos = buffer.Position;
 				buffer.position(sizePos);
-				protocol.WriteShort(buffer, (int)(endPos - startPos));
+				protocol.WriteShort(buffer, endPos - startPos);
 				buffer.position(endPos);
 			}
 		}

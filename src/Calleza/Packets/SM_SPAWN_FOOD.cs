@@ -12,10 +12,10 @@ namespace Calleza.Packets
 
 		protected override void ReadPacketData(BranoVex.Network.IProtocol protocol, ByteBuffer buffer, BranoVex.Network.Packets.IPacketFactory pf)
 		{
-			SpawnedFood = new FoodData[(int)buffer.getShort()];
+			SpawnedFood = new FoodData[buffer.getShort()];
 			for (int i = 0; i < SpawnedFood.Length; ++i)
 			{
-				var size = (int)protocol.ReadShort(buffer);
+				int size = protocol.ReadShort(buffer);
 				var pos = buffer.Position;
 				SpawnedFood[i] = (FoodData)pf.CreatePacket(buffer, null);
 				buffer.position(pos+size);
@@ -34,7 +34,7 @@ namespace Calleza.Packets
 				SpawnedFood[i].WritePacketBody(protocol, buffer, pf);
 				var end = buffer.Position;
 				buffer.position(sizePos);
-				protocol.WriteShort(buffer, (int)(end - start));
+				protocol.WriteShort(buffer, end - start);
 				buffer.position(end);
 			}
 		}

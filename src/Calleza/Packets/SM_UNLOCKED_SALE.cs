@@ -40,7 +40,7 @@ namespace Calleza.Packets
 			sale.WritePacketBody(protocol, buffer, pf);
 			int end = buffer.Position;
 			buffer.position(sizePos);
-			protocol.WriteShort(buffer, (short)(end - start));
+			protocol.WriteShort(buffer, end - start);
 			buffer.position(end);
 		}
 
