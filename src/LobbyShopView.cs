@@ -80,11 +80,11 @@ public class LobbyShopView : MonoBehaviour, IShopView, IGetLobbyTutorialAction
         bubble.SetText(LanguageManager.Instance.GetTextValue("shop_daily_tooltip"));
     }
 
-    private void InitShopItems(LobbyShopItemGrid grid, ProductType type, int num, int startPrice, CurrencyType currency)
+    private void InitShopItems(LobbyShopItemGrid grid, ProductType type, int count, int startPrice, CurrencyType currency)
     {
         List<ShopItem> items = new List<ShopItem>();
 
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < count; ++i)
         {
             ShopItem item = new ShopItem();
             item.ItemId = i;

@@ -158,13 +158,13 @@ namespace EatMe.FishCollection
 
         protected void UpdateEvolveButton(FishSet fishSetSet, int evolutionId)
         {
-            int num = Mathf.Max(FishSetEvolveViewList.Count, fishSetSet.TotalEvolutions);
-            for (int i = 0; i < num; i++)
+            int viewCount = Mathf.Max(FishSetEvolveViewList.Count, fishSetSet.TotalEvolutions);
+            for (int i = 0; i < viewCount; i++)
             {
-                bool flag = i < fishSetSet.TotalEvolutions;
+                bool isEvolution = i < fishSetSet.TotalEvolutions;
                 FishSetEvolveView fishSetEvolveView = GetFishSetEvolveView(i);
-                fishSetEvolveView.SetActive(flag);
-                if (flag)
+                fishSetEvolveView.SetActive(isEvolution);
+                if (isEvolution)
                 {
                     fishSetEvolveView.SetFishData(fishSetSet.GetEvolutionInfo(i), fishSetSet.ActiveSkinId);
                     fishSetEvolveView.SetSelected(evolutionId == i);

@@ -66,16 +66,16 @@ namespace EatMe.Tutorial
 		{
 			ClearFishs();
 			Camera mainCamera = Singleton<TutorialStateService>.Instance.GetMainCamera();
-			Vector3 vector = mainCamera.ScreenToWorldPoint(Vector3.zero);
-			Vector3 vector2 = mainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
-			float num = Mathf.Abs(vector2.x - vector.x);
-			float num2 = Mathf.Abs(vector2.y - vector.y);
+			Vector3 bottomLeft = mainCamera.ScreenToWorldPoint(Vector3.zero);
+			Vector3 topRight = mainCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
+			float viewWidth = Mathf.Abs(topRight.x - bottomLeft.x);
+			float viewHeight = Mathf.Abs(topRight.y - bottomLeft.y);
 			for (int i = 0; i < TOTAL_FISHES_TO_SPAWN; i++)
 			{
-				float num3 = Random.Range(0f - num / 2f, num / 2f);
-				float num4 = Random.Range(0f - num2 / 2f, num2 / 2f);
-				float x = ((!(num3 < 0f)) ? (vector2.x + num3) : (vector.x + num3));
-				float y = ((!(num4 < 0f)) ? (vector2.y + num4) : (vector.y + num4));
+				float offsetX = Random.Range(0f - viewWidth / 2f, viewWidth / 2f);
+				float offsetY = Random.Range(0f - viewHeight / 2f, viewHeight / 2f);
+				float x = ((!(offsetX < 0f)) ? (topRight.x + offsetX) : (bottomLeft.x + offsetX));
+				float y = ((!(offsetY < 0f)) ? (topRight.y + offsetY) : (bottomLeft.y + offsetY));
 				int hairId = 100;
 				Vector3 position = new Vector3(x, y);
 				string name = FAKE_GAME_FISH_NAMES[i];

@@ -287,18 +287,18 @@ namespace EatMe.Tutorial
 
 		private void UpdateScale()
 		{
-			float num = MIN_SCALE_OF_FISH + (float)FoodCount * SCALE_PER_FOOD_COUNT;
+			float scale = MIN_SCALE_OF_FISH + (float)FoodCount * SCALE_PER_FOOD_COUNT;
 			if (IsPlayerFish)
 			{
-				num = Mathf.Min(MAX_SCALE_OF_FISH, num);
+				scale = Mathf.Min(MAX_SCALE_OF_FISH, scale);
 			}
-			base.transform.localScale = Vector3.one * num;
+			base.transform.localScale = Vector3.one * scale;
 			if (tail != null)
 			{
-				tail.startWidth = num * 2.5f;
-				tail.time = 0.3f * num;
+				tail.startWidth = scale * 2.5f;
+				tail.time = 0.3f * scale;
 			}
-			bubbleParticleSize.SetParticleSize(num * 0.5f);
+			bubbleParticleSize.SetParticleSize(scale * 0.5f);
 		}
 
 		private void ShowDamageFlashEffect()
@@ -385,8 +385,8 @@ namespace EatMe.Tutorial
 
 		public int Compare(TutorialFishController next)
 		{
-			int num = FoodCount.CompareTo(next.FoodCount);
-			return (num == 0) ? EaterId.CompareTo(next.EaterId) : num;
+			int byFood = FoodCount.CompareTo(next.FoodCount);
+			return (byFood == 0) ? EaterId.CompareTo(next.EaterId) : byFood;
 		}
 
 		private void AllowRegroup()
