@@ -18,9 +18,9 @@ namespace Calleza.Packets
 		protected override void ReadPacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)
 		{
 			this.id = protocol.ReadLong(buffer);
-			this.facebookId = (string)protocol.ReadString(buffer);
-			this.displayName = (string)protocol.ReadString(buffer);
-			this.online = (bool)protocol.ReadBool(buffer);
+			this.facebookId = protocol.ReadString(buffer);
+			this.displayName = protocol.ReadString(buffer);
+			this.online = protocol.ReadBool(buffer);
 		}
 
 		protected override void WritePacketData(IProtocol protocol, ByteBuffer buffer, IPacketFactory pf)

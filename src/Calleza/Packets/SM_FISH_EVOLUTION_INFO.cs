@@ -78,9 +78,7 @@ namespace Calleza.Packets
 
 		public int GetCostToSpeedupBreeding()
 		{
-			int cost = Singleton<FishCollectionService>.Instance.GetCostToSpeedupBreeding(this.TimeRemainingMs);
-			
-			return cost;
+			return Singleton<FishCollectionService>.Instance.GetCostToSpeedupBreeding(this.TimeRemainingMs);
 		}
 		
 		public bool HasEnoughToSpeedupBreeding(out int cost)
@@ -110,9 +108,9 @@ namespace Calleza.Packets
 			for (int i = 0; i < unlockCosts.Length; i++)
 			{
 				int itemLength = protocol.ReadShort(buffer);
-				int pos2 = buffer.Position;
+				int itemStart = buffer.Position;
 				unlockCosts[i] = (SM_ITEM_INFO)pf.CreatePacket(buffer);
-				buffer.position(pos2 + itemLength);
+				buffer.position(itemStart + itemLength);
 			}
 
 			fishState = (FishEvolutionState)protocol.ReadEnum(buffer, typeof(FishEvolutionState));
