@@ -75,7 +75,7 @@ namespace EatMe.Skills
 
 		void LoadBlowUpEffect()
 		{
-			_blowUpEffect = (GameObject)GameObject.Instantiate(Singleton<ServiceSkills>.Instance.GetSkillPrefabObject(SkillType.ToString()));
+			_blowUpEffect = GameObject.Instantiate(Singleton<ServiceSkills>.Instance.GetSkillPrefabObject(SkillType.ToString()));
 			_blowUpEffect.transform.SetParent(FishController.fishView);
 			_blowUpEffect.transform.localPosition = Vector3.zero;
 			_blowUpEffect.transform.localScale = Vector3.one;

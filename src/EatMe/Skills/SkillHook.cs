@@ -57,15 +57,15 @@ namespace EatMe.Skills
             base.RemoveSkillEffectActivatedByOtherFish();
         }
 
-        void ShowHookMiniExpolsion(bool flag)
+        void ShowHookMiniExpolsion(bool show)
         {
             if (_HookMiniExpolsion == null)
             {
                 LoadHookMiniExpolsion();
             }
 
-            _HookMiniExpolsion.SetActive(flag);
-            if (flag)
+            _HookMiniExpolsion.SetActive(show);
+            if (show)
             {
                 _HookMiniExpolsionAnimator.Play("HookMiniExplosion");
             }
@@ -73,7 +73,7 @@ namespace EatMe.Skills
 
         void LoadHookMiniExpolsion()
         {
-            _HookMiniExpolsion = (GameObject)GameObject.Instantiate(Singleton<ServiceSkills>.Instance.GetSkillPrefabObject(SkillType.ToString()));
+            _HookMiniExpolsion = GameObject.Instantiate(Singleton<ServiceSkills>.Instance.GetSkillPrefabObject(SkillType.ToString()));
             
             _HookMiniExpolsion.transform.SetParent(FishController.fishView.transform.parent, false);
             _HookMiniExpolsion.transform.SetAsLastSibling();

@@ -188,9 +188,9 @@ namespace EatMe.Tutorial
             TitleText.text = LanguageManager.Instance.GetTextValue(string.Format(TITLE_FORMAT, page_id));
         }
 
-        void ShowOKButton(bool flag)
+        void ShowOKButton(bool show)
         {
-            OkBtn.gameObject.SetActive(flag);
+            OkBtn.gameObject.SetActive(show);
         }
 
         public void Show(SM_FISH_EVOLUTION_INFO evo)

@@ -63,7 +63,7 @@ namespace EatMe.Tutorial
 		{
 			get
 			{
-				return (float)MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.FoodCount;
+				return MonoSingleton<TutorialWorldService>.Instance.PlayerParentFish.FoodCount;
 			}
 		}
 

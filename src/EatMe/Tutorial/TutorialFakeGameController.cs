@@ -114,8 +114,7 @@ namespace EatMe.Tutorial
 
 		private void ClearFishs()
 		{
-			List<TutorialFishController> list = computerFishs.ToList();
-			list.ForEach(delegate(TutorialFishController fish)
+			computerFishs.ToList().ForEach(delegate(TutorialFishController fish)
 			{
 				OnRemoveFish(fish);
 				MonoSingleton<TutorialFishSpawner>.Instance.RemoveFish(fish);
@@ -156,12 +155,11 @@ namespace EatMe.Tutorial
 			{
 				OnEnd();
 			}
-			List<int> list = computerEatFishControllers.Keys.ToList();
-			foreach (int item in list)
+			foreach (int eaterId in computerEatFishControllers.Keys.ToList())
 			{
-				if (computerEatFishControllers.ContainsKey(item))
+				if (computerEatFishControllers.ContainsKey(eaterId))
 				{
-					computerEatFishControllers[item].MainUpdate();
+					computerEatFishControllers[eaterId].MainUpdate();
 				}
 			}
 		}

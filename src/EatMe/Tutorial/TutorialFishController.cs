@@ -115,8 +115,8 @@ namespace EatMe.Tutorial
 		{
 			get
 			{
-				float f = (float)Math.PI / 180f * fishView.localEulerAngles.z;
-				return new Vector3(Mathf.Cos(f), Mathf.Sin(f));
+				float radians = (float)Math.PI / 180f * fishView.localEulerAngles.z;
+				return new Vector3(Mathf.Cos(radians), Mathf.Sin(radians));
 			}
 		}
 
@@ -124,7 +124,7 @@ namespace EatMe.Tutorial
 		{
 			get
 			{
-				return ((!isSplitting) ? (speed - Mathf.Min(9f, (float)FoodCount * SCALE_PER_FOOD_COUNT)) : (speed * 2f)) * speedMultiplier;
+				return ((!isSplitting) ? (speed - Mathf.Min(9f, FoodCount * SCALE_PER_FOOD_COUNT)) : (speed * 2f)) * speedMultiplier;
 			}
 		}
 
@@ -247,8 +247,8 @@ namespace EatMe.Tutorial
 		{
 			if (moveDistance > 0.1f)
 			{
-				Vector3 rhs = faceDirection * moveSpeed * Time.deltaTime;
-				base.transform.position += ((!(rhs.magnitude < moveDistance)) ? (faceDirection * moveDistance) : rhs);
+				Vector3 step = faceDirection * moveSpeed * Time.deltaTime;
+				base.transform.position += ((!(step.magnitude < moveDistance)) ? (faceDirection * moveDistance) : step);
 				animationController.PlaySwimmingAnimation();
 			}
 			else
@@ -287,7 +287,7 @@ namespace EatMe.Tutorial
 
 		private void UpdateScale()
 		{
-			float scale = MIN_SCALE_OF_FISH + (float)FoodCount * SCALE_PER_FOOD_COUNT;
+			float scale = MIN_SCALE_OF_FISH + FoodCount * SCALE_PER_FOOD_COUNT;
 			if (IsPlayerFish)
 			{
 				scale = Mathf.Min(MAX_SCALE_OF_FISH, scale);

@@ -57,8 +57,8 @@ namespace EatMe.Tutorial
 		{
 			if (moveDistance > 0.1f)
 			{
-				Vector3 rhs = moveDirection * speed * Time.deltaTime;
-				base.transform.position += ((!(moveDistance > rhs.magnitude)) ? (moveDirection * moveDistance) : rhs);
+				Vector3 step = moveDirection * speed * Time.deltaTime;
+				base.transform.position += ((!(moveDistance > step.magnitude)) ? (moveDirection * moveDistance) : step);
 			}
 			else
 			{

@@ -194,12 +194,12 @@ namespace EatMe.Tutorial
         {
             for (int i = 0; i < count; i++)
             {
-                var tmp = new FoodData
+                var foodData = new FoodData
                 {
                     FoodId = ++LastFoodId,
                     Position = ConvertVector2(RandomPosition())
                 };
-                var controller = CreateFoodParticle(tmp);
+                var controller = CreateFoodParticle(foodData);
 
                 if (LastFoodId >= Int16.MaxValue)
                     LastFoodId = short.MinValue;

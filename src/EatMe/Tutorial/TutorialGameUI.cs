@@ -159,8 +159,8 @@ namespace EatMe.Tutorial
             int ceilSec = Mathf.FloorToInt(sec);
 
             var min = Mathf.Floor(sec / 60f);
-            var tmp = Mathf.Floor(sec % 60f);
-            timerText.text = string.Format("{0:00}:{1:00}", min, tmp);
+            var remainderSec = Mathf.Floor(sec % 60f);
+            timerText.text = string.Format("{0:00}:{1:00}", min, remainderSec);
 
             timerText.color = currentTimeLeftInSec <= 10 ? Color.red : Color.white;
 

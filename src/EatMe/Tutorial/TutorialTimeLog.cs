@@ -20,11 +20,11 @@ namespace EatMe.Tutorial {
         }
 
         public void SetData (string data) {
-            string[] arry = data.Split('|');
-            startTime = long.Parse(arry[1]);
-            endTime = long.Parse(arry[2]);
-            pauseTimer = long.Parse(arry[3]);
-            lastLeaveTime = long.Parse(arry[4]);
+            string[] fields = data.Split('|');
+            startTime = long.Parse(fields[1]);
+            endTime = long.Parse(fields[2]);
+            pauseTimer = long.Parse(fields[3]);
+            lastLeaveTime = long.Parse(fields[4]);
         }
 
         public void Load () {

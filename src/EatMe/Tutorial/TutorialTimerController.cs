@@ -23,7 +23,7 @@ namespace EatMe.Tutorial {
         public override TutorialState state => TutorialState.TIMER;
         public override bool isCompleted => currentStep == Step.COMPLETED;
 
-        float endTime => 30 - timeDuration;
+        float endTime => startTime - timeDuration;
 
         public override void OnStart () {
             MonoSingleton<TutorialUI>.Instance.SetHeader(LanguageManager.Instance.GetTextValue("TutorialTimerHeader"));

@@ -13,7 +13,7 @@ namespace EatMe.UI
 
         public virtual void ShowPage(bool active)
         {
-            canvasGroup.alpha = (float) (active ? 1 : 0);
+            canvasGroup.alpha = (active ? 1 : 0);
             canvasGroup.interactable = active;
             canvasGroup.blocksRaycasts = active;
         }

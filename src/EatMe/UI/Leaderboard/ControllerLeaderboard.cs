@@ -38,9 +38,9 @@ namespace EatMe.UI.Leaderboard {
 
 		private VerticalLayoutGroup layoutGroup;
 
-		static readonly Color32 FirstPosition = (Color32)new Color(248f / 255, 189f / 255, 108f / 255);
-		static readonly Color32 SecondPosition = (Color32)new Color(177f / 255, 187f / 255, 200f / 255);
-		static readonly Color32 ThirdPosition = (Color32)new Color(174f / 255, 89f / 255, 58f / 255);
+		static readonly Color32 FirstPosition = new Color(248f / 255, 189f / 255, 108f / 255);
+		static readonly Color32 SecondPosition = new Color(177f / 255, 187f / 255, 200f / 255);
+		static readonly Color32 ThirdPosition = new Color(174f / 255, 89f / 255, 58f / 255);
 
         private Color32 MyRecordDefaultColor;
 		private Color32 OpenLeaderbordDefaultColor;
@@ -54,8 +54,8 @@ namespace EatMe.UI.Leaderboard {
 			ImgShowLeaderboard = ButtonShowLeaderboard.GetComponent<Image>();
 			ClearLeaderboard();
 
-            OpenLeaderbordDefaultColor = (Color32)ImgShowLeaderboard.color;
-            MyRecordDefaultColor = (Color32) myRecord.Background.color;
+            OpenLeaderbordDefaultColor = ImgShowLeaderboard.color;
+            MyRecordDefaultColor = myRecord.Background.color;
 		}
 
 	    public override void Enable()
