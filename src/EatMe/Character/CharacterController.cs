@@ -516,7 +516,7 @@ namespace EatMe.Character {
         }
 
         private void SetTargetMovementPosition(Vector2 position, Vector3 velocity) {
-            TargetMovementPosition = (Vector3)position;
+            TargetMovementPosition = position;
             startMoveTime = Time.time;
             if (velocity.magnitude != 0) {
                 TargetMovementPosition += (velocity * 60f * GameDataContainer.WorldData.FrameDuration);
@@ -537,7 +537,7 @@ namespace EatMe.Character {
 
         public void EatSeaWeed() {
             if (shockEffect == null) {
-                shockEffect = (GameObject)Instantiate(electricEffectPrefab);
+                shockEffect = Instantiate(electricEffectPrefab);
                 shockEffect.transform.SetParent(transform);
                 shockEffect.transform.localPosition = Vector3.zero;
 
@@ -727,8 +727,7 @@ namespace EatMe.Character {
         }
 
         public bool CanGetTrapped() {
-            bool result = Mathf.Abs(targetScale) >= GameDataContainer.WorldData.SeaWeedAffectingRadius;
-            return result;
+            return Mathf.Abs(targetScale) >= GameDataContainer.WorldData.SeaWeedAffectingRadius;
         }
 
         public void ResumeMovement() {
@@ -965,17 +964,17 @@ namespace EatMe.Character {
         }
 
         void ActivateDanceParty(bool isMyPlayerCaster, SM_AREA_SKILL_CAST skillCastPacket, CharacterController caster) {
-            var solarFlare = (skills.Find(s => s.SkillType == SkillType.DANCE_PARTY) ?? gameObject.AddComponent<SkillDanceParty>()) as SkillDanceParty;
+            var danceParty = (skills.Find(s => s.SkillType == SkillType.DANCE_PARTY) ?? gameObject.AddComponent<SkillDanceParty>()) as SkillDanceParty;
 
             var skillCooldownInSec = ServiceSkills.Instance.GetSkillCooldownInSeconds(SkillType.DANCE_PARTY);
 
             if (skillCastPacket != null)
-                solarFlare.SetSkillData(caster, isMyPlayerCaster, skillCastPacket.radius, skillCooldownInSec);
+                danceParty.SetSkillData(caster, isMyPlayerCaster, skillCastPacket.radius, skillCooldownInSec);
             else
-                solarFlare.SetSkillData(caster, false, 0f, skillCooldownInSec);
+                danceParty.SetSkillData(caster, false, 0f, skillCooldownInSec);
 
-            solarFlare.ActivateSkill();
-            skills.Add(solarFlare);
+            danceParty.ActivateSkill();
+            skills.Add(danceParty);
         }
 
         void ActivateConfusion(bool isMyPlayerCaster, SM_SKILL_CAST skillCastPacket, CharacterController caster) {

@@ -54,9 +54,9 @@ namespace EatMe.Character
         {
             if (enteredFishs.ContainsValue(fish))
             {
-                var data = enteredFishs.FirstOrDefault(item => item.Value.EaterId == fish.EaterId);
+                var entry = enteredFishs.FirstOrDefault(item => item.Value.EaterId == fish.EaterId);
 
-                RemoveFish(data.Key);
+                RemoveFish(entry.Key);
             }
         }
 
@@ -72,13 +72,13 @@ namespace EatMe.Character
 
         public TutorialFishController GetNearestFish()
         {
-            var list = enteredFishs.Values.Where(fish => myFish.FoodCount >= fish.FoodCount * 1.1f).ToList();
+            var smallerFishes = enteredFishs.Values.Where(fish => myFish.FoodCount >= fish.FoodCount * 1.1f).ToList();
 
-            list.RemoveAll((fish) => fish == null);
+            smallerFishes.RemoveAll((fish) => fish == null);
 
             // 리스트에서 제일 가까운 물고기를 반환
 
-            list.Sort((TutorialFishController a, TutorialFishController b) =>
+            smallerFishes.Sort((TutorialFishController a, TutorialFishController b) =>
             {
                 var distanceA = Vector3.Distance(a.transform.position, myFish.transform.position);
 
@@ -87,7 +87,7 @@ namespace EatMe.Character
                 return distanceA.CompareTo(distanceB);
             });
 
-            return list.FirstOrDefault();
+            return smallerFishes.FirstOrDefault();
         }
     }
 }

@@ -55,9 +55,9 @@ namespace EatMe.Character
         {
             if (enteredFishs.ContainsValue(fish))
             {
-                var data = enteredFishs.FirstOrDefault(item => item.Value.EaterId == fish.EaterId);
+                var entry = enteredFishs.FirstOrDefault(item => item.Value.EaterId == fish.EaterId);
 
-                RemoveFish(data.Key);
+                RemoveFish(entry.Key);
             }
         }
 
@@ -75,11 +75,11 @@ namespace EatMe.Character
         {
             // 자기몸에 + 10% 더 큰 물고기를 리스트에서 반환
 
-            var list = enteredFishs.Values.Where(fish => fish.FoodCount >= myFish.FoodCount * 1.1f).ToList();
+            var biggerFishes = enteredFishs.Values.Where(fish => fish.FoodCount >= myFish.FoodCount * 1.1f).ToList();
 
             // 리스트에서 제일 가까운 물고기를 반환
 
-            list.Sort((TutorialFishController a, TutorialFishController b) =>
+            biggerFishes.Sort((TutorialFishController a, TutorialFishController b) =>
             {
                 var distanceA = Vector3.Distance(a.transform.position, myFish.transform.position);
 
@@ -88,7 +88,7 @@ namespace EatMe.Character
                 return distanceA.CompareTo(distanceB);
             });
 
-            return list.FirstOrDefault();
+            return biggerFishes.FirstOrDefault();
         }
     }
 }

@@ -98,8 +98,8 @@ namespace EatMe.FishBowl
 			if(currentAnimation != animationName)
 			{
 				currentAnimation = animationName;
-				TrackEntry te = spineGraphic.AnimationState.SetAnimation(0, animationName.ToString(), animationName == FishBowlAnimation.Idle || animationName == FishBowlAnimation.Open_Idle);
-				te.Complete += OnAnimationComplete;
+				TrackEntry trackEntry = spineGraphic.AnimationState.SetAnimation(0, animationName.ToString(), animationName == FishBowlAnimation.Idle || animationName == FishBowlAnimation.Open_Idle);
+				trackEntry.Complete += OnAnimationComplete;
 			}
 		}
 

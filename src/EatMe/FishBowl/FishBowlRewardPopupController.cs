@@ -75,26 +75,26 @@ namespace EatMe.FishBowl
             GenericPopupController popup = PopupController<GenericPopupController>.Instance;
             string popupTitle = LanguageManager.Instance.GetTextValue("PWF_Popup_Title");
             string popupDescription = LanguageManager.Instance.GetTextValue("PWF_Popup_Msg");
-            GenericButtonData popupButtonData1 = new GenericButtonData {
+            GenericButtonData facebookButtonData = new GenericButtonData {
                 color = ButtonColor.FACEBOOK,
                 text = LanguageManager.Instance.GetTextValue("PWF_Popup_FB"),
                 callback = LoginService.Instance.ConnectToFacebook
             };
-            GenericButtonData popupButtonData2 = new GenericButtonData {
+            GenericButtonData googleButtonData = new GenericButtonData {
                 color = ButtonColor.GOOGLE,
                 text = LanguageManager.Instance.GetTextValue("PWF_Popup_GP"),
                 callback = LoginService.Instance.LoginToSocialPlatform
             };
-            GenericButtonData popupButtonData3 = new GenericButtonData {
+            GenericButtonData notNowButtonData = new GenericButtonData {
                 color = ButtonColor.GRAY,
                 text = LanguageManager.Instance.GetTextValue("PWF_Popup_NotNow")
             };
             popup.ShowPopup(
                 popupTitle,
                 popupDescription,
-                popupButtonData1,
-                popupButtonData2,
-                popupButtonData3
+                facebookButtonData,
+                googleButtonData,
+                notNowButtonData
             );
         }
     }

@@ -150,7 +150,7 @@ namespace EatMe.FishBowl
                     PopupController<FishBowlRewardPopupController>.Instance.Show(fishBowlRewardDatas, fishBowlTemplate.rarity);
                 }
 
-                if (openBowlResponse.slotId >= (sbyte) 0 && openBowlResponse.slotId < (sbyte) 4)
+                if (openBowlResponse.slotId >= 0 && openBowlResponse.slotId < 4)
                 {
                     Singleton<ServicePushNotification>.Instance.CancelLocalNotification(GetNotificationAlias(openBowlResponse.slotId));
                 }

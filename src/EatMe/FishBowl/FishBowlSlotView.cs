@@ -192,8 +192,7 @@ namespace EatMe.FishBowl
 
 		protected void SetTime(int time)
 		{
-			string timeString = GetTimeString(time);
-			lockedTimeText.text = timeString;
+			lockedTimeText.text = GetTimeString(time);
 		}
 
 		protected void SetDirectOpenCost(int cost)

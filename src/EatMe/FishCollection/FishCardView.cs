@@ -237,7 +237,7 @@ namespace EatMe.FishCollection {
 
         protected void UpdateLevelBar(short currentCards, short targetCards)
         {
-            float fill = targetCards > 0 ? ((float)currentCards / (float)targetCards) : 0f;
+            float fill = targetCards > 0 ? ((float)currentCards / targetCards) : 0f;
             canLevelUp = (targetCards > 0) && (currentCards >= targetCards);
             
             this.expBar.fillAmount = Mathf.Clamp01(fill);

@@ -61,10 +61,10 @@ namespace EatMe.FishCollection
             {
                 return SkillAttributesViewList[i];
             }
-            SkillAttributesView obj =
+            SkillAttributesView attributesView =
                 GameObjectUtil.InstantiatePrefabInChildren(SkillAttributesViewGrid, SkillAttributesViewPrefab);
-            SkillAttributesViewList.Add(obj);
-            return obj;
+            SkillAttributesViewList.Add(attributesView);
+            return attributesView;
         }
 
         protected void UpdateSkillAttributesView()

@@ -152,8 +152,7 @@ namespace EatMe.FishCollection
         protected void UpdateLevelAndBonusProcessBar(FishSet fishSetSet)
         {
             BonusLevelText.text = fishSetSet.Level.ToString();
-            float processBarAmount = Mathf.Clamp01((float)fishSetSet.Exp / (float)fishSetSet.ExpToNextLevelCost);
-            BonusProcessBarAmount.fillAmount = processBarAmount;
+            BonusProcessBarAmount.fillAmount = Mathf.Clamp01((float)fishSetSet.Exp / fishSetSet.ExpToNextLevelCost);
         }
 
         protected void UpdateEvolveButton(FishSet fishSetSet, int evolutionId)

@@ -337,7 +337,7 @@ namespace EatMe.FishCollection
         {
             id %= MAX_SHOWING_OBJ;
             if (id < 0)
-                id = (7 + id);
+                id = (MAX_SHOWING_OBJ + id);
             return id;
         }
 

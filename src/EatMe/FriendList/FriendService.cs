@@ -513,8 +513,8 @@ namespace EatMe.FriendList
 			Debug.Log("Sending friend invite to server to friend count " + friendIds.Length);
 			foreach (long friendId in friendIds)
 			{
-				FriendData f = friendsList.Find(f0 => f0.PlayerId == friendId);
-				f.HasNotifiedInLast24h = true;
+				FriendData friend = friendsList.Find(f0 => f0.PlayerId == friendId);
+				friend.HasNotifiedInLast24h = true;
 				UpdateInviteTime(friendId);
 			}
 
@@ -618,10 +618,10 @@ namespace EatMe.FriendList
         {
 			var potentialFriends = gameOver.result.Where(r => (!r.isBot && !friendsList.Exists(f => f.PlayerId == r.ownerId) && r.ownerId != GameDataContainer.PlayerData.PlayerId)).ToArray();
 
-			int ind = UnityEngine.Random.Range(0, potentialFriends.Length - 1); // -1 to reserve the last slot
-			if (ind >= 0 && ind < potentialFriends.Length)
+			int randomIndex = UnityEngine.Random.Range(0, potentialFriends.Length - 1); // -1 to reserve the last slot
+			if (randomIndex >= 0 && randomIndex < potentialFriends.Length)
 			{
-				lastGameRandomFriendToInvite = potentialFriends[ind];
+				lastGameRandomFriendToInvite = potentialFriends[randomIndex];
 			}
 			else
 			{

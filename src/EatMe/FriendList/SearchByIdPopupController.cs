@@ -23,8 +23,7 @@ namespace EatMe.FriendList
         private void TrySearchForPlayer(string playerIdStr)
         {
             long id;
-            var success = long.TryParse(playerIdStr, out id);
-            if(success)
+            if(long.TryParse(playerIdStr, out id))
             {
                 Singleton<ProfileService>.Instance.RequestProfileInfo(id, OnReceivedProfileInfo, OnRecieveProfileNotExistInfo);
             }

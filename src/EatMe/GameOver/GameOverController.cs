@@ -118,10 +118,10 @@ namespace EatMe.GameOver
 
             View.SetVideoButton(MonoSingleton<AdsService>.Instance.RewardableVideoAdReady);
             int pos = 0;
-            foreach (var r in results) {
+            foreach (var playerResult in results) {
                 pos++;
 
-                var stats = new PlayerResultStats(pos, r, MonoSingleton<WorldService>.Instance.FishLevel, MonoSingleton<WorldService>.Instance.FishExp);
+                var stats = new PlayerResultStats(pos, playerResult, MonoSingleton<WorldService>.Instance.FishLevel, MonoSingleton<WorldService>.Instance.FishExp);
                 if (stats.IsMyPlayer)
                 {
                     shouldDelayGameOver = SetupMyPlayerStats(packet, stats);

@@ -254,20 +254,20 @@ namespace EatMe.GameOver
             {
                 for (int i = 0; i < Screens; i++)
                 {
-                    scrollRect.horizontalNormalizedPosition = (float)i / (float)(Screens - 1);
+                    scrollRect.horizontalNormalizedPosition = (float)i / (Screens - 1);
 
-                    ResultContentView obj = GetResultContentView();
+                    ResultContentView resultView = GetResultContentView();
 
-                    obj.RegisterListeners(UpdatePosition, PlayerStatsView, OnRequestProfile);
+                    resultView.RegisterListeners(UpdatePosition, PlayerStatsView, OnRequestProfile);
 
-                    OnCurrentPositionChanged += obj.OnPositionChanged;
-                    obj.SetParameters(i, results[i]);
+                    OnCurrentPositionChanged += resultView.OnPositionChanged;
+                    resultView.SetParameters(i, results[i]);
 
                     positionsList.Add(ScreensContainer.localPosition);
                     if (results[i].IsMyPlayer)
                     {
                         MyPosition = i;
-                        obj.PlayStatsAnimation();
+                        resultView.PlayStatsAnimation();
                     }
                     StartingScreen = 0;
                 }
@@ -296,15 +296,15 @@ namespace EatMe.GameOver
         //This is called after the GameStatsView subview has appeared
         private void OnShowGameOverStatsSubView()
         {
-            GameObject obj;
+            GameObject effectObject;
             if (MyPosition == 0)
             {
                 if (GoldEffect == null)
                 {
-                    obj = GameObject.Instantiate(GoldEffectPrefab);
-                    obj.transform.SetParent(UIParticalCamera);
-                    obj.transform.localPosition = new Vector3(0, 0, 10);
-                    GoldEffect = obj.GetComponent<MedalEffects>();
+                    effectObject = GameObject.Instantiate(GoldEffectPrefab);
+                    effectObject.transform.SetParent(UIParticalCamera);
+                    effectObject.transform.localPosition = new Vector3(0, 0, 10);
+                    GoldEffect = effectObject.GetComponent<MedalEffects>();
                 }
                 GoldEffect.PlayActive(true);
             }
@@ -313,10 +313,10 @@ namespace EatMe.GameOver
             {
                 if (SilverEffect == null)
                 {
-                    obj = GameObject.Instantiate(SilverEffectPrefab);
-                    obj.transform.SetParent(UIParticalCamera);
-                    obj.transform.localPosition = new Vector3(0, 0, 10);
-                    SilverEffect = obj.GetComponent<MedalEffects>();
+                    effectObject = GameObject.Instantiate(SilverEffectPrefab);
+                    effectObject.transform.SetParent(UIParticalCamera);
+                    effectObject.transform.localPosition = new Vector3(0, 0, 10);
+                    SilverEffect = effectObject.GetComponent<MedalEffects>();
                 }
                 SilverEffect.PlayActive(true);
             }
@@ -325,10 +325,10 @@ namespace EatMe.GameOver
             {
                 if (BronzeEffect == null)
                 {
-                    obj = GameObject.Instantiate(BronzeEffectPrefab);
-                    obj.transform.SetParent(UIParticalCamera);
-                    obj.transform.localPosition = new Vector3(0, 0, 10);
-                    BronzeEffect = obj.GetComponent<MedalEffects>();
+                    effectObject = GameObject.Instantiate(BronzeEffectPrefab);
+                    effectObject.transform.SetParent(UIParticalCamera);
+                    effectObject.transform.localPosition = new Vector3(0, 0, 10);
+                    BronzeEffect = effectObject.GetComponent<MedalEffects>();
                 }
                 BronzeEffect.PlayActive(true);
 
@@ -394,7 +394,7 @@ namespace EatMe.GameOver
         public void StartScreen()
         {
 
-            scrollRect.horizontalNormalizedPosition = (float)(StartingScreen - 1) / (float)(Screens - 1);
+            scrollRect.horizontalNormalizedPosition = (float)(StartingScreen - 1) / (Screens - 1);
             prevPos = 0;
             UpdatePosition(StartingScreen);
             CalculateDistanceAndUpdatePosition();

@@ -58,9 +58,9 @@ namespace EatMe.GameOver
 			Singleton<GameOverController>.Instance.ShowGameOver(packet);
 			Singleton<GameStateService>.Instance.ChangeCanvasRenderModeToCamera();
 
-			var tm = packet.result.FirstOrDefault(r => r.ownerId == GameDataContainer.PlayerData.PlayerId);
-			if (tm != null)
-				Singleton<PlayerGameDataService>.Instance.UpdateTrophies(tm.trophies,
+			var myResult = packet.result.FirstOrDefault(r => r.ownerId == GameDataContainer.PlayerData.PlayerId);
+			if (myResult != null)
+				Singleton<PlayerGameDataService>.Instance.UpdateTrophies(myResult.trophies,
 					MonoSingleton<ConfigService>.Instance.GetConfigBool(ConfigNames.BATTLE_TOURAMENT_MODE));
 
 			lastDeathMatchEndPacket = null;

@@ -82,19 +82,19 @@ namespace EatMe.Leaderboard
             
             for (int i = 0; i < top3RankItems.Length; i++)
             {
-                var flag = i < arr.Length;
-                top3RankItems[i].gameObject.SetActive(flag);
-                if (flag)
+                var hasItem = i < arr.Length;
+                top3RankItems[i].gameObject.SetActive(hasItem);
+                if (hasItem)
                 {
                     UpdateItem(top3RankItems[i], arr[i]);
                 }
             }
 
-            var lst = arr.ToList();
-            var lenOfTop = Mathf.Min(3, lst.Count);
-            lst.RemoveRange(0, lenOfTop);
+            var otherItems = arr.ToList();
+            var lenOfTop = Mathf.Min(3, otherItems.Count);
+            otherItems.RemoveRange(0, lenOfTop);
             
-            base.UpdateGrid(lst.ToArray());
+            base.UpdateGrid(otherItems.ToArray());
         }
 
         protected override void SetItemActive(LobbyLeaderboardRankItemView item, bool flag)

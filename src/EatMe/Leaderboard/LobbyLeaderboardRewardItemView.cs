@@ -97,8 +97,8 @@ namespace EatMe.Leaderboard {
 			int amt = 0;
 			string rewardName;
 			if (isGoldAndDia) {
-				var r = rewardInfo.reward.rewards.FirstOrDefault(x => x.type == FishBowlRewardType.GOLDS || x.type == FishBowlRewardType.PREMIUM_CURRENCY);
-				amt = r.max;
+				var currencyReward = rewardInfo.reward.rewards.FirstOrDefault(x => x.type == FishBowlRewardType.GOLDS || x.type == FishBowlRewardType.PREMIUM_CURRENCY);
+				amt = currencyReward.max;
 				rewardName = rewardType == ProductType.GOLDS ? LanguageManager.Instance.GetTextValue("FishBowlReward_GoldTitle") : LanguageManager.Instance.GetTextValue("FishBowlReward_ShellTitle");
 			} else {
 				amt = 1;
@@ -113,14 +113,14 @@ namespace EatMe.Leaderboard {
 		}
 
 		void OnClick() {
-			var lla = new LobbyTutorialAction(bubbleViewData, bubbleText);
-			Singleton<TooltipService>.Instance.ShowTooltip(lla, null);
+			var tooltipAction = new LobbyTutorialAction(bubbleViewData, bubbleText);
+			Singleton<TooltipService>.Instance.ShowTooltip(tooltipAction, null);
 		}
 
 		string GetOrdinalStringFor(int no) {
-			var n = no % 10;
-			if (n != 0 && n <= 3 && (no <= 3 || no > 20))
-				return string.Format("{0}{1}", no, OrdinalArray[n - 1]);
+			var lastDigit = no % 10;
+			if (lastDigit != 0 && lastDigit <= 3 && (no <= 3 || no > 20))
+				return string.Format("{0}{1}", no, OrdinalArray[lastDigit - 1]);
 			else
 				return string.Format("{0}{1}", no, OrdinalArray[3]);
 		}

@@ -27,7 +27,7 @@ namespace EatMe.Leaderboard {
 				if (item == null)
 					item = arr.FirstOrDefault(info => rank >= info.posStart && rank <= info.posEnd);
 
-				var t = new LeaderboardRewardInfo() {
+				var rankRewardInfo = new LeaderboardRewardInfo() {
 					rankingType = item.rankingType,
 					posStart = rank,
 					posEnd = rank,
@@ -35,13 +35,13 @@ namespace EatMe.Leaderboard {
 					awards = item.awards
 				
 				};
-				UpdateItem(top3rewardViews[i], t);
+				UpdateItem(top3rewardViews[i], rankRewardInfo);
 			}
 
-			var list = arr.ToList();
-			list.RemoveAll(info => info.posStart >= 1 && info.posEnd <= 3);
+			var otherRewards = arr.ToList();
+			otherRewards.RemoveAll(info => info.posStart >= 1 && info.posEnd <= 3);
 
-			base.UpdateGrid(list.ToArray());
+			base.UpdateGrid(otherRewards.ToArray());
 		}
 
 		protected override void UpdateItem(LobbyLeaderboardRewardItemView item, LeaderboardRewardInfo data) {

@@ -239,9 +239,9 @@ namespace EatMe.Mission
 			{
 				if (quests.ContainsKey(dailyTaskInfo.taskId))
 				{
-					var q = quests[mission.TaskId];
-					q.UpdateMission(mission);
-					mission = q;
+					var existingQuest = quests[mission.TaskId];
+					existingQuest.UpdateMission(mission);
+					mission = existingQuest;
 				}
 			} 
 
@@ -330,10 +330,10 @@ namespace EatMe.Mission
 		}
         private void TryShowQuestCompletePopup(Mission[] missions)
         {
-            var list = missions.ToList();
-            list.Sort((a, b) => b.IsTutorialQuest.CompareTo(a.IsTutorialQuest));
+            var sortedMissions = missions.ToList();
+            sortedMissions.Sort((a, b) => b.IsTutorialQuest.CompareTo(a.IsTutorialQuest));
 
-            foreach(var m in list) TryShowQuestCompletePopup(m);
+            foreach(var m in sortedMissions) TryShowQuestCompletePopup(m);
 
         }
 	}

@@ -235,9 +235,9 @@ namespace EatMe.Mission
 			case LobbyTutorialState.TAP_QUEST_CLIAM_REWARD:
 				return questItemList [0].GetLobbyTutorialAction (state);
 			case LobbyTutorialState.INTRO_QUEST_1:
-				QuestItemView intrEquestItem = questItemList.FirstOrDefault (q=> q.IsCompleteEvoTutorialQuest);
-				if (intrEquestItem != null)
-					return intrEquestItem.GetLobbyTutorialAction (state);
+				QuestItemView completeEvoQuestItem = questItemList.FirstOrDefault (q=> q.IsCompleteEvoTutorialQuest);
+				if (completeEvoQuestItem != null)
+					return completeEvoQuestItem.GetLobbyTutorialAction (state);
 				break;
 			case LobbyTutorialState.INTRO_QUEST_2:
 				QuestItemView provingGrounds1QuestItem = questItemList.FirstOrDefault (q => q.IsProvingGrounds1);
