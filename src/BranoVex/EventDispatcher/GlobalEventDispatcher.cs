@@ -44,12 +44,12 @@ namespace BranoVex.EventDispatcher
             KeyValuePair<object, MethodInfo>[] methods;
             lock (listeners)
             {
-                List<KeyValuePair<object, MethodInfo>> list;
-                if (!listeners.TryGetValue(evt.GetType(), out list))
+                List<KeyValuePair<object, MethodInfo>> registeredMethods;
+                if (!listeners.TryGetValue(evt.GetType(), out registeredMethods))
                 {
                     return;
                 }
-                methods = list.ToArray();
+                methods = registeredMethods.ToArray();
             }
             var arguments = new object[] { evt };
             foreach (var method in methods)

@@ -240,8 +240,7 @@ namespace EatMe.Achievement
         
         private int GetPrefsValue(AchievementPrefs pref)
         {
-            var count = PlayerPrefs.GetInt(pref.ToString(), 0);
-            return count;
+            return PlayerPrefs.GetInt(pref.ToString(), 0);
         }
 
         #endregion
@@ -279,8 +278,8 @@ namespace EatMe.Achievement
 
             yield return request;
 
-            TextAsset text = request.asset as TextAsset;
-            var textValue = text.text;
+            TextAsset textAsset = request.asset as TextAsset;
+            var textValue = textAsset.text;
             var perAchievement = textValue.Split('\n');
 
             var categoryTypeList = new List<AchievementType>();

@@ -52,7 +52,7 @@ namespace EatMe.Analytics
 
             Singleton<AnalyticsService>.Instance.StartEvent(fishNameUsed, packet.botTier.ToString());
             Singleton<AnalyticsService>.Instance.SendProgressionEventWithScore(ClientAnalyticEvent.KD_SCORE, fishNameUsed, playerResult.points - playerResult.deaths);
-            Singleton<AnalyticsService>.Instance.SendClientEventWithFloatValue(ClientAnalyticEvent.FISH_KD_RATIO, fishNameUsed, playerResult.deaths == 0 ? playerResult.points : ((float)playerResult.points / (float)playerResult.deaths));
+            Singleton<AnalyticsService>.Instance.SendClientEventWithFloatValue(ClientAnalyticEvent.FISH_KD_RATIO, fishNameUsed, playerResult.deaths == 0 ? playerResult.points : ((float)playerResult.points / playerResult.deaths));
             Singleton<AnalyticsService>.Instance.SendProgressionEvent(ClientAnalyticEvent.SUCCESSFUL_GAME, fishNameUsed, packet.botTier.ToString(), playerIndex <= 10);
 
             Singleton<AnalyticsService>.Instance.SendClientAnalyticEvent(ClientAnalyticEvent.END_GAME_INFO, string.Format("BowlDropInfo:{0}:POINTER_{1}_AVG_{2}", packet.disposable ? "DISPOSABLE" : "REGULAR", packet.pointer, packet.placeAvg));

@@ -232,16 +232,16 @@ namespace EatMe.CameraSystem
             {
                 myCharacters = CharacterManager.Instance.GetAllSplitCharactersForOwner(followingCharacter.OwnerId);
                 proCamera2D.RemoveAllCameraTargets();
-                var list = myCharacters.ToList();
-                list.ForEach((character) =>
+                var followedCharacters = myCharacters.ToList();
+                followedCharacters.ForEach((character) =>
                 {
                     proCamera2D.AddCameraTarget(character.transform);
                 });
-                if(lastCameraFollowTargetCount > list.Count)
+                if(lastCameraFollowTargetCount > followedCharacters.Count)
                 {
                     ActiveProCamera2DSmooth();
                 }
-                lastCameraFollowTargetCount = list.Count;
+                lastCameraFollowTargetCount = followedCharacters.Count;
             }
         }
         void UpdateCameraSize()

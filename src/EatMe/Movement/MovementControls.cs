@@ -149,9 +149,7 @@ namespace EatMe.Movement
             
             float angle = Mathf.Atan2(touchPos.y - screenCenter.y, touchPos.x - screenCenter.x);
 
-            Vector2 direction = new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
-
-            return direction;
+            return new Vector2(Mathf.Cos(angle), Mathf.Sin(angle));
         }
 
         private Vector3 GetDirectionFromPlayer(Vector3 position)

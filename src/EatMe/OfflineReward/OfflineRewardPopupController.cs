@@ -89,8 +89,8 @@ namespace EatMe.OfflineReward
 
 		private string GetTitleString(OfflineRewardType type)
 		{
-			string t = LanguageManager.Instance.GetTextValue(string.Format(TITLE_FORMAT, type));
-			return t == null ? type.ToString() : t;
+			string title = LanguageManager.Instance.GetTextValue(string.Format(TITLE_FORMAT, type));
+			return title == null ? type.ToString() : title;
 		}
 
 		private void UpdateRank(int rank)

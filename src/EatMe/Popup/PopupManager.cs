@@ -162,7 +162,7 @@ namespace EatMe.Popup
         private void LoadFromResource<T>()
         {
             var prefab = Resources.Load(RESOURCE_PATH + typeof(T).Name) as GameObject;
-            var instance = (GameObject)Instantiate(prefab);
+            var instance = Instantiate(prefab);
             instance.transform.SetParent(this.transform);
             instance.transform.SetSiblingIndex(this.transform.childCount);
 

@@ -82,7 +82,7 @@ namespace EatMe.SeaWeed
 
             seaWeed.gameObject.name = "SeaWeed_" + seaWeedData.SeaWeedId;
             seaWeed.SeaWeedId = seaWeedData.SeaWeedId;
-            seaWeed.transform.position = new Vector3(seaWeedData.Position.X, seaWeedData.Position.Y, 0);
+            seaWeed.transform.position = new Vector3(seaWeedData.Position.X, seaWeedData.Position.Y, DEPTH);
 
             return seaWeed;
         }

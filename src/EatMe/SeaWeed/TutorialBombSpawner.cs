@@ -120,7 +120,7 @@ namespace EatMe.SeaWeed
 
         private SeaWeedController CreateNewSeaWeed()
         {
-            SeaWeedController newSeaWeed = (SeaWeedController)GameObject.Instantiate(SpawnPrefab);
+            SeaWeedController newSeaWeed = GameObject.Instantiate(SpawnPrefab);
             newSeaWeed.transform.SetParent(transform);
             return newSeaWeed;
         }

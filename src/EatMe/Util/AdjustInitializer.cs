@@ -38,8 +38,7 @@ namespace EatMe.Util
         void OnUpdateAttributionDetails(AdjustAttribution attributionDetails)
         {
             Debug.Log("Received attribution settings from adjust!");
-            var analyticsService = AnalyticsService.Instance;
-            analyticsService.SendAttributionDetails(
+            AnalyticsService.Instance.SendAttributionDetails(
                 attributionDetails.network, 
                 attributionDetails.campaign, 
                 attributionDetails.adgroup, 

@@ -138,7 +138,7 @@ namespace BranoVex.Network.Packets
 
         private void ParsePacket(ByteBuffer readBuffer, int packetSize, SocketContext socketContext)
         {
-            var packetBuffer = (ByteBuffer)readBuffer.slice().limit(packetSize);
+            var packetBuffer = readBuffer.slice().limit(packetSize);
 
             Server.CryptContext.decrypt(packetBuffer);
             packetBuffer = socketContext.Compressor.decompress(packetBuffer);           

@@ -7,8 +7,7 @@ namespace BranoVex.Util.Extension
         public static string JoinStr(this List<string> strList)
         {
             string splitBy = ",";
-            string[] strArr = strList.ToArray();
-            return string.Join(splitBy, strArr);
+            return string.Join(splitBy, strList.ToArray());
         }
     }
 }

@@ -53,24 +53,24 @@ namespace BranoVex.Util.Extension
 
         static public string Balancify(this long currentBal)
         {
-            string str = string.Empty;
+            string suffix = string.Empty;
             double val = currentBal;
 
             if (val >= 10000000)
             {
-                str = " Cr";
+                suffix = " Cr";
                 val /= 10000000;
             }
             else if (val >= 100000)
             {
-                str = " L";
+                suffix = " L";
                 val /= 100000;
             }
             else
             {
                 return currentBal.IndianCommaFormat();
             }
-            return string.Format("{0:#.##}", val) + str;
+            return string.Format("{0:#.##}", val) + suffix;
         }
 
         public static string IndianCommaFormat(this long currentBal)
@@ -86,8 +86,7 @@ namespace BranoVex.Util.Extension
             
             inr.NumberFormat.CurrencySymbol = string.Empty;
             inr.NumberFormat.CurrencyDecimalDigits = 0;
-            string str = string.Format(inr, "{0:C}", currentBal);
-            return str;
+            return string.Format(inr, "{0:C}", currentBal);
         }
 
     }

@@ -7,34 +7,34 @@ namespace BranoVex.Util.Extension
     {
         public static string ToString(this TimeSpan timeSpan, EnumTimeSpan options, params string[] separators)
         {
-            int s = 0;
+            int separatorIndex = 0;
             StringBuilder time = new StringBuilder();
 
-            Action<int> ap = (value) =>
+            Action<int> appendValue = (value) =>
             {
-                time.AppendFormat("{0}{1}", value, separators[s]);
-                if (s < separators.Length - 1)
-                    s++;
+                time.AppendFormat("{0}{1}", value, separators[separatorIndex]);
+                if (separatorIndex < separators.Length - 1)
+                    separatorIndex++;
             };
 
             if((options & EnumTimeSpan.DAYS) == EnumTimeSpan.DAYS)
             {
-                ap( Math.Max( 0, timeSpan.Days ) );
+                appendValue( Math.Max( 0, timeSpan.Days ) );
             }
 
             if ((options & EnumTimeSpan.HOURS) == EnumTimeSpan.HOURS)
             {
-                ap( Math.Max( 0, timeSpan.Hours) );
+                appendValue( Math.Max( 0, timeSpan.Hours) );
             }
 
             if ((options & EnumTimeSpan.MINUTES) == EnumTimeSpan.MINUTES)
             {
-                ap( Math.Max(0, timeSpan.Minutes ) );
+                appendValue( Math.Max(0, timeSpan.Minutes ) );
             }
 
             if ((options & EnumTimeSpan.SECONDS) == EnumTimeSpan.SECONDS)
             {
-                ap( Math.Max(0, timeSpan.Seconds ));
+                appendValue( Math.Max(0, timeSpan.Seconds ));
             }
             return time.ToString();
         }
