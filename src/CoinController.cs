@@ -101,10 +101,10 @@ public class CoinController : MonoBehaviour, IPoolItem<CoinData>
         for (int i = 0; i < CoinsParent.transform.childCount; ++i)
         {
             var child = CoinsParent.transform.GetChild(i);
-            var cAC = child.gameObject.AddComponent<CoinArtController>();
-            cAC.CoinType = (byte)(i + 1);
-            cAC.SetCoinSpritesEnable(false);
-            CoinArtControllers.Add(cAC);
+            var coinArt = child.gameObject.AddComponent<CoinArtController>();
+            coinArt.CoinType = (byte)(i + 1);
+            coinArt.SetCoinSpritesEnable(false);
+            CoinArtControllers.Add(coinArt);
         }
     }
 

@@ -81,7 +81,6 @@ public class CoinsSpawner : PoolSpawner<CoinController, CoinData>
 
     public CoinController GetCoin(long CoinId)
     {
-        var tmpItem = GetItem(CoinId);
-        return tmpItem;
+        return GetItem(CoinId);
     }
 }

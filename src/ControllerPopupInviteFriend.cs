@@ -105,12 +105,12 @@ public partial class ControllerPopupInviteFriend : PopupController<ControllerPop
         Server.INSTANCE.RegisterPacketListeners(this);
     }
 
-    void ResetFirstInviteTime(DateTime dt)
+    void ResetFirstInviteTime(DateTime now)
     {
         //Check if is new day or not
-        if((dt - firstShowTime).TotalDays >= 1)
+        if((now - firstShowTime).TotalDays >= 1)
         {
-            firstShowTime = dt;
+            firstShowTime = now;
             PlayerPrefs.SetString("firstInviteFriendPopup", firstShowTime.Ticks.ToString());
             PlayerPrefs.SetInt("InviteFriendPopupDailyCount", 0);
         }
@@ -150,13 +150,13 @@ public partial class ControllerPopupInviteFriend : PopupController<ControllerPop
         fishsWithChest = new List<Transform>();
         for (int i = 0; i < FishsParent.childCount; i++)
         {
-            var tran = FishsParent.GetChild(i);
+            var fish = FishsParent.GetChild(i);
 
-            fishs.Add(tran);
-            fishsY.Add(tran);
-            fishsWithChest.Add(tran);
+            fishs.Add(fish);
+            fishsY.Add(fish);
+            fishsWithChest.Add(fish);
             
-            var anim = tran.GetComponentInChildren<Animator>();
+            var anim = fish.GetComponentInChildren<Animator>();
             anim.SetBool("swimming", true);
         }
 

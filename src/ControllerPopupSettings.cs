@@ -196,8 +196,7 @@ public class ControllerPopupSettings : PopupViewController<ControllerPopupSettin
 
     private void EmailSupport(long playerId = 0)
     {
-        var builder = new StringBuilder();
-        var body = builder
+        var body = new StringBuilder()
                     .Append(TEXT)
                     .AppendLine()
                     .AppendLine()

@@ -64,12 +64,12 @@ public class DynamicHeightVerticleLayout : MonoBehaviour {
 	protected void ReflashChildren() {
 		childrens = new List<RectTransform> ();
 		for (int i = 0; i < transform.childCount; i++) {
-			RectTransform tr = transform.GetChild (i).GetComponent<RectTransform> ();
-			if (tr != null) {
-				tr.anchorMin = new Vector2 (0, 1f);
-				tr.anchorMax = Vector2.one;
-				tr.pivot = new Vector2 (0.5f, 1f);
-				childrens.Add (tr);
+			RectTransform child = transform.GetChild (i).GetComponent<RectTransform> ();
+			if (child != null) {
+				child.anchorMin = new Vector2 (0, 1f);
+				child.anchorMax = Vector2.one;
+				child.pivot = new Vector2 (0.5f, 1f);
+				childrens.Add (child);
 			}
 		}
 	}

@@ -17,7 +17,7 @@ public class FishCollectionController : SingletonController<FishCollectionContro
 
     private static int MAX_FISH_SET_ITEM
     {
-        get { return 7 * 2; }
+        get { return MAX_ITEM_SHOWING_IN_SCROLLVIEW * 2; }
     }
 
     private FishSetController[] fishSetControllerList;
@@ -173,10 +173,10 @@ public class FishCollectionController : SingletonController<FishCollectionContro
         };
     }
 
-    private void ShowFishSetInfo(FishSet fishSetSet, sbyte evolutionIndex)
+    private void ShowFishSetInfo(FishSet fishSet, sbyte evolutionIndex)
     {
         View.SetGridActive(false);
-        fishSetInfoController.Show(fishSetSet, evolutionIndex);
+        fishSetInfoController.Show(fishSet, evolutionIndex);
         LobbyController.Instance.ChangePageFromOutside(PageType.NONE);
     }
 

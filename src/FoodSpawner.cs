@@ -34,10 +34,10 @@ public class FoodSpawner : MonoSingleton<FoodSpawner>
 
     protected void FoodEaten(long foodId, long eaterId = -1)
     {
-        var fish = GetFoodController(foodId);
-        if (fish != null)
+        var food = GetFoodController(foodId);
+        if (food != null)
         {
-            ReturnFoodToPool(fish);
+            ReturnFoodToPool(food);
         }
     }
 

@@ -10,8 +10,8 @@ public class GiftCollectPopupController : BranoVex.Util.PopupViewController<Gift
 
     public void SetItemData(int templateId)
     {
-        var t = Mathf.FloorToInt(templateId / 10f);
-        View.SetData(t);
+        var itemId = Mathf.FloorToInt(templateId / 10f);
+        View.SetData(itemId);
         Show();
     }
 }

@@ -32,8 +32,8 @@ public class LobbyPagesController : MonoBehaviour
         pages = new List<ILobbyPageController>();
 
         List<GameObject> prefabs = Resources.LoadAll<GameObject>("Views/LobbyPages/").ToList();
-        prefabs.ForEach((go) => {
-            ILobbyPageController page = GameObjectUtil.InstantiatePrefabInChildren(gameObject, go).GetComponent<ILobbyPageController>();
+        prefabs.ForEach((prefab) => {
+            ILobbyPageController page = GameObjectUtil.InstantiatePrefabInChildren(gameObject, prefab).GetComponent<ILobbyPageController>();
             pages.Add(page);
         });
 
@@ -77,8 +77,7 @@ public class LobbyPagesController : MonoBehaviour
 
     T GetPage<T>(T reference, PageType pageType) where T : ILobbyPageController
     {
-        var page = pages.First(p => p.pageType == pageType).ViewTransform;
-        return page.GetComponent<T>();
+        return pages.First(p => p.pageType == pageType).ViewTransform.GetComponent<T>();
     }
 
     void OnFishButtonClicked()

@@ -61,10 +61,10 @@ public class LobbyService : Singleton<LobbyService>
        get{
             if(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME) == string.Empty)  return true;     
 
-            DateTime objDate = DateTime.Parse(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME));
-            DateTime dt = DateTime.Now;
+            DateTime shownTime = DateTime.Parse(PlayerPrefs.GetString(POOR_CONNECTION_SHOWN_TIME));
+            DateTime now = DateTime.Now;
             
-            if((dt - objDate).TotalHours > 24){
+            if((now - shownTime).TotalHours > 24){
               
               return true;
             }
@@ -218,9 +218,9 @@ public class LobbyService : Singleton<LobbyService>
   }
 
 
-    private void ShowLobby(bool flag)
+    private void ShowLobby(bool show)
   {
-    LobbyController.Instance.ShowLobby(flag);
+    LobbyController.Instance.ShowLobby(show);
    
   }
   #endregion

@@ -187,9 +187,9 @@ public class LobbyTrophyView : MonoBehaviour, ILobbyTrophyView
         Debug.Log("OnLocalClicked");
     }
 
-    private void MoveArrow(RectTransform trm)
+    private void MoveArrow(RectTransform tabButton)
     {
-        iTween.MoveTo(TabArrow.gameObject, iTween.Hash("islocal", true, "y", trm.anchoredPosition.y, "easetype", iTween.EaseType.easeOutBack, "time", 0.5f));
+        iTween.MoveTo(TabArrow.gameObject, iTween.Hash("islocal", true, "y", tabButton.anchoredPosition.y, "easetype", iTween.EaseType.easeOutBack, "time", 0.5f));
     }
 
     private string GetTimeString(float timeInSec)

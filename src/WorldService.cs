@@ -87,17 +87,16 @@ public class WorldService : MonoSingleton<WorldService>
 
     private void ProcessFrames()
     {
-        DateTime d1 = DateTime.Now;
-        Int64 tick = d1.Ticks;
+        Int64 tick = DateTime.Now.Ticks;
         long serverMs = tick / TimeSpan.TicksPerMillisecond;
         
         long currentServerMs = firstFrameServerTimeMs + PingPongService.Instance.serverTimeOffsetCompensated;
         
         int newRenderFrame = firstFrame + (int) ((serverMs - currentServerMs) / ((float) WorldData.FrameDuration));
 
-        var d = LatestReceivedFrame - newRenderFrame;
+        var framesBehind = LatestReceivedFrame - newRenderFrame;
 
-        if (d > 0)
+        if (framesBehind > 0)
         {
             newRenderFrame = LatestReceivedFrame;
         }
@@ -271,9 +270,9 @@ public class WorldService : MonoSingleton<WorldService>
 
             if (worldFrameUpdate.deletedCoins != null)
             {
-                foreach (Int16 t in worldFrameUpdate.deletedCoins)
+                foreach (Int16 coinId in worldFrameUpdate.deletedCoins)
                 {
-                    CoinsSpawner.GetInstance().RemoveCoin(t);
+                    CoinsSpawner.GetInstance().RemoveCoin(coinId);
                 }
             }
 
@@ -304,9 +303,9 @@ public class WorldService : MonoSingleton<WorldService>
 
             if (worldFrameUpdate.deletedFishEggs != null)
             {
-                foreach (Int16 t in worldFrameUpdate.deletedFishEggs)
+                foreach (Int16 fishEggId in worldFrameUpdate.deletedFishEggs)
                 {
-                    FishEggSpawner.GetInstance().RemoveFishEgg(t);
+                    FishEggSpawner.GetInstance().RemoveFishEgg(fishEggId);
                 }
             }
         }
@@ -683,12 +682,12 @@ public class WorldService : MonoSingleton<WorldService>
             MonoSingleton<GameLoader>.Instance.LoadGameWorld();
             MonoSingleton<UnityTaskManager>.Instance.AddRepetableTask(()=>
             {
-                var result = MonoSingleton<GameLoader>.Instance.GameWorldLoaded;
-                if(result)
+                var gameWorldIsLoaded = MonoSingleton<GameLoader>.Instance.GameWorldLoaded;
+                if(gameWorldIsLoaded)
                 {   
                     onLoaded();
                 }
-                return !result;
+                return !gameWorldIsLoaded;
             },100);
         }
     }
@@ -734,8 +733,7 @@ public class WorldService : MonoSingleton<WorldService>
 
     public WorldFrameUpdate getOrCreateWorldFrameUpdate(long frame)
     {
-        var worldFrameUpdate = frameUpdatesContainer.GetOrCreateWorldFrameUpdate(frame);
-        return worldFrameUpdate;
+        return frameUpdatesContainer.GetOrCreateWorldFrameUpdate(frame);
     }
 
     private bool DidSingleTap()
