@@ -1,5 +1,5 @@
 // Stand-in for the game's auth and master server: one client connection to the master server. Frames are read with
-// the game's own packet classes (EatMePacketFactory, DefaultProtocol) and written by NestedLengthCodec. It answers
+// the game's own packet classes (EatMePacketFactory, DefaultProtocol) and written by FrameWriter. It answers
 // the login, pings and profile requests; every packet in and out is logged. Each job's packets are answered in a
 // partial file of its own (MasterSession.<Job>.cs): a method On(CM_X) answers CM_X, every Login*() method adds its
 // packets to the login sequence before the lobby state, every AfterMatch*(MatchSummary) runs when a match ends, and
@@ -23,7 +23,7 @@ namespace LocalServer
 		private readonly GameServer server;
 		private readonly TcpClient client;
 		private readonly NetworkStream stream;
-		private readonly NestedLengthCodec codec;
+		private readonly FrameWriter frameWriter;
 		private readonly string name;
 		private Account account;
 		private Timer pingTimer;
@@ -33,7 +33,7 @@ namespace LocalServer
 			this.server = server;
 			this.client = client;
 			stream = client.GetStream();
-			codec = new NestedLengthCodec(server.Factory);
+			frameWriter = new FrameWriter(server.Factory);
 			name = "master #" + number;
 		}
 
@@ -177,11 +177,11 @@ namespace LocalServer
 
 		public void Send(Packet packet)
 		{
-			lock (codec)
+			lock (frameWriter)
 			{
 				try
 				{
-					stream.Write(codec.Frame(packet));
+					stream.Write(frameWriter.Frame(packet));
 					server.Log(name, "out " + Describe(packet));
 				}
 				catch (Exception e)

@@ -93,7 +93,7 @@ namespace EatMe.Tests.Network
 			Assert.True(connectResult);
 			Assert.True(connection.HasConnectedBefore);
 
-			server.Send(new NestedLengthCodec(factory).Frame(new SM_GAME_STATE { gameState = GameState.LOBBY }));
+			server.Send(new FrameWriter(factory).Frame(new SM_GAME_STATE { gameState = GameState.LOBBY }));
 			Assert.True(PlayerLoop.RunUntil(() => received.Count == 1, 5));
 			Assert.Equal(GameState.LOBBY, received[0].gameState);
 

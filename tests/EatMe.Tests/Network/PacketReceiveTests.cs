@@ -24,7 +24,7 @@ namespace EatMe.Tests.Network
 	{
 		readonly IProtocol protocol = new DefaultProtocol(PacketIdType.SHORT);
 		readonly EatMePacketFactory factory = new EatMePacketFactory();
-		readonly NestedLengthCodec codec;
+		readonly FrameWriter frameWriter;
 		readonly DefaultPacketReceivedService service;
 		readonly ReadStateObject readState = new ReadStateObject();
 		readonly SocketContext context = new SocketContext();
@@ -33,7 +33,7 @@ namespace EatMe.Tests.Network
 		public PacketReceiveTests()
 		{
 			factory.protocol = protocol;
-			codec = new NestedLengthCodec(factory);
+			frameWriter = new FrameWriter(factory);
 			service = new DefaultPacketReceivedService(factory);
 			service.RegisterPacketListeners(listener);
 		}
@@ -85,10 +85,10 @@ namespace EatMe.Tests.Network
 		[Fact]
 		public void PacketWithIdAbove32767AndNestedPacketIsReadBackWhole()
 		{
-			var frame = codec.Frame(PlayerInfo("Fïsh 🐟"));
+			var frame = frameWriter.Frame(PlayerInfo("Fïsh 🐟"));
 			Assert.Equal(64007, (frame[2] << 8) | frame[3]);
 
-			Receive(frame, codec.Frame(PlayerInfo(null)));
+			Receive(frame, frameWriter.Frame(PlayerInfo(null)));
 
 			var infos = Execute().Cast<SM_PLAYER_INFO>().ToList();
 			Assert.Equal(2, infos.Count);
@@ -104,9 +104,9 @@ namespace EatMe.Tests.Network
 		[Fact]
 		public void FramesSplitAcrossReadsOrSharingOneAreEachReadOnce()
 		{
-			var lobby = codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY });
-			var info = codec.Frame(PlayerInfo("Split"));
-			var table = codec.Frame(new SM_GAME_STATE { gameState = GameState.TABLE });
+			var lobby = frameWriter.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY });
+			var info = frameWriter.Frame(PlayerInfo("Split"));
+			var table = frameWriter.Frame(new SM_GAME_STATE { gameState = GameState.TABLE });
 
 			Receive(info.Take(1).ToArray(), info.Skip(1).Take(10).ToArray());
 			Assert.Empty(Execute());
@@ -129,7 +129,7 @@ namespace EatMe.Tests.Network
 				packets = new Packet[] { new SM_GAME_STATE { gameState = GameState.TABLE }, PlayerInfo("Batched"), new SM_GAME_STATE { gameState = GameState.OFFLINE } }
 			};
 
-			Receive(codec.Frame(batch));
+			Receive(frameWriter.Frame(batch));
 
 			var packets = Execute();
 			Assert.Equal(3, packets.Count);
@@ -152,7 +152,7 @@ namespace EatMe.Tests.Network
 				},
 				currentPlayerPosition = 12, currentPlayerPoints = 5
 			};
-			Receive(codec.Frame(leaderboard));
+			Receive(frameWriter.Frame(leaderboard));
 
 			var read = (SM_LEADERBOARD)Assert.Single(Execute());
 			Assert.Equal(2, read.topPlayers.Length);
@@ -170,7 +170,7 @@ namespace EatMe.Tests.Network
 		{
 			var unknown = new byte[] { 0, 7, 0xEA, 0x60, 1, 2, 3 }; // length 7, id 60000, three body bytes
 
-			Receive(unknown.Concat(codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })).ToArray());
+			Receive(unknown.Concat(frameWriter.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })).ToArray());
 
 			var packet = (SM_GAME_STATE)Assert.Single(Execute());
 			Assert.Equal(GameState.LOBBY, packet.gameState);
@@ -184,7 +184,7 @@ namespace EatMe.Tests.Network
 			new GameObject("Events", typeof(UnityEventBroadcaster));
 			int mainThread = Environment.CurrentManagedThreadId;
 
-			var reader = new Thread(() => Receive(codec.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })));
+			var reader = new Thread(() => Receive(frameWriter.Frame(new SM_GAME_STATE { gameState = GameState.LOBBY })));
 			reader.Start();
 			reader.Join();
 			Assert.Empty(listener.Packets);
