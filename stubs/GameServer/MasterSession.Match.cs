@@ -266,6 +266,7 @@ namespace LocalServer
 			}
 
 			// Splits the player's largest eater in two when the split rules allow (count, food, cooldown).
+			// The split belongs to the next frame: that frame's update is the first to carry the two halves' food.
 			public void Split()
 			{
 				SettingsData settings = GameData.MatchSettings();
@@ -287,7 +288,7 @@ namespace LocalServer
 				largest.Food -= split.Food;
 				largest.MergeFrame = split.MergeFrame = frame + GameData.MergeSeconds * 1000 / FrameMs;
 				eaters.Add(split);
-				session.Send(new SM_EATER_SPLIT { FrameNumber = frame, updatedEaters = new[] { Data(largest) }, newEaters = new[] { Data(split) } });
+				session.Send(new SM_EATER_SPLIT { FrameNumber = frame + 1, updatedEaters = new[] { Data(largest) }, newEaters = new[] { Data(split) } });
 			}
 
 			// The selected fish's skill (POO): an egg behind the main eater, for its food cost, once its cooldown has passed.
