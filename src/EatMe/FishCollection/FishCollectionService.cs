@@ -139,6 +139,7 @@ namespace EatMe.FishCollection
 
             bool isLeveledUp = (selectedFishSet.Level != fishInfoUpdate.fishLvl);
             Debug.LogWarning("SM_FISH_INFO_UPDATE received : " + fishInfoUpdate.skinId);
+            selectedFishSet.ApplyPartialUpdate(fishInfoUpdate);
 
             if (isLeveledUp)
             {
