@@ -21,8 +21,8 @@ public class GameStartController : SingletonController<GameStartController, Game
 		GameStartFrame = packet.gameStartFrame;
 		TimeBonus = packet.lateBonus;
 
+		Singleton<LoadingController>.Instance.OnLoadingFinishedEvent -= PlayGameStartAnimation;
 		if (countdownTask != null && !countdownTask.IsCancelled) {
-			Singleton<LoadingController>.Instance.OnLoadingFinishedEvent -= PlayGameStartAnimation;
 			countdownTask.Cancel ();
 		}
 
