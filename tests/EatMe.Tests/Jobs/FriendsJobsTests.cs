@@ -300,6 +300,9 @@ namespace EatMe.Tests.Jobs
 			Assert.True(game.RunUntil(() => view.GiftProgressCount.text == "1/3", 2f), game.Screen);
 			Assert.True(view.GiftRequestProgress.isActiveAndEnabled);
 			Assert.False(view.CollectGiftButton.isActiveAndEnabled || view.RequestGiftButton.isActiveAndEnabled);
+			Me.Session.Send(new Calleza.Packets.SM_SELF_NEEDED_ITEM_INFO { neededItemId = Players.GiftItemId, neededItemCurCount = 4, neededItemReqCount = 5 });
+			Assert.True(game.RunUntil(() => view.GiftProgressCount.text == "4/5", 2f), game.Screen);
+			Assert.Equal(4f, view.GiftRequestProgress.value); // more than the last request asked for
 
 			Me.Session.Send(new Calleza.Packets.SM_SELF_NEEDED_ITEM_INFO { neededItemId = Players.GiftItemId, neededItemCurCount = 3, neededItemReqCount = 3 });
 			Assert.True(game.RunUntil(() => view.CollectGiftButton.isActiveAndEnabled, 2f), game.Screen);

@@ -336,8 +336,8 @@ namespace EatMe.UI.Lobby
                                                      setItemNeeded.neededItemReqCount);
             RequestGiftButton.gameObject.SetActive(hasFriends && !hasGiftRequest);
             CollectGiftButton.gameObject.SetActive(giftCollected);
-            GiftRequestProgress.value = setItemNeeded.neededItemCurCount;
             GiftRequestProgress.maxValue = setItemNeeded.neededItemReqCount;
+            GiftRequestProgress.value = setItemNeeded.neededItemCurCount;
             GiftProgressCount.text = string.Format(GIFT_PROGRESS_COUNT_FORMAT, setItemNeeded.neededItemCurCount,
                 setItemNeeded.neededItemReqCount);
         }
