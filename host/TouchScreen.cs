@@ -40,8 +40,8 @@ namespace EatMe.Host
 		{
 			if (pushed != null) pushed.OnPointerUp(Pointer(0, 0, 0));
 			pushed = null;
-			if (pressed == null) return;
 			Input.ReleaseFinger();
+			if (pressed == null) return;
 			(pressed as IPointerUpHandler)?.OnPointerUp(Pointer(touched.x, touched.y, 0));
 			(pressed as IPointerClickHandler)?.OnPointerClick(Pointer(touched.x, touched.y, 1));
 			pressed = null;

@@ -177,10 +177,14 @@ namespace EatMe.Tests.Jobs
 		}
 
 		// In tap mode a finger held to the right of the fish moves it right; held to the left, it turns back; a quick
-		// touch, lifted before the next frame, to the right turns it right again.
+		// touch, lifted before the next frame, to the right turns it right again. A finger lifted in the lobby, where no
+		// control takes it, is up.
 		[Fact]
 		public void InTapModeAHeldTouchMovesTheFishTowardIt()
 		{
+			TouchScreen.Touch(10, 10);
+			TouchScreen.Release();
+			Assert.True(game.RunUntil(() => !UnityEngine.Input.GetMouseButton(0), 1f));
 			ConfigService.Instance.SetPlayerPref(ConfigNames.DEFAULT_CONTROLS, MovementType.TAP);
 			Play();
 			float startX = Me.transform.position.x;
