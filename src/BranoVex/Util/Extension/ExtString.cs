@@ -39,7 +39,7 @@ namespace BranoVex.Util.Extension
                 action();
         }
 
-        public static string[] Split(this string str)
+        public static string[] SplitByComma(this string str)
         {
             char[] splitBy = ",".ToCharArray();
             return str.Split(splitBy);
