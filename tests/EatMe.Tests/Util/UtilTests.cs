@@ -74,7 +74,7 @@ namespace EatMe.Tests.Util
 			Assert.Equal( "a.b@c-d_e", "a.b@c-d_e !#".Sanitize() );
 			Assert.Equal( "1,234,567", "1234567".ToNumericFormat() );
 			Assert.Equal( "Big Fish", "big fish".ToTitleCase() );
-			Assert.Equal( new[] { "a", "b" }, ExtString.Split( "a,b" ) );
+			Assert.Equal( new[] { "a b", "c" }, "a b,c".SplitByComma() );
 			Assert.Equal( "a,b", new[] { "a", "b" }.JoinStr() );
 			Assert.Equal( "1st", 1.ToLeaderboardPosition() );
 			Assert.Equal( "22nd", 22.ToLeaderboardPosition() );
